@@ -1,0 +1,18 @@
+using UnityEngine;
+
+namespace Galmeza
+{
+    public class GashaReviewDialogUi : BaseDialogUi
+    {
+        public void OnClickConsent()
+        {
+            Application.OpenURL(TextManager.GetExternalConstxtText("GOOGLE_PLAY_URL", "market://details?id=com.example.cardgame"));
+            CloseDialog();
+        }
+
+        public void OnClickRefusal()
+        {
+            CloseDialog();
+        }
+    }
+}

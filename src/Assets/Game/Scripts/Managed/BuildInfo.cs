@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Galmeza
+{
+	public class BuildInfo
+	{
+		public static string BuildDate = "20160907_2116";
+	}
+}

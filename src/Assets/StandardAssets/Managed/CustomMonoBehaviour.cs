@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Galmeza
+{
+	public class CustomMonoBehaviour :MonoBehaviour
+	{
+	}
+}

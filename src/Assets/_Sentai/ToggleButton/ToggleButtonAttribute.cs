@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Sentai
+{
+	public class ToggleButtonAttribute : PropertyAttribute
+	{
+		public ToggleButtonAttribute()
+		{
+		}
+	}
+}

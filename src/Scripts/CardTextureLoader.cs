@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Sentai
+{
+	public class CardtextureQue
+	{
+		public string TexturePath;
+		public System.Action FinishedLoad;
+	}
+}

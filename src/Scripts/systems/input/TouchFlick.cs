@@ -1,0 +1,11 @@
+namespace Sentai
+{
+	public enum FlickDirection
+	{
+		Neutral,
+		Up,
+		Right,
+		Down,
+		Left,
+	}
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Sentai
+{
+	public struct MasterWeaponJson
+	{
+		public List<MasterWeapon> Weapon;
+	}
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Sentai
+{
+	public struct LocalizedTextJson
+	{
+		public List<MasterLocalizedText> LocalizedText;
+	}
+}

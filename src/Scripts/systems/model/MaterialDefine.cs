@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Sentai
+{
+	public enum MaterialParamHash
+	{
+		_Emission,
+		_Texcoord,
+	}
+}

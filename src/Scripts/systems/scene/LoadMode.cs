@@ -1,0 +1,9 @@
+namespace Sentai
+{
+	public enum LoadMode
+	{
+		Short,
+		Long,
+		Max,
+	}
+}

@@ -1,0 +1,7 @@
+namespace Sentai
+{
+	internal interface ISingletonMonoBehaviour
+	{
+		bool isSingletonObject { get; }
+	}
+}

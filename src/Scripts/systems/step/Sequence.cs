@@ -1,0 +1,12 @@
+using System.Collections;
+using UnityEngine.EventSystems;
+
+namespace Sentai
+{
+	// シーケンシャルイベントトリガーの為のインターフェース
+	public interface SequenceEvent : IEventSystemHandler
+	{
+		IEnumerator OnSequenceStart();
+		IEnumerator OnSequenceEnd();
+	}
+}

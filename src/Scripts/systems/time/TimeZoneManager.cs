@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Sentai
+{
+	public enum TimeZoneType
+	{
+		Morning = 0,
+		Noon,
+		Night,
+	}
+}
