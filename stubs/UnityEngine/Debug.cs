@@ -1,0 +1,51 @@
+// Stands in for the Unity engine (UnityEngine.dll): the log, printed to standard output.
+using System;
+
+namespace UnityEngine
+{
+	public static class Debug
+	{
+		static readonly object gate = new object();
+
+		public static bool isDebugBuild { get { return false; } }
+
+		static void Write(LogType type, object message, string stackTrace = "")
+		{
+			string text = message == null ? "Null" : message.ToString();
+			lock (gate)
+			{
+				switch (type)
+				{
+					case LogType.Warning: Console.Out.WriteLine("Warning: " + text); break;
+					case LogType.Error: Console.Out.WriteLine("Error: " + text); break;
+					case LogType.Assert: Console.Out.WriteLine("Assertion failed: " + text); break;
+					case LogType.Exception: Console.Out.WriteLine("Exception: " + text); break;
+					default: Console.Out.WriteLine(text); break;
+				}
+			}
+			Application.Logged(text, stackTrace, type);
+		}
+
+		public static void Log(object message) { Write(LogType.Log, message); }
+		public static void Log(object message, Object context) { Write(LogType.Log, message); }
+		public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
+		public static void LogWarning(object message) { Write(LogType.Warning, message); }
+		public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
+		public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
+		public static void LogError(object message) { Write(LogType.Error, message); }
+		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
+		public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
+		public static void LogException(Exception exception) { LogException(exception, null); }
+		public static void LogException(Exception exception, Object context)
+		{
+			Write(LogType.Exception, exception.ToString(), exception.StackTrace ?? "");
+		}
+		public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
+		public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
+		public static void DrawLine(Vector3 start, Vector3 end) { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
+		public static void DrawRay(Vector3 start, Vector3 dir) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
+		public static void Break() { }
+	}
+}
