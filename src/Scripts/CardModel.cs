@@ -289,7 +289,7 @@ namespace Sentai
 
 		public void StartMovie(bool isAutoStop)
 		{
-			if (movieLevel >= OptionManager.ImageQualityOption &&
+			if ((int)movieLevel >= (int)OptionManager.ImageQualityOption &&
 				this.cardFrame != null && card.movieFile != null && card.movieFile.Length > 0)
 			{
 				this.cardFrame.SetCardMovie(card.movieFile, isSmall, isAutoStop);

@@ -238,7 +238,7 @@ namespace Sentai {
         yield break;
       }
 
-      var legendMemoryEvent = new BattleLegendMemoryEvent(isCounter: false);
+      var legendMemoryEvent = new BattleLegendMemoryEvent(false);
       NestEvent(legendMemoryEvent);
       while (!legendMemoryEvent.IsLoopEnd()) {
         yield return 0;
@@ -388,32 +388,32 @@ namespace Sentai {
 
       if (BattleStageManager.mStage.stageId == TutorialManager.TutorialStageId_1) {
         if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageCombo3) && !TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageCombo4)) {
-          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageCombo4, isBlocking: false);
+          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageCombo4, isAsync: true);
         } else if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageCombo6) && !TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageMainNanori)) {
           var tutorialEvent = BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageMainNanori);
           while (tutorialEvent != null && !tutorialEvent.IsLoopEnd()) {
             yield return 0;
           }
           yield return new WaitForSeconds(0.5f);
-          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageVCombo, isBlocking: false);
+          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageVCombo, isAsync: true);
         } else if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageBattle2SentaiChange2) && !TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageBattle2Combo)) {
-          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageBattle2Combo, isBlocking: false);
+          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageBattle2Combo, isAsync: true);
         } else if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageBattle2Combo2End) && !TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageBattle2Combo3)) {
-          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageBattle2Combo3, isBlocking: false);
+          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageBattle2Combo3, isAsync: true);
         } else if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageBattle2Combo4End) && !TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageBattle2VCombo)) {
-          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageBattle2VCombo, isBlocking: false);
+          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageBattle2VCombo, isAsync: true);
         }
       } else if (BattleStageManager.mStage.stageId == TutorialManager.TutorialStageId_2) {
         if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStage2Combo2End) && !TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStage2Combo3)) {
-          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStage2Combo3, isBlocking: false);
+          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStage2Combo3, isAsync: true);
         } else if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStage2Combo4End) && !TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStage2Combo5)) {
-          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStage2Combo5, isBlocking: false);
+          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStage2Combo5, isAsync: true);
         } else if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStage2Combo7End) && !TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStage2Combo8)) {
-          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStage2Combo8, isBlocking: false);
+          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStage2Combo8, isAsync: true);
         } else if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStage2SentaiChange2) && !TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStage2Combo9)) {
-          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStage2Combo9, isBlocking: false);
+          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStage2Combo9, isAsync: true);
         } else if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStage2Combo12End) && !TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStage2VCombo)) {
-          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStage2VCombo, isBlocking: false);
+          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStage2VCombo, isAsync: true);
         }
       }
       EventEnd();

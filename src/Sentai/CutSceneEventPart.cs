@@ -333,7 +333,7 @@ namespace Sentai
 		/// <returns></returns>
 		IEnumerator PlaySe(SeParam se)
 		{
-			if (se.se == SeCue.NONE)
+			if (se.se == SeCue.None)
 			{
 				yield break;
 			}

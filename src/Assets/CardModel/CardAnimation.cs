@@ -1,4 +1,4 @@
-namespace Galmeza
+namespace Sentai
 {
 	using UnityEngine;
 
@@ -28,11 +28,11 @@ namespace Galmeza
 					//加算系はaddのプレフィックスを付けて輝度を上げてある
 					if (mats[i].name.ToLower().StartsWith("add_"))
 					{
-						mat.shader = Shader.Find("Galmeza/UIModelAdd");
+						mat.shader = Shader.Find("Sentai/UIModelAdd");
 					}
 					else
 					{
-						mat.shader = Shader.Find("Galmeza/UIModel");
+						mat.shader = Shader.Find("Sentai/UIModel");
 					}
 				}
 			}

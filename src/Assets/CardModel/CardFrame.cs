@@ -1,4 +1,4 @@
-namespace Galmeza
+namespace Sentai
 {
 	using System.Collections.Generic;
 	using System;
@@ -53,7 +53,7 @@ namespace Galmeza
 		TimeControl timeControl = new TimeControl();
 
 		// ムービーの管理.
-		private CriManaMovieControllerForGalmeza movieController = null;
+		private CriManaMovieControllerForSentai movieController = null;
 		private string preparingMovieName = null;
 		string playingMovieName = null;
 		private bool preparingMovieIsSmall = false;
@@ -544,7 +544,7 @@ namespace Galmeza
 					// 不整合していた場合に、カード絵を更新された事があった挙動対応。
 
 					// カード絵.
-					movieController = illustRenderer.gameObject.AddComponent<CriManaMovieControllerForGalmeza>();
+					movieController = illustRenderer.gameObject.AddComponent<CriManaMovieControllerForSentai>();
 					movieController.SetDrawMode(this.drawMode);
                     movieController.useOriginalMaterial = true;
 				}

@@ -57,7 +57,7 @@ namespace Sentai {
         }
 
         IEnumerator SceneInitializer.Initialize() {
-            AtomSoundManager.LoadSe(SeCueSheet.Common);
+            AtomSoundManager.LoadSe(SeCueSheet.Common, true);
             SceneChangeManager.PlayBgm(BgmID.Home);
 
             List<string> logoPath = new List<string>();

@@ -33,7 +33,7 @@ namespace Sentai
         private void Start()
         {
             AtomSoundManager.AddBgm(BgmCueSheet.Startup, false);
-            AtomSoundManager.LoadSe(SeCueSheet.Startup);
+            AtomSoundManager.LoadSe(SeCueSheet.Startup, false);
             FadeManager.FadeIn();
             StartCoroutine(OpenDialog());
         }

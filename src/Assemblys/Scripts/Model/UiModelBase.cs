@@ -22,7 +22,7 @@ public class UiModelBase : CustomMonoBehaviour
 	[ContextMenu("InitPrefab")]
 	public virtual void InitPrefab()
 	{
-		meshRenderers.Clear();
+		this.meshRenderers.Clear();
 		uiMeshRenderers.Clear();
 
 		MeshRenderer[] meshRenderers = GetComponentsInChildren<MeshRenderer>(true);

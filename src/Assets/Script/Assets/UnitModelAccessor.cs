@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 
-namespace Galmeza
+namespace Sentai
 {
     public class UnitModelAccessor : CustomMonoBehaviour
     {

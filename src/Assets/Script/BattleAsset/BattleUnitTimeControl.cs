@@ -1,7 +1,7 @@
 using UnityEngine;
 
 
-namespace Galmeza
+namespace Sentai
 {
     /// <summary>
     /// バトルキャラクタータイムコントローラ

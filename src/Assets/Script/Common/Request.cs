@@ -187,7 +187,7 @@ namespace Sentai
             while (true)
             {
                 pack.retry = false;
-                if (pack.method == RequestMethod.GET)
+                if (pack.method == RequestMethod.Get)
                 {
                     using (WWW www = new WWW(pack.url, null, pack.header))
                     {

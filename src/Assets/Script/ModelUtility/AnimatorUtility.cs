@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 
-namespace Galmeza
+namespace Sentai
 {
     /// <summary>
     /// Animator・AnimationClip関連の補助機能
@@ -27,7 +27,7 @@ namespace Galmeza
         }
 
         /// <summary>AnimatorTagス列挙からハッシュ値を取得する</summary>
-        public static int GetHash(AnimatorHash hashType)
+        public static int GetHash(this AnimatorHash hashType)
         {
             Init();
 

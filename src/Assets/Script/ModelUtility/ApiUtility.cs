@@ -7,7 +7,7 @@ using UnityEngine;
 
 using Ionic.Zlib;
 
-namespace Galmeza
+namespace Sentai
 {
     /// <summary>
     /// Api疎通用Util.

@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
-using AssetBundles;
+using Sentai.AssetBundles;
 
-namespace Galmeza
+namespace Sentai
 {
     /// <summary>
     /// AssetBundle進化記録
@@ -20,7 +20,7 @@ namespace Galmeza
     /// </summary>
     public class AssetBundleUtility {
 
-        public const string ASSET_BUNDLE_PATH = "assets/galmeza/assetbundles/";
+        public const string ASSET_BUNDLE_PATH = "assets/sentai/assetbundles/";
 
         /// <summary>
         /// バトルに特化して記録

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace Galmeza
+namespace Sentai
 {
     public class GadgetUi : SingletonMonoBehaviour<GadgetUi>
     {
@@ -15,7 +15,7 @@ namespace Galmeza
         [SerializeField]
         private Font[] soulHighlightFonts;
 
-        private int gadgetGalmezaId;
+        private int gadgetSentaiId;
 
         [SerializeField]
         private FilledGauge deckHpGauge;
@@ -24,7 +24,7 @@ namespace Galmeza
         [SerializeField]
         private FilledGauge soulRecoveryGauge;
         [SerializeField]
-        private FilledGauge galmezaComboPointGauge;
+        private FilledGauge sentaiComboPointGauge;
         [SerializeField]
         private Text deckCardCount;
         [SerializeField]
@@ -48,9 +48,9 @@ namespace Galmeza
         [SerializeField]
         private Image gadgetFlash;
         [SerializeField]
-        private Image galmezaChangeLogo;
+        private Image sentaiChangeLogo;
         [SerializeField]
-        private Image galmezaSmallLogo;
+        private Image sentaiSmallLogo;
         [SerializeField]
         private Text soulRecoverAmount;
         [SerializeField]
@@ -129,15 +129,15 @@ namespace Galmeza
         {
             if (BattleStageManager.IsDeckBattle())
             {
-                var fieldSid = BattleManager.FieldMasterGalmeza == null ?
-                    0 : BattleManager.FieldMasterGalmeza.sid;
-                var file_name = GalmezaLogoManager.HpCoverTextureAssetPath(fieldSid);
+                var fieldSid = BattleManager.FieldMasterSentai == null ?
+                    0 : BattleManager.FieldMasterSentai.sid;
+                var file_name = SentaiLogoManager.HpCoverTextureAssetPath(fieldSid);
                 Sprite img = ResourceManager.GetAsset<Sprite>(file_name);
                 hpBarCover.sprite = img;
 
-                gadgetFlash.sprite = GalmezaLogoManager.GetGalmezaGadgetFlashRed(fieldSid);
-                BattleManager.UIControl.galmezaChangeUi.GadgetFlash.sprite
-                    = GalmezaLogoManager.GetGalmezaGadgetFlashYellow(fieldSid);
+                gadgetFlash.sprite = SentaiLogoManager.GetSentaiGadgetFlashRed(fieldSid);
+                BattleManager.UIControl.sentaiChangeUi.GadgetFlash.sprite
+                    = SentaiLogoManager.GetSentaiGadgetFlashYellow(fieldSid);
                 hpBarCover.gameObject.SetActive(true);
             }
         }
@@ -205,7 +205,7 @@ namespace Galmeza
             var shake = GetComponent<UiShake>();
             shake.Shake();
 
-            if (OptionManager.ImageQualityOption == OptionUi.IMAGE_QUALITY_TYPE.Beautiful)
+            if (OptionManager.ImageQualityOption == OptionManager.ImageQuality.High)
             {
                 float wait = 1.0f;
                 bool isLightning = false;
@@ -402,7 +402,7 @@ namespace Galmeza
                 Instance.comboCharge = true;
             }
 
-            if (Instance.galmezaComboPointGauge.GaugeImage.fillAmount >= 1.0f
+            if (Instance.sentaiComboPointGauge.GaugeImage.fillAmount >= 1.0f
                 && val >= 1.0f)
             {
                 Instance.comboCharge = false;
@@ -414,7 +414,7 @@ namespace Galmeza
             }
 
             BattleManager.UIControl.comboButton.PlayGaugeCharge();
-            Instance.galmezaComboPointGauge.UpdateGauge(val, GadgetUi.ComboChargeButtonDisable);
+            Instance.sentaiComboPointGauge.UpdateGauge(val, GadgetUi.ComboChargeButtonDisable);
         }
 
         public static void ComboChargeButtonEnable()
@@ -454,48 +454,48 @@ namespace Galmeza
 
         public static void ChangeGadget()
         {
-            Instance.gadgetGalmezaId = BattleManager.FieldMasterGalmeza.sid;
-            BattleManager.UIControl.fieldGalmezaLogoUi.ChangeLogo(Instance.gadgetGalmezaId, BattleManager.FieldMasterGalmeza.name);
-            BattleManager.UIControl.galmezaChangeUi.Init();
+            Instance.gadgetSentaiId = BattleManager.FieldMasterSentai.sid;
+            BattleManager.UIControl.fieldSentaiLogoUi.ChangeLogo(Instance.gadgetSentaiId);
+            BattleManager.UIControl.sentaiChangeUi.Init();
         }
 
-        public static void UpdateGadget(int galmezaId)
+        public static void UpdateGadget(int sentaiId)
         {
             var legendiaList = LegendiaManager.GetLegendia();
 
             int dataCount = legendiaList.Count;
-            bool isHadGalmeza = false;
+            bool isHadSentai = false;
             for (int i = 0; i < dataCount; i++)
             {
-                if (legendiaList[i].uLegendia.mLegendia.sid == galmezaId)
+                if (legendiaList[i].uLegendia.mLegendia.sid == sentaiId)
                 {
-                    isHadGalmeza = true;
+                    isHadSentai = true;
                 }
             }
-            if (!isHadGalmeza)
+            if (!isHadSentai)
             {
-                galmezaId = 0;
+                sentaiId = 0;
             }
 
-            Sprite cover = GalmezaLogoManager.GetGalmezaHpCover(galmezaId);
+            Sprite cover = SentaiLogoManager.GetSentaiHpCover(sentaiId);
             if (cover != null)
             {
                 Instance.hpBarCover.sprite = cover;
             }
 
-            Sprite flash = GalmezaLogoManager.GetGalmezaGadgetFlashRed(galmezaId);
+            Sprite flash = SentaiLogoManager.GetSentaiGadgetFlashRed(sentaiId);
             if (flash != null)
             {
                 Instance.gadgetFlash.sprite = flash;
             }
-            Sprite flashYellow = GalmezaLogoManager.GetGalmezaGadgetFlashYellow(galmezaId);
+            Sprite flashYellow = SentaiLogoManager.GetSentaiGadgetFlashYellow(sentaiId);
             if (flashYellow != null)
             {
-                BattleManager.UIControl.galmezaChangeUi.GadgetFlash.sprite = flashYellow;
+                BattleManager.UIControl.sentaiChangeUi.GadgetFlash.sprite = flashYellow;
             }
 
-            Instance.galmezaChangeLogo.sprite = GalmezaLogoManager.GetGalmezaLogo(galmezaId);
-            Instance.galmezaChangeLogo.color = Instance.galmezaChangeLogo.sprite != null ? Color.white : Color.clear;
+            Instance.sentaiChangeLogo.sprite = SentaiLogoManager.GetSentaiLogo(sentaiId);
+            Instance.sentaiChangeLogo.color = Instance.sentaiChangeLogo.sprite != null ? Color.white : Color.clear;
         }
 
         public static void SetMedal(List<BattleUnit> units)
@@ -524,21 +524,21 @@ namespace Galmeza
             }
         }
 
-        public static bool ChangingGalmeza
+        public static bool ChangingSentai
         {
             set
             {
-                Instance.changingGalmeza = value;
+                Instance.changingSentai = value;
             }
             get
             {
-                return Instance.changingGalmeza;
+                return Instance.changingSentai;
             }
         }
 
-        public static void StartGalmezaChange()
+        public static void StartSentaiChange()
         {
-            Instance.changingGalmeza = true;
+            Instance.changingSentai = true;
 
             //Sentai変化演出中はTween系を止めてしまうバグがあるので、
             //演出が終わるまで稼働させないようにする
@@ -561,15 +561,15 @@ namespace Galmeza
             Instance.soulRecoverHighlight.gameObject.SetActive(false);
         }
 
-        public static void EndGalmezaChange()
+        public static void EndSentaiChange()
         {
-            Instance.changingGalmeza = false;
+            Instance.changingSentai = false;
 
             Instance.soulRecoverAmount.gameObject.SetActive(true);
             Instance.soulRecoverHighlight.gameObject.SetActive(true);
         }
 
-        private bool changingGalmeza = false;
+        private bool changingSentai = false;
         private bool comboCharge = false;
 
         public static bool ComboCharge

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using uTools;
 
-namespace Galmeza
+namespace Sentai
 {
     public class GameOverUi : CustomMonoBehaviour, IPointerClickHandler
     {

@@ -1,11 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
-using Poly2Tri;
 using System;
 using System.Xml.Serialization;
 using UnityEngine;
 using UnityEngine.UI;
-using Sentai.AssetBundleData;
 
 namespace Sentai
 {
@@ -349,9 +347,9 @@ namespace Sentai
             {
                 // 背景画像リソース取得
                 List<int> sentais = DeckManager.GetSentaiList();
-                pathList.Add(SentaiLogoManager.HpCoverTextureAssetPath());
-                pathList.Add(SentaiLogoManager.GadgetFlashTextureRedAssetPath());
-                pathList.Add(SentaiLogoManager.GadgetFlashTextureYellowAssetPath());
+                pathList.Add(SentaiLogoManager.HpCoverTextureAssetPath(0));
+                pathList.Add(SentaiLogoManager.GadgetFlashTextureRedAssetPath(0));
+                pathList.Add(SentaiLogoManager.GadgetFlashTextureYellowAssetPath(0));
                 for (int i = 0, size = sentais.Count; i < size; i++)
                 {
                     int sentaiId = sentais[i];
@@ -1931,7 +1929,7 @@ namespace Sentai
             }
 
             // シーンアニメーションのターゲットを変更
-            Instance.sceneAnimation.SetBackground(background);
+            Instance.sceneAnimation.SetBackground(background, Instance.backgrounds[(int)BackgroundType.RobotScene]);
         }
 
         public static void SetDisplayAllUnit(bool display)

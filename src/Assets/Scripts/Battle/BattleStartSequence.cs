@@ -4,8 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
-using BRAVIVIK.MasterData;
-using BRAVIVIK;
 
 /**
  * 戦闘開始シーケンス

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
-using BRAVIVIK.MasterData;
-using BRAVIVIK;
 
 /**
  * リトライシーケンス

@@ -3,8 +3,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
-using BRAVIVIK.MasterData;
-using BRAVIVIK;
 
 /**
  * シーケンス建ち上げ、シーケンス移行の演出管理クラス

@@ -5,7 +5,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace Galmeza
+namespace Sentai
 {
     public class CutSceneEventManager : SingletonMonoBehaviour<CutSceneEventManager>, UnityEngine.EventSystems.IEventSystemHandler, IPreLoadAssetSettingEvent, SceneInitializer
     {
@@ -210,7 +210,7 @@ namespace Galmeza
 				// イベントプレハブを読み込む
 				string path = AssetBundleUtility.GetAssetBundlePath(AssetBundleType.cutscene, cutSceneName);
 				path = path.ToLower();
-				yield return StartCoroutine(ResourceManager.LoadAsset(path));
+				yield return StartCoroutine(ResourceManager.LoadAsset(path, null));
 				GameObject cutSceneObject = Instantiate(ResourceManager.GetAsset<GameObject>(path));
 				cutSceneObject.transform.SetParent(transform, false);
 				cutSceneEvent = cutSceneObject.GetComponent<CutSceneEvent>();

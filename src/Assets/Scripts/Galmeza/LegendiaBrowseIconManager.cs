@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 
-namespace Galmeza
+namespace Sentai
 {
 	public class LegendiaBrowseIconManager : CustomMonoBehaviour
 	{

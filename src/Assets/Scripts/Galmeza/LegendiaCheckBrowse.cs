@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-namespace Galmeza
+namespace Sentai
 {
 	public class LegendiaCheckBrowse : CustomMonoBehaviour
 	{

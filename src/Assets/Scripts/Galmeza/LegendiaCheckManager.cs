@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace Galmeza
+namespace Sentai
 {
 	public class LegendiaCheckManager : SingletonMonoBehaviour<LegendiaCheckManager>, SceneInitializer
 	{

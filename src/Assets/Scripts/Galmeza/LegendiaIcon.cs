@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 
-namespace Galmeza
+namespace Sentai
 {
 	public class LegendiaIcon : CustomMonoBehaviour
 	{

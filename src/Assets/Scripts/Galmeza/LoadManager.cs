@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace Galmeza
+namespace Sentai
 {
 	public class LoadManager : SingletonMonoBehaviour<LoadManager>, SceneInitializer
 	{
@@ -75,7 +75,7 @@ namespace Galmeza
 		{
 			System.Collections.Generic.List<MCpkFile> cpkFiles = GetCpkFileData(!TutorialManager.EndTutorial());
 			
-			yield return StartCoroutine(CriFsManager.LoadAndBindAll(this, cpkFiles, true));
+			yield return StartCoroutine(CriFsManager.LoadAndBindAll(this, cpkFiles, true, null));
 
 			AtomSoundManager.AddBgm(BgmCueSheet.Tutorial, true);
 			if (TutorialManager.EndTutorial()) {

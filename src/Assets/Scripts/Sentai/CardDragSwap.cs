@@ -79,7 +79,7 @@ namespace Sentai
 				bool isSetup = partyCards[i] != null;
 				if(isSetup)
 				{
-					cardData[i].Initialize(partyCards[i]);
+					cardData[i].Initialize(partyCards[i], null);
 				}
 				cardData[i].gameObject.SetActive(isSetup);
 				partyCardData.Add(cardData[i]);
@@ -148,7 +148,7 @@ namespace Sentai
 
 		public void SetupPartyCard(int index, UserCardDto cardDto)
 		{
-			partyCardData[index].Initialize(cardDto);
+			partyCardData[index].Initialize(cardDto, null);
 			partyCardData[index].gameObject.SetActive(true);
 		}
 

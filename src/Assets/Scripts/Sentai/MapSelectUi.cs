@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using DG.Tweening;
 using uTools;
 
 namespace Sentai

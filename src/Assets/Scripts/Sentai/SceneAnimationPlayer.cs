@@ -178,7 +178,7 @@ namespace Sentai
 		public void Init(string animationName, Camera camera)
 		{
 			timeControl.timeScale = 1f;
-			AnimationClip clip = AssetBundleUtility.GetAsset<AnimationClip>(AssetBundleType.animationclip, SentaiUtility.GetClipName(animationName));
+			AnimationClip clip = AssetBundleUtility.GetAsset<AnimationClip>(AssetBundleType.animationclip, SentaiUtility.GetClipName(animationName, true));
 
 			sceneCamera = camera;
 			if (sceneCamera != null)

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DG.Tweening;
 using FluffyUnderware.Curvy;
 using FluffyUnderware.Curvy.Controllers;
 
@@ -196,7 +195,7 @@ namespace Sentai
             WeaponModelAccessor weaponAccessor = weapon.GetComponent<WeaponModelAccessor>();
             modelAccessor.AddWeapon(weaponMotion.wModel1, weaponAccessor);
             int hash = AnimatorUtility.GetHash(AnimatorHash.Idle);
-            modelAccessor.SetAnimationWeaponDisplay(hash, weaponMotion.wModel1);
+            modelAccessor.SetAnimationWeaponDisplay(hash, weaponMotion.wModel1, 0);
 
             //アニメーション読み込み
             AnimatorOverrideController overrideController = new AnimatorOverrideController();

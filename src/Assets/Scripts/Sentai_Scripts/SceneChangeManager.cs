@@ -27,6 +27,12 @@ namespace Sentai
             Event,
         }
 
+        // 戦いの区分が選ばれていない(既定値)
+        public static class WarsPattern
+        {
+            public const Stage.Type No = default(Stage.Type);
+        }
+
         private int currentDeckIndex = 1;
 
         private int currentStageIndex;

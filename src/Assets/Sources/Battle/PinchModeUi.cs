@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using uTools;
-using Sentai.AdniEnums.Battle;
 
 namespace Sentai
 {

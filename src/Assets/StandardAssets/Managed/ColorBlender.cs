@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-namespace Galmeza
+namespace Sentai
 {
 	/// <summary>
 	/// 簡単にカラーを切り替えることを目的としたブレンダー

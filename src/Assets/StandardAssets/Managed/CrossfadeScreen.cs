@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-namespace Galmeza
+namespace Sentai
 {
 	using UnityStandardAssets.ImageEffects;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Galmeza
+namespace Sentai
 {
 	using Newtonsoft.Json;
 	using System.Linq;

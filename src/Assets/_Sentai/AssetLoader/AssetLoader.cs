@@ -318,7 +318,7 @@ namespace Sentai
 
 		public static bool isLoadingAsync = false;
 
-		public static IEnumerator LoadAssets(string[] assetBundlePaths, System.Action finishedLoad)
+		public static IEnumerator LoadAssets(string[] assetBundlePaths, System.Action finishedLoad = null)
 		{
 			// ただし、ProgressBarが見えなくなった時、ダウンロードを止めたいのか、ダウンロードし続けたいのか
 			// ここは挙動を選択する

@@ -217,7 +217,7 @@ namespace Sentai
             // 現在の所持数を更新
             userInfoDispUi.UpdateUserInfo();
 
-            if (SceneChangeManager.SetShopMode == SceneChangeManager.ShopMode.Gem)
+            if (SceneChangeManager.SetShopMode == SceneChangeManager.ShopMode.Default)
             {
                 // 商品種類数を取得
                 headerCount = ShopItemManager.GetShopCount();

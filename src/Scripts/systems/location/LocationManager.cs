@@ -7,8 +7,8 @@ namespace Sentai
 	{
 		[Label("jp")] Japanese,
 		[Label("en")] English,
-		[Label("chkan")] ChineseKantai,
-		[Label("chhan")] ChineseHantai,
+		[Label("chkan")] Chinese,
+		[Label("chhan")] ChineseTW,
 		[Label("kr")] Korean,
 
 		[Label("MAX")] Max,

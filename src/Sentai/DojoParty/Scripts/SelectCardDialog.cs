@@ -43,7 +43,7 @@ namespace Sentai
                 select.transform.SetParent(selectContentArea.transform, false);
                 select.transform.localScale = new Vector3(0.8f, 0.8f, 1);
                 select.gameObject.SetActive(true);
-                select.Initialize(cardDtoList[i]);
+                select.Initialize(cardDtoList[i], OnClickSelectCard);
                 cardDataList.Add(select);
             }
             gameObject.SetActive(true);
@@ -77,7 +77,7 @@ namespace Sentai
                 select.transform.SetParent(selectContentArea.transform, false);
                 select.transform.localScale = new Vector3(0.8f, 0.8f, 1);
                 select.gameObject.SetActive(true);
-                select.Initialize(cardDtoList[i]);
+                select.Initialize(cardDtoList[i], OnClickSelectCard);
                 cardDataList.Add(select);
             }
         }

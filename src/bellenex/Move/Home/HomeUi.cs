@@ -671,7 +671,7 @@ namespace Sentai
             
             for (int i = 0; i < cardDataList.Count; i++)
             {
-                cardDataList[i].Initialize(userCardList2[i]);
+                cardDataList[i].Initialize(userCardList2[i], null);
                 cardDataList[i].hideLock();
             }
         }

@@ -1,11 +1,11 @@
-using Galmeza;
-using Galmeza.AssetBundles;
+using Sentai;
+using Sentai.AssetBundles;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace Galmeza
+namespace Sentai
 {
 	/// <summary>
 	/// ガシャを管理するユニット

@@ -1,8 +1,8 @@
-using Galmeza;
+using Sentai;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace Galmeza
+namespace Sentai
 {
     public class GashaPlayButtonData : CustomMonoBehaviour
     {

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Galmeza
+namespace Sentai
 {
     public class GashaReviewDialogUi : BaseDialogUi
     {

@@ -1,9 +1,9 @@
-using Galmeza;
+using Sentai;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 
-namespace Galmeza
+namespace Sentai
 {
     public class GashaSkillVewDataUi : CustomMonoBehaviour
     {

@@ -1,4 +1,4 @@
-namespace Galmeza
+namespace Sentai
 {
     using UnityEngine;
     using UnityEngine.UI;

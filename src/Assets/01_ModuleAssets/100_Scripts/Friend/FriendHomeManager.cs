@@ -1,4 +1,4 @@
-namespace Galmeza
+namespace Sentai
 {
     using System.Collections.Generic;
     using UnityEngine;

@@ -1,8 +1,7 @@
-namespace Galmeza
+namespace Sentai
 {
     using System;
     using System.Collections.Generic;
-    using Extensions.Serialization.Unity;
     using UnityEngine;
     using UnityEngine.UI;
     using UnityEngine.EventSystems;
@@ -43,7 +42,7 @@ namespace Galmeza
             MsgPackData<MasterDataCard, MCard>.CreateInstance(EMasterIndex.CARD);
             MsgPackData<MasterDataSkill, MSkill>.CreateInstance(EMasterIndex.SKILL);
             MsgPackData<MasterDataCharacter, MCharacter>.CreateInstance(EMasterIndex.CHARACTER);
-            MsgPackData<MasterDataGalmeza, MGalmeza>.CreateInstance(EMasterIndex.GALMEZA);
+            MsgPackData<MasterDataSentai, MSentai>.CreateInstance(EMasterIndex.SENTAI);
             MsgPackData<MasterDataLegendia, MLegendia>.CreateInstance(EMasterIndex.LEGENDIA);
             MsgPackData<MasterDataLegendiaCondition, MLegendiaCondition>.CreateInstance(EMasterIndex.LEGENDIA_CONDITION);
             MsgPackData<MasterDataLegendiaEffect, MLegendiaEffect>.CreateInstance(EMasterIndex.LEGENDIA_EFFECT);
@@ -161,7 +160,7 @@ namespace Galmeza
 
                 var weaponPath = AssetBundleUtility.GetAssetBundlePath(AssetBundleType.weapon, weaponMotion.wModel1);
 
-                var weaponMotionPath = AssetBundleUtility.GetAssetBundlePath(AssetBundleType.animationclip, GalmezaUtility.GetClipName(weaponMotion.waitMotion, isMale, -1));
+                var weaponMotionPath = AssetBundleUtility.GetAssetBundlePath(AssetBundleType.animationclip, SentaiUtility.GetClipName(weaponMotion.waitMotion, isMale, -1));
 
                 List<string> pathList = new List<string>();
                 pathList.Add(motionPath);

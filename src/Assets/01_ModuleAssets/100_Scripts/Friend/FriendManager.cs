@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 
-namespace Galmeza
+namespace Sentai
 {
     using System.Collections;
-    using Extensions.Serialization.Unity;
 
     using UnityEngine;
     using UnityEngine.SceneManagement;
@@ -57,7 +56,7 @@ namespace Galmeza
             ui.Initialize();
 
             //SE
-            AtomSoundManager.LoadSe(SeCueSheet.Common);
+            AtomSoundManager.LoadSe(SeCueSheet.Common, true);
 
             yield break;
         }

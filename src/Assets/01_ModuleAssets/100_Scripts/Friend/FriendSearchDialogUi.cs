@@ -1,13 +1,12 @@
 using UnityEngine.SceneManagement;
 using System.Collections;
 using System.Collections.Generic;
-using Extensions.Serialization.Unity;
 
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 
-namespace Galmeza
+namespace Sentai
 {
     public class FriendSearchDialogUi : BaseDialogUi
     {

@@ -3,7 +3,7 @@ using UnityEngine;
 using uTools;
 using System.Linq;
 
-namespace Galmeza
+namespace Sentai
 {
 	public class SceneRoot : CustomMonoBehaviour
 	{

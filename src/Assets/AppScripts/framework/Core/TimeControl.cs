@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 
-namespace Galmeza
+namespace Sentai
 {
 	public class TimeControl {
 

@@ -3,12 +3,13 @@ using System.IO;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
+using Sentai;
 
 public class CardCapture : MonoBehaviour
 {
 	#region//Member Variables 
 
-	[SerializeField]private Galmeza.CardModel cardModel;
+	[SerializeField]private Sentai.CardModel cardModel;
 
 	[HideInInspector]public FilePathType pathType = FilePathType.DataPath;
 
@@ -47,7 +48,7 @@ public class CardCapture : MonoBehaviour
 	/// 指定したカードのキャプチャ作成
 	/// </summary>
 	/// <param name="card">Card data.</param>
-	public void CreateAndCapture( Galmeza.MCard card )
+	public void CreateAndCapture( Sentai.MCard card )
 	{
 		//コルーチンを使っているので2重登録は駄目
 		if( !isCapture && !isMultipleCapture )
@@ -92,7 +93,7 @@ public class CardCapture : MonoBehaviour
 			tempFilePath = filePath;
 		}
 		tempFilePath += "/Capture/";
-		Galmeza.DirectoryUtility.SafeCreateDirectory(tempFilePath);
+		Sentai.DirectoryUtility.SafeCreateDirectory(tempFilePath);
 		tempFilePath = tempFilePath + name + ".png";
 
 		//サイズ
@@ -118,7 +119,7 @@ public class CardCapture : MonoBehaviour
 	/// <summary>
 	/// 指定したカードのキャプチャ複数作成
 	/// </summary>
-	public void MultipleCreateAndCapture( List<Galmeza.MCard> cards )
+	public void MultipleCreateAndCapture( List<Sentai.MCard> cards )
 	{
 		if( !isCapture && !isMultipleCapture )
 		{
@@ -130,7 +131,7 @@ public class CardCapture : MonoBehaviour
 	/// <summary>
 	/// 複数キャプチャコルーチン
 	/// </summary>
-	private IEnumerator multipleCreateAndCapture( List<Galmeza.MCard> cards )
+	private IEnumerator multipleCreateAndCapture( List<Sentai.MCard> cards )
 	{				
 		isMultipleCapture = true;
 		while ( count < cards.Count )
@@ -146,7 +147,7 @@ public class CardCapture : MonoBehaviour
 			count++;
 		}
 
-		Galmeza.Debug.Log ("<color=red>全カードキャプチャ 終了</color>");		
+		Debug.Log ("<color=red>全カードキャプチャ 終了</color>");		
 		isMultipleCapture = false;
 	}
 

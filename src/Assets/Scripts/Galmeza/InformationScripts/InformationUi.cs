@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace Galmeza
+namespace Sentai
 {
 	public class InformationUi : CustomMonoBehaviour, IEventSystemHandler, IPreLoadAssetSettingEvent
 	{

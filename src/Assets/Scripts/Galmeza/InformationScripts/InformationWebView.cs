@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 
-namespace Galmeza
+namespace Sentai
 {
 	public class InformationWebView : CustomMonoBehaviour
 	{

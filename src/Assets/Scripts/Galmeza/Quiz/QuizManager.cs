@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace Galmeza
+namespace Sentai
 {
 public class QuizManager : SingletonMonoBehaviour<QuizManager>, SceneInitializer {
 

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using uTools;
 
-namespace Galmeza
+namespace Sentai
 {
 public class QuizUi : MonoBehaviour {
 
@@ -540,7 +540,7 @@ public class QuizUi : MonoBehaviour {
     {
         QuizDto quizDto = PlayerManager.QuizList[index];
         quizId = quizDto.quizId;
-        LogoImage.sprite = GalmezaLogoManager.GetGalmezaLogoSmall(quizDto.sid);
+        LogoImage.sprite = SentaiLogoManager.GetSentaiLogoSmall(quizDto.sid);
         questionText.text = quizDto.question;
         answerText[0].text = quizDto.choice1;
         answerText[1].text = quizDto.choice2;

@@ -21,5 +21,11 @@ namespace Sentai
 		public int sHavingWFlag;//メインカタチ用石板の有無(0:なし, 1:あり)。
 		public string sHavingWModel1;//メインカタチ用石板のモデル名1(有の場合)
 		public string sHavingWModel2;//メインカタチ用石板のモデル名2(有の場合)
+
+		// sex の値
+		public static class CharacterSex
+		{
+			public const int Male = 1;
+		}
 	}
 }

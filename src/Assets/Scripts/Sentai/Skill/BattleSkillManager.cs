@@ -376,7 +376,7 @@ namespace Sentai {
 
 
             // レジェンディア
-            if (mainUnit.type == BattleUnit.Type.FRIEND) {
+            if (mainUnit.type == BattleUnit.UnitType.Player) {
                 List<HvLegendia> legendias = LegendiaManager.GetEffects(HvLegendia.Effect.BUFF_UP, mainUnit.card);
                 for (int i = 0, count = legendias.Count; i < count; i++) {
                     HvLegendia legendia = legendias[i];
@@ -385,7 +385,7 @@ namespace Sentai {
                     }
                 }
             }
-            if (targetUnit.type == BattleUnit.Type.FRIEND) {
+            if (targetUnit.type == BattleUnit.UnitType.Player) {
                 List<HvLegendia> legendias = LegendiaManager.GetEffects(HvLegendia.Effect.RESIST_DEBUFF, targetUnit.card);
                 for (int i = 0, count = legendias.Count; i < count; i++) {
                     HvLegendia legendia = legendias[i];
@@ -395,7 +395,7 @@ namespace Sentai {
                 }
 
             }
-            if (targetUnit.type == BattleUnit.Type.FRIEND) {
+            if (targetUnit.type == BattleUnit.UnitType.Player) {
                 List<MLegendiaEffect> legendias = LegendiaManager.GetEffects(Legendia.Effect.RESIST_DEBUFF, targetUnit.card);
                 for (int i = 0, count = legendias.Count; i < count; i++) {
                     point -= (int)((float)basePoint * int.Parse(legendias[i].effectArg1) / 100.0f);

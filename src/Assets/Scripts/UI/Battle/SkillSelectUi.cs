@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Sentai;
 
 public class SkillSelectUi : CustomMonoBehaviour
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 using uTools;
 using System;
 using UnityEngine.UI;
+using Sentai;
 
 public class SkillTextUi : CustomMonoBehaviour
 {

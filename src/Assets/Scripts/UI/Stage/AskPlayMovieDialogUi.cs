@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Sentai;
 
 /// <summary>
 /// 動画を再生するかどうか聞くダイアログ.

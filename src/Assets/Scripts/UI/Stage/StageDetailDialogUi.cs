@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
+using Sentai;
 
 public class StageDetailDialogUi : BaseDialogUi
 {
@@ -201,7 +202,7 @@ public class StageDetailDialogUi : BaseDialogUi
 
 		windowTweenUi.WindowTween();
 
-		if (stageData.stageId == 21002 && !ServerData.Get<bool>("Tutorial_21002"))
+		if (stageData.stageId == 21002 && !ServerData.Get<bool>("Tutorial_21002", false))
 		{
 			//未開放時ToolTipを実行
 			ServerData.RequestAddData("Tutorial_21002", true, () => { });

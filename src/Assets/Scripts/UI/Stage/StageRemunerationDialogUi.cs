@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using uTools;
+using Sentai;
 
 /// <summary>
 /// ステージの報酬ダイアログ

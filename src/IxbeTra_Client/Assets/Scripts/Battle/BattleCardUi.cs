@@ -147,7 +147,7 @@ namespace Sentai
 
 		private Vector2 startPosition;
 
-		private SequenceManager.SequenceType prevSequence = SequenceManager.SequenceType.None;
+		private SequenceManager.SequenceType prevSequence = SequenceManager.SequenceType.NONE;
 		private BattleCard.ActionType prevNavigationType;
 		
 		private uTools.uTweener tweenAnchoredPos = null;
@@ -581,7 +581,7 @@ namespace Sentai
 		private Sprite GetFrameEdgeColor(int index)
 		{
 			CardModel.Rarity rarity = CardModelManager.GetRarity(battleCard.card.mCard);
-			if(rarity == CardModel.Rarity.Unknown){
+			if(rarity == CardModel.Rarity.Normal){
 				rarity = CardModel.Rarity.NPlus;
 			}
 			return frameEdgeOrangeSprites[(int)rarity-1];

@@ -592,7 +592,7 @@ namespace Sentai
 
 		public void SetUnitGauge(BattleUnit unit)
 		{
-			var prefab = (unit.type == BattleUnit.Type.PLAYER) ? playerUnitGaugeUiPrefab : enemyUnitGaugeUiPrefab;
+			var prefab = (unit.type == BattleUnit.UnitType.Player) ? playerUnitGaugeUiPrefab : enemyUnitGaugeUiPrefab;
 			var gauge = Instantiate(prefab);
 
 			gauge.offset = Vector3.up * 2.1f;

@@ -18,7 +18,7 @@ namespace Sentai
         public void Initialize(UserLgdDto lgd)
         {
             selectLegendia = lgd;
-            legendiaIcon.Initialize(lgd);
+            legendiaIcon.Initialize(lgd, null);
         }
 
         public void OnClickView()

@@ -1,4 +1,4 @@
-namespace Galmeza
+namespace Sentai
 {
 	using uTools;
 
@@ -21,7 +21,7 @@ namespace Galmeza
 		[SerializeField]
 		private Text				nameText;
 		[SerializeField]
-		private Text				galmezaText;
+		private Text				sentaiText;
 		[SerializeField]
 		private Text				limitBreakText;
 
@@ -119,7 +119,7 @@ namespace Galmeza
 			}
 			// 名前の設定
 			nameText.text		= CurrentCard.mCard.name + "(" + CurrentCard.mCharacter.person + ")";
-			galmezaText.text		= CurrentCard.mGalmeza.name;
+			sentaiText.text		= CurrentCard.mSentai.name;
 			if( CurrentCard.limitBreakQuantity < 5 ) {
 				limitBreakText.text	= CurrentCard.limitBreakQuantity.ToString();
 			}else{
@@ -219,7 +219,7 @@ namespace Galmeza
 		}
 		// ボタン動作 : デッキ操作
 		public void	OnClickDeckButton() {
-			SceneChangeManager.FilterUserCard	= DeckManager.GetAllUserCard( CurrentCard.mGalmeza.sid );
+			SceneChangeManager.FilterUserCard	= DeckManager.GetAllUserCard( CurrentCard.mSentai.sid );
 			if( OnClickDeckEvent != null ) {
 				OnClickDeckEvent();
 			}

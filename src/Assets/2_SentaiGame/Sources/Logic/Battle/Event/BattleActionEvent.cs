@@ -724,7 +724,7 @@ namespace Sentai
 				}
 			}
 
-			unit.SetBasePosition(position);
+			unit.SetBasePosition(position, unit.baseDirection);
 
 			unit.transform.position = unit.basePosition - new Vector3(0, 0, 10);
 			unit.modelAccessor.SetDisplay(true);
@@ -768,7 +768,7 @@ namespace Sentai
 					BattleManager.CameraControl.SetFixedCamera();
 					BattleManager.CameraControl.SetFixedCameraTransform (BattleEventCamera.CA_POS_RESURRECTION, BattleEventCamera.CA_ROT_RESURRECTION);
 
-					BattleManager.SceneAnimation.Init("ch00_mlfl_encourage");
+					BattleManager.SceneAnimation.Init("ch00_mlfl_encourage", BattleManager.CameraControl.GetCamera());
 					BattleManager.SceneAnimation.timeControl.timeScale = BattleTimeControl.WorldTotalTimeScale;
 					string mainModel = unit.card.mCharacter.model;
 					string subModel = supportTarget.card.mCharacter.model;
@@ -783,7 +783,7 @@ namespace Sentai
 
 					if (revivalResult.isResurrection)
 					{
-						BattleManager.SceneAnimation.Init("ch00_mlfl_high_touch_1_2");
+						BattleManager.SceneAnimation.Init("ch00_mlfl_high_touch_1_2", BattleManager.CameraControl.GetCamera());
 						BattleManager.SceneAnimation.timeControl.timeScale = BattleTimeControl.WorldTotalTimeScale;
 						BattleManager.SceneAnimation.Play(true);
 						while (BattleManager.SceneAnimation.isPlaying)

@@ -429,7 +429,7 @@ namespace Sentai
 
             //戻るシーンの指定があれば処理
             SceneID backSceneId = SceneID.Home;
-            if (SceneChangeManager.SetShopMode != SceneChangeManager.ShopModeType.None)
+            if (SceneChangeManager.SetShopMode != SceneChangeManager.ShopMode.Default)
             {
                 backSceneId = SceneChangeManager.ShopReturnPage;
             }

@@ -1,11 +1,11 @@
-using Galmeza;
+using Sentai;
 using UnityEngine;
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using uTools;
 
-namespace Galmeza
+namespace Sentai
 {
 	/// <summary>
 	/// ショップ案内ダイアログ

@@ -1,11 +1,11 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Galmeza;
+using Sentai;
 using System;
 using uTools;
 
-namespace Galmeza
+namespace Sentai
 {
 	/// <summary>
 	/// システムダイアログ
