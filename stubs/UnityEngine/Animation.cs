@@ -42,6 +42,17 @@ namespace UnityEngine
 	public class RuntimeAnimatorController : Object
 	{
 		internal AnimationClip[] clips = new AnimationClip[0];
+		internal readonly Dictionary<string, string> triggerStates = new Dictionary<string, string>();
+
+		public RuntimeAnimatorController() { }
+
+		// What a controller asset holds: its states' clips (each named as its state) and, in pairs, each
+		// trigger and the state it leads to.
+		public RuntimeAnimatorController(AnimationClip[] clips, params string[] triggerStatePairs)
+		{
+			this.clips = clips;
+			for (int i = 0; i + 1 < triggerStatePairs.Length; i += 2) triggerStates[triggerStatePairs[i]] = triggerStatePairs[i + 1];
+		}
 
 		public virtual AnimationClip[] animationClips { get { return (AnimationClip[])clips.Clone(); } }
 
@@ -403,7 +414,8 @@ namespace UnityEngine
 			Step(deltaTime * speedValue);
 		}
 
-		void Update() { Sync(); }
+		// Run by the player loop each frame, so that the clips' events come on time.
+		internal void Tick() { Sync(); }
 
 		void Step(float dt)
 		{
@@ -527,8 +539,14 @@ namespace UnityEngine
 		public int GetInteger(int id) { return Param<int>(id); }
 
 		// A trigger stays set until a frame of the animator has passed.
-		public void SetTrigger(string name) { Sync(); triggers.Add(StringToHash(name)); }
-		public void SetTrigger(int id) { Sync(); triggers.Add(id); }
+		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+		public void SetTrigger(int id)
+		{
+			Sync();
+			triggers.Add(id);
+			string state;
+			if (controller != null && controller.triggerStates.TryGetValue(NameOf(id), out state)) Play(StringToHash(state), 0, 0f);
+		}
 		public void ResetTrigger(string name) { triggers.Remove(StringToHash(name)); }
 		public void ResetTrigger(int id) { triggers.Remove(id); }
 	}

@@ -257,6 +257,7 @@ namespace UnityEngine
 			Resume(Coroutine.Wait.FixedUpdate);
 			Each("FixedUpdate");
 			Each("Update");
+			foreach (var a in FindObjects(typeof(Animator), false)) ((Animator)a).Tick();
 			Resume(Coroutine.Wait.Frame);
 			Each("LateUpdate");
 			Resume(Coroutine.Wait.EndOfFrame);

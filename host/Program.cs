@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Concurrent;
+using System.Threading;
+using UnityEngine;
+
+namespace Sentai.Host
+{
+	// Opens the boot scene and runs the player loop in real time; each line of standard input is a tap
+	// (`Class.Method`, the handler a scene's button is wired to), `quit` or the end of input stops.
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			var taps = new ConcurrentQueue<string>();
+			bool inputEnded = false;
+			var reader = new Thread(() =>
+			{
+				string line;
+				while ((line = Console.In.ReadLine()) != null)
+				{
+					line = line.Trim();
+					if (line.Length > 0) taps.Enqueue(line);
+				}
+				inputEnded = true;
+			}) { IsBackground = true };
+
+			EnginePlayer.Reset(null);
+			SceneBuilder.RegisterAll();
+			EnginePlayer.RealTime = true;
+			EnginePlayer.LoadScene(LabelAttribute.GetLabel(SceneID.AppBoot));
+			reader.Start();
+
+			while (!EnginePlayer.QuitRequested)
+			{
+				EnginePlayer.Frame();
+				bool ended = inputEnded;
+				while (taps.TryDequeue(out var tap))
+				{
+					if (tap == "quit") return 0;
+					Taps.Tap(tap);
+				}
+				if (ended && taps.IsEmpty) break;
+			}
+			return 0;
+		}
+	}
+}

@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using Sentai.Host;
+using Sentai.Server;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Sentai.Tests
+{
+	// One run of the game as the host runs it, in simulated time, against the server stand-in on a free port.
+	// new GameHarness() starts the server and a fresh engine (data folder, scenes, the game's static state);
+	// Boot() opens AppBoot; Tap("Class.Method") taps as the host does; RunUntil/RunFor run frames;
+	// BootToHome(name) brings a player set up on the server as past the tutorial to Home.
+	public sealed class GameHarness : IDisposable
+	{
+		public GameServer Server { get; private set; }
+		public string DataFolder { get; private set; }
+
+		public GameHarness()
+		{
+			Server = new GameServer();
+			Server.Start(0);
+			Environment.SetEnvironmentVariable("SENTAI_SERVER_URL", Server.BaseUrl);
+			DataFolder = Path.Combine(Path.GetTempPath(), "sentai-test-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(DataFolder);
+			EnginePlayer.RealTime = false;
+			EnginePlayer.Reset(DataFolder);
+			ResetGameStatics();
+			SceneBuilder.RegisterAll();
+		}
+
+		public void Boot()
+		{
+			EnginePlayer.LoadScene(LabelAttribute.GetLabel(SceneID.AppBoot));
+		}
+
+		public bool RunUntil(Func<bool> condition, float maxSimulatedSeconds = 120f)
+		{
+			return EnginePlayer.RunUntil(condition, maxSimulatedSeconds);
+		}
+
+		public void RunFor(float seconds)
+		{
+			EnginePlayer.RunFor(seconds);
+		}
+
+		public bool Tap(string tap)
+		{
+			return Taps.Tap(tap);
+		}
+
+		// Runs until the object (a button, by its name in the scene builder) is shown, then taps the handler wired to it.
+		public void TapWhenShown(string objectName, string tap, float maxSimulatedSeconds = 120f)
+		{
+			Assert.True(RunUntil(() => GameObject.Find(objectName) != null, maxSimulatedSeconds), objectName + " not shown");
+			Assert.True(Tap(tap), tap);
+		}
+
+		// The scene is current and its change (fade, load, initializer) is over.
+		public bool SceneIsUp(SceneID id)
+		{
+			return SceneManager.CurrentSceneId == id && !SceneManager.ChangingScene && !SceneManager.IsLoading
+				&& SceneChangeManager.DoesInstanceExist() && ProgressManager.DoesInstanceExist() && !ProgressManager.IsLoading;
+		}
+
+		public void WaitForScene(SceneID id, float maxSimulatedSeconds = 120f)
+		{
+			Assert.True(RunUntil(() => SceneIsUp(id), maxSimulatedSeconds), "scene " + id + " not up; current " + SceneManager.CurrentSceneId
+				+ (SceneManager.ChangingScene ? ", changing" : "") + (SceneManager.IsLoading ? ", loading" : "") + (ProgressManager.IsLoading ? ", progress shown" : ""));
+		}
+
+		// Saves a player's uid/uuid as the title saves them after registering.
+		public void SavePlayer(ServerUser user)
+		{
+			Data.Save<int>(Data.Key.UID, user.header.uid);
+			Data.Save<string>(Data.Key.UUID, user.uuid);
+		}
+
+		// A player past the tutorial, from the start to Home: the caution dialog, the title, Home.
+		public ServerUser BootToHome(string name = "Player")
+		{
+			ServerUser user = Server.Users.Create(name, true);
+			SavePlayer(user);
+			Boot();
+			WaitForScene(SceneID.TermsOfService);
+			TapWhenShown("ScreenCoverPCCButton", "TermsOfService.OnClickedPCC");
+			WaitForScene(SceneID.Title);
+			Assert.True(Tap("TitleManager.OnClickScreen"));
+			WaitForScene(SceneID.Home);
+			return user;
+		}
+
+		public void Dispose()
+		{
+			Server.Stop();
+			try { Directory.Delete(DataFolder, true); } catch (IOException) { }
+		}
+
+		// The game's static state as a new process starts it: each class's static fields cleared and its static
+		// initializer run again (called directly: the runtime runs it only once); generic singletons' instances cleared.
+		static unsafe void ResetGameStatics()
+		{
+			const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+			Assembly game = typeof(SceneManager).Assembly;
+			Type singleton = game.GetType("Singleton`1");
+			foreach (Type type in game.GetTypes())
+			{
+				if (type.ContainsGenericParameters) continue;
+				foreach (FieldInfo f in type.GetFields(flags))
+					if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+				if (type.TypeInitializer != null)
+				{
+					RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+					((delegate*<void>)type.TypeInitializer.MethodHandle.GetFunctionPointer())();
+				}
+				var closed = new List<Type>();
+				for (Type b = type.BaseType; b != null; b = b.BaseType)
+					if (b.IsGenericType && b.Assembly == game) closed.Add(b);
+				if (type.IsClass && !type.IsAbstract && type.GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+					closed.Add(singleton.MakeGenericType(type));
+				foreach (Type c in closed)
+					foreach (FieldInfo f in c.GetFields(flags))
+						if (Array.IndexOf(c.GetGenericArguments(), f.FieldType) >= 0) f.SetValue(null, null);
+			}
+		}
+	}
+}
