@@ -34,6 +34,57 @@ namespace Sentai.Host.Scenes
 				SceneBuilder.Set(tutorial, navi, SceneBuilder.Tween<uTweenAnchoredPosition>(navi, tutorial.transform, 0.5f).gameObject);
 			SceneBuilder.Set(tutorial, "descriptionBigGameObject", SceneBuilder.Tween<uTweenAlpha>("DescriptionBig", tutorial.transform, 0.5f).gameObject);
 			SceneBuilder.Add<WebViewManager>("WebViewManager", root);
+			SentaiLogoManager logos = SceneBuilder.Add<SentaiLogoManager>("SentaiLogoManager", root);
+			foreach (string list in new[] { "sentaiLogos", "sentaiEmblems", "sentaiClearEmblems" })
+				SceneBuilder.Set(logos, list, SentaiSprites(list));
+			CardModels();
+			ShopIntroductionDialog shopIntroduction = SceneBuilder.Add<ShopIntroductionDialog>("ShopIntroductionDialog");
+			SceneBuilder.Set(shopIntroduction, "tweenScale", SceneBuilder.Tween<WindowAnimation>("Window", shopIntroduction.transform, 0.2f));
+			SceneBuilder.Set(shopIntroduction, "tweenAlpha", SceneBuilder.Tween<uTweenAlpha>("Back", shopIntroduction.transform, 0.2f));
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("ShopIntroductionPurchaseButton", shopIntroduction.transform), shopIntroduction.OnClickPurchase);
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("ShopIntroductionCancelButton", shopIntroduction.transform), shopIntroduction.OnClickCancel);
+		}
+
+		// The card models' shared assets: a frame prefab per rarity, the emblem and legendia prefabs, the emblem base colour.
+		static void CardModels()
+		{
+			CardModelManager models = SceneBuilder.Add<CardModelManager>("CardModelManager");
+			Transform prefabs = SceneBuilder.Object("Prefabs", models.transform, false).transform;
+			var frames = new System.Collections.Generic.List<CardFrameAccessor>();
+			foreach (CardModel.Rarity rarity in System.Enum.GetValues(typeof(CardModel.Rarity)))
+			{
+				CardFrameAccessor frame = SceneBuilder.Add<CardFrameAccessor>("CardFrame" + rarity, prefabs);
+				SceneBuilder.Set(frame, "_rarity", rarity);
+				var ssTypes = new System.Collections.Generic.List<Texture>();
+				foreach (CardFrameAccessor.SSType ssType in System.Enum.GetValues(typeof(CardFrameAccessor.SSType))) ssTypes.Add(new Texture2D(1, 1) { name = "sstype_" + ssType });
+				SceneBuilder.Set(frame, "ssTypeTextures", ssTypes);
+				frames.Add(frame);
+			}
+			SceneBuilder.Set(models, "cardPrefabs", frames);
+			SceneBuilder.Set(models, "emblemPrefab", SceneBuilder.Add<EmblemAccessor>("Emblem", prefabs));
+			SceneBuilder.Set(models, "legendiaPrefab", SceneBuilder.Add<LegendiaAccessor>("Legendia", prefabs));
+			SceneBuilder.Set(models, "poolingRoot", SceneBuilder.Object("Pool", models.transform, false).transform);
+			System.Type colorType = typeof(CardModelManager).GetNestedType("EmblemBaseColor", System.Reflection.BindingFlags.NonPublic);
+			var colors = (System.Collections.IList)System.Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(colorType));
+			object none = System.Activator.CreateInstance(colorType, true);
+			SceneBuilder.Set(none, "color", Character.Color.NONE);
+			SceneBuilder.Set(none, "material", new Material(Shader.Find("UI/Default")));
+			colors.Add(none);
+			SceneBuilder.Set(models, "emblemBaseColors", colors);
+			SceneBuilder.Add<CardTextureLoader>("CardTextureLoader");
+		}
+
+		// One sprite per sentai id (the logo and emblem art the manager holds, below 100).
+		static System.Collections.Generic.List<Sprite> SentaiSprites(string name)
+		{
+			var sprites = new System.Collections.Generic.List<Sprite>();
+			for (int sid = 0; sid < 100; sid++)
+			{
+				Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
+				sprite.name = name + sid;
+				sprites.Add(sprite);
+			}
+			return sprites;
 		}
 	}
 }

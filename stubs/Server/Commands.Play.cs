@@ -165,8 +165,8 @@ namespace Sentai.Server
 			return new JObject { ["listNeedItemDto"] = new JArray(NeedItemJson(Int("iid"), user.Item(Int("iid")))) };
 		}
 
-		// material items consumed; answers the sum of their effectArg1 for effectId
-		private int TakeMaterials(int effectId)
+		// material items consumed, each paying manaPerItem; answers the sum of their effectArg1 for effectId
+		private int TakeMaterials(int effectId, int manaPerItem = 0)
 		{
 			int total = 0;
 			List<KeyValuePair<int, int>> take = new List<KeyValuePair<int, int>>();
@@ -182,11 +182,21 @@ namespace Sentai.Server
 				take.Add(new KeyValuePair<int, int>(iid, quantity));
 			}
 			Require(take.Count > 0, Errors.Invalid, "素材を選んでください。");
+			int mana = manaPerItem * take.Sum(t => t.Value);
+			Require(user.header.manaQuantity >= mana, Errors.NotEnough, "マナが足りません。");
+			user.header.manaQuantity -= mana;
 			foreach (KeyValuePair<int, int> t in take) user.items[t.Key] -= t.Value;
 			return total;
 		}
 
-		// exp from the badges; the level follows MCardLevelUp totalExp of the card's lvTable, paying its mana
+		// each badge costs StrengtheningMana (the client's rule: MExternalConst, else 50)
+		private int BadgeMana()
+		{
+			JObject row = master.Where("MExternalConst", r => (string)r["type"] == "StrengtheningMana").FirstOrDefault();
+			return row != null ? int.Parse((string)row["value"], CultureInfo.InvariantCulture) : 50;
+		}
+
+		// exp from the badges, paying mana per badge; the level follows MCardLevelUp totalExp of the card's lvTable
 		private JObject StrengthenCard()
 		{
 			TUserCard card = CardArg();
@@ -194,19 +204,13 @@ namespace Sentai.Server
 			int limit = (int)m["limitLevel"] + (card.awakenFlag != 0 ? 10 : 0);
 			Require(card.level < limit, Errors.Invalid, "これ以上レベルは上がりません。");
 			List<JObject> table = master.Where("MCardLevelUp", r => (int)r["lvTable"] == (int)m["lvTable"]).OrderBy(r => (int)r["level"]).ToList();
-			int exp = card.exp + TakeMaterials(2);
-			int level = card.level, mana = 0;
+			int exp = card.exp + TakeMaterials(2, BadgeMana());
+			int level = card.level;
 			foreach (JObject row in table)
 			{
 				int lv = (int)row["level"];
-				if (lv > level && lv <= limit && exp >= (int)row["totalExp"])
-				{
-					level = lv;
-					mana += (int)row["mana"];
-				}
+				if (lv > level && lv <= limit && exp >= (int)row["totalExp"]) level = lv;
 			}
-			Require(user.header.manaQuantity >= mana, Errors.NotEnough, "マナが足りません。");
-			user.header.manaQuantity -= mana;
 			card.level = level;
 			JObject top = table.LastOrDefault(r => (int)r["level"] <= limit);
 			card.exp = top != null && level >= (int)top["level"] ? Math.Min(exp, (int)top["totalExp"]) : exp;
@@ -335,10 +339,11 @@ namespace Sentai.Server
 				list.Add(new JObject
 				{
 					["eventId"] = shop["eventId"], ["name"] = shop["name"],
-					["listGoodsDto"] = new JArray(shop["goods"].OfType<JObject>().Select(GoodsDto)),
-					["listProductId"] = (int)shop["eventId"] == 0
+					// a shop sells goods for gems and items, or (without goods) the store's gem products
+					["listGoodsDto"] = shop["goods"] != null ? new JArray(shop["goods"].OfType<JObject>().Select(GoodsDto)) : null,
+					["listProductId"] = shop["goods"] == null
 						? new JArray(master.Where("MBilling", b => (int)b["enableFlag"] == 1).Select(b => b["platformProductId"]).Distinct())
-						: new JArray(),
+						: null,
 					["salesShopFlag"] = 0, ["salesShopMsg"] = null,
 				});
 			}
@@ -349,7 +354,7 @@ namespace Sentai.Server
 		{
 			long shopId = Long("shopId");
 			int quantity = Math.Max(1, Int("quantity"));
-			JObject goods = game.Objects("shops").SelectMany(s => s["goods"].OfType<JObject>()).FirstOrDefault(g => (long)g["shopId"] == shopId);
+			JObject goods = game.Objects("shops").SelectMany(s => (s["goods"] ?? new JArray()).OfType<JObject>()).FirstOrDefault(g => (long)g["shopId"] == shopId);
 			Require(goods != null, Errors.NoData, "その商品はありません。");
 			int limit = (int?)goods["limit"] ?? 0;
 			Require(limit <= 0 || user.Count("SHOP_" + shopId) + quantity <= limit, Errors.Invalid, "購入できる数を超えています。");
@@ -412,7 +417,8 @@ namespace Sentai.Server
 			JObject info = JObject.Parse((string)product["productInfo"]);
 			user.header.payGemQuantity += (int)info["quantity"];
 			user.AddCount(MonthKey, (int)product["price"]);
-			return new JObject { ["message"] = product["productName"] + "を購入しました。", ["userHeaderDto"] = JObject.FromObject(user.header) };
+			// the client reads the message as the items given (ShopItemManager.ItemJson[])
+			return new JObject { ["message"] = new JArray(info).ToString(Newtonsoft.Json.Formatting.None), ["userHeaderDto"] = JObject.FromObject(user.header) };
 		}
 
 		#endregion
@@ -439,7 +445,7 @@ namespace Sentai.Server
 					{
 						["bossFlag"] = e["bossFlag"], ["idx"] = idx++, ["actionId"] = e["actionId"],
 						["enemyCardDto"] = Dto.Card(new TUserCard { cid = (long)e["cid"], level = (int)e["level"] }),
-						["dropBonusDto"] = e["drop"] != null ? Dto.Bonus((string)e["drop"]["type"], (long)e["drop"]["id"], (int)e["drop"]["quantity"]) : null,
+						["dropBonusDto"] = e["drop"] != null ? Dto.Bonus((string)e["drop"]["type"], (long)e["drop"]["id"], (int)e["drop"]["quantity"]) : Dto.Bonus("NONE", 0, 0),
 					})),
 				});
 			}

@@ -430,7 +430,8 @@ namespace Sentai.Server
 				JObject m = master.Find("MMission", "missionId", id);
 				Require(m != null, Errors.NoData, "そのミッションはありません。");
 				int need;
-				Require(!user.missionFlags.ContainsKey((int)id) && MissionProgress(m, out need) >= need, Errors.Invalid, "まだ報酬を受け取れません。");
+				Require(!user.missionFlags.ContainsKey((int)id), Errors.Invalid, "この報酬は受け取り済みです。");
+				Require(MissionProgress(m, out need) >= need, Errors.Invalid, "まだ報酬を受け取れません。");
 				JObject reward = JObject.Parse((string)m["bonusInfo"]);
 				users.AddPresent(user, (string)reward["type"], (long)reward["id"], (int)reward["quantity"], (string)m["title"]);
 				user.missionFlags[(int)id] = 2;
@@ -519,9 +520,13 @@ namespace Sentai.Server
 
 		#region quiz, home, information, events
 
+		// each quiz class has its challenge ticket (初級 243, 中級 244, 上級 245); an answer takes one
+		private const int QuizTicketBase = 242;
+
 		private JObject ShowQuiz()
 		{
 			int quizClass = Int("quizClass");
+			Require(user.Item(QuizTicketBase + quizClass) > 0, Errors.NotEnough, "挑戦できる回数がありません。");
 			List<JObject> open = game.Objects("quiz").Where(q => (int)q["quizClass"] == quizClass && !user.answeredQuiz.Contains((int)q["quizId"])).ToList();
 			JArray list = new JArray(open.OrderBy(q => users.Random.Next()).Take(3).Select(q =>
 			{
@@ -529,13 +534,16 @@ namespace Sentai.Server
 				dto.Remove("answer");
 				return dto;
 			}));
-			return new JObject { ["listQuizDto"] = list };
+			return list.Count > 0 ? new JObject { ["listQuizDto"] = list } : new JObject();
 		}
 
 		private JObject AnswerQuiz()
 		{
 			JObject quiz = game.Objects("quiz").FirstOrDefault(q => (int)q["quizId"] == Int("quizId"));
 			Require(quiz != null, Errors.NoData, "そのクイズはありません。");
+			int ticket = QuizTicketBase + (int)quiz["quizClass"];
+			Require(user.Item(ticket) > 0, Errors.NotEnough, "挑戦できる回数がありません。");
+			user.items[ticket]--;
 			bool correct = Int("choice") == (int)quiz["answer"];
 			if (correct && user.answeredQuiz.Add((int)quiz["quizId"]))
 			{

@@ -18,8 +18,8 @@ namespace Sentai.Server
 	/// </summary>
 	public class GameServer
 	{
-		// The password the client unzips answers with (Api.connectPassword).
-		public const string ConnectPassword = "sentai-connect";
+		// The password the client unzips answers with (Api.connectPassword): none.
+		public const string ConnectPassword = null;
 
 		private readonly object sync = new object();
 		private HttpListener listener;

@@ -54,10 +54,22 @@ namespace UnityEngine
 		public Object LoadAsset(string name, Type type)
 		{
 			if (destroyed || name == null) return null;
+			if (type == typeof(Object)) type = MainAssetType(name);
 			var key = name.ToLowerInvariant() + "|" + type.FullName;
 			if (!assets.TryGetValue(key, out var o) || o == null)
 				assets[key] = o = Assets.Blank(type, Path.GetFileNameWithoutExtension(name));
 			return o;
+		}
+		// A bundle's asset asked for as Object is the asset its file imports as.
+		static Type MainAssetType(string name)
+		{
+			switch (Path.GetExtension(name).ToLowerInvariant())
+			{
+				case ".anim": return typeof(AnimationClip);
+				case ".png": case ".tga": case ".jpg": return typeof(Texture2D);
+				case ".mat": return typeof(Material);
+				default: return typeof(GameObject);
+			}
 		}
 		public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
 		public AssetBundleRequest LoadAssetAsync<T>(string name) { return LoadAssetAsync(name, typeof(T)); }

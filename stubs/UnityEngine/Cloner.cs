@@ -134,6 +134,7 @@ namespace UnityEngine
 
 	// A scene or a prefab holds the objects its components' serialized fields point at; here they are made
 	// when the component is built: a blank child for an engine type, the scene's one object for a game type.
+	// A field of a game's [Serializable] class is never null, as the serializer makes it; its fields are filled too.
 	internal static class References
 	{
 		static readonly Assembly engine = typeof(Object).Assembly;
@@ -142,13 +143,26 @@ namespace UnityEngine
 		{
 			var type = c.GetType();
 			if (type.Assembly == engine) return;
+			Fill(c, c, type, 0);
+		}
+
+		static void Fill(Component c, object target, Type type, int depth)
+		{
 			foreach (var f in Cloner.Serialized(type))
 			{
 				var ft = f.FieldType;
+				object held = f.GetValue(target);
+				if (ft.IsClass && !ft.IsArray && !ft.IsGenericType && ft != typeof(string) && ft.Assembly != engine && !typeof(Object).IsAssignableFrom(ft))
+				{
+					if (depth >= 7 || ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) continue;
+					if (held == null) f.SetValue(target, held = Activator.CreateInstance(ft, true));
+					Fill(c, held, ft, depth + 1);
+					continue;
+				}
 				if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
-				if (f.GetValue(c) != null) continue;
+				if (held != null) continue;
 				var value = ft.Assembly == engine ? Child(c, f.Name, ft) : SceneObject(ft);
-				if (value != null) f.SetValue(c, value);
+				if (value != null) f.SetValue(target, value);
 			}
 		}
 

@@ -4,64 +4,15 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325 }
+	public enum KeyCode { None = 0, Escape = 27 }
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
-	public struct Touch
-	{
-		public int fingerId { get; set; }
-		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
-	}
-
-	// There is no device here: keys and the pointer are what the player's host reports through SetKey and
-	// SetMousePosition; there are never touches.
+	// There is no device here: no key is held and the pointer stays at the origin.
 	public static class Input
 	{
-		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
-		static readonly Dictionary<KeyCode, int> downFrame = new Dictionary<KeyCode, int>();
-		static readonly Dictionary<KeyCode, int> upFrame = new Dictionary<KeyCode, int>();
-
 		public static bool multiTouchEnabled { get; set; } = true;
-		public static Vector3 mousePosition { get; private set; }
-		public static int touchCount { get { return 0; } }
-		public static bool anyKey { get { lock (held) return held.Count > 0; } }
+		public static Vector3 mousePosition { get { return Vector3.zero; } }
 
-		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
-
-		public static bool GetKey(KeyCode key) { lock (held) return held.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { lock (held) return At(downFrame, key); }
-		public static bool GetKeyUp(KeyCode key) { lock (held) return At(upFrame, key); }
-		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-
-		static bool At(Dictionary<KeyCode, int> frames, KeyCode key)
-		{
-			int f;
-			return frames.TryGetValue(key, out f) && f == Time.frameCount;
-		}
-
-		// A key pressed (or released) now counts as down (or up) during the current frame.
-		public static void SetKey(KeyCode key, bool pressed)
-		{
-			lock (held)
-			{
-				if (pressed && held.Add(key))
-				{
-					downFrame[key] = Time.frameCount;
-				}
-				else if (!pressed && held.Remove(key))
-				{
-					upFrame[key] = Time.frameCount;
-				}
-			}
-		}
-
-		public static void SetMousePosition(Vector3 position) { mousePosition = position; }
+		public static bool GetKey(KeyCode key) { return false; }
 	}
 
 	public struct Resolution

@@ -34,6 +34,14 @@ namespace Sentai.Tests
 			SceneBuilder.RegisterAll();
 		}
 
+		// The game stops and starts again on the same data folder (its saved player and PlayerPrefs) and server.
+		public void Restart()
+		{
+			EnginePlayer.Reset(DataFolder);
+			ResetGameStatics();
+			SceneBuilder.RegisterAll();
+		}
+
 		public void Boot()
 		{
 			EnginePlayer.LoadScene(LabelAttribute.GetLabel(SceneID.AppBoot));
@@ -82,9 +90,11 @@ namespace Sentai.Tests
 		}
 
 		// A player past the tutorial, from the start to Home: the caution dialog, the title, Home.
-		public ServerUser BootToHome(string name = "Player")
+		// setUp changes the player's state on the server before the game starts.
+		public ServerUser BootToHome(string name = "Player", Action<ServerUser> setUp = null)
 		{
 			ServerUser user = Server.Users.Create(name, true);
+			if (setUp != null) setUp(user);
 			SavePlayer(user);
 			Boot();
 			WaitForScene(SceneID.TermsOfService);

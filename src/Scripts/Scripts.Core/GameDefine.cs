@@ -139,15 +139,16 @@ namespace Sentai
 
 	public class Stage
 	{
-		/// <summary>ステージ種別(イベントの区分)</summary>
+		/// <summary>ステージ種別(イベントの区分)。ラベルはレジェンディアの効果モード表示(MLegendia.hvStgType、0は全モード)</summary>
 		public enum Type
 		{
-			STORY = 1,
-			TUTORIAL,
-			EVENT,
-			KIRISAKU,
-			DOJO,
-			DEBUG = 9,
+			[Label("全モード")] ALL = 0,
+			[Label("ストーリー")] STORY = 1,
+			[Label("チュートリアル")] TUTORIAL,
+			[Label("イベント")] EVENT,
+			[Label("キリサク")] KIRISAKU,
+			[Label("道場")] DOJO,
+			[Label("デバッグ")] DEBUG = 9,
 		}
 
 		/// <summary>出撃デッキの決め方(MStage.mode)</summary>

@@ -373,7 +373,8 @@ namespace Sentai
 			dto.quizClass = quizClass;
 			Api.AddReqeustQueueData<QuizForm>(pack, dto, (QuizForm form) =>
 			{
-				Instance.quizList = form.listQuizDto ?? new List<QuizDto>();
+				// 出題がなければnull(QuizManagerが「クイズが存在しません」を表示)
+				Instance.quizList = form.listQuizDto;
 			});
 		}
 

@@ -51,7 +51,6 @@ namespace Sentai
 		private void Login()
 		{
 			RequestQueuePack pack = Api.CreateReqeustQueuePack(OnLogin, OnFailed);
-			PlayerManager.loginRequest(pack);
 			PlayerManager.LoadUserInfo(pack);
 			DeckManager.LoadDecks(pack);
 			DeckManager.LoadLgds(pack);

@@ -96,10 +96,10 @@ namespace Sentai
 			get { return InitApiServerUrl + "resource/"; }
 		}
 
-		// 通信データのzipパスワード
+		// 通信データのzipパスワード (クライアントに鍵は同梱されていないので、マスターのzipと同じくパスワードなし)
 		public static string connectPassword()
 		{
-			return "sentai-connect";
+			return null;
 		}
 
 		public bool IsSessionInitialized()

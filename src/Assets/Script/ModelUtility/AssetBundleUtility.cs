@@ -34,7 +34,7 @@ namespace Sentai
         {
             string url = ASSET_BUNDLE_PATH + type + "/";
 
-            if (type == AssetBundleType.animation)
+            if (type == AssetBundleType.animation || type == AssetBundleType.animationclip)
             {
                 url += assetPath + ".anim";
             }

@@ -50,7 +50,7 @@ namespace Sentai
 				var active = (index==i);
 				enableTab[i].SetActive(active);
 				if(i<tabText.Count){
-					var text = enableTab[i].GetComponentInChildren<Text>();
+					var text = enableTab[i].GetComponentInChildren<Text>(true);
 					text.text = tabText[i];
 				}
 			}
@@ -61,7 +61,7 @@ namespace Sentai
 
 				//黒タブのText設定
 				if(i<tabText.Count){
-					var text = disableTab[i].GetComponentInChildren<Text>();
+					var text = disableTab[i].GetComponentInChildren<Text>(true);
 					text.text = tabText[i];
 				}
 			}

@@ -1157,7 +1157,10 @@ namespace Sentai
 			effects.Clear();
 
 			
-			background.SetBattlePosition(BattleStageManager.currentBattleIndex);
+			if (background != null)
+			{
+				background.SetBattlePosition(BattleStageManager.currentBattleIndex);
+			}
 
 			SetTexBG(null);
 			bgCanvas.worldCamera = null;

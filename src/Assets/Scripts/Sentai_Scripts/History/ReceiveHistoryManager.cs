@@ -3,7 +3,7 @@ using System.Collections;
 
 namespace Sentai
 {
-    public class ReceiveHistoryManager : SingletonMonoBehaviour<PresentManager>,SceneInitializer
+    public class ReceiveHistoryManager : SingletonMonoBehaviour<ReceiveHistoryManager>,SceneInitializer
     {
 
         [SerializeField]

@@ -343,7 +343,7 @@ namespace Sentai
 		// デッキボタン操作
 		public void		SettingDeckButton() {
 			// 必要なコンポーネント
-			Text		deckButtonText              = deckButton.gameObject.transform.GetComponentInChildren<Text>();
+			Text		deckButtonText              = deckButton.gameObject.transform.GetComponentInChildren<Text>(true);
 			if( PartyManager.IsLoadParty ){
 				List<UserCardDto>	party			= PartyManager.EditParty;
 				bool				isParty			= PartyManager.IsListMember( party, CurrentCard );

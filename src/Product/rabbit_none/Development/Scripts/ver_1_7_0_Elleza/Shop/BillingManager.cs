@@ -10,9 +10,9 @@ namespace Sentai
 	public class BillingManager
 	{
 		/// <summary>
-		/// テスト専用: ストアが支払い済みと答えるか(既定はfalse)
+		/// テスト専用: ストアが支払い済みと答えるときの注文ID(既定はnullで未払い)
 		/// </summary>
-		public static bool StoreAnswersPaidForTests = false;
+		public static string StoreAnswersPaidForTests = null;
 
 		private const string PendingProductKey = "BillingPendingProduct";
 		private const string PendingTransactionKey = "BillingPendingTransaction";
@@ -54,14 +54,14 @@ namespace Sentai
 			PlayerPrefs.SetString(PendingProductKey, productId);
 			PlayerPrefs.Save();
 
-			if (!StoreAnswersPaidForTests)
+			if (string.IsNullOrEmpty(StoreAnswersPaidForTests))
 			{
 				ClearPending();
 				if (PurchaseCancelEvent != null) PurchaseCancelEvent("purchase was not paid");
 				return;
 			}
 
-			string transactionId = Guid.NewGuid().ToString("N");
+			string transactionId = StoreAnswersPaidForTests;
 			PlayerPrefs.SetString(PendingTransactionKey, transactionId);
 			PlayerPrefs.Save();
 			InquireReceipt(productId, transactionId, true);

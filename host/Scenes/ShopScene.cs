@@ -1,0 +1,103 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using uTools;
+
+namespace Sentai.Host.Scenes
+{
+	// The shop: a tab per shop (ShopTab0…, each wired to ShopUi.OnClickTab), a product per goods or gem product
+	// (ShopItemData.PressEvent), the product dialog (ProductDialogUi.OnClickPurchase), and the birthday, birthday
+	// confirmation and parental consent dialogs the gem purchase asks for.
+	public static class ShopScene
+	{
+		const int Tabs = 4;
+
+		public static void Build()
+		{
+			ShopManager manager = SceneBuilder.Add<ShopManager>("ShopManager");
+			SceneRoot root = SceneBuilder.Root("Shop", manager);
+			Transform uiRoot = root.SsOverlayUiRoot;
+
+			ShopUi ui = SceneBuilder.Add<ShopUi>("ShopUi", uiRoot);
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("BackButton", ui.transform), ui.OnClickClose);
+			GameObject shopBG = SceneBuilder.Object("ShopBG", ui.transform);
+			SceneBuilder.Set(ui, "shopBG", shopBG);
+			ShopScrollRect scroll = SceneBuilder.Add<ShopScrollRect>("ShopScroll", shopBG.transform);
+			SceneBuilder.Set(ui, "shopArea", SceneBuilder.Object("ShopArea", scroll.transform));
+			SceneBuilder.Set(ui, "shopPrefab", SceneBuilder.Add<ShopItemData>("ShopItem", shopBG.transform).gameObject);
+			SceneBuilder.Set(ui, "userInfoDispUi", SceneBuilder.Add<UserInfoDispUi>("UserInfo", ui.transform));
+			var enableTabs = new List<GameObject>();
+			var disableTabs = new List<GameObject>();
+			var names = new List<Text>();
+			var enableNames = new List<Text>();
+			var saleIcons = new List<GameObject>();
+			for (int i = 0; i < Tabs; i++)
+			{
+				int index = i;
+				Button tab = SceneBuilder.OnClick(SceneBuilder.Add<Button>("ShopTab" + i, ui.transform), () => ui.OnClickTab(index));
+				enableTabs.Add(SceneBuilder.Object("Enable", tab.transform));
+				enableNames.Add(SceneBuilder.Add<Text>("Name", enableTabs[i].transform));
+				disableTabs.Add(SceneBuilder.Object("Disable", tab.transform));
+				names.Add(SceneBuilder.Add<Text>("Name", disableTabs[i].transform));
+				saleIcons.Add(SceneBuilder.Object("SaleIcon", tab.transform, false));
+			}
+			SceneBuilder.Set(ui, "enableTabList", enableTabs);
+			SceneBuilder.Set(ui, "disableTabList", disableTabs);
+			SceneBuilder.Set(ui, "headerTabNameList", names);
+			SceneBuilder.Set(ui, "headerEnableTabNameList", enableNames);
+			SceneBuilder.Set(ui, "saleIcons", saleIcons);
+			SceneBuilder.Set(ui, "billingBack", SceneBuilder.Object("BillingBack", ui.transform, false));
+
+			// held shown with its window at scale zero: a tab change closes it before it was ever opened
+			ProductDialogUi product = Dialog<ProductDialogUi>("ProductDialog", uiRoot);
+			product.gameObject.SetActive(true);
+			product.transform.Find("Window").localScale = Vector3.zero;
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("PurchaseButton", product.transform), product.OnClickPurchase);
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("CloseButton", product.transform), product.OnClickClose);
+			BirthdayDialog birthday = Dialog<BirthdayDialog>("BirthdayDialog", uiRoot);
+			SceneBuilder.Set(birthday, "yearDropdown", Choices("Year", birthday.transform, 1900, System.DateTime.Today.Year));
+			SceneBuilder.Set(birthday, "monthDropdown", Choices("Month", birthday.transform, 1, 12));
+			SceneBuilder.Set(birthday, "dayDropdown", Choices("Day", birthday.transform, 1, 31));
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("OkButton", birthday.transform), birthday.OnClickOk);
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("CancelButton", birthday.transform), birthday.OnClickCancel);
+			BirthdayConfirmationDialog confirmation = Dialog<BirthdayConfirmationDialog>("BirthdayConfirmationDialog", uiRoot);
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("YesButton", confirmation.transform), confirmation.OnClickYes);
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("NoButton", confirmation.transform), confirmation.OnClickNo);
+			ParentalConsentDialog consent = Dialog<ParentalConsentDialog>("ParentalConsentDialog", uiRoot);
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("ConsentButton", consent.transform), consent.OnClickConsent);
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("DoNotBuyButton", consent.transform), consent.OnClickDoNotBuy);
+
+			SceneBuilder.Set(manager, "ui", ui);
+			SceneBuilder.Set(manager, "productDialogUi", product);
+			SceneBuilder.Set(manager, "birthdayDialog", birthday);
+			SceneBuilder.Set(manager, "birthdayConfirmationDialog", confirmation);
+			SceneBuilder.Set(manager, "parentalConsentDialog", consent);
+			SceneBuilder.Set(manager, "windowTweenUi", WindowTween(ui.transform));
+		}
+
+		static Dropdown Choices(string name, Transform parent, int first, int last)
+		{
+			Dropdown dropdown = SceneBuilder.Add<Dropdown>(name, parent);
+			for (int i = first; i <= last; i++) dropdown.options.Add(new Dropdown.OptionData(i.ToString()));
+			return dropdown;
+		}
+
+		// A dialog as the scene holds it: closed, with its window and back tweens.
+		public static T Dialog<T>(string name, Transform parent) where T : BaseDialogUi
+		{
+			T dialog = SceneBuilder.Add<T>(name, parent, false);
+			SceneBuilder.Set(dialog, "tweenScale", SceneBuilder.Tween<WindowAnimation>("Window", dialog.transform, 0.2f));
+			SceneBuilder.Set(dialog, "tweenAlpha", SceneBuilder.Tween<uTweenAlpha>("Back", dialog.transform, 0.2f));
+			return dialog;
+		}
+
+		// The window's slide-in as a scene's WindowTweenUi holds it.
+		public static WindowTweenUi WindowTween(Transform window)
+		{
+			WindowTweenUi tween = SceneBuilder.Add<WindowTweenUi>("WindowTweenUi", window);
+			SceneBuilder.Set(tween, "windowTweens", new[] { SceneBuilder.Tween<uTweenScale>("WindowScale", window, 0.2f) });
+			SceneBuilder.Set(tween, "windowCanvasGroups", new[] { window.gameObject.AddComponent<CanvasGroup>() });
+			return tween;
+		}
+	}
+}

@@ -1,0 +1,193 @@
+using System.Collections.Generic;
+using System.Linq;
+using Sentai.Server;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Sentai.Tests
+{
+	public class GashaTests
+	{
+		const string Legend = "レジェンドガシャ";
+
+		static GashaUi OpenGasha(GameHarness game)
+		{
+			Assert.True(game.Tap("HomeUi.OnClickGasha"));
+			game.WaitForScene(SceneID.Gasha);
+			GashaUi ui = Object.FindObjectOfType<GashaUi>();
+			Assert.True(game.RunUntil(() => ui.showPreviewGashaInfo != null));
+			return ui;
+		}
+
+		static string TextOf(Component owner, string name)
+		{
+			return owner.transform.Find(name).GetComponent<Text>().text;
+		}
+
+		// Taps the draw button and the confirm dialog's start; answers what the dialog showed as held.
+		static string Draw(GameHarness game, string drawTap)
+		{
+			Assert.True(game.Tap(drawTap));
+			Assert.True(game.RunUntil(() => GameObject.Find("RunGashaButton") != null));
+			string held = TextOf(Object.FindObjectOfType<GashaConfirmDialogUi>(), "quantityText");
+			Assert.True(game.Tap("GashaConfirmDialogUi.OnClickGashaStart"));
+			return held;
+		}
+
+		// Taps the screen through each drawn card's show until the gasha screen is back; answers each result's card name.
+		static List<string> TapThroughShow(GameHarness game, GashaUi ui)
+		{
+			var shown = new List<string>();
+			Component last = null;
+			Assert.True(game.RunUntil(() => ui.IsGashaProduction));
+			Assert.True(game.RunUntil(() =>
+			{
+				Component result = (Component)Object.FindObjectOfType<GetCardNormalResultUi>() ?? Object.FindObjectOfType<GetCardFusionResultUi>();
+				if (result != null && result != last) shown.Add(TextOf(result, "nameText"));
+				last = result;
+				game.Tap("GashaUi.OnClickScreen");
+				return !ui.IsGashaProduction;
+			}));
+			return shown;
+		}
+
+		static Dictionary<long, int> Held(ServerUser user)
+		{
+			return user.cards.GroupBy(c => c.cid).ToDictionary(g => g.Key, g => g.Sum(c => c.registQuantity));
+		}
+
+		// The cards the server gave since `before`: each cid once per copy.
+		static List<long> Gained(ServerUser user, Dictionary<long, int> before)
+		{
+			var gained = new List<long>();
+			foreach (var held in Held(user))
+			{
+				int had;
+				before.TryGetValue(held.Key, out had);
+				gained.AddRange(Enumerable.Repeat(held.Key, held.Value - had));
+			}
+			return gained;
+		}
+
+		[Fact]
+		public void SingleDrawTakesGemsAndShowsTheDrawnCard()
+		{
+			using (var game = new GameHarness())
+			{
+				ServerUser user = game.BootToHome("Kiro");
+				var before = Held(user);
+				GashaUi ui = OpenGasha(game);
+				Assert.Equal(Legend, ui.showPreviewGashaInfo.name);
+
+				Assert.Equal("所持数：300", Draw(game, "GashaUi.OnClickSingleGasha"));
+				List<string> shown = TapThroughShow(game, ui);
+
+				Assert.Equal(270, user.Gems);
+				long cid = Assert.Single(Gained(user, before));
+				Assert.Single(shown);
+				Assert.Contains(MasterDataCard.GetCardData(cid).name, shown[0]);
+				Assert.NotNull(DeckManager.GetUserCardDataFromId(cid));
+				Assert.Equal(270, PlayerManager.UserInfo.gemQuantity);
+				// back on the gasha screen, its series button counts the draws the gems still buy
+				Assert.True(game.RunUntil(() => GameObject.Find(Legend) != null));
+				Assert.Equal("9", TextOf(GameObject.Find(Legend).GetComponent<GashaButtonData>(), "Num"));
+			}
+		}
+
+		[Fact]
+		public void MultipleDrawShowsEachOfTenCards()
+		{
+			using (var game = new GameHarness())
+			{
+				ServerUser user = game.BootToHome("Kiro");
+				var before = Held(user);
+				GashaUi ui = OpenGasha(game);
+
+				Draw(game, "GashaUi.OnClickMultipleGasha");
+				List<string> shown = TapThroughShow(game, ui);
+
+				Assert.Equal(0, user.Gems);
+				List<long> gained = Gained(user, before);
+				Assert.Equal(10, gained.Count);
+				Assert.Equal(10, shown.Count);
+				Assert.Equal(gained.Select(c => MasterDataCard.GetCardData(c).name).OrderBy(n => n),
+					shown.Select(s => gained.Select(c => MasterDataCard.GetCardData(c).name).First(n => s.Contains(n))).OrderBy(n => n));
+				Assert.True(game.SceneIsUp(SceneID.Gasha));
+			}
+		}
+
+		[Fact]
+		public void NotEnoughGemsOpensTheShopIntroductionAndChangesNothing()
+		{
+			using (var game = new GameHarness())
+			{
+				ServerUser user = game.BootToHome("Kiro", u => u.header.gemQuantity = 10);
+				var before = Held(user);
+				GashaUi ui = OpenGasha(game);
+
+				Assert.Equal("所持数：10", Draw(game, "GashaUi.OnClickSingleGasha"));
+				Assert.True(game.RunUntil(() => ShopIntroductionDialog.IsOpen));
+
+				Assert.Equal("10個", TextOf(Object.FindObjectOfType<ShopIntroductionDialog>(), "vGemText"));
+				Assert.Equal(10, user.Gems);
+				Assert.Empty(Gained(user, before));
+				Assert.False(ui.IsGashaProduction);
+
+				Assert.True(game.Tap("ShopIntroductionDialog.OnClickCancel"));
+				Assert.True(game.RunUntil(() => Object.FindObjectOfType<ShopIntroductionDialog>() == null));
+				Assert.True(game.SceneIsUp(SceneID.Gasha));
+			}
+		}
+
+		[Fact]
+		public void FullCardBoxRefusesTheDrawWithTheServersMessage()
+		{
+			using (var game = new GameHarness())
+			{
+				ServerUser user = game.BootToHome("Kiro", u => u.header.cardQuantityMax = u.cards.Count);
+				var before = Held(user);
+				GashaUi ui = OpenGasha(game);
+
+				Draw(game, "GashaUi.OnClickSingleGasha");
+				Assert.True(game.RunUntil(() => SystemDialog.IsOpen));
+
+				Assert.Contains(Object.FindObjectOfType<SystemDialog>().GetComponentsInChildren<Text>(true), t => t.text == "カードの所持数が上限です。");
+				Assert.False(ShopIntroductionDialog.IsOpen);
+				Assert.Equal(300, user.Gems);
+				Assert.Empty(Gained(user, before));
+				Assert.False(ui.IsGashaProduction);
+			}
+		}
+
+		// A player whose tutorial gasha is still to draw (the game leads there from Opening; here from Home, with the
+		// limit-break guide already seen so it does not take the tutorial's place): only the free tutorial gasha is
+		// open, the tutorial's messages lead through the draw and the present card, then on to the deck for stage 3.
+		[Fact]
+		public void TutorialGashaIsFreeAndLeadsOnToTheDeck()
+		{
+			using (var game = new GameHarness())
+			{
+				ServerUser user = game.BootToHome("Kiro", u => { u.records.Remove("TutorialGasha"); u.records["Tutorial_Limitbreak"] = "true"; });
+				var before = Held(user);
+				GashaUi ui = OpenGasha(game);
+				Assert.Equal(TutorialManager.TutorialGashaId, ui.showPreviewGashaInfo.gsid);
+				Assert.Null(GameObject.Find("CloseButton"));
+				Assert.Null(GameObject.Find("MultiGashaButton"));
+
+				Assert.True(game.RunUntil(() => { game.Tap("TutorialUi.OnClickOk"); return Object.FindObjectOfType<TutorialUi>() == null; }));
+				Draw(game, "GashaUi.OnClickSingleGasha");
+				Assert.True(game.RunUntil(() =>
+				{
+					if (!game.Tap("TutorialUi.OnClickOk")) game.Tap("GashaUi.OnClickScreen");
+					return SceneManager.CurrentSceneId == SceneID.DeckBrowse;
+				}));
+
+				Assert.Equal(300, user.Gems);
+				Assert.Equal(new List<long> { 1004 }, Gained(user, before));
+				Assert.Equal("true", user.records["TutorialGasha"]);
+				Assert.Equal(TutorialManager.TutorialStageId_3, SceneChangeManager.CurrentStageIndex);
+			}
+		}
+	}
+}
