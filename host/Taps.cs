@@ -4,14 +4,22 @@ using UnityEngine;
 
 namespace Sentai.Host
 {
-	// A tap names the handler a scene's button or event is wired to: `Class.Method`. It is called on the
-	// live (active) object of that class in the loaded scenes, between frames, as the button would call it.
+	// A tap names the handler a scene's button or event is wired to: `Class.Method`, or `Class.Method(arg)` where
+	// the button passes its argument (a number or a word). It is called on the live (active) object of that class
+	// in the loaded scenes, between frames, as the button would call it.
 	public static class Taps
 	{
 		const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
 		public static bool Tap(string tap)
 		{
+			string arg = null;
+			int open = tap.IndexOf('(');
+			if (open > 0 && tap.EndsWith(")"))
+			{
+				arg = tap.Substring(open + 1, tap.Length - open - 2);
+				tap = tap.Substring(0, open);
+			}
 			int dot = tap.LastIndexOf('.');
 			Type type = dot > 0 ? FindType(tap.Substring(0, dot)) : null;
 			if (type == null)
@@ -22,7 +30,7 @@ namespace Sentai.Host
 			string name = tap.Substring(dot + 1);
 			foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(type))
 			{
-				MethodInfo method = FindMethod(o.GetType(), name);
+				MethodInfo method = FindMethod(o.GetType(), name, arg != null);
 				if (method == null) break;
 				Debug.Log("tap " + tap);
 				try
@@ -30,6 +38,7 @@ namespace Sentai.Host
 					var ps = method.GetParameters();
 					var args = new object[ps.Length];
 					for (int i = 0; i < ps.Length; i++) args[i] = ps[i].DefaultValue;
+					if (arg != null) args[0] = Convert.ChangeType(arg, ps[0].ParameterType);
 					method.Invoke(o, args);
 				}
 				catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
@@ -39,12 +48,14 @@ namespace Sentai.Host
 			return false;
 		}
 
-		static MethodInfo FindMethod(Type type, string name)
+		static MethodInfo FindMethod(Type type, string name, bool withArg)
 		{
 			foreach (MethodInfo m in type.GetMethods(Flags))
 			{
 				if (m.Name != name) continue;
-				if (Array.TrueForAll(m.GetParameters(), p => p.HasDefaultValue)) return m;
+				var ps = m.GetParameters();
+				if (withArg && ps.Length == 0) continue;
+				if (Array.TrueForAll(ps, p => p.HasDefaultValue || (withArg && p.Position == 0))) return m;
 			}
 			return null;
 		}

@@ -14,14 +14,31 @@ namespace Sentai.Host.Scenes
 			SceneRoot root = SceneBuilder.Root("Battle", sequence, battle, sequence);
 			BattleUiControl ui = SceneBuilder.Add<BattleUiControl>("BattleUiControl", root.SsOverlayUiRoot);
 			SceneBuilder.Set(battle, "uiControl", ui);
+			SceneBuilder.Set(battle, "enableDealCardCountSystem", false);
 			CameraControl camera = SceneBuilder.Add<CameraControl>("CameraControl", root.GameRoot);
 			Camera main = SceneBuilder.Add<Camera>("MainCamera", camera.transform);
 			SceneBuilder.Set(camera, "mainCamera", main);
 			SceneBuilder.Set(camera, "_postEffect", main.gameObject.AddComponent<PostEffectManager>());
 			SceneBuilder.Set(battle, "cameraControl", camera);
 			Gadget(ui.transform);
-			HandsUi hands = Hands(ui.transform);
+			Hands(ui.transform);
 			SentaiChange(ui.transform);
+			SceneBuilder.Set(ui, "_pinchModeUi", PinchMode(ui.transform));
+			SceneBuilder.Set(ui, "_skillSelectUi", SceneBuilder.Add<SkillSelectUi>("SkillSelectUi", ui.transform, false));
+			SceneBuilder.Set(ui, "_cardSelectUi", SceneBuilder.Add<CardSelectUi>("CardSelectUi", ui.transform, false));
+			SceneBuilder.Set(ui, "_handsSelectUi", SceneBuilder.Add<HandsSelectUi>("HandsSelectUi", ui.transform, false));
+			SceneBuilder.Set(ui, "_skillTextUi", SkillText(ui.transform));
+			SceneBuilder.Set(ui, "_eventMessageUi", SceneBuilder.Add<EventMessageUi>("EventMessageUi", ui.transform, false));
+			LegendMemoryUi legendMemory = SceneBuilder.Add<LegendMemoryUi>("LegendMemoryUi", ui.transform, false);
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("LegendMemoryCloseButton", legendMemory.transform), legendMemory.OnClickClose);
+			SceneBuilder.Set(ui, "_legendMemoryUi", legendMemory);
+			SceneBuilder.Set(ui, "deckAutoOnButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("DeckAutoOnButton", ui.transform), ui.OnDeckAutoButton));
+			SceneBuilder.Set(ui, "deckAutoOffButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("DeckAutoOffButton", ui.transform), ui.OnDeckAutoButton));
+			SceneBuilder.Set(ui, "autoSpeedUpButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("AutoSpeedUpButton", ui.transform), ui.OnDeckAutoSpeedUpButton));
+			SceneBuilder.Set(ui, "autoSpeedDownButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("AutoSpeedDownButton", ui.transform), ui.OnDeckAutoSpeedDownButton));
+			GameObject autoImage = SceneBuilder.Object("DeckAutoImage", ui.transform);
+			SceneBuilder.Tween<uTweenAlpha>("Blink", autoImage.transform, 0.5f);
+			SceneBuilder.Set(ui, "deckAutoImage", autoImage);
 		}
 
 		// The sentai change trigger: its gauge, arrow and hand icon, each with the tween that moves or flashes it.
@@ -29,29 +46,47 @@ namespace Sentai.Host.Scenes
 		{
 			SentaiChangeUi change = SceneBuilder.Add<SentaiChangeUi>("SentaiChangeUi", parent);
 			change.gameObject.AddComponent<Animator>();
-			foreach (string field in new[] { "fullGauge", "gadgetFlash", "batonTouch" })
-			{
-				Image image = SceneBuilder.Add<Image>(field, change.transform);
-				image.gameObject.AddComponent<uTweenAlpha>().enabled = false;
-				SceneBuilder.Set(change, field, image);
-			}
-			foreach (string field in new[] { "arrow", "handIcon" })
-			{
-				Image image = SceneBuilder.Add<Image>(field, change.transform);
-				image.gameObject.AddComponent<uTweenAnchoredPosition>().enabled = false;
-				SceneBuilder.Set(change, field, image);
-			}
+			foreach (string field in new[] { "fullGauge", "gadgetFlash", "batonTouch" }) Part<Image, uTweenAlpha>(change, field);
+			foreach (string field in new[] { "arrow", "handIcon" }) Part<Image, uTweenAnchoredPosition>(change, field);
+			Part<Image, uTweenRotation>(change, "trigger");
+			Part<Text, uTweenAlpha>(change, "errorText");
+			Part<Text, uTweenAnchoredPosition>(change, "popText");
 			SceneBuilder.Add<Text>("Text", change.transform.Find("batonTouch"));
-			Image trigger = SceneBuilder.Add<Image>("trigger", change.transform);
-			trigger.gameObject.AddComponent<uTweenRotation>().enabled = false;
-			SceneBuilder.Set(change, "trigger", trigger);
-			Text error = SceneBuilder.Add<Text>("errorText", change.transform);
-			error.gameObject.AddComponent<uTweenAlpha>().enabled = false;
-			SceneBuilder.Set(change, "errorText", error);
-			Text pop = SceneBuilder.Add<Text>("popText", change.transform);
-			pop.gameObject.AddComponent<uTweenAnchoredPosition>().enabled = false;
-			SceneBuilder.Set(change, "popText", pop);
 			return change;
+		}
+
+		// The super skill's name box, played by its animation, which ends in FinishAnimation.
+		static SkillTextUi SkillText(Transform parent)
+		{
+			SkillTextUi text = SceneBuilder.Add<SkillTextUi>("SkillTextUi", parent, false);
+			text.gameObject.AddComponent<CanvasGroup>();
+			Animator anim = text.gameObject.AddComponent<Animator>();
+			anim.runtimeAnimatorController = new RuntimeAnimatorController(new[] { SceneBuilder.Clip("SuperSkill_Anim", 1.5f, "FinishAnimation") });
+			SceneBuilder.Set(text, "anim", anim);
+			SceneBuilder.Set(text, "textSprits", Sprites("SkillText", 2));
+			SceneBuilder.Set(text, "flareColors", new[] { Color.yellow, Color.red });
+			Image flare = SceneBuilder.Add<Image>("Flare", text.transform);
+			flare.material = new Material(Shader.Find("UI/Default"));
+			SceneBuilder.Set(text, "flareImage", flare);
+			return text;
+		}
+
+		// The pinch banner: a siren, an arrow and a hand pointing at the sentai change.
+		static PinchModeUi PinchMode(Transform parent)
+		{
+			PinchModeUi pinch = SceneBuilder.Add<PinchModeUi>("PinchModeUi", parent);
+			foreach (string field in new[] { "titleBg", "sirenLight" }) Part<Image, uTweenScale>(pinch, field);
+			foreach (string field in new[] { "arrow", "handIcon" }) Part<Image, uTweenAnchoredPosition>(pinch, field);
+			return pinch;
+		}
+
+		// A graphic of owner's, held in field, with the tween the code plays on it.
+		static T Part<T, TTween>(Component owner, string field) where T : Component where TTween : uTweener
+		{
+			T part = SceneBuilder.Add<T>(field, owner.transform);
+			part.gameObject.AddComponent<TTween>().enabled = false;
+			SceneBuilder.Set(owner, field, part);
+			return part;
 		}
 
 		// The gadget: deck HP, soul and combo gauges, a medal for each unit on the field.
@@ -72,6 +107,7 @@ namespace Sentai.Host.Scenes
 			return gadget;
 		}
 
+		// Placeholder art for an array of sprites the scene holds, one for each kind.
 		static Sprite[] Sprites(string name, int count)
 		{
 			var sprites = new Sprite[count];
@@ -98,14 +134,14 @@ namespace Sentai.Host.Scenes
 				SceneBuilder.Set(card, arrow, SceneBuilder.Add<NavigationAnimation>(arrow, go.transform));
 			SceneBuilder.Set(card, "navigationAttack", SceneBuilder.Add<NavigationAttack>("NavigationAttack", go.transform));
 			SceneBuilder.Set(card, "frameEdgeOrangeSprites", Sprites("FrameEdgeOrange", System.Enum.GetValues(typeof(CARD_RARITY)).Length));
-			SceneBuilder.Set(card, "ssEffectSprites", Sprites("SsEffect", 4));
+			SceneBuilder.Set(card, "ssEffectSprites", Sprites("SsEffect", 2));
 			return card;
 		}
 
 		// The hand: the cards dealt from the deck, one draw animator for each card of a full hand.
 		static HandsUi Hands(Transform parent)
 		{
-			GameObject go = SceneBuilder.Object("HandsUi", parent, false);
+			GameObject go = SceneBuilder.Object("HandsUi", parent);
 			go.AddComponent<Mask>();
 			go.AddComponent<CanvasGroup>();
 			HandsUi hands = go.AddComponent<HandsUi>();
@@ -113,6 +149,10 @@ namespace Sentai.Host.Scenes
 			for (int i = 0; i < animators.Length; i++) animators[i] = SceneBuilder.Add<DrawCardAnimator>("DrawCardAnimator" + i, go.transform, false);
 			SceneBuilder.Set(hands, "animatorInstances", animators);
 			SceneBuilder.Set(hands, "maskScrollAnimation", SceneBuilder.Tween<uTweenAnchoredPosition>("MaskScroll", go.transform, 0.3f));
+			Image cantUse = SceneBuilder.Add<Image>("ImageCantUseCard", go.transform, false);
+			cantUse.gameObject.AddComponent<uTweenScale>().enabled = false;
+			SceneBuilder.Set(hands, "imageCantUseCard", cantUse);
+			SceneBuilder.Set(hands, "textCantUseCard", SceneBuilder.Add<Text>("TextCantUseCard", cantUse.transform));
 			GameObject prefabs = SceneBuilder.Object("Prefabs", go.transform, false);
 			SceneBuilder.Set(hands, "cardUiPrefab", CardUi(prefabs.transform).gameObject);
 			SentaiEmblem emblem = SceneBuilder.Add<SentaiEmblem>("SentaiEmblem", go.transform);
@@ -121,7 +161,6 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(emblem, "smallLogoSprites", Sprites("SmallLogo", sentais));
 			SceneBuilder.Set(emblem, "smallLogoLightSprites", Sprites("SmallLogoLight", sentais));
 			SceneBuilder.Set(hands, "sentaiEmblem", emblem);
-			go.SetActive(true);
 			return hands;
 		}
 	}

@@ -43,6 +43,12 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(shopIntroduction, "tweenAlpha", SceneBuilder.Tween<uTweenAlpha>("Back", shopIntroduction.transform, 0.2f));
 			SceneBuilder.OnClick(SceneBuilder.Add<Button>("ShopIntroductionPurchaseButton", shopIntroduction.transform), shopIntroduction.OnClickPurchase);
 			SceneBuilder.OnClick(SceneBuilder.Add<Button>("ShopIntroductionCancelButton", shopIntroduction.transform), shopIntroduction.OnClickCancel);
+			RecoverVenergyDialog recover = SceneBuilder.Add<RecoverVenergyDialog>("RecoverVenergyDialog");
+			SceneBuilder.Set(recover, "tweenScale", SceneBuilder.Tween<WindowAnimation>("Window", recover.transform, 0.2f));
+			SceneBuilder.Set(recover, "tweenAlpha", SceneBuilder.Tween<uTweenAlpha>("Back", recover.transform, 0.2f));
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("RecoverVenergyRecoverButton", recover.transform), recover.OnClickRecover);
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("RecoverVenergyBoxButton", recover.transform), recover.OnClickBox);
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("RecoverVenergyCancelButton", recover.transform), recover.OnClickCancel);
 		}
 
 		// The card models' shared assets: a frame prefab per rarity, the emblem and legendia prefabs, the emblem base colour.

@@ -196,14 +196,14 @@ namespace Sentai.Server
 			return row != null ? int.Parse((string)row["value"], CultureInfo.InvariantCulture) : 50;
 		}
 
-		// exp from the badges, paying mana per badge; the level follows MCardLevelUp totalExp of the card's lvTable
+		// exp from the badges, paying mana per badge; the level follows MCardLevelUp totalExp of the card's rarity and lvTable
 		private JObject StrengthenCard()
 		{
 			TUserCard card = CardArg();
 			JObject m = MCard(card.cid);
 			int limit = (int)m["limitLevel"] + (card.awakenFlag != 0 ? 10 : 0);
 			Require(card.level < limit, Errors.Invalid, "これ以上レベルは上がりません。");
-			List<JObject> table = master.Where("MCardLevelUp", r => (int)r["lvTable"] == (int)m["lvTable"]).OrderBy(r => (int)r["level"]).ToList();
+			List<JObject> table = master.Where("MCardLevelUp", r => (int)r["lvTable"] == (int)m["lvTable"] && (int)r["rarity"] == (int)m["rarity"]).OrderBy(r => (int)r["level"]).ToList();
 			int exp = card.exp + TakeMaterials(2, BadgeMana());
 			int level = card.level;
 			foreach (JObject row in table)

@@ -161,7 +161,7 @@ namespace UnityEngine
 				}
 				if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
 				if (held != null) continue;
-				var value = ft.Assembly == engine ? Child(c, f.Name, ft) : SceneObject(ft);
+				var value = ft.Assembly == engine ? Child(c, f.Name, ft) : SceneObject(c, ft);
 				if (value != null) f.SetValue(target, value);
 			}
 		}
@@ -178,12 +178,13 @@ namespace UnityEngine
 			return g.AddComponent(concrete);
 		}
 
-		static Object SceneObject(Type type)
+		// A UI behaviour's reference is a UI object too.
+		static Object SceneObject(Component owner, Type type)
 		{
 			foreach (var o in PlayerLoop.FindObjects(type, true)) return o;
 			var concrete = Concrete.Of(type);
 			if (concrete == null) return null;
-			var g = new GameObject(concrete.Name);
+			var g = owner.transform is RectTransform ? new GameObject(concrete.Name, typeof(RectTransform)) : new GameObject(concrete.Name);
 			return g.AddComponent(concrete);
 		}
 	}

@@ -1052,6 +1052,23 @@ namespace Sentai
 			{
 				return;
 			}
+
+			//ソウルが最大なら回復しない
+			if (CostMax <= cost)
+			{
+				costRecoverTime = 0;
+				return;
+			}
+
+			//一定時間ごとに回復量分ソウルを回復する
+			costRecoverTime += timeControl.deltaTime;
+			if (COST_RECOVER_TIME_MAX <= costRecoverTime)
+			{
+				costRecoverTime = 0;
+				AddCost(costRecover);
+				return;
+			}
+			GadgetUi.UpdateSoulRecoveryGauge(costRecoverTime, COST_RECOVER_TIME_MAX);
 		}
 
 		/// <summary>

@@ -733,7 +733,7 @@ namespace Sentai
 			{
 				deckAutoOnButton.gameObject.SetActive(DeckAutoManager.IsAutoMode);
 				deckAutoOffButton.gameObject.SetActive(!DeckAutoManager.IsAutoMode);
-				var tweenAlpha = deckAutoImage.GetComponentInChildren<uTools.uTweenAlpha>();
+				var tweenAlpha = deckAutoImage.GetComponentInChildren<uTools.uTweenAlpha>(true);
 
 				if (DeckAutoManager.IsAutoMode)
 				{
