@@ -93,8 +93,9 @@ namespace Sentai.Host.Scenes
 			return button.gameObject;
 		}
 
-		// The drawn card's show: the card models, the back's animations and the results of a new card or of one more.
-		static GetNewCardLoopUi CardLoop(SceneRoot root, Transform parent)
+		// The drawn card's show: the card models, the back's animations and the results of a new card or of one more
+		// (the Present scene shows a card present with it too).
+		public static GetNewCardLoopUi CardLoop(SceneRoot root, Transform parent)
 		{
 			GetNewCardLoopUi loop = SceneBuilder.Add<GetNewCardLoopUi>("GetNewCardLoopUi", root.GameRoot);
 			Transform cardRoot = SceneBuilder.Object("NewCardRoot", loop.transform).transform;

@@ -19,7 +19,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "baseUiRoot", SceneBuilder.Object("BaseUiRoot", ui.transform).GetComponent<RectTransform>());
 			RectTransform cardUiRoot = SceneBuilder.Object("NewCardGetUiRoot", ui.transform, false).GetComponent<RectTransform>();
 			SceneBuilder.Set(ui, "newCardGetUiRoot", cardUiRoot);
-			GetNewCardLoopUi cardLoop = CardLoop(root, cardUiRoot);
+			GetNewCardLoopUi cardLoop = GashaScene.CardLoop(root, cardUiRoot);
 			SceneBuilder.Set(ui, "screenButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("ScreenButton", cardUiRoot), cardLoop.OnClickScreen));
 			SceneBuilder.Set(ui, "closeButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("CloseButton", ui.transform), ui.OnClickClose));
 			SceneBuilder.Set(ui, "allReceiveButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("AllReceiveButton", ui.transform), ui.OnClickAllReceive));
@@ -57,26 +57,6 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(manager, "ui", ui);
 			SceneBuilder.Set(manager, "getNewCardLoopUi", cardLoop);
 			SceneBuilder.Set(manager, "windowTweenUi", ShopScene.WindowTween(ui.transform));
-		}
-
-		// A card present's show: the card models, the back's animations and the results, tapped on (GetNewCardLoopUi.OnClickScreen).
-		static GetNewCardLoopUi CardLoop(SceneRoot root, Transform resultParent)
-		{
-			GetNewCardLoopUi loop = SceneBuilder.Add<GetNewCardLoopUi>("GetNewCardLoopUi", root.GameRoot);
-			Transform cardRoot = SceneBuilder.Object("NewCardRoot", loop.transform).transform;
-			SceneBuilder.Set(loop, "newCardRoot", cardRoot);
-			SceneBuilder.Set(loop, "newCardModel", SceneBuilder.Add<CardModel>("NewCardModel", cardRoot));
-			SceneBuilder.Set(loop, "myCardModel", SceneBuilder.Add<CardModel>("MyCardModel", cardRoot));
-			var effects = new GameObject[(int)CardModel.Rarity.Legend + 1];
-			for (int i = 0; i < effects.Length; i++) effects[i] = SceneBuilder.Object("CardGetEffect" + (CardModel.Rarity)i, loop.transform, false);
-			SceneBuilder.Set(loop, "cardGetEffects", effects);
-			SceneBuilder.Set(loop, "cardSameEffect", SceneBuilder.Object("CardSameEffect", loop.transform, false));
-			GetCardNormalResultUi normal = SceneBuilder.Add<GetCardNormalResultUi>("NormalResultUi", resultParent, false);
-			SceneBuilder.Set(normal, "chargeTimePrefab", SceneBuilder.Add<SkillViewDataUi>("ChargeTime", normal.transform, false).gameObject);
-			SceneBuilder.Set(normal, "emblemPrefab", SceneBuilder.Add<SkillViewDataUi>("Emblem", normal.transform, false).gameObject);
-			SceneBuilder.Set(loop, "normalResultUi", normal);
-			SceneBuilder.Set(loop, "fusionResultUi", SceneBuilder.Add<GetCardFusionResultUi>("FusionResultUi", resultParent, false));
-			return loop;
 		}
 
 		// One present of the list: its reason, time left, icon or card, quantity and receive button.
