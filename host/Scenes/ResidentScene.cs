@@ -14,7 +14,9 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Add<UIManager>("UIManager");
 			SceneBuilder.Add<LayerManager>("LayerManager");
 			SceneBuilder.Add<AtomSoundManager>("AtomSoundManager");
-			SceneBuilder.Add<SystemDialog>("SystemDialog");
+			SystemDialog dialog = SceneBuilder.Add<SystemDialog>("SystemDialog");
+			SceneBuilder.Set(dialog, "tweenScale", SceneBuilder.Tween<WindowAnimation>("Window", dialog.transform, 0.2f));
+			SceneBuilder.Set(dialog, "tweenAlpha", SceneBuilder.Tween<uTweenAlpha>("Back", dialog.transform, 0.2f));
 			Transform root = SceneBuilder.Add<ResidentRoot>("ResidentRoot").transform;
 			SceneBuilder.Add<SceneChangeManager>("SceneChangeManager", root);
 			FadeManager fade = SceneBuilder.Add<FadeManager>("FadeManager", root);

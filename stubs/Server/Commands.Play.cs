@@ -196,7 +196,8 @@ namespace Sentai.Server
 			return row != null ? int.Parse((string)row["value"], CultureInfo.InvariantCulture) : 50;
 		}
 
-		// exp from the badges, paying mana per badge; the level follows MCardLevelUp totalExp of the card's rarity and lvTable
+		// exp from the badges, paying mana per badge; MCardLevelUp of the card's rarity and lvTable holds for each level the
+		// total exp that leaves it (as the client's UpgradeLib reads it)
 		private JObject StrengthenCard()
 		{
 			TUserCard card = CardArg();
@@ -209,11 +210,11 @@ namespace Sentai.Server
 			foreach (JObject row in table)
 			{
 				int lv = (int)row["level"];
-				if (lv > level && lv <= limit && exp >= (int)row["totalExp"]) level = lv;
+				if (lv >= level && lv < limit && exp >= (int)row["totalExp"]) level = lv + 1;
 			}
 			card.level = level;
-			JObject top = table.LastOrDefault(r => (int)r["level"] <= limit);
-			card.exp = top != null && level >= (int)top["level"] ? Math.Min(exp, (int)top["totalExp"]) : exp;
+			JObject top = table.LastOrDefault(r => (int)r["level"] < limit);
+			card.exp = top != null && level >= limit ? Math.Min(exp, (int)top["totalExp"]) : exp;
 			return new JObject { ["afterUserCardDto"] = Dto.Card(card) };
 		}
 

@@ -1,0 +1,227 @@
+using System.Collections.Generic;
+using System.Linq;
+using Sentai.Server;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Sentai.Tests
+{
+	public class DeckTests
+	{
+		static List<long> DeckCids(ServerUser user)
+		{
+			return user.Deck(1).cardIds.Split(',').Select(id => user.Card(long.Parse(id)).cid).ToList();
+		}
+
+		// The player's deck 1 holds exactly these cards (held ones, or new ones given).
+		static void SetDeck(GameHarness game, ServerUser user, params long[] cids)
+		{
+			Sentai.Server.TUserDeck deck = user.Deck(1);
+			deck.cardIds = string.Join(",", cids.Select(cid => Held(game, user, cid).id));
+			deck.startCardId = Held(game, user, cids[0]).id;
+		}
+
+		static Sentai.Server.TUserCard Held(GameHarness game, ServerUser user, long cid)
+		{
+			return user.cards.FirstOrDefault(c => c.cid == cid) ?? game.Server.Users.AddCard(user, cid);
+		}
+
+		// The shown icon of a card in the scene's card list.
+		static CardData Icon(long cid)
+		{
+			return Object.FindObjectsOfType<CardData>().FirstOrDefault(c => c.uCard != null && c.uCard.tUserCard.cid == cid);
+		}
+
+		static long[] ShownCids()
+		{
+			return Object.FindObjectsOfType<CardData>().Where(c => c.uCard != null).Select(c => c.uCard.tUserCard.cid).OrderBy(c => c).ToArray();
+		}
+
+		static string[] DialogTexts()
+		{
+			return Object.FindObjectOfType<SystemDialog>().GetComponentsInChildren<Text>(true).Select(t => t.text).ToArray();
+		}
+
+		// Home to the deck screen as stage select's deck edit button leads there (current deck, adding allowed).
+		static void OpenDeck(GameHarness game)
+		{
+			SceneChangeManager.CurrentStageIndex = 0;
+			SceneChangeManager.AddDeckFlag = true;
+			SceneChangeManager.SceneChange(SceneID.Home, SceneID.DeckBrowse);
+			game.WaitForScene(SceneID.DeckBrowse);
+		}
+
+		// The deck's empty emblem → the sentai filter → that sentai's held cards, checked ones going into the deck.
+		static void PickFromSentai(GameHarness game, int sentaiId)
+		{
+			Assert.True(game.Tap("DeckDetailUi.OnClickEmblemEmptyIcon"));
+			game.WaitForScene(SceneID.MyCardSentaiSelect);
+			SentaiEmblemFrame frame = Object.FindObjectsOfType<SentaiEmblemFrame>().First(f => f.SentaiId == sentaiId);
+			Object.FindObjectOfType<MyCardSentaiSelectUI>().OnClickIconSentai(frame.gameObject);
+			game.WaitForScene(SceneID.CardListSelect);
+		}
+
+		// Home's strengthening list → the card's status dialog, opened on its info view with a button per badge kind.
+		static InfoViewUi OpenCardInfo(GameHarness game, long cid)
+		{
+			Assert.True(game.Tap("HomeUi.OnClickStrengthening"));
+			game.WaitForScene(SceneID.CardListSelect);
+			Icon(cid).OnClick(Icon(cid));
+			var status = Object.FindObjectOfType<CardStatusDialogUi>();
+			Assert.True(game.RunUntil(() => status.IsOpen && Object.FindObjectOfType<InfoViewUi>() != null, 10f), "no status dialog");
+			return Object.FindObjectOfType<InfoViewUi>();
+		}
+
+		static string Shown(Component view, string name)
+		{
+			return view.transform.Find(name).GetComponent<Text>().text;
+		}
+
+		// The finger held on a badge button for the given time, then lifted.
+		static void HoldBadge(GameHarness game, UpgradeBadgeButton badge, float seconds)
+		{
+			var pointer = new PointerEventData(EventSystem.current);
+			badge.OnPointerDown(pointer);
+			game.RunFor(seconds);
+			badge.OnPointerUp(pointer);
+		}
+
+		// A held card is checked in the sentai's list and goes into the deck; the deck screen shows it.
+		[Fact]
+		public void HeldCardGoesIntoTheDeck()
+		{
+			using (var game = new GameHarness())
+			{
+				ServerUser user = game.BootToHome("Deck", u =>
+				{
+					SetDeck(game, u, 1001, 1002, 1003, 1005);
+					Held(game, u, 1007);
+				});
+				OpenDeck(game);
+				Assert.Equal(new long[] { 1001, 1002, 1003, 1005 }, ShownCids());
+
+				PickFromSentai(game, 2);
+				Assert.Equal(user.cards.Where(c => c.cid >= 1005 && c.cid <= 1008).Select(c => c.cid).OrderBy(c => c), ShownCids());
+				Icon(1007).OnClick(Icon(1007));
+				Assert.True(game.Tap("CardListSelectUi.OnClickAddDeck"));
+				game.WaitForScene(SceneID.DeckBrowse);
+
+				Assert.Equal(new long[] { 1001, 1002, 1003, 1005, 1007 }, DeckCids(user).OrderBy(c => c));
+				Assert.Equal(new long[] { 1001, 1002, 1003, 1005, 1007 }, ShownCids());
+			}
+		}
+
+		// A 9th card into the full 8-card deck, and the deck's last card taken out: the server refuses, its
+		// message shows in the system dialog and the deck stays as it was.
+		[Fact]
+		public void DeckBeyondItsLimitsIsRefused()
+		{
+			using (var game = new GameHarness())
+			{
+				ServerUser user = game.BootToHome("Full", u =>
+				{
+					SetDeck(game, u, 1001, 1002, 1003, 1004, 1005, 1006, 1009, 1010);
+					Held(game, u, 1007);
+				});
+				List<long> before = DeckCids(user);
+				Assert.Equal(8, before.Count);
+				OpenDeck(game);
+				PickFromSentai(game, 2);
+				Icon(1007).OnClick(Icon(1007));
+				Assert.True(game.Tap("CardListSelectUi.OnClickAddDeck"));
+				Assert.True(game.RunUntil(() => SystemDialog.IsOpen, 10f), "no error dialog");
+				Assert.Contains("デッキに入るカードの上限です。", DialogTexts());
+				Assert.Equal(before, DeckCids(user));
+			}
+			using (var game = new GameHarness())
+			{
+				ServerUser user = game.BootToHome("Last", u => SetDeck(game, u, 1001));
+				OpenDeck(game);
+				Icon(1001).OnClick(Icon(1001));
+				var status = Object.FindObjectOfType<CardStatusDialogUi>();
+				Assert.True(game.RunUntil(() => status.IsOpen, 10f));
+				Assert.True(game.Tap("CardStatusDialogUi.OnClickDeckButton"));
+				Assert.True(game.RunUntil(() => SystemDialog.IsOpen, 10f), "no error dialog");
+				Assert.Contains("デッキのカードを0枚にはできません。", DialogTexts());
+				Assert.Equal(new List<long> { 1001 }, DeckCids(user));
+				Assert.Equal(new long[] { 1001 }, ShownCids());
+			}
+			// A second card of one character is not added beside the first: the game asks to switch, and switching
+			// puts in the new one instead.
+			using (var game = new GameHarness())
+			{
+				ServerUser user = game.BootToHome("Twin", u =>
+				{
+					SetDeck(game, u, 1001, 1003, 1005);
+					Held(game, u, 1007);
+					Held(game, u, 1008);
+				});
+				OpenDeck(game);
+				PickFromSentai(game, 2);
+				Icon(1007).OnClick(Icon(1007));
+				Icon(1008).OnClick(Icon(1008));
+				Assert.True(game.RunUntil(() => SystemDialog.IsOpen, 10f), "no switch dialog");
+				Assert.Contains(DialogTexts(), t => t.StartsWith("既に同一キャラクターが選択されています"));
+				Object.FindObjectOfType<SystemDialog>().GetComponentsInChildren<Button>().First(b => b.name == "buttonRight").onClick.Invoke();
+				Assert.True(game.RunUntil(() => !SystemDialog.IsOpen, 10f));
+				Assert.True(game.Tap("CardListSelectUi.OnClickAddDeck"));
+				game.WaitForScene(SceneID.DeckBrowse);
+				Assert.Equal(new long[] { 1001, 1003, 1005, 1008 }, DeckCids(user).OrderBy(c => c));
+			}
+		}
+		// Holding the exp badge button strengthens the card: each badge used costs 50 mana on the server, the card's
+		// level rises there and the info view shows it.
+		[Fact]
+		public void BadgesStrengthenACard()
+		{
+			using (var game = new GameHarness())
+			{
+				ServerUser user = game.BootToHome("Strong");
+				Sentai.Server.TUserCard card = user.cards.First(c => c.cid == 1001);
+				InfoViewUi info = OpenCardInfo(game, 1001);
+				Assert.Equal("1/15", Shown(info, "lvText"));
+				UpgradeBadgeButton badge = info.GetComponentsInChildren<UpgradeBadgeButton>()[0];
+				Assert.True(badge.GetComponent<Button>().interactable);
+
+				HoldBadge(game, badge, 1.5f);
+				Assert.True(game.RunUntil(() => card.level > 1 && Shown(info, "lvText") == card.level + "/15", 10f), "level not shown");
+				int used = 5 - user.Item(2);
+				Assert.True(used > 0);
+				Assert.Equal(1000 - 50 * used, user.header.manaQuantity);
+				Assert.Equal(30 * used, card.exp);
+				Assert.Equal(user.Item(2) + "個", Shown(badge, "Count"));
+			}
+		}
+
+		// Without 50 mana the badge button is disabled and holding it spends nothing; mana spent elsewhere while the
+		// dialog is open is refused by the server with its message, and neither badges nor mana are taken.
+		[Fact]
+		public void NotEnoughManaStrengthensNothing()
+		{
+			using (var game = new GameHarness())
+			{
+				ServerUser user = game.BootToHome("Poor", u => u.header.manaQuantity = 40);
+				InfoViewUi info = OpenCardInfo(game, 1001);
+				UpgradeBadgeButton badge = info.GetComponentsInChildren<UpgradeBadgeButton>()[0];
+				Assert.False(badge.GetComponent<Button>().interactable);
+				HoldBadge(game, badge, 1.5f);
+				game.RunFor(1f);
+				Assert.Equal(new[] { 1, 5, 40 }, new[] { user.cards.First(c => c.cid == 1001).level, user.Item(2), user.header.manaQuantity });
+				Assert.Equal("1/15", Shown(info, "lvText"));
+			}
+			using (var game = new GameHarness())
+			{
+				ServerUser user = game.BootToHome("Spent");
+				InfoViewUi info = OpenCardInfo(game, 1001);
+				UpgradeBadgeButton badge = info.GetComponentsInChildren<UpgradeBadgeButton>()[0];
+				user.header.manaQuantity = 40;
+				HoldBadge(game, badge, 1.5f);
+				Assert.True(game.RunUntil(() => SystemDialog.IsOpen, 10f), "no error dialog");
+				Assert.Contains("マナが足りません。", DialogTexts());
+				Assert.Equal(new[] { 1, 5, 40 }, new[] { user.cards.First(c => c.cid == 1001).level, user.Item(2), user.header.manaQuantity });
+			}
+		}
+	}
+}
