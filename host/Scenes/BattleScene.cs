@@ -39,6 +39,58 @@ namespace Sentai.Host.Scenes
 			GameObject autoImage = SceneBuilder.Object("DeckAutoImage", ui.transform);
 			SceneBuilder.Tween<uTweenAlpha>("Blink", autoImage.transform, 0.5f);
 			SceneBuilder.Set(ui, "deckAutoImage", autoImage);
+			SceneBuilder.Set(ui, "_rewardUi", Reward(ui.transform));
+			SceneBuilder.Set(ui, "_retryUi", Retry(ui.transform));
+			Pause(ui);
+		}
+
+		// The menu's pause screen: resume, or retire through its dialog.
+		static void Pause(BattleUiControl ui)
+		{
+			RectTransform menu = SceneBuilder.Object("MenuRoot", ui.transform).GetComponent<RectTransform>();
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("PauseButton", menu), ui.OnPauseButton);
+			SceneBuilder.Set(ui, "menuRoot", menu);
+			GameObject pause = SceneBuilder.Add<Image>("PauseScreen", ui.transform, false).gameObject;
+			SceneBuilder.Set(ui, "pauseScreen", pause.GetComponent<Image>());
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("PauseResumeButton", pause.transform), ui.OnPauseResumeButton);
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("PauseRetireButton", pause.transform), ui.OnPauseReturnTitleButton);
+			RetireDialog retire = ShopScene.Dialog<RetireDialog>("RetireDialog", ui.transform);
+			SceneBuilder.Set(retire, "uiControll", ui);
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("RetireButton", retire.transform), retire.onClickRetire);
+			SceneBuilder.Set(ui, "retireDialog", retire);
+		}
+
+		// The victory band and the reward window, closed by its button.
+		static RewardUi Reward(Transform parent)
+		{
+			RewardUi reward = SceneBuilder.Add<RewardUi>("RewardUi", parent, false);
+			GameObject band = SceneBuilder.Object("VictoryBand", reward.transform, false);
+			Animator anim = band.AddComponent<Animator>();
+			anim.runtimeAnimatorController = new RuntimeAnimatorController(new[] { SceneBuilder.Clip(reward.VictoryStateName, 1f) });
+			SceneBuilder.Set(reward, "victoryBand", band);
+			SceneBuilder.Set(reward, "victoryAnimator", anim);
+			SceneBuilder.Set(reward, "flashImage", SceneBuilder.Add<Image>("Flash", reward.transform, false));
+			GameObject window = SceneBuilder.Object("RewardWindow", reward.transform, false);
+			SceneBuilder.Set(reward, "rewardWindow", window);
+			SceneBuilder.Set(reward, "titleText", SceneBuilder.Add<Text>("TitleText", window.transform));
+			SceneBuilder.Set(reward, "clearTimeText", SceneBuilder.Add<Text>("ClearTimeText", window.transform));
+			SceneBuilder.Set(reward, "rewardRoot", SceneBuilder.Object("Rewards", window.transform).transform);
+			Image icon = SceneBuilder.Add<Image>("RewardIcon", window.transform, false);
+			SceneBuilder.Add<Text>("Quantity", icon.transform);
+			SceneBuilder.Set(reward, "rewardPrefab", icon);
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("RewardCloseButton", window.transform), reward.OnClickClose);
+			return reward;
+		}
+
+		// The retry dialog after a stage: next stage, retry, return.
+		static RetryUi Retry(Transform parent)
+		{
+			RetryUi retry = ShopScene.Dialog<RetryUi>("RetryUi", parent);
+			SceneBuilder.Set(retry, "DialogTitle", SceneBuilder.Add<Text>("DialogTitle", retry.transform));
+			SceneBuilder.Set(retry, "nextButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("NextButton", retry.transform, false), retry.OnClickNext));
+			SceneBuilder.Set(retry, "retryButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("RetryButton", retry.transform), retry.OnClickRetry));
+			SceneBuilder.Set(retry, "returnButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("ReturnButton", retry.transform), retry.OnClickReturn));
+			return retry;
 		}
 
 		// The sentai change trigger: its gauge, arrow and hand icon, each with the tween that moves or flashes it.

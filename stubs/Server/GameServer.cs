@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -35,6 +36,11 @@ namespace Sentai.Server
 		/// Billing orders a test has marked as paid (order or transaction id → product id). Empty: every inquiry answers unpaid.
 		/// </summary>
 		public Dictionary<string, string> PaidOrders { get; private set; }
+
+		// the answers of packs that ran, by their retryid
+		private readonly Dictionary<string, JObject> answered = new Dictionary<string, JObject>();
+		// For tests: answers to change once, each for the next pack that holds its command.
+		private readonly List<KeyValuePair<string, Func<JObject, JObject>>> alterations = new List<KeyValuePair<string, Func<JObject, JObject>>>();
 
 		static GameServer()
 		{
@@ -77,6 +83,15 @@ namespace Sentai.Server
 		public void MarkOrderPaid(string orderId, string productId)
 		{
 			lock (sync) PaidOrders[orderId] = productId;
+		}
+
+		/// <summary>
+		/// For tests: the next pack holding the command (className.methodName) runs as usual, then its answer goes
+		/// through `change` before it is sent; a null from it drops the connection unanswered.
+		/// </summary>
+		public void AlterNext(string command, Func<JObject, JObject> change)
+		{
+			lock (sync) alterations.Add(new KeyValuePair<string, Func<JObject, JObject>>(command, change));
 		}
 
 		/// <summary>
@@ -126,6 +141,13 @@ namespace Sentai.Server
 						request = ms.ToArray();
 					}
 					body = Answer(request);
+					if (body == null)
+					{
+						// dropped: the connection closes before the answer
+						response.ContentLength64 = 1;
+						response.Abort();
+						return;
+					}
 					response.ContentType = "application/octet-stream";
 				}
 				else
@@ -156,7 +178,7 @@ namespace Sentai.Server
 
 		/// <summary>
 		/// One POST: the body is base64 text of a zip holding the RequestBase json; the answer is a zip
-		/// (with the connect password) holding the ResponseBase json.
+		/// (with the connect password) holding the ResponseBase json; null when a test has the connection dropped.
 		/// </summary>
 		public byte[] Answer(byte[] request)
 		{
@@ -164,7 +186,31 @@ namespace Sentai.Server
 			try
 			{
 				JObject pack = JObject.Parse(Encoding.UTF8.GetString(Unzip(DecodeBody(request), null)));
-				lock (sync) answer = new CommandRunner(this).Run(pack);
+				string retryid = (string)pack["retryid"];
+				lock (sync)
+				{
+					// a pack sent again with its retryid (its answer was lost) gets the answer it had, without running again
+					if (string.IsNullOrEmpty(retryid) || !answered.TryGetValue(retryid, out answer))
+					{
+						answer = new CommandRunner(this).Run(pack);
+						if (!string.IsNullOrEmpty(retryid) && (string)answer["errorcode"] == string.Empty)
+						{
+							if (answered.Count >= 1000) answered.Clear();
+							answered[retryid] = answer;
+						}
+					}
+					answer = (JObject)answer.DeepClone();
+					answer["time"] = Clock.NowMs;
+					var commands = (pack["commands"] as JArray ?? new JArray()).Select(c => (string)c["className"] + "." + (string)c["methodName"]);
+					int i = alterations.FindIndex(a => commands.Contains(a.Key));
+					if (i >= 0)
+					{
+						Func<JObject, JObject> change = alterations[i].Value;
+						alterations.RemoveAt(i);
+						answer = change(answer);
+						if (answer == null) return null;
+					}
+				}
 			}
 			catch (Exception e) when (e is JsonException || e is FormatException || e is ZipException || e is IOException)
 			{

@@ -146,13 +146,13 @@ namespace Sentai.Server
 		public static readonly string[] TutorialSteps = { "Movie1", "Stage1_1", "Stage1_2", "Gasha", "DeckEdit", "CardLevelup", "Stage1_3", "Movie2" };
 
 		private readonly Dictionary<int, ServerUser> users = new Dictionary<int, ServerUser>();
-		private readonly Random random = new Random();
 		private int nextUid = 100001;
 		private long nextCardId = 1, nextLgdId = 1, nextPresentId = 1;
 
 		public MasterStore Master { get; private set; }
 		public GameData Game { get; private set; }
-		public Random Random { get { return random; } }
+		// draws and quiz picks; a test seeds it so its runs repeat
+		public Random Random { get; set; } = new Random();
 
 		public UserStore(MasterStore master, GameData game)
 		{

@@ -51,28 +51,108 @@ namespace Sentai.Tests
 			return hp;
 		}
 
+		// A card of the hand that the player can play now: lit, with an action up and the soul it costs.
+		static BattleCardUi Playable()
+		{
+			if (!HandsUi.EnableDeal) return null;
+			return Hand().Find(c =>
+			{
+				BattleCard.ActionType type = BattleManager.GetUpActionType(c.BattleCard);
+				return type != BattleCard.ActionType.NONE && BattleCardManager.CanUse(c.BattleCard, type);
+			});
+		}
+
+		static bool StageOver()
+		{
+			return SequenceManager.GetCurrentSequenceType() >= SequenceManager.SequenceType.STAGE_END;
+		}
+
+		// The player plays each card as soon as it can act, until the stage ends.
+		static bool Fight(GameHarness game, float maxSeconds)
+		{
+			float end = Time.time + maxSeconds;
+			while (Time.time < end)
+			{
+				if (GameObject.Find("LegendMemoryCloseButton") != null) game.Tap("LegendMemoryUi.OnClickClose");
+				if (!game.RunUntil(() => StageOver() || Playable() != null, end - Time.time)) return false;
+				if (StageOver()) return true;
+				FlickUp(Playable());
+				game.RunFor(0.2f);
+			}
+			return false;
+		}
+
+		static void PressDialogButton()
+		{
+			var dialog = Object.FindObjectOfType<SystemDialog>();
+			var button = (UnityEngine.UI.Button)typeof(SystemDialog).GetField("buttonCenter", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dialog);
+			button.onClick.Invoke();
+		}
+
+		static string TextOf(string name)
+		{
+			return GameObject.Find(name).GetComponent<UnityEngine.UI.Text>().text;
+		}
+
 		[Fact]
-		public void StageBattleStartsAndTheFirstCardStrikes()
+		public void StageIsFoughtToItsClearAndTheRewardsLand()
 		{
 			using (var game = new GameHarness())
 			{
 				ServerUser user = game.BootToHome("Akane");
-				int energy = user.header.vEnergy;
+				MStage stage = MasterDataStage.GetStageData(Stage);
+				int energy = user.header.vEnergy, gems = user.header.gemQuantity, mana = user.header.manaQuantity, badges = user.Item(2), exp = user.exp;
 				StartStage(game, Stage);
 				game.WaitForScene(SceneID.Battle);
-
 				Assert.Equal(Stage, user.battle.stageId);
-				Assert.Equal(energy - (int)MasterDataStage.GetStageData(Stage).energy, user.header.vEnergy);
-				Assert.True(game.RunUntil(() => GameObject.Find("LegendMemoryCloseButton") != null || Hand().Count == BattleCardManager.HAND_NUM && HandsUi.EnableDeal, 30f));
-				if (GameObject.Find("LegendMemoryCloseButton") != null) Assert.True(game.Tap("LegendMemoryUi.OnClickClose"));
-				Assert.True(game.RunUntil(() => Hand().Count == BattleCardManager.HAND_NUM && HandsUi.EnableDeal, 30f));
+				Assert.Equal(energy - (int)stage.energy, user.header.vEnergy);
 
-				int enemyHp = EnemyHp();
-				BattleCardUi first = Hand().Find(c => BattleManager.GetUpActionType(c.BattleCard) != BattleCard.ActionType.NONE);
-				Assert.NotNull(first);
-				FlickUp(first);
-				Assert.True(game.RunUntil(() => EnemyHp() < enemyHp, 30f), "the card's attack did no damage");
-				Assert.Equal(SequenceManager.SequenceType.BATTLE, SequenceManager.GetCurrentSequenceType());
+				Assert.True(Fight(game, 400f), "the stage did not end: " + SequenceManager.GetCurrentSequenceType() + ", enemy hp " + EnemyHp() + ", deck hp " + BattleManager.DeckHp
+					+ ", units " + string.Join(",", BattleManager.GetBattleUnits(BattleUnit.UnitType.Player).ConvertAll(u => u.hp)) + ", hand " + string.Join(",", Hand().ConvertAll(c => BattleManager.GetUpActionType(c.BattleCard))) + ", deal " + HandsUi.EnableDeal);
+				Assert.Equal(SequenceManager.SequenceType.STAGE_END, SequenceManager.GetCurrentSequenceType());
+				Assert.Equal(0, EnemyHp());
+				Assert.True(game.RunUntil(() => GameObject.Find("RewardCloseButton") != null, 30f), "no reward window");
+
+				// The result: the clear and its rewards (drops, first-clear bonus, exp) kept on the server and shown.
+				Assert.Equal("ステージクリア", TextOf("TitleText"));
+				Assert.Equal(4, GameObject.Find("Rewards").transform.childCount);
+				Assert.True(user.clearStages.ContainsKey(Stage));
+				Assert.Null(user.battle);
+				Assert.Equal(gems + 10, user.header.gemQuantity);
+				Assert.Equal(mana + 50, user.header.manaQuantity);
+				Assert.Equal(badges + 3, user.Item(2));
+				Assert.Equal(exp + stage.exp, user.exp);
+
+				// From the deck screen the game leads back to Home.
+				Assert.True(game.Tap("RewardUi.OnClickClose"));
+				Assert.True(game.RunUntil(() => SystemDialog.IsOpen, 10f), "no return dialog");
+				PressDialogButton();
+				game.WaitForScene(SceneID.Home);
+			}
+		}
+
+		[Fact]
+		public void GivingUpEndsTheBattleWithoutAClearOrRewards()
+		{
+			using (var game = new GameHarness())
+			{
+				ServerUser user = game.BootToHome("Akane");
+				int gems = user.header.gemQuantity, mana = user.header.manaQuantity, badges = user.Item(2), exp = user.exp;
+				StartStage(game, Stage);
+				game.WaitForScene(SceneID.Battle);
+				Assert.True(game.RunUntil(() => Hand().Count == BattleCardManager.HAND_NUM && HandsUi.EnableDeal, 60f), "no hand dealt");
+				int energy = user.header.vEnergy;
+
+				game.TapWhenShown("PauseButton", "BattleUiControl.OnPauseButton", 30f);
+				game.TapWhenShown("PauseRetireButton", "BattleUiControl.OnPauseReturnTitleButton", 5f);
+				game.TapWhenShown("RetireButton", "RetireDialog.onClickRetire", 5f);
+
+				Assert.True(game.RunUntil(() => user.battle == null, 10f), "the battle was not ended on the server");
+				Assert.Equal(SequenceManager.SequenceType.GAME_OVER, SequenceManager.GetCurrentSequenceType());
+				Assert.Equal(BattleRequest.Flag.BATTLE_GAME_OVER, SequenceManager.endCond);
+				Assert.False(user.clearStages.ContainsKey(Stage));
+				Assert.Equal(new[] { gems, mana, badges, exp, energy }, new[] { user.header.gemQuantity, user.header.manaQuantity, user.Item(2), user.exp, user.header.vEnergy });
+				Assert.False(GameObject.Find("PauseScreen") != null);
 			}
 		}
 

@@ -24,12 +24,14 @@ namespace Sentai.Tests
 		public GameHarness()
 		{
 			Server = new GameServer();
+			Server.Users.Random = new System.Random(1);
 			Server.Start(0);
 			Environment.SetEnvironmentVariable("SENTAI_SERVER_URL", Server.BaseUrl);
 			DataFolder = Path.Combine(Path.GetTempPath(), "sentai-test-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(DataFolder);
 			EnginePlayer.RealTime = false;
 			EnginePlayer.Reset(DataFolder);
+			UnityEngine.Random.InitState(2);
 			ResetGameStatics();
 			SceneBuilder.RegisterAll();
 		}
@@ -38,6 +40,7 @@ namespace Sentai.Tests
 		public void Restart()
 		{
 			EnginePlayer.Reset(DataFolder);
+			UnityEngine.Random.InitState(2);
 			ResetGameStatics();
 			SceneBuilder.RegisterAll();
 		}
@@ -47,9 +50,18 @@ namespace Sentai.Tests
 			EnginePlayer.LoadScene(LabelAttribute.GetLabel(SceneID.AppBoot));
 		}
 
+		// Frames run until the condition holds, for up to maxSimulatedSeconds of game time; and, since the master
+		// data's downloads (WebClient) run on real time that the engine does not wait for, for at least 30 s of it.
 		public bool RunUntil(Func<bool> condition, float maxSimulatedSeconds = 120f)
 		{
-			return EnginePlayer.RunUntil(condition, maxSimulatedSeconds);
+			var wall = System.Diagnostics.Stopwatch.StartNew();
+			float end = Time.time + maxSimulatedSeconds;
+			while (!condition())
+			{
+				if (Time.time >= end && wall.Elapsed.TotalSeconds >= 30) return false;
+				EnginePlayer.Frame();
+			}
+			return true;
 		}
 
 		public void RunFor(float seconds)

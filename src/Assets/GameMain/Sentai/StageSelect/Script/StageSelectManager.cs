@@ -379,8 +379,8 @@ namespace Sentai
         {
             StartCoroutine(ResourceManager.LoadAssets(remunerationUi.getIconPath(stage), delegate()
             {
-                remunerationUi.Initialize(stage);
                 remunerationUi.OpenDialog();
+                remunerationUi.Initialize(stage);
             }));
         }
 
