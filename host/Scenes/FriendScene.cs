@@ -49,11 +49,14 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(manager, "windowTweenUi", ShopScene.WindowTween(ui.transform));
 		}
 
-		// A listed player (its buttons call FriendData's handlers: OnClickRequest, OnClickApproval, …).
+		// A listed player (its buttons call FriendData's handlers: OnClickRequest, OnClickApproval, OnClickRemove, …;
+		// its HomeButton sends OnClickHome to the FriendManager object, which opens FriendHome).
 		static FriendData Node(string name, Transform parent, FriendUi ui)
 		{
 			FriendData node = SceneBuilder.Add<FriendData>(name, parent);
 			SceneBuilder.Set(node, "ui", ui);
+			SceneBuilder.Set(node, "HomeButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("HomeButton", node.transform),
+				() => FriendManager.Instance.gameObject.SendMessage("OnClickHome")));
 			return node;
 		}
 	}
