@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Sentai.Tests
 {
-	public class SurvivalTests
+	public class DojoPartyTests
 	{
 		const int DojoStage = 2041001;
 
