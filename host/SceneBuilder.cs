@@ -81,6 +81,21 @@ namespace Sentai.Host
 			throw new MissingFieldException(target.GetType().Name, field);
 		}
 
+		// A dialog as the scene holds it: closed, with its window and back tweens.
+		public static T Dialog<T>(string name, Transform parent) where T : BaseDialogUi
+		{
+			T dialog = Add<T>(name, parent, false);
+			Set(dialog, "tweenScale", Tween<WindowAnimation>("Window", dialog.transform, 0.2f));
+			Set(dialog, "tweenAlpha", Tween<uTweenAlpha>("Back", dialog.transform, 0.2f));
+			return dialog;
+		}
+
+		// A button wired to its handler.
+		public static Button Button(Transform parent, string name, UnityAction handler)
+		{
+			return OnClick(Add<Button>(name, parent), handler);
+		}
+
 		public static Button OnClick(Button button, UnityAction handler)
 		{
 			button.onClick.AddListener(handler);

@@ -14,6 +14,7 @@ namespace Sentai.Host.Scenes
 			SceneRoot root = SceneBuilder.Root("Battle", sequence, battle, sequence);
 			BattleUiControl ui = SceneBuilder.Add<BattleUiControl>("BattleUiControl", root.SsOverlayUiRoot);
 			SceneBuilder.Set(battle, "uiControl", ui);
+			// The deal count stays off: its wait would hold the hand before the battle, where the first sentai is chosen.
 			SceneBuilder.Set(battle, "enableDealCardCountSystem", false);
 			CameraControl camera = SceneBuilder.Add<CameraControl>("CameraControl", root.GameRoot);
 			Camera main = SceneBuilder.Add<Camera>("MainCamera", camera.transform);
@@ -54,7 +55,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "pauseScreen", pause.GetComponent<Image>());
 			SceneBuilder.OnClick(SceneBuilder.Add<Button>("PauseResumeButton", pause.transform), ui.OnPauseResumeButton);
 			SceneBuilder.OnClick(SceneBuilder.Add<Button>("PauseRetireButton", pause.transform), ui.OnPauseReturnTitleButton);
-			RetireDialog retire = ShopScene.Dialog<RetireDialog>("RetireDialog", ui.transform);
+			RetireDialog retire = SceneBuilder.Dialog<RetireDialog>("RetireDialog", ui.transform);
 			SceneBuilder.Set(retire, "uiControll", ui);
 			SceneBuilder.OnClick(SceneBuilder.Add<Button>("RetireButton", retire.transform), retire.onClickRetire);
 			SceneBuilder.Set(ui, "retireDialog", retire);
@@ -85,7 +86,7 @@ namespace Sentai.Host.Scenes
 		// The retry dialog after a stage: next stage, retry, return.
 		static RetryUi Retry(Transform parent)
 		{
-			RetryUi retry = ShopScene.Dialog<RetryUi>("RetryUi", parent);
+			RetryUi retry = SceneBuilder.Dialog<RetryUi>("RetryUi", parent);
 			SceneBuilder.Set(retry, "DialogTitle", SceneBuilder.Add<Text>("DialogTitle", retry.transform));
 			SceneBuilder.Set(retry, "nextButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("NextButton", retry.transform, false), retry.OnClickNext));
 			SceneBuilder.Set(retry, "retryButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("RetryButton", retry.transform), retry.OnClickRetry));

@@ -28,7 +28,7 @@ namespace Sentai.Host.Scenes
 			{
 				int no = i;
 				GameObject frame = SceneBuilder.Object("PartyFrame" + i, list.transform);
-				Button(frame.transform, "EmptyCardButton" + i, () => ui.OnClickEmptyCard(no));
+				SceneBuilder.Button(frame.transform, "EmptyCardButton" + i, () => ui.OnClickEmptyCard(no));
 				cards[i] = Card(frame.transform, "PartyCard" + i);
 			}
 			SceneBuilder.Set(swap, "cardData", cards);
@@ -37,16 +37,16 @@ namespace Sentai.Host.Scenes
 
 			LegendiaIcon legendia = SceneBuilder.Add<LegendiaIcon>("SelectedLegendia", t, false);
 			SceneBuilder.Set(ui, "selectedLegendia", legendia);
-			Button(t, "EmptyLegendiaButton", () => ui.OnClickEmptyLegendia(0));
-			Button(t, "BossIconButton", ui.OnClickBossIcon);
-			Button(t, "DojoBattleStartButton", ui.OnClickBattleStart);
-			Button(t, "DojoCancelButton", ui.OnClickCancel);
+			SceneBuilder.Button(t, "EmptyLegendiaButton", () => ui.OnClickEmptyLegendia(0));
+			SceneBuilder.Button(t, "BossIconButton", ui.OnClickBossIcon);
+			SceneBuilder.Button(t, "DojoBattleStartButton", ui.OnClickBattleStart);
+			SceneBuilder.Button(t, "DojoCancelButton", ui.OnClickCancel);
 
 			SelectCardDialog cardDialog = SceneBuilder.Add<SelectCardDialog>("SelectCardDialog", t);
 			SceneBuilder.Set(cardDialog, "selectPrefab", Card(cardDialog.transform, "SelectCard"));
 			SceneBuilder.Set(cardDialog, "selectContentArea", SceneBuilder.Object("SelectCardContent", cardDialog.transform));
-			Button(cardDialog.transform, "SelectCardSeekButton", cardDialog.OnClickSeek);
-			Button(cardDialog.transform, "SelectCardCloseButton", cardDialog.OnClickClose);
+			SceneBuilder.Button(cardDialog.transform, "SelectCardSeekButton", cardDialog.OnClickSeek);
+			SceneBuilder.Button(cardDialog.transform, "SelectCardCloseButton", cardDialog.OnClickClose);
 			SceneBuilder.Set(manager, "selectCardDialog", cardDialog);
 
 			SelectDiaDialog diaDialog = SceneBuilder.Add<SelectDiaDialog>("SelectDiaDialog", t);
@@ -54,13 +54,13 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Add<LegendiaIcon>("LegendiaIcon", dia.transform);
 			SceneBuilder.Set(diaDialog, "selectPrefab", dia);
 			SceneBuilder.Set(diaDialog, "selectContentArea", SceneBuilder.Object("SelectDiaContent", diaDialog.transform));
-			Button(diaDialog.transform, "SelectDiaCloseButton", diaDialog.OnClickClose);
+			SceneBuilder.Button(diaDialog.transform, "SelectDiaCloseButton", diaDialog.OnClickClose);
 			SceneBuilder.Set(manager, "selectDiaDialog", diaDialog);
 
 			BossDetailDialogUi boss = SceneBuilder.Add<BossDetailDialogUi>("BossDetailDialog", t, false);
 			SceneBuilder.Set(boss, "tweenScale", SceneBuilder.Tween<WindowAnimation>("Window", boss.transform, 0.2f));
 			SceneBuilder.Set(boss, "tweenAlpha", SceneBuilder.Tween<uTweenAlpha>("Back", boss.transform, 0.2f));
-			SceneBuilder.Set(boss, "closeButton", Button(boss.transform, "BossDetailCloseButton", boss.OnClickBack));
+			SceneBuilder.Set(boss, "closeButton", SceneBuilder.Button(boss.transform, "BossDetailCloseButton", boss.OnClickBack));
 			SceneBuilder.Set(manager, "bossDialogUi", boss);
 
 			StageDetailBossModel model = SceneBuilder.Add<StageDetailBossModel>("BossModel", root.GameRoot);
@@ -75,11 +75,6 @@ namespace Sentai.Host.Scenes
 			CardData card = SceneBuilder.Add<CardData>(name, parent);
 			SceneBuilder.Set(card, "cardModel", SceneBuilder.Add<CardModel>("CardModel", card.transform));
 			return card;
-		}
-
-		static Button Button(Transform parent, string name, UnityEngine.Events.UnityAction handler)
-		{
-			return SceneBuilder.OnClick(SceneBuilder.Add<Button>(name, parent), handler);
 		}
 	}
 }

@@ -38,7 +38,7 @@ namespace Sentai.Host.Scenes
 			Transform prefabs = SceneBuilder.Object("Prefabs", ui.transform, false).transform;
 			SceneBuilder.Set(ui, "friendNode", Node("FriendNode", prefabs, ui).gameObject);
 
-			FriendSearchDialogUi search = ShopScene.Dialog<FriendSearchDialogUi>("FriendSearchDialog", root.SsOverlayUiRoot);
+			FriendSearchDialogUi search = SceneBuilder.Dialog<FriendSearchDialogUi>("FriendSearchDialog", root.SsOverlayUiRoot);
 			SceneBuilder.Set(search, "ui", ui);
 			SceneBuilder.Set(search, "target", Node("Target", search.transform, ui));
 			SceneBuilder.OnClick(SceneBuilder.Add<Button>("RequestButton", search.transform), search.onClickRequest);

@@ -62,15 +62,15 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(manager, "getCardBackEffecct", SceneBuilder.Object("GetCardBackEffect", root.GameRoot));
 
 			// dialogs
-			GashaConfirmDialogUi confirm = ShopScene.Dialog<GashaConfirmDialogUi>("GashaConfirmDialog", uiRoot);
+			GashaConfirmDialogUi confirm = SceneBuilder.Dialog<GashaConfirmDialogUi>("GashaConfirmDialog", uiRoot);
 			SceneBuilder.Set(confirm, "ui", ui);
 			SceneBuilder.Set(confirm, "runGashaButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("RunGashaButton", confirm.transform), confirm.OnClickGashaStart));
 			SceneBuilder.OnClick(SceneBuilder.Add<Button>("CancelButton", confirm.transform), confirm.OnClickCloseDialog);
 			SceneBuilder.Set(manager, "dialogUi", confirm);
 			SceneBuilder.Set(manager, "ui", ui);
 			SceneBuilder.Set(manager, "expUi", SceneBuilder.Add<GashaExplanationDialogUi>("GashaExplanationDialog", uiRoot, false));
-			SceneBuilder.Set(ui, "reviewDialog", ShopScene.Dialog<GashaReviewDialogUi>("GashaReviewDialog", uiRoot));
-			GashaCardStatusDialogUi status = ShopScene.Dialog<GashaCardStatusDialogUi>("GashaCardStatusDialog", uiRoot);
+			SceneBuilder.Set(ui, "reviewDialog", SceneBuilder.Dialog<GashaReviewDialogUi>("GashaReviewDialog", uiRoot));
+			GashaCardStatusDialogUi status = SceneBuilder.Dialog<GashaCardStatusDialogUi>("GashaCardStatusDialog", uiRoot);
 			SceneBuilder.Set(status, "cardModel", SceneBuilder.Add<CardModel>("CardModel", status.transform));
 			SceneBuilder.Set(ui, "cardInfoUi", status);
 		}

@@ -23,39 +23,39 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "energyText", SceneBuilder.Add<Text>("VEnergy", parameter.transform));
 			SceneBuilder.Set(ui, "maxEnergyText", SceneBuilder.Add<Text>("VEnergyMax", parameter.transform));
 			SceneBuilder.Set(ui, "recoverTime", SceneBuilder.Add<Text>("RecoverTime", parameter.transform, false));
-			Button(parameter.transform, "VEnergyButton", ui.OnClickVEnergy);
-			Button(parameter.transform, "VGemButton", ui.OnClickVGem);
-			Button(parameter.transform, "ManaButton", ui.OnClickVMana);
+			SceneBuilder.Button(parameter.transform, "VEnergyButton", ui.OnClickVEnergy);
+			SceneBuilder.Button(parameter.transform, "VGemButton", ui.OnClickVGem);
+			SceneBuilder.Button(parameter.transform, "ManaButton", ui.OnClickVMana);
 			SceneBuilder.Set(ui, "curdCount", Number("CardCount", parameter.transform));
 			SceneBuilder.Set(ui, "legendiaCount", Number("LegendiaCount", parameter.transform));
 			SceneBuilder.Set(ui, "heroPower", Number("HeroPower", parameter.transform));
 
 			GameObject left = Slide("LeftMenu", t);
 			SceneBuilder.Set(ui, "leftMenuObject", left);
-			SceneBuilder.Set(ui, "boxButton", Button(left.transform, "BoxButton", ui.OnClickBox));
-			SceneBuilder.Set(ui, "missionButton", Button(left.transform, "MissionButton", ui.OnClickMission));
-			SceneBuilder.Set(ui, "friendButton", Button(left.transform, "FriendButton", ui.OnClickFriend));
-			SceneBuilder.Set(ui, "infomationButton", Button(left.transform, "InformationButton", ui.OnClickInfomation));
-			SceneBuilder.Set(ui, "recordButton", Button(left.transform, "RecordButton", ui.OnClickRecord));
-			Button(left.transform, "OptionButton", ui.OnClickOption);
+			SceneBuilder.Set(ui, "boxButton", SceneBuilder.Button(left.transform, "BoxButton", ui.OnClickBox));
+			SceneBuilder.Set(ui, "missionButton", SceneBuilder.Button(left.transform, "MissionButton", ui.OnClickMission));
+			SceneBuilder.Set(ui, "friendButton", SceneBuilder.Button(left.transform, "FriendButton", ui.OnClickFriend));
+			SceneBuilder.Set(ui, "infomationButton", SceneBuilder.Button(left.transform, "InformationButton", ui.OnClickInfomation));
+			SceneBuilder.Set(ui, "recordButton", SceneBuilder.Button(left.transform, "RecordButton", ui.OnClickRecord));
+			SceneBuilder.Button(left.transform, "OptionButton", ui.OnClickOption);
 			SceneBuilder.Set(ui, "ReceivablePresentCount", Badge("ReceivablePresentCount", t));
 			SceneBuilder.Set(ui, "ReceivableMissionCount", Badge("ReceivableMissionCount", t));
 			SceneBuilder.Set(ui, "FriendRequestCount", Badge("FriendRequestCount", t));
 
 			GameObject right = Slide("RightMenu", t);
 			SceneBuilder.Set(ui, "rightMenuObject", right);
-			SceneBuilder.Set(ui, "warsButton", Button(right.transform, "WarsButton", ui.OnClickWars));
-			SceneBuilder.Set(ui, "gashaButton", Button(right.transform, "GashaButton", ui.OnClickGasha));
-			SceneBuilder.Set(ui, "shopButton", Button(right.transform, "ShopButton", ui.OnClickShop));
-			SceneBuilder.Set(ui, "quizButton", Button(right.transform, "QuizButton", ui.OnClickQuiz));
-			Button(right.transform, "MyCollectionButton", ui.OnMyCollection);
+			SceneBuilder.Set(ui, "warsButton", SceneBuilder.Button(right.transform, "WarsButton", ui.OnClickWars));
+			SceneBuilder.Set(ui, "gashaButton", SceneBuilder.Button(right.transform, "GashaButton", ui.OnClickGasha));
+			SceneBuilder.Set(ui, "shopButton", SceneBuilder.Button(right.transform, "ShopButton", ui.OnClickShop));
+			SceneBuilder.Set(ui, "quizButton", SceneBuilder.Button(right.transform, "QuizButton", ui.OnClickQuiz));
+			SceneBuilder.Button(right.transform, "MyCollectionButton", ui.OnMyCollection);
 			SceneBuilder.Set(ui, "ChallengeQuizCount", Badge("ChallengeQuizCount", t));
 			GameObject shortage = SceneBuilder.Object("LoginMissionShortage", right.transform);
 			SceneBuilder.Set(ui, "shortage", shortage);
 			SceneBuilder.Set(ui, "bonusCount", SceneBuilder.Add<Text>("Count", shortage.transform));
 			SceneBuilder.Set(ui, "enough", SceneBuilder.Object("LoginMissionEnough", right.transform, false));
 
-			Button deck = Button(t, "DeckButton", ui.OnClickStrengthening);
+			Button deck = SceneBuilder.Button(t, "DeckButton", ui.OnClickStrengthening);
 			deck.gameObject.AddComponent<uTweenAnchoredPosition>().enabled = false;
 			SceneBuilder.Set(ui, "deckButton", deck);
 			SceneBuilder.Set(ui, "cardArea", SceneBuilder.Add<LayoutGroup>("CardArea", t));
@@ -75,14 +75,14 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "banner", banner);
 			SceneBuilder.Set(ui, "bannerImage1", BannerImage("BannerImage1", banner.transform, 0f, -292f, -292f, 0f));
 			SceneBuilder.Set(ui, "bannerImage2", BannerImage("BannerImage2", banner.transform, 292f, 0f, 0f, 292f));
-			Button(banner.transform, "BannerButton", ui.OnClickBanner);
-			SceneBuilder.Set(ui, "bannerButtonLeft", Button(t, "BannerLeftButton", ui.OnClickBannerLeft));
-			SceneBuilder.Set(ui, "bannerButtonRight", Button(t, "BannerRightButton", ui.OnClickBannerRight));
+			SceneBuilder.Button(banner.transform, "BannerButton", ui.OnClickBanner);
+			SceneBuilder.Set(ui, "bannerButtonLeft", SceneBuilder.Button(t, "BannerLeftButton", ui.OnClickBannerLeft));
+			SceneBuilder.Set(ui, "bannerButtonRight", SceneBuilder.Button(t, "BannerRightButton", ui.OnClickBannerRight));
 
 			ItemInfoUi itemInfo = SceneBuilder.Add<ItemInfoUi>("ItemInfo", t);
 			itemInfo.transform.localScale = Vector3.zero;
 			itemInfo.gameObject.AddComponent<uTweenScale>().enabled = false;
-			Button(itemInfo.transform, "ItemInfoCloseButton", ui.OnClickRemove);
+			SceneBuilder.Button(itemInfo.transform, "ItemInfoCloseButton", ui.OnClickRemove);
 			SceneBuilder.Set(ui, "iteminfo", itemInfo);
 
 			SceneBuilder.Set(ui, "special", LoginBonus<LoginBonusUi>("SpecialLoginBonus", t));
@@ -91,7 +91,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "awake", LoginBonus<AwakeLoginBonusUi>("AwakeLoginBonus", t));
 			SceneBuilder.Set(ui, "monthly", LoginBonus<LoginBonusUi>("MonthlyLoginBonus", t));
 
-			BaseDialogUi informationDialog = Dialog<BaseDialogUi>("InformationDialog", t);
+			BaseDialogUi informationDialog = SceneBuilder.Dialog<BaseDialogUi>("InformationDialog", t);
 			InformationUi information = InformationUi(informationDialog.transform);
 			information.gameObject.SetActive(false);
 			SceneBuilder.Set(ui, "informationUi", information);
@@ -114,7 +114,7 @@ namespace Sentai.Host.Scenes
 			for (int i = 0; i < tabs; i++)
 			{
 				int tab = i;
-				tabObjects[i] = Button(info.transform, "Tab" + i, () => info.OnClickTab(tab)).gameObject;
+				tabObjects[i] = SceneBuilder.Button(info.transform, "Tab" + i, () => info.OnClickTab(tab)).gameObject;
 				SceneBuilder.Add<Text>("Label", tabObjects[i].transform).text = ((Sentai.InformationUi.Tabs)i).ToString();
 				windows[i] = SceneBuilder.Object("WindowBG" + i, info.transform);
 			}
@@ -133,22 +133,8 @@ namespace Sentai.Host.Scenes
 			InformationWebView webView = SceneBuilder.Add<InformationWebView>("InformationWebView", info.transform);
 			webView.gameObject.AddComponent<WebViewObject>();
 			SceneBuilder.Set(info, "informationWebView", webView);
-			SceneBuilder.Set(info, "closeButton", Button(info.transform, "InformationCloseButton", info.OnClickClose));
+			SceneBuilder.Set(info, "closeButton", SceneBuilder.Button(info.transform, "InformationCloseButton", info.OnClickClose));
 			return info;
-		}
-
-		// A dialog as the scene holds it: closed, with its window and back tweens.
-		static T Dialog<T>(string name, Transform parent) where T : BaseDialogUi
-		{
-			T dialog = SceneBuilder.Add<T>(name, parent, false);
-			SceneBuilder.Set(dialog, "tweenScale", SceneBuilder.Tween<WindowAnimation>("Window", dialog.transform, 0.2f));
-			SceneBuilder.Set(dialog, "tweenAlpha", SceneBuilder.Tween<uTweenAlpha>("Back", dialog.transform, 0.2f));
-			return dialog;
-		}
-
-		static Button Button(Transform parent, string name, UnityEngine.Events.UnityAction handler)
-		{
-			return SceneBuilder.OnClick(SceneBuilder.Add<Button>(name, parent), handler);
 		}
 
 		// A part that slides in when Home opens (HomeUi.ObjectAnimation).
@@ -192,7 +178,7 @@ namespace Sentai.Host.Scenes
 		// A login bonus dialog: a day's box to copy into the bonus area, its stamp pressed when the dialog opens.
 		static T LoginBonus<T>(string name, Transform parent) where T : BaseDialogUi
 		{
-			T dialog = Dialog<T>(name, parent);
+			T dialog = SceneBuilder.Dialog<T>(name, parent);
 			LoginBonusData day = SceneBuilder.Add<LoginBonusData>("LoginBonusDay", dialog.transform, false);
 			SceneBuilder.Set(day, "dayText", SceneBuilder.Add<Text>("Day", day.transform));
 			SceneBuilder.Set(day, "quantityText", SceneBuilder.Add<Text>("Quantity", day.transform));
@@ -204,7 +190,7 @@ namespace Sentai.Host.Scenes
 			if (dialog is LoginBonusUi bonus)
 			{
 				SceneBuilder.Set(dialog, "remainingText", SceneBuilder.Add<Text>("Remaining", dialog.transform));
-				Button(dialog.transform, "LoginBonusCloseButton", bonus.onClickClose);
+				SceneBuilder.Button(dialog.transform, "LoginBonusCloseButton", bonus.onClickClose);
 			}
 			return dialog;
 		}
@@ -212,50 +198,50 @@ namespace Sentai.Host.Scenes
 		// The option menu and the settings dialogs it opens over itself.
 		static OptionMenu OptionMenu(Transform parent)
 		{
-			OptionMenu menu = Dialog<OptionMenu>("OptionMenu", parent);
+			OptionMenu menu = SceneBuilder.Dialog<OptionMenu>("OptionMenu", parent);
 			Transform m = menu.transform;
-			Button(m, "TosButton", menu.OnClickTos);
-			Button(m, "SettlementButton", menu.OnClickSettlement);
-			Button(m, "TransactionButton", menu.OnClickTransaction);
-			Button(m, "ReferenceButton", menu.OnClickReference);
-			Button(m, "CopyrightButton", menu.OnClickCopyright);
-			Button(m, "TitleButton", menu.OnClickTitle);
-			Button(m, "TakeoverButton", menu.OnClickTakeover);
-			Button(m, "HelpButton", menu.OnClickHelp);
-			Button(m, "ImageQualityButton", menu.OnClickImageQuality);
-			Button(m, "SoundSettingButton", menu.OnClickSoundSetting);
-			Button(m, "PushButton", menu.OnClickPush);
-			Button(m, "OptionCloseButton", menu.OnClickClose);
+			SceneBuilder.Button(m, "TosButton", menu.OnClickTos);
+			SceneBuilder.Button(m, "SettlementButton", menu.OnClickSettlement);
+			SceneBuilder.Button(m, "TransactionButton", menu.OnClickTransaction);
+			SceneBuilder.Button(m, "ReferenceButton", menu.OnClickReference);
+			SceneBuilder.Button(m, "CopyrightButton", menu.OnClickCopyright);
+			SceneBuilder.Button(m, "TitleButton", menu.OnClickTitle);
+			SceneBuilder.Button(m, "TakeoverButton", menu.OnClickTakeover);
+			SceneBuilder.Button(m, "HelpButton", menu.OnClickHelp);
+			SceneBuilder.Button(m, "ImageQualityButton", menu.OnClickImageQuality);
+			SceneBuilder.Button(m, "SoundSettingButton", menu.OnClickSoundSetting);
+			SceneBuilder.Button(m, "PushButton", menu.OnClickPush);
+			SceneBuilder.Button(m, "OptionCloseButton", menu.OnClickClose);
 
-			ImageQualityDialog quality = Dialog<ImageQualityDialog>("ImageQualityDialog", m);
+			ImageQualityDialog quality = SceneBuilder.Dialog<ImageQualityDialog>("ImageQualityDialog", m);
 			var qualities = new System.Collections.Generic.List<Button>();
 			foreach (OptionManager.ImageQuality q in System.Enum.GetValues(typeof(OptionManager.ImageQuality)))
-				qualities.Add(Button(quality.transform, "ImageQuality" + q, () => quality.OnClickButton((int)q)));
+				qualities.Add(SceneBuilder.Button(quality.transform, "ImageQuality" + q, () => quality.OnClickButton((int)q)));
 			SceneBuilder.Set(quality, "buttons", qualities);
-			Button(quality.transform, "ImageQualityCloseButton", quality.OnClickClose);
+			SceneBuilder.Button(quality.transform, "ImageQualityCloseButton", quality.OnClickClose);
 			SceneBuilder.Set(menu, "imageQualityDialog", quality);
 
-			SoundSettingDialog sound = Dialog<SoundSettingDialog>("SoundSettingDialog", m);
+			SoundSettingDialog sound = SceneBuilder.Dialog<SoundSettingDialog>("SoundSettingDialog", m);
 			Slider bgm = SceneBuilder.Add<Slider>("BgmSlider", sound.transform);
 			bgm.onValueChanged.AddListener(sound.OnValueChangedBGM);
 			Slider se = SceneBuilder.Add<Slider>("SeSlider", sound.transform);
 			se.onValueChanged.AddListener(sound.OnValueChangedSE);
 			SceneBuilder.Set(sound, "bgmSlider", bgm);
 			SceneBuilder.Set(sound, "seSlider", se);
-			Button(sound.transform, "SoundSettingCloseButton", sound.OnClickClose);
+			SceneBuilder.Button(sound.transform, "SoundSettingCloseButton", sound.OnClickClose);
 			SceneBuilder.Set(menu, "soundSettingDialog", sound);
 
-			PushDialog push = Dialog<PushDialog>("PushDialog", m);
-			SceneBuilder.Set(push, "buttonsOn", Button(push.transform, "PushOnButton", push.OnClickButtonON));
-			SceneBuilder.Set(push, "buttonsOff", Button(push.transform, "PushOffButton", push.OnClickButtonOFF));
-			Button(push.transform, "PushCloseButton", push.OnClickClose);
+			PushDialog push = SceneBuilder.Dialog<PushDialog>("PushDialog", m);
+			SceneBuilder.Set(push, "buttonsOn", SceneBuilder.Button(push.transform, "PushOnButton", push.OnClickButtonON));
+			SceneBuilder.Set(push, "buttonsOff", SceneBuilder.Button(push.transform, "PushOffButton", push.OnClickButtonOFF));
+			SceneBuilder.Button(push.transform, "PushCloseButton", push.OnClickClose);
 			SceneBuilder.Set(menu, "pushDialog", push);
 
-			HelpDialog help = Dialog<HelpDialog>("HelpDialog", m);
+			HelpDialog help = SceneBuilder.Dialog<HelpDialog>("HelpDialog", m);
 			SceneBuilder.Set(help, "buttonPrefab", SceneBuilder.Object("HelpButton", help.transform));
 			SceneBuilder.Set(menu, "helpDialog", help);
-			SceneBuilder.Set(menu, "gemDialog", Dialog<BaseDialogUi>("GemDialog", m));
-			SceneBuilder.Set(menu, "takeOverDialog", Dialog<BaseDialogUi>("TakeOverDialog", m));
+			SceneBuilder.Set(menu, "gemDialog", SceneBuilder.Dialog<BaseDialogUi>("GemDialog", m));
+			SceneBuilder.Set(menu, "takeOverDialog", SceneBuilder.Dialog<BaseDialogUi>("TakeOverDialog", m));
 			return menu;
 		}
 	}

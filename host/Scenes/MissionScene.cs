@@ -52,7 +52,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(node, "receiveButton", SceneBuilder.Add<Button>("ReceiveButton", node.transform));
 			SceneBuilder.Set(ui, "missionPrefab", node.gameObject);
 
-			MissionRewardDialog reward = ShopScene.Dialog<MissionRewardDialog>("MissionRewardDialog", uiRoot);
+			MissionRewardDialog reward = SceneBuilder.Dialog<MissionRewardDialog>("MissionRewardDialog", uiRoot);
 			SceneBuilder.Set(reward, "rewardImg", SceneBuilder.Add<Image>("RewardImage", reward.transform));
 			SceneBuilder.Set(reward, "rewardText", SceneBuilder.Add<Text>("RewardText", reward.transform));
 			SceneBuilder.OnClick(SceneBuilder.Add<Button>("OkButton", reward.transform), reward.onClickOk);

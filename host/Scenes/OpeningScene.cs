@@ -13,12 +13,12 @@ namespace Sentai.Host.Scenes
 			ui.transform.SetParent(root.SsOverlayUiRoot, false);
 			SceneBuilder.Set(manager, "ui", ui);
 			SceneBuilder.Set(manager, "backgroundImage", SceneBuilder.Add<Image>("BackgroundImage", root.SsOverlayUiRoot).gameObject);
-			NameInputDialog nameInput = ShopScene.Dialog<NameInputDialog>("NameInputDialog", root.SsOverlayUiRoot);
+			NameInputDialog nameInput = SceneBuilder.Dialog<NameInputDialog>("NameInputDialog", root.SsOverlayUiRoot);
 			SceneBuilder.Set(nameInput, "inputField", SceneBuilder.Add<InputField>("NameInputField", nameInput.transform));
 			SceneBuilder.Set(nameInput, "okButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("NameInputOkButton", nameInput.transform), nameInput.OnClickOk));
 			SceneBuilder.Set(manager, "nameInputDialog", nameInput);
-			SceneBuilder.Set(manager, "addDeckDialog", ShopScene.Dialog<AddDeckDialog>("AddDeckDialog", root.SsOverlayUiRoot));
-			SceneBuilder.Set(manager, "nonAddDeckDialog", ShopScene.Dialog<NonAddDeckDialog>("NonAddDeckDialog", root.SsOverlayUiRoot));
+			SceneBuilder.Set(manager, "addDeckDialog", SceneBuilder.Dialog<AddDeckDialog>("AddDeckDialog", root.SsOverlayUiRoot));
+			SceneBuilder.Set(manager, "nonAddDeckDialog", SceneBuilder.Dialog<NonAddDeckDialog>("NonAddDeckDialog", root.SsOverlayUiRoot));
 		}
 	}
 }

@@ -49,7 +49,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(item, "ui", ui);
 			SceneBuilder.Set(ui, "itemPrefab", item.gameObject);
 
-			PresentReceiveDialog receive = ShopScene.Dialog<PresentReceiveDialog>("PresentReceiveDialog", uiRoot);
+			PresentReceiveDialog receive = SceneBuilder.Dialog<PresentReceiveDialog>("PresentReceiveDialog", uiRoot);
 			SceneBuilder.Set(receive, "recieveCount", SceneBuilder.Add<Text>("Message", receive.transform));
 			SceneBuilder.OnClick(SceneBuilder.Add<Button>("CloseButton", receive.transform), receive.OnClickClose);
 			SceneBuilder.Set(ui, "receiveDialog", receive);

@@ -49,21 +49,21 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "billingBack", SceneBuilder.Object("BillingBack", ui.transform, false));
 
 			// held shown with its window at scale zero: a tab change closes it before it was ever opened
-			ProductDialogUi product = Dialog<ProductDialogUi>("ProductDialog", uiRoot);
+			ProductDialogUi product = SceneBuilder.Dialog<ProductDialogUi>("ProductDialog", uiRoot);
 			product.gameObject.SetActive(true);
 			product.transform.Find("Window").localScale = Vector3.zero;
 			SceneBuilder.OnClick(SceneBuilder.Add<Button>("PurchaseButton", product.transform), product.OnClickPurchase);
 			SceneBuilder.OnClick(SceneBuilder.Add<Button>("CloseButton", product.transform), product.OnClickClose);
-			BirthdayDialog birthday = Dialog<BirthdayDialog>("BirthdayDialog", uiRoot);
+			BirthdayDialog birthday = SceneBuilder.Dialog<BirthdayDialog>("BirthdayDialog", uiRoot);
 			SceneBuilder.Set(birthday, "yearDropdown", Choices("Year", birthday.transform, 1900, System.DateTime.Today.Year));
 			SceneBuilder.Set(birthday, "monthDropdown", Choices("Month", birthday.transform, 1, 12));
 			SceneBuilder.Set(birthday, "dayDropdown", Choices("Day", birthday.transform, 1, 31));
 			SceneBuilder.OnClick(SceneBuilder.Add<Button>("OkButton", birthday.transform), birthday.OnClickOk);
 			SceneBuilder.OnClick(SceneBuilder.Add<Button>("CancelButton", birthday.transform), birthday.OnClickCancel);
-			BirthdayConfirmationDialog confirmation = Dialog<BirthdayConfirmationDialog>("BirthdayConfirmationDialog", uiRoot);
+			BirthdayConfirmationDialog confirmation = SceneBuilder.Dialog<BirthdayConfirmationDialog>("BirthdayConfirmationDialog", uiRoot);
 			SceneBuilder.OnClick(SceneBuilder.Add<Button>("YesButton", confirmation.transform), confirmation.OnClickYes);
 			SceneBuilder.OnClick(SceneBuilder.Add<Button>("NoButton", confirmation.transform), confirmation.OnClickNo);
-			ParentalConsentDialog consent = Dialog<ParentalConsentDialog>("ParentalConsentDialog", uiRoot);
+			ParentalConsentDialog consent = SceneBuilder.Dialog<ParentalConsentDialog>("ParentalConsentDialog", uiRoot);
 			SceneBuilder.OnClick(SceneBuilder.Add<Button>("ConsentButton", consent.transform), consent.OnClickConsent);
 			SceneBuilder.OnClick(SceneBuilder.Add<Button>("DoNotBuyButton", consent.transform), consent.OnClickDoNotBuy);
 
@@ -80,15 +80,6 @@ namespace Sentai.Host.Scenes
 			Dropdown dropdown = SceneBuilder.Add<Dropdown>(name, parent);
 			for (int i = first; i <= last; i++) dropdown.options.Add(new Dropdown.OptionData(i.ToString()));
 			return dropdown;
-		}
-
-		// A dialog as the scene holds it: closed, with its window and back tweens.
-		public static T Dialog<T>(string name, Transform parent) where T : BaseDialogUi
-		{
-			T dialog = SceneBuilder.Add<T>(name, parent, false);
-			SceneBuilder.Set(dialog, "tweenScale", SceneBuilder.Tween<WindowAnimation>("Window", dialog.transform, 0.2f));
-			SceneBuilder.Set(dialog, "tweenAlpha", SceneBuilder.Tween<uTweenAlpha>("Back", dialog.transform, 0.2f));
-			return dialog;
 		}
 
 		// The window's slide-in as a scene's WindowTweenUi holds it.

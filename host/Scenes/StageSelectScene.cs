@@ -28,12 +28,12 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "movieButtonPrefab", MovieButton(t));
 			SceneBuilder.Set(ui, "noneSelectStageText", SceneBuilder.Add<Text>("NoneSelectStage", t, false));
 
-			SceneBuilder.Set(ui, "backButton", Button(t, "StageSelectBackButton", ui.OnClickBack));
-			SceneBuilder.Set(ui, "okButton", Button(t, "OkButton", ui.OnClickOk));
-			SceneBuilder.Set(ui, "cardButton", Button(t, "DeckEditButton", ui.OnClickDeckEdit));
-			SceneBuilder.Set(ui, "shopButton", Button(t, "EventShopButton", ui.OnClickEventShop));
-			SceneBuilder.Set(ui, "missionButton", Button(t, "EventMissionButton", ui.OnClickEventMission));
-			SceneBuilder.Set(ui, "descriptionButton", Button(t, "DescriptionButton", ui.OnClickDescription));
+			SceneBuilder.Set(ui, "backButton", SceneBuilder.Button(t, "StageSelectBackButton", ui.OnClickBack));
+			SceneBuilder.Set(ui, "okButton", SceneBuilder.Button(t, "OkButton", ui.OnClickOk));
+			SceneBuilder.Set(ui, "cardButton", SceneBuilder.Button(t, "DeckEditButton", ui.OnClickDeckEdit));
+			SceneBuilder.Set(ui, "shopButton", SceneBuilder.Button(t, "EventShopButton", ui.OnClickEventShop));
+			SceneBuilder.Set(ui, "missionButton", SceneBuilder.Button(t, "EventMissionButton", ui.OnClickEventMission));
+			SceneBuilder.Set(ui, "descriptionButton", SceneBuilder.Button(t, "DescriptionButton", ui.OnClickDescription));
 
 			GameObject window = SceneBuilder.Object("StoryTopMainWindow", t);
 			SceneBuilder.Set(ui, "storyTopMainWindow", window);
@@ -60,12 +60,12 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(manager, "stageDialogUi", StageDetail(t));
 			SceneBuilder.Set(manager, "remunerationUi", Remuneration(t));
 
-			AskPlayMovieDialogUi movie = Dialog<AskPlayMovieDialogUi>("AskPlayMovieDialog", t);
-			Button(movie.transform, "PlayMovieButton", movie.onClickPlay);
-			Button(movie.transform, "PlayMovieCancelButton", movie.onClickCancel);
+			AskPlayMovieDialogUi movie = SceneBuilder.Dialog<AskPlayMovieDialogUi>("AskPlayMovieDialog", t);
+			SceneBuilder.Button(movie.transform, "PlayMovieButton", movie.onClickPlay);
+			SceneBuilder.Button(movie.transform, "PlayMovieCancelButton", movie.onClickCancel);
 			SceneBuilder.Set(manager, "askPlayMovieDialogUi", movie);
-			SceneBuilder.Set(manager, "addDeckDialog", Dialog<AddDeckDialog>("AddDeckDialog", t));
-			SceneBuilder.Set(manager, "NonAddDeckDialog", Dialog<NonAddDeckDialog>("NonAddDeckDialog", t));
+			SceneBuilder.Set(manager, "addDeckDialog", SceneBuilder.Dialog<AddDeckDialog>("AddDeckDialog", t));
+			SceneBuilder.Set(manager, "NonAddDeckDialog", SceneBuilder.Dialog<NonAddDeckDialog>("NonAddDeckDialog", t));
 		}
 
 		static Button Level(Transform parent, string name, StageSelectUI ui)
@@ -118,7 +118,7 @@ namespace Sentai.Host.Scenes
 
 		static StageDetailDialogUi StageDetail(Transform parent)
 		{
-			StageDetailDialogUi dialog = Dialog<StageDetailDialogUi>("StageDetailDialog", parent);
+			StageDetailDialogUi dialog = SceneBuilder.Dialog<StageDetailDialogUi>("StageDetailDialog", parent);
 			Transform t = dialog.transform;
 			SceneBuilder.Set(dialog, "titleText", SceneBuilder.Add<Text>("StageDetailTitle", t));
 			GameObject stars = SceneBuilder.Object("DifficultyStar", t);
@@ -140,10 +140,10 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(power, "numberText", SceneBuilder.Add<Text>("Number", power.transform));
 			SceneBuilder.Set(dialog, "bossPower", power);
 			GameObject warning = SceneBuilder.Object("BossWarning", t, false);
-			Button(warning.transform, "BossWarningButton", dialog.OnClickWarningDialog);
+			SceneBuilder.Button(warning.transform, "BossWarningButton", dialog.OnClickWarningDialog);
 			SceneBuilder.Set(dialog, "warningDialog", warning);
-			SceneBuilder.Set(dialog, "closeButton", Button(t, "StageDetailCloseButton", dialog.OnClickClose));
-			SceneBuilder.Set(dialog, "okConfirmButton", Button(t, "StageDetailOkButton", dialog.OnClickConfirm));
+			SceneBuilder.Set(dialog, "closeButton", SceneBuilder.Button(t, "StageDetailCloseButton", dialog.OnClickClose));
+			SceneBuilder.Set(dialog, "okConfirmButton", SceneBuilder.Button(t, "StageDetailOkButton", dialog.OnClickConfirm));
 			SceneBuilder.Set(dialog, "windowTweenUi", WindowTween(t));
 			return dialog;
 		}
@@ -151,7 +151,7 @@ namespace Sentai.Host.Scenes
 		// The first-clear rewards: up to three, each an icon and its text.
 		static StageRemunerationDialogUi Remuneration(Transform parent)
 		{
-			StageRemunerationDialogUi dialog = Dialog<StageRemunerationDialogUi>("StageRemunerationDialog", parent);
+			StageRemunerationDialogUi dialog = SceneBuilder.Dialog<StageRemunerationDialogUi>("StageRemunerationDialog", parent);
 			Transform t = dialog.transform;
 			var rewards = new GameObject[3];
 			var icons = new GameObject[3];
@@ -166,7 +166,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(dialog, "BossDropText", SceneBuilder.Add<Text>("BossDropText", t));
 			SceneBuilder.Set(dialog, "scroll", SceneBuilder.Add<ScrollRect>("RemunerationScroll", t));
 			SceneBuilder.Set(dialog, "windowTweenUi", WindowTween(t));
-			Button(t, "RemunerationCloseButton", dialog.OnClickClose);
+			SceneBuilder.Button(t, "RemunerationCloseButton", dialog.OnClickClose);
 			return dialog;
 		}
 
@@ -178,18 +178,5 @@ namespace Sentai.Host.Scenes
 			return tween;
 		}
 
-		// A dialog as the scene holds it: closed, with its window and back tweens.
-		static T Dialog<T>(string name, Transform parent) where T : BaseDialogUi
-		{
-			T dialog = SceneBuilder.Add<T>(name, parent, false);
-			SceneBuilder.Set(dialog, "tweenScale", SceneBuilder.Tween<WindowAnimation>("Window", dialog.transform, 0.2f));
-			SceneBuilder.Set(dialog, "tweenAlpha", SceneBuilder.Tween<uTweenAlpha>("Back", dialog.transform, 0.2f));
-			return dialog;
-		}
-
-		static Button Button(Transform parent, string name, UnityEngine.Events.UnityAction handler)
-		{
-			return SceneBuilder.OnClick(SceneBuilder.Add<Button>(name, parent), handler);
-		}
 	}
 }
