@@ -192,6 +192,10 @@ namespace Sentai.Server
 			user.header.vEnergyMsTime = Clock.NowMs;
 			foreach (JObject item in start["items"]) user.items[(int)item["id"]] = (int)item["quantity"];
 			users[user.Uid] = user;
+			// A new player first holds the tutorial battles' own decks, the first one current.
+			if (!pastTutorial)
+				foreach (JObject stage in Master.Where("MStage", s => (int)s["chapterId"] == (int)start["tutorialChapterId"] && (int)s["deckId"] != (int)start["deckId"]))
+					AddDeck(user, (int)stage["deckId"]);
 			AddDeck(user, (int)start["deckId"]);
 			if (pastTutorial)
 			{

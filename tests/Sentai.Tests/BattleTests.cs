@@ -132,6 +132,76 @@ namespace Sentai.Tests
 		}
 
 		[Fact]
+		public void WhenThePlayersUnitsAllFallAnEntryCardBringsANewUnitIn()
+		{
+			using (var game = new GameHarness())
+			{
+				game.BootToHome("Akane");
+				StartStage(game, Stage);
+				game.WaitForScene(SceneID.Battle);
+				List<BattleUnit> units = BattleManager.GetBattleUnits(BattleUnit.UnitType.Player);
+				Assert.True(game.RunUntil(() => Playable() != null, 60f), "no sentai to choose");
+				FlickUp(Playable());
+				Assert.True(game.RunUntil(() => units.Count > 0 && SequenceManager.GetCurrentSequenceType() == SequenceManager.SequenceType.BATTLE, 30f), "no unit entered");
+
+				// The player waits while the enemies strike: the field falls, and the deck battle goes on.
+				Assert.True(game.RunUntil(() => BattleManager.GetExtinction(BattleUnit.UnitType.Player), 300f), "the units did not fall");
+				BattleUnit fallen = units[0];
+				Assert.False(fallen.unitGauge.gameObject.activeSelf);
+				Assert.True(game.RunUntil(() => !Object.FindObjectOfType<BattleManager>().isExtinction, 10f), "the fall was not dealt with");
+				Assert.Equal(SequenceManager.SequenceType.BATTLE, SequenceManager.GetCurrentSequenceType());
+
+				// A card of the field's sentai whose ranger is not on the field enters when flicked up.
+				System.Func<BattleCardUi> entry = () =>
+				{
+					BattleCardUi card = Playable();
+					return card != null && BattleManager.GetUpActionType(card.BattleCard) == BattleCard.ActionType.APPEARANCE
+						&& !units.Exists(u => u.card.mCharacter.chid == card.BattleCard.card.mCharacter.chid) ? card : null;
+				};
+				Assert.True(game.RunUntil(() => entry() != null, 60f), "no entry card could be played");
+				BattleCard played = entry().BattleCard;
+				int count = units.Count;
+				FlickUp(entry());
+				Assert.True(game.RunUntil(() => units.Count == count + 1, 30f), "no new unit entered");
+				BattleUnit entered = units.Find(u => u.battleCard == played);
+				Assert.NotNull(entered);
+				Assert.True(entered.hp > 0);
+				Assert.True(entered.unitGauge.gameObject.activeInHierarchy);
+				Assert.False(BattleManager.GetExtinction(BattleUnit.UnitType.Player));
+				Assert.DoesNotContain(Hand(), c => c.BattleCard == played);
+				Assert.Equal(SequenceManager.SequenceType.BATTLE, SequenceManager.GetCurrentSequenceType());
+			}
+		}
+
+		// The cards dealt while an enemy's skill name is shown are held, and can be played once it closes.
+		[Fact]
+		public void CardsDealtDuringAnEnemySkillNameCanBePlayedAfterIt()
+		{
+			using (var game = new GameHarness())
+			{
+				game.BootToHome("Akane");
+				StartStage(game, Stage);
+				game.WaitForScene(SceneID.Battle);
+				Assert.True(game.RunUntil(() => Playable() != null, 60f), "no sentai to choose");
+
+				// The first sentai enters and the deck's last card is dealt while the enemy names its skill.
+				FlickUp(Playable());
+				BattleManager.GetBattleUnits(BattleUnit.UnitType.Enemy)[0].UseBattleSkill(3);
+				SkillTextUi skillText = BattleManager.UIControl.skillTextUi;
+				Assert.True(game.RunUntil(() => skillText.IsPlayingAnim, 30f), "no skill name shown");
+				Assert.False(HandsUi.EnableDeal);
+				Assert.True(game.RunUntil(() => !skillText.IsPlayingAnim && Hand().Count == BattleCardManager.HAND_NUM && !HandsUi.IsDrawingCard, 30f), "the hand was not dealt");
+
+				Assert.True(game.RunUntil(() => Playable() != null, 30f), "no card can be played");
+				BattleCardUi card = Playable();
+				int soul = BattleCardManager.Cost;
+				FlickUp(card);
+				Assert.True(game.RunUntil(() => !BattleCardManager.GetHands().Contains(card.BattleCard), 5f), "the card was not played");
+				Assert.True(BattleCardManager.Cost < soul);
+			}
+		}
+
+		[Fact]
 		public void GivingUpEndsTheBattleWithoutAClearOrRewards()
 		{
 			using (var game = new GameHarness())

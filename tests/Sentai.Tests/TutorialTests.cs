@@ -128,5 +128,57 @@ namespace Sentai.Tests
 				Assert.Single(user.cards, c => c.cid == 1004);
 			}
 		}
+			// Tutorial stage 1 is fought to its clear: only the card the lesson names can be played, in the deck's order,
+		// and the clear records the step on the server.
+		[Fact]
+		public void FirstTutorialBattleIsFoughtToItsClearWithTheNamedCards()
+		{
+			using (var game = new GameHarness())
+			{
+				ServerUser user = StartNewPlayer(game);
+				var played = new List<string>();
+				Assert.True(game.RunUntil(() =>
+				{
+					if (ReadTutorial()) { }
+					else if (SequenceManager.GetCurrentSequenceType() < SequenceManager.SequenceType.STAGE_END && HandsUi.EnableDeal)
+					{
+						string named = Field<string>(HandsUi.Instance, "canDealCard");
+						BattleCardUi card = new List<BattleCardUi>(HandsUi.HandsRoot.GetComponentsInChildren<BattleCardUi>()).Find(c =>
+						{
+							BattleCard.ActionType type = BattleManager.GetUpActionType(c.BattleCard);
+							return type != BattleCard.ActionType.NONE && BattleCardManager.CanUse(c.BattleCard, type) && (named == "" || named == c.BattleCard.card.mCard.strCid);
+						});
+						if (card != null)
+						{
+							played.Add(card.BattleCard.card.mCard.strCid);
+							FlickUp(card);
+						}
+					}
+					game.RunFor(0.3f);
+					return user.records.ContainsKey("Tutorial" + TutorialManager.TutorialProgress.Stage1_1);
+				}, 300f), "tutorial stage 1 not cleared");
+
+				Assert.Equal(new[] { "40re101", "40bl101", "40ye101" }, played.GetRange(0, 3).ToArray());
+				Assert.True(user.clearStages.ContainsKey(TutorialManager.TutorialStageId_1));
+				Assert.Contains(TutorialManager.TutorialType.TutorialStageFirstAttack_1, TutorialManager.flags);
+				Assert.Contains(TutorialManager.TutorialType.TutorialStageCombo2, TutorialManager.flags);
+				Assert.False(user.records.ContainsKey("Tutorial" + TutorialManager.TutorialProgress.Stage1_2));
+			}
+		}
+
+		// A flick up on a card of the hand, as the event system delivers the drag to the card.
+		static void FlickUp(BattleCardUi card)
+		{
+			var image = (UnityEngine.UI.Image)typeof(BattleCardUi).GetField("cardImage", Fields).GetValue(card);
+			var e = new PointerEventData(EventSystem.current) { pressPosition = new Vector2(300, 100), position = new Vector2(300, 100) };
+			e.pointerCurrentRaycast = new RaycastResult { gameObject = image.gameObject };
+			card.OnPointerDown(e);
+			card.OnInitializePotentialDrag(e);
+			card.OnBeginDrag(e);
+			e.position = new Vector2(300, 100 + Screen.height);
+			card.OnDrag(e);
+			card.OnEndDrag(e);
+			card.OnPointerUp(e);
+		}
 	}
 }

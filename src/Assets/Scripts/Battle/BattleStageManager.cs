@@ -104,13 +104,13 @@ namespace Sentai {
 			return IsDeckBattle();
 		}
 
-		/** 戦隊チェンジができるか（最初のチュートリアルではできない） **/
+		/** 戦隊チェンジができるか（最初のチュートリアルでも教える） **/
 		public static bool CanSentaiChange() {
-			return IsDeckBattle() && mStage.stageId != TutorialManager.TutorialStageId_1;
+			return IsDeckBattle();
 		}
 
 		public static bool CanSentaiCombo() {
-			return IsDeckBattle() && mStage.stageId != TutorialManager.TutorialStageId_1;
+			return IsDeckBattle();
 		}
 
 		public static bool CanSuperSkill() {

@@ -64,6 +64,7 @@ public class SkillTextUi : CustomMonoBehaviour
 		tekiImage.gameObject.SetActive(!isPlayer);
 
 		isPlayingAnim = true;
+		HandsUi.EnableDealCard(false, "skillText");
 
 		anim.Play("SuperSkill_Anim", 0, 0);
 
@@ -77,6 +78,8 @@ public class SkillTextUi : CustomMonoBehaviour
 		bg.enabled = false;
 
 		isPlayingAnim = false;
+		HandsUi.UpdateCardNavigation();
+		HandsUi.EnableDealCard(true, "skillText");
 
 		if (this.finishEvent != null)
 		{
