@@ -24,21 +24,6 @@ namespace Sentai.Tests
 			Assert.True(game.Tap("DeckBrowseUI.OnClickBattleStart"));
 		}
 
-		// A flick up on a card of the hand, as the event system delivers the drag to the card.
-		static void FlickUp(BattleCardUi card)
-		{
-			var image = (UnityEngine.UI.Image)typeof(BattleCardUi).GetField("cardImage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(card);
-			var e = new PointerEventData(EventSystem.current) { pressPosition = new Vector2(300, 100), position = new Vector2(300, 100) };
-			e.pointerCurrentRaycast = new RaycastResult { gameObject = image.gameObject };
-			card.OnPointerDown(e);
-			card.OnInitializePotentialDrag(e);
-			card.OnBeginDrag(e);
-			e.position = new Vector2(300, 100 + Screen.height);
-			card.OnDrag(e);
-			card.OnEndDrag(e);
-			card.OnPointerUp(e);
-		}
-
 		static List<BattleCardUi> Hand()
 		{
 			return new List<BattleCardUi>(HandsUi.HandsRoot.GetComponentsInChildren<BattleCardUi>());
@@ -76,7 +61,7 @@ namespace Sentai.Tests
 				if (GameObject.Find("LegendMemoryCloseButton") != null) game.Tap("LegendMemoryUi.OnClickClose");
 				if (!game.RunUntil(() => StageOver() || Playable() != null, end - Time.time)) return false;
 				if (StageOver()) return true;
-				FlickUp(Playable());
+				GameHarness.FlickUp(Playable());
 				game.RunFor(0.2f);
 			}
 			return false;
@@ -141,7 +126,7 @@ namespace Sentai.Tests
 				game.WaitForScene(SceneID.Battle);
 				List<BattleUnit> units = BattleManager.GetBattleUnits(BattleUnit.UnitType.Player);
 				Assert.True(game.RunUntil(() => Playable() != null, 60f), "no sentai to choose");
-				FlickUp(Playable());
+				GameHarness.FlickUp(Playable());
 				Assert.True(game.RunUntil(() => units.Count > 0 && SequenceManager.GetCurrentSequenceType() == SequenceManager.SequenceType.BATTLE, 30f), "no unit entered");
 
 				// The player waits while the enemies strike: the field falls, and the deck battle goes on.
@@ -161,7 +146,7 @@ namespace Sentai.Tests
 				Assert.True(game.RunUntil(() => entry() != null, 60f), "no entry card could be played");
 				BattleCard played = entry().BattleCard;
 				int count = units.Count;
-				FlickUp(entry());
+				GameHarness.FlickUp(entry());
 				Assert.True(game.RunUntil(() => units.Count == count + 1, 30f), "no new unit entered");
 				BattleUnit entered = units.Find(u => u.battleCard == played);
 				Assert.NotNull(entered);
@@ -185,7 +170,7 @@ namespace Sentai.Tests
 				Assert.True(game.RunUntil(() => Playable() != null, 60f), "no sentai to choose");
 
 				// The first sentai enters and the deck's last card is dealt while the enemy names its skill.
-				FlickUp(Playable());
+				GameHarness.FlickUp(Playable());
 				BattleManager.GetBattleUnits(BattleUnit.UnitType.Enemy)[0].UseBattleSkill(3);
 				SkillTextUi skillText = BattleManager.UIControl.skillTextUi;
 				Assert.True(game.RunUntil(() => skillText.IsPlayingAnim, 30f), "no skill name shown");
@@ -195,7 +180,7 @@ namespace Sentai.Tests
 				Assert.True(game.RunUntil(() => Playable() != null, 30f), "no card can be played");
 				BattleCardUi card = Playable();
 				int soul = BattleCardManager.Cost;
-				FlickUp(card);
+				GameHarness.FlickUp(card);
 				Assert.True(game.RunUntil(() => !BattleCardManager.GetHands().Contains(card.BattleCard), 5f), "the card was not played");
 				Assert.True(BattleCardManager.Cost < soul);
 			}
@@ -249,29 +234,6 @@ namespace Sentai.Tests
 				Assert.True(game.Tap("RecoverVenergyDialog.OnClickCancel"));
 				Assert.True(game.RunUntil(() => !RecoverVenergyDialog.IsOpen, 5f));
 				Assert.Equal(SceneID.DeckBrowse, SceneManager.CurrentSceneId);
-			}
-		}
-
-		[Fact]
-		public void OpeningMovieLeadsToTheFirstTutorialBattle()
-		{
-			using (var game = new GameHarness())
-			{
-				game.Boot();
-				game.WaitForScene(SceneID.TermsOfService);
-				game.TapWhenShown("UseStartButton", "TermsOfService.OnClickedUseStart");
-				game.TapWhenShown("ScreenCoverPCCButton", "TermsOfService.OnClickedPCC");
-				game.WaitForScene(SceneID.Title);
-				Assert.True(game.Tap("TitleManager.OnClickScreen"));
-				game.WaitForScene(SceneID.Battle);
-
-				ServerUser user = game.Server.Users.Find(Data.Load(Data.Key.UID, -1));
-				Assert.True(user.clearStages.ContainsKey(TutorialManager.TutorialStageId_Movie1));
-				Assert.Equal(TutorialManager.TutorialStageId_1, user.battle.stageId);
-				Assert.Equal(TutorialManager.TutorialStageId_1, SceneChangeManager.CurrentStageIndex);
-				Assert.Equal(TutorialManager.TutorialStageId_1, BattleStageManager.mStage.stageId);
-				// The stage's first tutorial message is shown over the dealt hand.
-				Assert.True(game.RunUntil(() => TutorialUi.IsActive() && Hand().Count == BattleCardManager.HAND_NUM, 30f), "tutorial message not shown over the hand");
 			}
 		}
 	}

@@ -15,12 +15,7 @@ namespace Sentai.Tests
 		{
 			using (var game = new GameHarness())
 			{
-				game.Boot();
-				game.WaitForScene(SceneID.TermsOfService);
-				game.TapWhenShown("UseStartButton", "TermsOfService.OnClickedUseStart");
-				game.TapWhenShown("ScreenCoverPCCButton", "TermsOfService.OnClickedPCC");
-				game.WaitForScene(SceneID.Title);
-				Assert.True(game.Tap("TitleManager.OnClickScreen"));
+				game.NewPlayerThroughTheTitle();
 				Assert.True(game.RunUntil(() => SceneManager.CurrentSceneId == SceneID.CutSceneEvent && CutSceneEventManager.DoesInstanceExist()));
 
 				int uid = Data.Load(Data.Key.UID, -1);

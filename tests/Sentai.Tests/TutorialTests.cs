@@ -30,12 +30,7 @@ namespace Sentai.Tests
 		// A new player from the start: terms, title, the opening movie, tutorial stage 1.
 		static ServerUser StartNewPlayer(GameHarness game)
 		{
-			game.Boot();
-			game.WaitForScene(SceneID.TermsOfService);
-			game.TapWhenShown("UseStartButton", "TermsOfService.OnClickedUseStart");
-			game.TapWhenShown("ScreenCoverPCCButton", "TermsOfService.OnClickedPCC");
-			game.WaitForScene(SceneID.Title);
-			Assert.True(game.Tap("TitleManager.OnClickScreen"));
+			game.NewPlayerThroughTheTitle();
 			game.WaitForScene(SceneID.Battle);
 			return game.Server.Users.Find(Data.Load(Data.Key.UID, -1));
 		}
@@ -151,7 +146,7 @@ namespace Sentai.Tests
 						if (card != null)
 						{
 							played.Add(card.BattleCard.card.mCard.strCid);
-							FlickUp(card);
+							GameHarness.FlickUp(card);
 						}
 					}
 					game.RunFor(0.3f);
@@ -164,21 +159,6 @@ namespace Sentai.Tests
 				Assert.Contains(TutorialManager.TutorialType.TutorialStageCombo2, TutorialManager.flags);
 				Assert.False(user.records.ContainsKey("Tutorial" + TutorialManager.TutorialProgress.Stage1_2));
 			}
-		}
-
-		// A flick up on a card of the hand, as the event system delivers the drag to the card.
-		static void FlickUp(BattleCardUi card)
-		{
-			var image = (UnityEngine.UI.Image)typeof(BattleCardUi).GetField("cardImage", Fields).GetValue(card);
-			var e = new PointerEventData(EventSystem.current) { pressPosition = new Vector2(300, 100), position = new Vector2(300, 100) };
-			e.pointerCurrentRaycast = new RaycastResult { gameObject = image.gameObject };
-			card.OnPointerDown(e);
-			card.OnInitializePotentialDrag(e);
-			card.OnBeginDrag(e);
-			e.position = new Vector2(300, 100 + Screen.height);
-			card.OnDrag(e);
-			card.OnEndDrag(e);
-			card.OnPointerUp(e);
 		}
 	}
 }
