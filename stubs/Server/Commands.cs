@@ -169,7 +169,7 @@ namespace Sentai.Server
 
 		private JObject RegistUserTemp()
 		{
-			user = users.Create(string.Empty, false);
+			user = users.Create(string.Empty, users.NewPlayersPastTutorial);
 			JObject form = UserForm();
 			form["uuid"] = user.uuid;
 			return form;

@@ -151,6 +151,9 @@ namespace Sentai.Server
 
 		public MasterStore Master { get; private set; }
 		public GameData Game { get; private set; }
+		// players registered by the client start past the tutorial (a setting of the console start, to try Home's jobs)
+		public bool NewPlayersPastTutorial { get; set; }
+
 		// draws and quiz picks; a test seeds it so its runs repeat
 		public Random Random { get; set; } = new Random();
 
