@@ -30,6 +30,10 @@ public class BattleTutorialEvent : BattleEvent
 		BattleManager.UIControl.SetDisplayMainUi(true);
 		bool isClose = false;
 		TutorialManager.flags.Add(type);
+		while (TutorialUi.IsActive())
+		{
+			yield return 0;
+		}
 		TutorialUi.Init(TutorialManager.GetTutorialMessage(type), delegate
 		{
 			isClose = true;

@@ -123,19 +123,22 @@ namespace Sentai.Tests
 				Assert.Single(user.cards, c => c.cid == 1004);
 			}
 		}
-			// Tutorial stage 1 is fought to its clear: only the card the lesson names can be played, in the deck's order,
-		// and the clear records the step on the server.
+
+		// Tutorial stage 1 is fought to its clear: only the card the lesson names can be played, each lesson in turn;
+		// the clear records the step on the server, the victory lesson and the reward follow, and the Opening leads to stage 2.
 		[Fact]
-		public void FirstTutorialBattleIsFoughtToItsClearWithTheNamedCards()
+		public void FirstTutorialBattleIsFoughtToItsClearAndLeadsToTheSecond()
 		{
 			using (var game = new GameHarness())
 			{
 				ServerUser user = StartNewPlayer(game);
 				var played = new List<string>();
+				bool opening = false;
+				var taught = new List<TutorialManager.TutorialType>();
 				Assert.True(game.RunUntil(() =>
 				{
 					if (ReadTutorial()) { }
-					else if (SequenceManager.GetCurrentSequenceType() < SequenceManager.SequenceType.STAGE_END && HandsUi.EnableDeal)
+					else if (game.SceneIsUp(SceneID.Battle) && SequenceManager.GetCurrentSequenceType() < SequenceManager.SequenceType.STAGE_END && HandsUi.EnableDeal)
 					{
 						string named = Field<string>(HandsUi.Instance, "canDealCard");
 						BattleCardUi card = new List<BattleCardUi>(HandsUi.HandsRoot.GetComponentsInChildren<BattleCardUi>()).Find(c =>
@@ -149,14 +152,23 @@ namespace Sentai.Tests
 							GameHarness.FlickUp(card);
 						}
 					}
+					else if (GameObject.Find("RewardCloseButton") != null) game.Tap("RewardUi.OnClickClose");
 					game.RunFor(0.3f);
-					return user.records.ContainsKey("Tutorial" + TutorialManager.TutorialProgress.Stage1_1);
-				}, 300f), "tutorial stage 1 not cleared");
+					if (!opening && SceneManager.CurrentSceneId == SceneID.Opening)
+					{
+						opening = true;
+						taught.AddRange(TutorialManager.flags);
+					}
+					return opening && game.SceneIsUp(SceneID.Battle);
+				}, 400f), "stage 2 not reached; stage 1 cleared: " + user.records.ContainsKey("Tutorial" + TutorialManager.TutorialProgress.Stage1_1) + ", scene " + SceneManager.CurrentSceneId + ", sequence " + SequenceManager.GetCurrentSequenceType());
+				Assert.Equal(TutorialManager.TutorialStageId_2, BattleStageManager.mStage.stageId);
 
-				Assert.Equal(new[] { "40re101", "40bl101", "40ye101" }, played.GetRange(0, 3).ToArray());
+				Assert.Equal(new[] { "40re101", "40bl101", "40ye101", "40gr101" }, played.GetRange(0, 4).ToArray());
 				Assert.True(user.clearStages.ContainsKey(TutorialManager.TutorialStageId_1));
-				Assert.Contains(TutorialManager.TutorialType.TutorialStageFirstAttack_1, TutorialManager.flags);
-				Assert.Contains(TutorialManager.TutorialType.TutorialStageCombo2, TutorialManager.flags);
+				Assert.Equal("true", user.records["Tutorial" + TutorialManager.TutorialProgress.Stage1_1]);
+				Assert.Contains(TutorialManager.TutorialType.TutorialStageCombo4, taught);
+				Assert.Contains(TutorialManager.TutorialType.TutorialStageBattle2Victory, taught);
+				Assert.Contains(TutorialManager.TutorialType.TutorialStageStart_2, TutorialManager.flags);
 				Assert.False(user.records.ContainsKey("Tutorial" + TutorialManager.TutorialProgress.Stage1_2));
 			}
 		}
