@@ -90,6 +90,15 @@ namespace Sentai.Host
 			return dialog;
 		}
 
+		// The window's slide-in as a scene's WindowTweenUi holds it.
+		public static WindowTweenUi WindowTween(Transform window)
+		{
+			WindowTweenUi tween = Add<WindowTweenUi>("WindowTweenUi", window);
+			Set(tween, "windowTweens", new[] { Tween<uTweenScale>("WindowScale", window, 0.2f) });
+			Set(tween, "windowCanvasGroups", new[] { window.gameObject.AddComponent<CanvasGroup>() });
+			return tween;
+		}
+
 		// A button wired to its handler.
 		public static Button Button(Transform parent, string name, UnityAction handler)
 		{

@@ -46,7 +46,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "searchDialog", search);
 
 			SceneBuilder.Set(manager, "ui", ui);
-			SceneBuilder.Set(manager, "windowTweenUi", ShopScene.WindowTween(ui.transform));
+			SceneBuilder.Set(manager, "windowTweenUi", SceneBuilder.WindowTween(ui.transform));
 		}
 
 		// A listed player (its buttons call FriendData's handlers: OnClickRequest, OnClickApproval, OnClickRemove, …;

@@ -59,7 +59,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "rewardDialog", reward);
 
 			SceneBuilder.Set(manager, "ui", ui);
-			SceneBuilder.Set(manager, "windowTweenUi", ShopScene.WindowTween(ui.transform));
+			SceneBuilder.Set(manager, "windowTweenUi", SceneBuilder.WindowTween(ui.transform));
 		}
 
 		// A header tab: its label and its (hidden) clear count.

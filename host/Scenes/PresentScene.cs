@@ -56,7 +56,7 @@ namespace Sentai.Host.Scenes
 
 			SceneBuilder.Set(manager, "ui", ui);
 			SceneBuilder.Set(manager, "getNewCardLoopUi", cardLoop);
-			SceneBuilder.Set(manager, "windowTweenUi", ShopScene.WindowTween(ui.transform));
+			SceneBuilder.Set(manager, "windowTweenUi", SceneBuilder.WindowTween(ui.transform));
 		}
 
 		// One present of the list: its reason, time left, icon or card, quantity and receive button.

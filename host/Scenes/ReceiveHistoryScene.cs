@@ -29,7 +29,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "presentPrefab", history.gameObject);
 
 			SceneBuilder.Set(manager, "ui", ui);
-			SceneBuilder.Set(manager, "windowTweenUi", ShopScene.WindowTween(ui.transform));
+			SceneBuilder.Set(manager, "windowTweenUi", SceneBuilder.WindowTween(ui.transform));
 		}
 	}
 }

@@ -72,7 +72,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(manager, "birthdayDialog", birthday);
 			SceneBuilder.Set(manager, "birthdayConfirmationDialog", confirmation);
 			SceneBuilder.Set(manager, "parentalConsentDialog", consent);
-			SceneBuilder.Set(manager, "windowTweenUi", WindowTween(ui.transform));
+			SceneBuilder.Set(manager, "windowTweenUi", SceneBuilder.WindowTween(ui.transform));
 		}
 
 		static Dropdown Choices(string name, Transform parent, int first, int last)
@@ -80,15 +80,6 @@ namespace Sentai.Host.Scenes
 			Dropdown dropdown = SceneBuilder.Add<Dropdown>(name, parent);
 			for (int i = first; i <= last; i++) dropdown.options.Add(new Dropdown.OptionData(i.ToString()));
 			return dropdown;
-		}
-
-		// The window's slide-in as a scene's WindowTweenUi holds it.
-		public static WindowTweenUi WindowTween(Transform window)
-		{
-			WindowTweenUi tween = SceneBuilder.Add<WindowTweenUi>("WindowTweenUi", window);
-			SceneBuilder.Set(tween, "windowTweens", new[] { SceneBuilder.Tween<uTweenScale>("WindowScale", window, 0.2f) });
-			SceneBuilder.Set(tween, "windowCanvasGroups", new[] { window.gameObject.AddComponent<CanvasGroup>() });
-			return tween;
 		}
 	}
 }

@@ -50,7 +50,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "chapterSelectFrame", chapters);
 			SceneBuilder.Set(manager, "chapterSelectFrame", chapters);
 			SceneBuilder.Set(manager, "ui", ui);
-			SceneBuilder.Set(manager, "windowTweenUi", WindowTween(window.transform));
+			SceneBuilder.Set(manager, "windowTweenUi", SceneBuilder.WindowTween(window.transform));
 
 			StageDetailBossModel boss = SceneBuilder.Add<StageDetailBossModel>("BossModel", root.GameRoot);
 			SceneBuilder.Set(boss, "modelRoot", SceneBuilder.Object("BossModelRoot", boss.transform).transform);
@@ -144,7 +144,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(dialog, "warningDialog", warning);
 			SceneBuilder.Set(dialog, "closeButton", SceneBuilder.Button(t, "StageDetailCloseButton", dialog.OnClickClose));
 			SceneBuilder.Set(dialog, "okConfirmButton", SceneBuilder.Button(t, "StageDetailOkButton", dialog.OnClickConfirm));
-			SceneBuilder.Set(dialog, "windowTweenUi", WindowTween(t));
+			SceneBuilder.Set(dialog, "windowTweenUi", SceneBuilder.WindowTween(t));
 			return dialog;
 		}
 
@@ -165,17 +165,9 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(dialog, "itemList", icons);
 			SceneBuilder.Set(dialog, "BossDropText", SceneBuilder.Add<Text>("BossDropText", t));
 			SceneBuilder.Set(dialog, "scroll", SceneBuilder.Add<ScrollRect>("RemunerationScroll", t));
-			SceneBuilder.Set(dialog, "windowTweenUi", WindowTween(t));
+			SceneBuilder.Set(dialog, "windowTweenUi", SceneBuilder.WindowTween(t));
 			SceneBuilder.Button(t, "RemunerationCloseButton", dialog.OnClickClose);
 			return dialog;
-		}
-
-		static WindowTweenUi WindowTween(Transform parent)
-		{
-			WindowTweenUi tween = SceneBuilder.Add<WindowTweenUi>("WindowTween", parent);
-			SceneBuilder.Set(tween, "windowTweens", new[] { SceneBuilder.Tween<uTweenScale>("WindowScale", tween.transform, 0.2f) });
-			SceneBuilder.Set(tween, "windowCanvasGroups", new[] { tween.gameObject.AddComponent<CanvasGroup>() });
-			return tween;
 		}
 
 	}
