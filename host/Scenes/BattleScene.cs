@@ -25,6 +25,7 @@ namespace Sentai.Host.Scenes
 			Hands(ui.transform);
 			SentaiChange(ui.transform);
 			SceneBuilder.Set(ui, "_pinchModeUi", PinchMode(ui.transform));
+			SceneBuilder.Set(ui, "_sentaiComboUi", SentaiCombo(ui.transform));
 			SceneBuilder.Set(ui, "_skillSelectUi", SceneBuilder.Add<SkillSelectUi>("SkillSelectUi", ui.transform, false));
 			SceneBuilder.Set(ui, "_cardSelectUi", SceneBuilder.Add<CardSelectUi>("CardSelectUi", ui.transform, false));
 			SceneBuilder.Set(ui, "_handsSelectUi", SceneBuilder.Add<HandsSelectUi>("HandsSelectUi", ui.transform, false));
@@ -108,13 +109,15 @@ namespace Sentai.Host.Scenes
 			return change;
 		}
 
-		// The super skill's name box, played by its animation, which ends in FinishAnimation.
+		// The super skill's name box, played by its animation, which ends in FinishAnimation and closes the box.
 		static SkillTextUi SkillText(Transform parent)
 		{
 			SkillTextUi text = SceneBuilder.Add<SkillTextUi>("SkillTextUi", parent, false);
 			text.gameObject.AddComponent<CanvasGroup>();
 			Animator anim = text.gameObject.AddComponent<Animator>();
-			anim.runtimeAnimatorController = new RuntimeAnimatorController(new[] { SceneBuilder.Clip("SuperSkill_Anim", 1.5f, "FinishAnimation") });
+			AnimationClip clip = SceneBuilder.Clip("SuperSkill_Anim", 1.5f, "FinishAnimation");
+			clip.AddEvent(new AnimationEvent { functionName = "CloseSkillTextBox", time = clip.length });
+			anim.runtimeAnimatorController = new RuntimeAnimatorController(new[] { clip });
 			SceneBuilder.Set(text, "anim", anim);
 			SceneBuilder.Set(text, "textSprits", Sprites("SkillText", 2));
 			SceneBuilder.Set(text, "flareColors", new[] { Color.yellow, Color.red });
@@ -122,6 +125,21 @@ namespace Sentai.Host.Scenes
 			flare.material = new Material(Shader.Find("UI/Default"));
 			SceneBuilder.Set(text, "flareImage", flare);
 			return text;
+		}
+
+		// The sentai's logo scrolled or zoomed up, the zoom on its own canvas and camera, and the V gauge's flash.
+		static SentaiComboUi SentaiCombo(Transform parent)
+		{
+			SentaiComboUi combo = SceneBuilder.Add<SentaiComboUi>("SentaiComboUi", parent);
+			Canvas canvas = SceneBuilder.Add<Canvas>("SentaiComboLogoCanvas", combo.transform, false);
+			canvas.worldCamera = SceneBuilder.Add<Camera>("SentaiComboCamera", canvas.transform, false);
+			SceneBuilder.Set(combo, "sentaiComboCanvas", canvas);
+			Animator flash = SceneBuilder.Add<Animator>("ComboAnimation", combo.transform, false);
+			flash.runtimeAnimatorController = new RuntimeAnimatorController(new[] { SceneBuilder.Clip("Vsp_Ef_Animation", 0.5f) });
+			SceneBuilder.Set(combo, "comboAnimation", flash);
+			SceneBuilder.Set(combo, "scrollLogoAnimation", SceneBuilder.Tween<uTweenAnchoredPosition>("ScrollLogo", combo.transform, 0.5f));
+			SceneBuilder.Set(combo, "zoomUpLogoAnimation", SceneBuilder.Tween<uTweenScale>("ZoomUpLogo", combo.transform, 0.5f));
+			return combo;
 		}
 
 		// The pinch banner: a siren, an arrow and a hand pointing at the sentai change.

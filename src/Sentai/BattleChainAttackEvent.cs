@@ -390,7 +390,7 @@ namespace Sentai {
         if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageCombo3) && !TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageCombo4)) {
           BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageCombo4, isAsync: true);
         } else if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageCombo6) && !TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageMainNanori)) {
-          var tutorialEvent = BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageMainNanori);
+          var tutorialEvent = BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageMainNanori, isAsync: true);
           while (tutorialEvent != null && !tutorialEvent.IsLoopEnd()) {
             yield return 0;
           }

@@ -22,7 +22,7 @@ namespace Sentai.Tests
 			if (!TutorialUi.IsActive()) return false;
 			TutorialUi ui = TutorialUi.Instance;
 			if (Field<GameObject>(ui, "imageObject").activeSelf) ui.OnClickOk();
-			else if (Field<GameObject>(ui, "messageObject").activeSelf) ui.OnPointerClick(new PointerEventData(EventSystem.current));
+			else if (Field<GameObject>(ui, "messageObject").activeSelf && Time.time > Field<float>(ui, "timeElapsed") + Field<float>(ui, "timeUntilDisplay") + 1f) ui.OnPointerClick(new PointerEventData(EventSystem.current));
 			else return false;
 			return true;
 		}
@@ -171,6 +171,86 @@ namespace Sentai.Tests
 				Assert.Contains(TutorialManager.TutorialType.TutorialStageStart_2, TutorialManager.flags);
 				Assert.False(user.records.ContainsKey("Tutorial" + TutorialManager.TutorialProgress.Stage1_2));
 			}
+		}
+			// A new player plays the whole tutorial from the terms to Home, doing what each lesson asks.
+		[Fact]
+		public void NewPlayerPlaysTheWholeTutorialToHome()
+		{
+			using (var game = new GameHarness())
+			{
+				ServerUser user = StartNewPlayer(game);
+				var trace = new List<string>();
+				var seen = new HashSet<TutorialManager.TutorialType>();
+				SceneID last = SceneID.Battle;
+				bool ok = game.RunUntil(() =>
+				{
+					foreach (TutorialManager.TutorialType t in TutorialManager.flags) if (seen.Add(t)) trace.Add(t.ToString());
+					if (SceneManager.CurrentSceneId != last) { last = SceneManager.CurrentSceneId; trace.Add("scene " + last); }
+					if (ReadTutorial()) { }
+					else if (game.SceneIsUp(SceneID.Battle)) PlayBattle(game);
+					game.RunFor(0.3f);
+					return game.SceneIsUp(SceneID.Home);
+				}, 3000f);
+				Assert.True(ok, string.Join(", ", trace) + " | scene " + SceneManager.CurrentSceneId + ", sequence " + SequenceManager.GetCurrentSequenceType()
+					+ ", canDeal " + (HandsUi.Instance != null ? Field<string>(HandsUi.Instance, "canDealCard") : "-") + ", soul " + BattleCardManager.Cost
+					+ ", hand " + (HandsUi.HandsRoot != null ? string.Join("/", new List<BattleCardUi>(HandsUi.HandsRoot.GetComponentsInChildren<BattleCardUi>()).ConvertAll(c => c.BattleCard.card.mCard.strCid + ":" + c.BattleCard.GetUseActionCost(BattleManager.GetUpActionType(c.BattleCard)).cost)) : "")
+					+ ", played " + string.Join(" ", Played) + ", events " + Events("battleEvents") + " async " + Events("asyncBattleEvents") + (BattleManager.Instance != null ? ", combo " + BattleComboManager.GetSentaiComboState() + " button " + BattleManager.UIControl.comboButton.IsActive + " " + BattleManager.UIControl.comboButton.gameObject.activeSelf + " navi " + Field<GameObject>(TutorialUi.Instance, "naviAnimation").activeSelf + " points " + BattleComboManager.comboPoint + " mode " + typeof(BattleComboManager).GetField("mode", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null) + " scale " + BattleTimeControl.WorldTotalTimeScale + " seq " + SequenceManager.GetCurrentSequenceType() : "") + ", tutorial " + (TutorialUi.IsActive() ? Shown() : "closed"));
+			}
+		}
+
+		static string Events(string name)
+		{
+			var list = (System.Collections.IList)typeof(BattleManager).GetField(name, Fields).GetValue(BattleManager.Instance);
+			var names = new List<string>();
+			foreach (object o in list) names.Add(o.GetType().Name + (o is BattleTutorialEvent ? ":" + Field<TutorialManager.TutorialType>(o, "type") : "") + "@" + typeof(BattleEvent).GetProperty("eventTime", Fields).GetValue(o) + "/" + typeof(BattleEvent).GetField("loopEnd", Fields).GetValue(o));
+			return string.Join("/", names);
+		}
+
+		static string EnemyHp()
+		{
+			return string.Join("/", BattleManager.GetBattleUnits(BattleUnit.UnitType.Enemy).ConvertAll(u => u.hp.ToString()));
+		}
+
+		// The trigger pulled to the left end.
+		static void PullTrigger(SentaiChangeUi change)
+		{
+			var e = new PointerEventData(EventSystem.current) { position = new Vector2(-10000, 0) };
+			change.OnInitializePotentialDrag(e);
+			change.OnBeginDrag(e);
+			change.OnDrag(e);
+			change.OnEndDrag(e);
+		}
+
+		static List<string> Played = new List<string>();
+		static void PlayBattle(GameHarness game)
+		{
+			if (SequenceManager.GetCurrentSequenceType() >= SequenceManager.SequenceType.STAGE_END)
+			{
+				if (GameObject.Find("RewardCloseButton") != null) game.Tap("RewardUi.OnClickClose");
+				return;
+			}
+			TutorialUi ui = TutorialUi.Instance;
+			if (Field<GameObject>(ui, "descriptionBigGameObject").activeSelf)
+			{
+				PullTrigger(BattleManager.UIControl.sentaiChangeUi);
+				var gl = typeof(SentaiChangeUi).GetMethod("GetLocalPosition", Fields); Played.Add("loc" + gl.Invoke(BattleManager.UIControl.sentaiChangeUi, new object[] { new Vector2(-10000, 0) }) + gl.Invoke(BattleManager.UIControl.sentaiChangeUi, new object[] { new Vector2(0, 0) }) + gl.Invoke(BattleManager.UIControl.sentaiChangeUi, new object[] { new Vector2(1000, 300) }) + BattleManager.UIControl.sentaiChangeUi.GetComponent<RectTransform>().anchoredPosition + " cam " + UIManager.DefaultRenderCamera);
+				if (!Played.Contains("trigger" + BattleManager.UIControl.sentaiChangeUi.CanTriggerTouch())) Played.Add("trigger" + BattleManager.UIControl.sentaiChangeUi.CanTriggerTouch());
+				return;
+			}
+			if (Field<GameObject>(ui, "naviAnimation").activeSelf && BattleManager.UIControl.comboButton.IsActive)
+			{
+				BattleManager.UIControl.OnComboButton();
+				if (!Played.Contains("V@" + EnemyHp())) Played.Add("V@" + EnemyHp());
+				return;
+			}
+			if (!HandsUi.EnableDeal) return;
+			string named = Field<string>(HandsUi.Instance, "canDealCard");
+			BattleCardUi card = new List<BattleCardUi>(HandsUi.HandsRoot.GetComponentsInChildren<BattleCardUi>()).Find(c =>
+			{
+				BattleCard.ActionType type = BattleManager.GetUpActionType(c.BattleCard);
+				return type != BattleCard.ActionType.NONE && BattleCardManager.CanUse(c.BattleCard, type) && (named == "" || named == c.BattleCard.card.mCard.strCid);
+			});
+			if (card != null) { Played.Add(card.BattleCard.card.mCard.strCid + "@" + BattleCardManager.Cost + "e" + EnemyHp()); GameHarness.FlickUp(card); }
 		}
 	}
 }
