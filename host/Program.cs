@@ -27,7 +27,8 @@ namespace Sentai.Host
 			EnginePlayer.Reset(null);
 			SceneBuilder.RegisterAll();
 			EnginePlayer.RealTime = true;
-			EnginePlayer.LoadScene(LabelAttribute.GetLabel(SceneID.AppBoot));
+			if (args.Length > 0 && args[0] == "capture") return CardCaptureStart.Run(args);
+			SceneStart.Open(args.Length > 0 ? args[0] : null);
 			reader.Start();
 
 			while (!EnginePlayer.QuitRequested)
