@@ -9,7 +9,7 @@ namespace Sentai.Host
 	// in the loaded scenes, between frames, as the button would call it.
 	public static class Taps
 	{
-		const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+		const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
 		public static bool Tap(string tap)
 		{

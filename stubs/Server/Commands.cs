@@ -170,6 +170,7 @@ namespace Sentai.Server
 		private JObject RegistUserTemp()
 		{
 			user = users.Create(string.Empty, users.NewPlayersPastTutorial);
+			if (users.NewPlayersTestDeck) users.AddDeck(user, UserStore.TestDeckId);
 			JObject form = UserForm();
 			form["uuid"] = user.uuid;
 			return form;

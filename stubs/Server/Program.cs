@@ -1,5 +1,5 @@
 // Stands in for the game's server: the console start. Port from the first argument, else SENTAI_SERVER_PORT, else 18080;
-// `--past-tutorial` after it registers new players as past the tutorial.
+// `--past-tutorial` after it registers new players as past the tutorial; `--test-deck` gives them the test deck too.
 using System;
 using System.Threading;
 
@@ -21,6 +21,7 @@ namespace Sentai.Server
 
 			GameServer server = new GameServer();
 			server.Users.NewPlayersPastTutorial = Array.IndexOf(args, "--past-tutorial") >= 0;
+			server.Users.NewPlayersTestDeck = Array.IndexOf(args, "--test-deck") >= 0;
 			server.Start(port);
 			Console.WriteLine("Sentai server listening on " + server.BaseUrl);
 

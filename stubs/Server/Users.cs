@@ -153,6 +153,9 @@ namespace Sentai.Server
 		public GameData Game { get; private set; }
 		// players registered by the client start past the tutorial (a setting of the console start, to try Home's jobs)
 		public bool NewPlayersPastTutorial { get; set; }
+		// players registered by the client also hold the test deck, every master card (the deck the test card list shows)
+		public bool NewPlayersTestDeck { get; set; }
+		public const int TestDeckId = 7;
 
 		// draws and quiz picks; a test seeds it so its runs repeat
 		public Random Random { get; set; } = new Random();
