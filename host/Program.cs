@@ -5,8 +5,9 @@ using UnityEngine;
 
 namespace Sentai.Host
 {
-	// Opens the boot scene and runs the player loop in real time; each line of standard input is a tap
-	// (`Class.Method`, the handler a scene's button is wired to), `quit` or the end of input stops.
+	// Opens the boot scene and runs the player loop in real time; each line of standard input is a control's line
+	// (press, type, slide, choose, flick, screen: see Controls) or a tap (`Class.Method`, the handler a scene's button
+	// is wired to); a line that fails says why and the host goes on; `quit` or the end of input stops.
 	public static class Program
 	{
 		public static int Main(string[] args)
@@ -37,7 +38,11 @@ namespace Sentai.Host
 				while (taps.TryDequeue(out var tap))
 				{
 					if (tap == "quit") return 0;
-					Taps.Tap(tap);
+					try
+					{
+						if (!Controls.Line(tap)) Taps.Tap(tap);
+					}
+					catch (Exception e) { Debug.LogException(e); }
 				}
 				if (ended && taps.IsEmpty) break;
 			}

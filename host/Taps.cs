@@ -32,13 +32,21 @@ namespace Sentai.Host
 			{
 				MethodInfo method = FindMethod(o.GetType(), name, arg != null);
 				if (method == null) break;
+				var ps = method.GetParameters();
+				var args = new object[ps.Length];
+				for (int i = 0; i < ps.Length; i++) args[i] = ps[i].DefaultValue;
+				try
+				{
+					if (arg != null) args[0] = ps[0].ParameterType.IsEnum ? Enum.Parse(ps[0].ParameterType, arg, true) : Convert.ChangeType(arg, ps[0].ParameterType);
+				}
+				catch (Exception e) when (e is InvalidCastException || e is FormatException || e is OverflowException || e is ArgumentException)
+				{
+					Debug.LogWarning("tap " + tap + "(" + arg + "): takes a " + ps[0].ParameterType.Name + ", which can't be typed as " + arg);
+					return false;
+				}
 				Debug.Log("tap " + tap);
 				try
 				{
-					var ps = method.GetParameters();
-					var args = new object[ps.Length];
-					for (int i = 0; i < ps.Length; i++) args[i] = ps[i].DefaultValue;
-					if (arg != null) args[0] = Convert.ChangeType(arg, ps[0].ParameterType);
 					method.Invoke(o, args);
 				}
 				catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }

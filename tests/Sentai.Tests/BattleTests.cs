@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Sentai.Host;
 using Sentai.Server;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -61,7 +62,7 @@ namespace Sentai.Tests
 				if (GameObject.Find("LegendMemoryCloseButton") != null) game.Tap("LegendMemoryUi.OnClickClose");
 				if (!game.RunUntil(() => StageOver() || Playable() != null, end - Time.time)) return false;
 				if (StageOver()) return true;
-				GameHarness.FlickUp(Playable());
+				Controls.Flick(Playable().gameObject, "up");
 				game.RunFor(0.2f);
 			}
 			return false;
@@ -126,7 +127,7 @@ namespace Sentai.Tests
 				game.WaitForScene(SceneID.Battle);
 				List<BattleUnit> units = BattleManager.GetBattleUnits(BattleUnit.UnitType.Player);
 				Assert.True(game.RunUntil(() => Playable() != null, 60f), "no sentai to choose");
-				GameHarness.FlickUp(Playable());
+				Controls.Flick(Playable().gameObject, "up");
 				Assert.True(game.RunUntil(() => units.Count > 0 && SequenceManager.GetCurrentSequenceType() == SequenceManager.SequenceType.BATTLE, 30f), "no unit entered");
 
 				// The player waits while the enemies strike: the field falls, and the deck battle goes on.
@@ -146,7 +147,7 @@ namespace Sentai.Tests
 				Assert.True(game.RunUntil(() => entry() != null, 60f), "no entry card could be played");
 				BattleCard played = entry().BattleCard;
 				int count = units.Count;
-				GameHarness.FlickUp(entry());
+				Controls.Flick(entry().gameObject, "up");
 				Assert.True(game.RunUntil(() => units.Count == count + 1, 30f), "no new unit entered");
 				BattleUnit entered = units.Find(u => u.battleCard == played);
 				Assert.NotNull(entered);
@@ -170,7 +171,7 @@ namespace Sentai.Tests
 				Assert.True(game.RunUntil(() => Playable() != null, 60f), "no sentai to choose");
 
 				// The first sentai enters and the deck's last card is dealt while the enemy names its skill.
-				GameHarness.FlickUp(Playable());
+				Controls.Flick(Playable().gameObject, "up");
 				BattleManager.GetBattleUnits(BattleUnit.UnitType.Enemy)[0].UseBattleSkill(3);
 				SkillTextUi skillText = BattleManager.UIControl.skillTextUi;
 				Assert.True(game.RunUntil(() => skillText.IsPlayingAnim, 30f), "no skill name shown");
@@ -180,7 +181,7 @@ namespace Sentai.Tests
 				Assert.True(game.RunUntil(() => Playable() != null, 30f), "no card can be played");
 				BattleCardUi card = Playable();
 				int soul = BattleCardManager.Cost;
-				GameHarness.FlickUp(card);
+				Controls.Flick(card.gameObject, "up");
 				Assert.True(game.RunUntil(() => !BattleCardManager.GetHands().Contains(card.BattleCard), 5f), "the card was not played");
 				Assert.True(BattleCardManager.Cost < soul);
 			}

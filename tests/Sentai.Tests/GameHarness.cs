@@ -112,21 +112,6 @@ namespace Sentai.Tests
 			Assert.True(Tap("TitleManager.OnClickScreen"));
 		}
 
-		// A flick up on a card of the battle's hand, as the event system delivers the drag to the card.
-		public static void FlickUp(BattleCardUi card)
-		{
-			var image = (UnityEngine.UI.Image)typeof(BattleCardUi).GetField("cardImage", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(card);
-			var e = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { pressPosition = new Vector2(300, 100), position = new Vector2(300, 100) };
-			e.pointerCurrentRaycast = new UnityEngine.EventSystems.RaycastResult { gameObject = image.gameObject };
-			card.OnPointerDown(e);
-			card.OnInitializePotentialDrag(e);
-			card.OnBeginDrag(e);
-			e.position = new Vector2(300, 100 + Screen.height);
-			card.OnDrag(e);
-			card.OnEndDrag(e);
-			card.OnPointerUp(e);
-		}
-
 		// A player past the tutorial, from the start to Home: the caution dialog, the title, Home.
 		// setUp changes the player's state on the server before the game starts.
 		public ServerUser BootToHome(string name = "Player", Action<ServerUser> setUp = null)

@@ -1,3 +1,4 @@
+using Sentai.Host;
 using Sentai.Server;
 using Xunit;
 
@@ -40,6 +41,31 @@ namespace Sentai.Tests
 				Assert.Contains(HomeTexts(home), t => t == "Akane");
 				Assert.Contains(HomeTexts(home), t => t == user.header.manaQuantity.ToString());
 				Assert.NotNull(DeckManager.GetDeckData(SceneChangeManager.CurrentDeckIndex));
+			}
+		}
+
+		// The host's lines reach only a shown, interactable control; a line it can't carry out changes nothing and throws nothing.
+		[Fact]
+		public void TheHostPressesOnlyShownInteractableControls()
+		{
+			using (var game = new GameHarness())
+			{
+				game.Boot();
+				Assert.True(game.RunUntil(() => UnityEngine.GameObject.Find("UseStartButton") != null));
+				UnityEngine.UI.Button useStart = UnityEngine.GameObject.Find("UseStartButton").GetComponent<UnityEngine.UI.Button>();
+				foreach (string line in new[] { "press ScreenCoverPCCButton", "press", "press UseStartButton#2", "slide UseStartButton x", "flick UseStartButton sideways", "type UseStartButton 1" })
+					Assert.True(Controls.Line(line), line);
+				Assert.False(Taps.Tap("Nothing.Here(1)"));
+				useStart.interactable = false;
+				Assert.True(Controls.Line("press UseStartButton"));
+				game.RunFor(2f);
+				Assert.Null(UnityEngine.GameObject.Find("ScreenCoverPCCButton"));
+
+				useStart.interactable = true;
+				Assert.True(Controls.Line("press UseStartButton"));
+				Assert.True(game.RunUntil(() => UnityEngine.GameObject.Find("ScreenCoverPCCButton") != null, 5f));
+				Assert.True(Controls.Line("press ScreenCoverPCCButton"));
+				game.WaitForScene(SceneID.Title);
 			}
 		}
 	}

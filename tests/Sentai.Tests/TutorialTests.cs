@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
+using Sentai.Host;
 using Sentai.Server;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -149,7 +150,7 @@ namespace Sentai.Tests
 						if (card != null)
 						{
 							played.Add(card.BattleCard.card.mCard.strCid);
-							GameHarness.FlickUp(card);
+							Controls.Flick(card.gameObject, "up");
 						}
 					}
 					else if (GameObject.Find("RewardCloseButton") != null) game.Tap("RewardUi.OnClickClose");
