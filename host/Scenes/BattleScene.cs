@@ -99,6 +99,8 @@ namespace Sentai.Host.Scenes
 		static SentaiChangeUi SentaiChange(Transform parent)
 		{
 			SentaiChangeUi change = SceneBuilder.Add<SentaiChangeUi>("SentaiChangeUi", parent);
+			// It lies in the UI camera's view, so a finger dragged across the screen moves it (the drag reads its local point).
+			change.transform.localPosition = new Vector3(0f, 0f, 300f);
 			change.gameObject.AddComponent<Animator>();
 			foreach (string field in new[] { "fullGauge", "gadgetFlash", "batonTouch" }) Part<Image, uTweenAlpha>(change, field);
 			foreach (string field in new[] { "arrow", "handIcon" }) Part<Image, uTweenAnchoredPosition>(change, field);
@@ -160,10 +162,11 @@ namespace Sentai.Host.Scenes
 			return part;
 		}
 
-		// The gadget: deck HP, soul and combo gauges, a medal for each unit on the field.
+		// The gadget: deck HP, soul and combo gauges (shaken on damage), a medal for each unit on the field.
 		static GadgetUi Gadget(Transform parent)
 		{
 			GadgetUi gadget = SceneBuilder.Add<GadgetUi>("GadgetUi", parent);
+			gadget.gameObject.AddComponent<UiShake>();
 			var medals = new EmblemModel[BattleManager.UNIT_NUM];
 			var medalPos = new RectTransform[BattleManager.UNIT_NUM];
 			for (int i = 0; i < medals.Length; i++)

@@ -192,10 +192,12 @@ namespace Sentai.Tests
 					game.RunFor(0.3f);
 					return game.SceneIsUp(SceneID.Home);
 				}, 3000f);
-				Assert.True(ok, string.Join(", ", trace) + " | scene " + SceneManager.CurrentSceneId + ", sequence " + SequenceManager.GetCurrentSequenceType()
+				string why = string.Join(", ", trace) + " | scene " + SceneManager.CurrentSceneId + ", played " + string.Join(" ", Played);
+				if (!ok) try { why = string.Join(", ", trace) + " | scene " + SceneManager.CurrentSceneId + ", sequence " + SequenceManager.GetCurrentSequenceType()
 					+ ", canDeal " + (HandsUi.Instance != null ? Field<string>(HandsUi.Instance, "canDealCard") : "-") + ", soul " + BattleCardManager.Cost
 					+ ", hand " + (HandsUi.HandsRoot != null ? string.Join("/", new List<BattleCardUi>(HandsUi.HandsRoot.GetComponentsInChildren<BattleCardUi>()).ConvertAll(c => c.BattleCard.card.mCard.strCid + ":" + c.BattleCard.GetUseActionCost(BattleManager.GetUpActionType(c.BattleCard)).cost)) : "")
-					+ ", played " + string.Join(" ", Played) + ", events " + Events("battleEvents") + " async " + Events("asyncBattleEvents") + (BattleManager.Instance != null ? ", combo " + BattleComboManager.GetSentaiComboState() + " button " + BattleManager.UIControl.comboButton.IsActive + " " + BattleManager.UIControl.comboButton.gameObject.activeSelf + " navi " + Field<GameObject>(TutorialUi.Instance, "naviAnimation").activeSelf + " points " + BattleComboManager.comboPoint + " mode " + typeof(BattleComboManager).GetField("mode", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null) + " scale " + BattleTimeControl.WorldTotalTimeScale + " seq " + SequenceManager.GetCurrentSequenceType() : "") + ", tutorial " + (TutorialUi.IsActive() ? Shown() : "closed"));
+					+ ", played " + string.Join(" ", Played) + ", events " + Events("battleEvents") + " async " + Events("asyncBattleEvents") + (BattleManager.Instance != null ? ", combo " + BattleComboManager.GetSentaiComboState() + " button " + BattleManager.UIControl.comboButton.IsActive + " " + BattleManager.UIControl.comboButton.gameObject.activeSelf + " navi " + Field<GameObject>(TutorialUi.Instance, "naviAnimation").activeSelf + " points " + BattleComboManager.comboPoint + " mode " + typeof(BattleComboManager).GetField("mode", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null) + " scale " + BattleTimeControl.WorldTotalTimeScale + " seq " + SequenceManager.GetCurrentSequenceType() : "") + ", tutorial " + (TutorialUi.IsActive() ? Shown() : "closed"); } catch (System.Exception) { }
+				Assert.True(ok, why);
 			}
 		}
 
@@ -215,11 +217,7 @@ namespace Sentai.Tests
 		// The trigger pulled to the left end.
 		static void PullTrigger(SentaiChangeUi change)
 		{
-			var e = new PointerEventData(EventSystem.current) { position = new Vector2(-10000, 0) };
-			change.OnInitializePotentialDrag(e);
-			change.OnBeginDrag(e);
-			change.OnDrag(e);
-			change.OnEndDrag(e);
+			Assert.Null(Controls.Flick(change.gameObject, "left"));
 		}
 
 		static List<string> Played = new List<string>();
@@ -233,9 +231,10 @@ namespace Sentai.Tests
 			TutorialUi ui = TutorialUi.Instance;
 			if (Field<GameObject>(ui, "descriptionBigGameObject").activeSelf)
 			{
+				var gl = typeof(SentaiChangeUi).GetMethod("GetLocalPosition", Fields); var tr = BattleManager.UIControl.sentaiChangeUi.GetComponent<RectTransform>(); Played.Add("loc" + gl.Invoke(BattleManager.UIControl.sentaiChangeUi, new object[] { new Vector2(-1000, 0) }) + tr.position + tr.anchoredPosition + UIManager.DefaultRenderCamera.transform.position + UIManager.DefaultRenderCamera.pixelWidth);
 				PullTrigger(BattleManager.UIControl.sentaiChangeUi);
-				var gl = typeof(SentaiChangeUi).GetMethod("GetLocalPosition", Fields); Played.Add("loc" + gl.Invoke(BattleManager.UIControl.sentaiChangeUi, new object[] { new Vector2(-10000, 0) }) + gl.Invoke(BattleManager.UIControl.sentaiChangeUi, new object[] { new Vector2(0, 0) }) + gl.Invoke(BattleManager.UIControl.sentaiChangeUi, new object[] { new Vector2(1000, 300) }) + BattleManager.UIControl.sentaiChangeUi.GetComponent<RectTransform>().anchoredPosition + " cam " + UIManager.DefaultRenderCamera);
-				if (!Played.Contains("trigger" + BattleManager.UIControl.sentaiChangeUi.CanTriggerTouch())) Played.Add("trigger" + BattleManager.UIControl.sentaiChangeUi.CanTriggerTouch());
+				Played.Add("after" + tr.anchoredPosition + HandsUi.IsDrawingCard + Field<UnityEngine.UI.Image>(BattleManager.UIControl.sentaiChangeUi, "trigger").IsActive() + Field<bool>(BattleManager.UIControl.sentaiChangeUi, "isDrag"));
+								if (!Played.Contains("trigger" + BattleManager.UIControl.sentaiChangeUi.CanTriggerTouch())) Played.Add("trigger" + BattleManager.UIControl.sentaiChangeUi.CanTriggerTouch());
 				return;
 			}
 			if (Field<GameObject>(ui, "naviAnimation").activeSelf && BattleManager.UIControl.comboButton.IsActive)
@@ -251,7 +250,7 @@ namespace Sentai.Tests
 				BattleCard.ActionType type = BattleManager.GetUpActionType(c.BattleCard);
 				return type != BattleCard.ActionType.NONE && BattleCardManager.CanUse(c.BattleCard, type) && (named == "" || named == c.BattleCard.card.mCard.strCid);
 			});
-			if (card != null) { Played.Add(card.BattleCard.card.mCard.strCid + "@" + BattleCardManager.Cost + "e" + EnemyHp()); GameHarness.FlickUp(card); }
+			if (card != null) { Played.Add(card.BattleCard.card.mCard.strCid + "@" + BattleCardManager.Cost + "e" + EnemyHp()); Assert.Null(Controls.Flick(card.gameObject, "up")); }
 		}
 	}
 }
