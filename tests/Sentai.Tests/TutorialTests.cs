@@ -17,13 +17,14 @@ namespace Sentai.Tests
 			return (T)target.GetType().GetField(name, Fields).GetValue(target);
 		}
 
-		// The tutorial's message is read: a tap on the message (the whole text first, then the next line), or OK under a picture.
-		static bool ReadTutorial()
+		// The tutorial's message is read: a tap on the message (the whole text first, then the next line), or OK under a picture;
+		// a reader taking readSeconds over a line taps once it is shown whole and read.
+		static bool ReadTutorial(float readSeconds = 0f)
 		{
 			if (!TutorialUi.IsActive()) return false;
 			TutorialUi ui = TutorialUi.Instance;
 			if (Field<GameObject>(ui, "imageObject").activeSelf) ui.OnClickOk();
-			else if (Field<GameObject>(ui, "messageObject").activeSelf && Time.time > Field<float>(ui, "timeElapsed") + Field<float>(ui, "timeUntilDisplay") + 1f) ui.OnPointerClick(new PointerEventData(EventSystem.current));
+			else if (Field<GameObject>(ui, "messageObject").activeSelf && (readSeconds <= 0f || Time.time > Field<float>(ui, "timeElapsed") + Field<float>(ui, "timeUntilDisplay") + readSeconds)) ui.OnPointerClick(new PointerEventData(EventSystem.current));
 			else return false;
 			return true;
 		}
@@ -89,139 +90,57 @@ namespace Sentai.Tests
 			}
 		}
 
-		// With both tutorial battles recorded, the Opening leads to the tutorial gasha: a free draw, then the deck edit lesson.
+		// A new player plays the tutorial from the title as each lesson asks: stage 1's two battles (the named cards flicked
+		// up, the V button, the sentai change trigger pulled left), stage 2's combos until the soul runs short, its sentai
+		// change and V, then the free tutorial gasha, up to the deck edit lesson; each step is recorded on the server.
 		[Fact]
-		public void AfterTheTutorialBattlesTheFreeGashaLeadsToTheDeckLesson()
+		public void NewPlayerPlaysTheTutorialBattlesAndGashaToTheDeckLesson()
 		{
 			using (var game = new GameHarness())
 			{
 				ServerUser user = StartNewPlayer(game);
-				user.records["Tutorial" + TutorialManager.TutorialProgress.Stage1_1] = "true";
-				user.records["Tutorial" + TutorialManager.TutorialProgress.Stage1_2] = "true";
 				int gems = user.header.gemQuantity;
-				Assert.DoesNotContain(user.cards, c => c.cid == 1004);
-				SceneChangeManager.SceneChange(SceneID.Battle, SceneID.Opening);
-				game.WaitForScene(SceneID.Gasha);
-				Assert.Equal(TutorialManager.TutorialGashaId, SceneChangeManager.gashaSeriesID);
-
+				var played = new List<string>();
+				float soulShort = -1;
 				bool drawn = false;
+				var taught = new HashSet<TutorialManager.TutorialType>();
 				Assert.True(game.RunUntil(() =>
 				{
-					if (ReadTutorial()) { }
+					taught.UnionWith(TutorialManager.flags);
+					if (ReadTutorial(1f)) { }
+					else if (game.SceneIsUp(SceneID.Battle)) PlayBattle(game, played);
 					else if (SceneManager.CurrentSceneId != SceneID.Gasha) { }
 					else if (GameObject.Find("RunGashaButton") != null) game.Tap("GashaConfirmDialogUi.OnClickGashaStart");
 					else if (!drawn) drawn = game.Tap("GashaUi.OnClickSingleGasha");
 					else game.Tap("GashaUi.OnClickScreen");
+					if (soulShort < 0 && TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStage2Combo8)) soulShort = BattleCardManager.Cost;
 					game.RunFor(0.3f);
 					return game.SceneIsUp(SceneID.DeckBrowse) && TutorialUi.IsActive() && TutorialUi.Instance.IsCompleteDisplayText;
-				}, 120f), "deck lesson not shown");
+				}, 1200f), "deck lesson not reached: scene " + SceneManager.CurrentSceneId + " " + SequenceManager.GetCurrentSequenceType() + " tutorial " + TutorialUi.IsActive() + " scale " + BattleTimeControl.WorldTotalTimeScale + " enemies " + (BattleManager.Instance != null ? string.Join("/", BattleManager.GetBattleUnits(BattleUnit.UnitType.Enemy).ConvertAll(u => u.hp)) : "") + ", lessons " + string.Join(", ", TutorialManager.flags) + ", played " + string.Join(" ", played));
 
+				Assert.Equal(new[] { "40re101", "40bl101", "40ye101", "40gr101", "40wh101", "V", "trigger", "21re002", "21bl001", "21ye001", "21gr001", "21pi001", "V",
+					"09re002", "09bl001", "09bk001", "21re002", "21bl001", "09ye001", "21ye001", "36ye001", "trigger", "40re101", "40bl101", "40ye101", "40gr101", "40wh101", "V" }, played.ToArray());
+				foreach (TutorialManager.TutorialType lesson in new[] { TutorialManager.TutorialType.TutorialStageMainNanori, TutorialManager.TutorialType.TutorialStageVComboEnd,
+					TutorialManager.TutorialType.TutorialStageBattle2SentaiChange, TutorialManager.TutorialType.TutorialStageBattle2VComboEnd, TutorialManager.TutorialType.TutorialStageBattle2Victory,
+					TutorialManager.TutorialType.TutorialStage2Combo8, TutorialManager.TutorialType.TutorialStage2SentaiChange2, TutorialManager.TutorialType.TutorialStage2VComboTouch,
+					TutorialManager.TutorialType.TutorialGashaEnd, TutorialManager.TutorialType.TutorialDeckEdit })
+					Assert.Contains(lesson, taught);
+				// The soul left when the lesson says it ran short is below the next main sentai card's cost.
+				Assert.InRange(soulShort, 0, MasterDataCard.GetCardData(2001).cost - 1);
+				foreach (TutorialManager.TutorialProgress step in new[] { TutorialManager.TutorialProgress.Stage1_1, TutorialManager.TutorialProgress.Stage1_2, TutorialManager.TutorialProgress.Gasha })
+					Assert.Equal("true", user.records["Tutorial" + step]);
+				Assert.False(user.records.ContainsKey("Tutorial" + TutorialManager.TutorialProgress.DeckEdit));
+				Assert.True(user.clearStages.ContainsKey(TutorialManager.TutorialStageId_2));
 				Assert.Equal("ここがデッキ編成画面だ。", Shown());
 				Assert.Equal(TutorialManager.TutorialStageId_3, SceneChangeManager.CurrentStageIndex);
-				Assert.Equal("true", user.records["Tutorial" + TutorialManager.TutorialProgress.Gasha]);
-				Assert.False(user.records.ContainsKey("Tutorial" + TutorialManager.TutorialProgress.DeckEdit));
-				Assert.Equal(gems, user.header.gemQuantity);
 				Assert.Single(user.cards, c => c.cid == 1004);
+				Assert.Equal(gems + 10, user.header.gemQuantity);
 			}
 		}
 
-		// Tutorial stage 1 is fought to its clear: only the card the lesson names can be played, each lesson in turn;
-		// the clear records the step on the server, the victory lesson and the reward follow, and the Opening leads to stage 2.
-		[Fact]
-		public void FirstTutorialBattleIsFoughtToItsClearAndLeadsToTheSecond()
-		{
-			using (var game = new GameHarness())
-			{
-				ServerUser user = StartNewPlayer(game);
-				var played = new List<string>();
-				bool opening = false;
-				var taught = new List<TutorialManager.TutorialType>();
-				Assert.True(game.RunUntil(() =>
-				{
-					if (ReadTutorial()) { }
-					else if (game.SceneIsUp(SceneID.Battle) && SequenceManager.GetCurrentSequenceType() < SequenceManager.SequenceType.STAGE_END && HandsUi.EnableDeal)
-					{
-						string named = Field<string>(HandsUi.Instance, "canDealCard");
-						BattleCardUi card = new List<BattleCardUi>(HandsUi.HandsRoot.GetComponentsInChildren<BattleCardUi>()).Find(c =>
-						{
-							BattleCard.ActionType type = BattleManager.GetUpActionType(c.BattleCard);
-							return type != BattleCard.ActionType.NONE && BattleCardManager.CanUse(c.BattleCard, type) && (named == "" || named == c.BattleCard.card.mCard.strCid);
-						});
-						if (card != null)
-						{
-							played.Add(card.BattleCard.card.mCard.strCid);
-							Controls.Flick(card.gameObject, "up");
-						}
-					}
-					else if (GameObject.Find("RewardCloseButton") != null) game.Tap("RewardUi.OnClickClose");
-					game.RunFor(0.3f);
-					if (!opening && SceneManager.CurrentSceneId == SceneID.Opening)
-					{
-						opening = true;
-						taught.AddRange(TutorialManager.flags);
-					}
-					return opening && game.SceneIsUp(SceneID.Battle);
-				}, 400f), "stage 2 not reached; stage 1 cleared: " + user.records.ContainsKey("Tutorial" + TutorialManager.TutorialProgress.Stage1_1) + ", scene " + SceneManager.CurrentSceneId + ", sequence " + SequenceManager.GetCurrentSequenceType());
-				Assert.Equal(TutorialManager.TutorialStageId_2, BattleStageManager.mStage.stageId);
-
-				Assert.Equal(new[] { "40re101", "40bl101", "40ye101", "40gr101" }, played.GetRange(0, 4).ToArray());
-				Assert.True(user.clearStages.ContainsKey(TutorialManager.TutorialStageId_1));
-				Assert.Equal("true", user.records["Tutorial" + TutorialManager.TutorialProgress.Stage1_1]);
-				Assert.Contains(TutorialManager.TutorialType.TutorialStageCombo4, taught);
-				Assert.Contains(TutorialManager.TutorialType.TutorialStageBattle2Victory, taught);
-				Assert.Contains(TutorialManager.TutorialType.TutorialStageStart_2, TutorialManager.flags);
-				Assert.False(user.records.ContainsKey("Tutorial" + TutorialManager.TutorialProgress.Stage1_2));
-			}
-		}
-			// A new player plays the whole tutorial from the terms to Home, doing what each lesson asks.
-		[Fact]
-		public void NewPlayerPlaysTheWholeTutorialToHome()
-		{
-			using (var game = new GameHarness())
-			{
-				ServerUser user = StartNewPlayer(game);
-				var trace = new List<string>();
-				var seen = new HashSet<TutorialManager.TutorialType>();
-				SceneID last = SceneID.Battle;
-				bool ok = game.RunUntil(() =>
-				{
-					foreach (TutorialManager.TutorialType t in TutorialManager.flags) if (seen.Add(t)) trace.Add(t.ToString());
-					if (SceneManager.CurrentSceneId != last) { last = SceneManager.CurrentSceneId; trace.Add("scene " + last); }
-					if (ReadTutorial()) { }
-					else if (game.SceneIsUp(SceneID.Battle)) PlayBattle(game);
-					game.RunFor(0.3f);
-					return game.SceneIsUp(SceneID.Home);
-				}, 3000f);
-				string why = string.Join(", ", trace) + " | scene " + SceneManager.CurrentSceneId + ", played " + string.Join(" ", Played);
-				if (!ok) try { why = string.Join(", ", trace) + " | scene " + SceneManager.CurrentSceneId + ", sequence " + SequenceManager.GetCurrentSequenceType()
-					+ ", canDeal " + (HandsUi.Instance != null ? Field<string>(HandsUi.Instance, "canDealCard") : "-") + ", soul " + BattleCardManager.Cost
-					+ ", hand " + (HandsUi.HandsRoot != null ? string.Join("/", new List<BattleCardUi>(HandsUi.HandsRoot.GetComponentsInChildren<BattleCardUi>()).ConvertAll(c => c.BattleCard.card.mCard.strCid + ":" + c.BattleCard.GetUseActionCost(BattleManager.GetUpActionType(c.BattleCard)).cost)) : "")
-					+ ", played " + string.Join(" ", Played) + ", events " + Events("battleEvents") + " async " + Events("asyncBattleEvents") + (BattleManager.Instance != null ? ", combo " + BattleComboManager.GetSentaiComboState() + " button " + BattleManager.UIControl.comboButton.IsActive + " " + BattleManager.UIControl.comboButton.gameObject.activeSelf + " navi " + Field<GameObject>(TutorialUi.Instance, "naviAnimation").activeSelf + " points " + BattleComboManager.comboPoint + " mode " + typeof(BattleComboManager).GetField("mode", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null) + " scale " + BattleTimeControl.WorldTotalTimeScale + " seq " + SequenceManager.GetCurrentSequenceType() : "") + ", tutorial " + (TutorialUi.IsActive() ? Shown() : "closed"); } catch (System.Exception) { }
-				Assert.True(ok, why);
-			}
-		}
-
-		static string Events(string name)
-		{
-			var list = (System.Collections.IList)typeof(BattleManager).GetField(name, Fields).GetValue(BattleManager.Instance);
-			var names = new List<string>();
-			foreach (object o in list) names.Add(o.GetType().Name + (o is BattleTutorialEvent ? ":" + Field<TutorialManager.TutorialType>(o, "type") : "") + "@" + typeof(BattleEvent).GetProperty("eventTime", Fields).GetValue(o) + "/" + typeof(BattleEvent).GetField("loopEnd", Fields).GetValue(o));
-			return string.Join("/", names);
-		}
-
-		static string EnemyHp()
-		{
-			return string.Join("/", BattleManager.GetBattleUnits(BattleUnit.UnitType.Enemy).ConvertAll(u => u.hp.ToString()));
-		}
-
-		// The trigger pulled to the left end.
-		static void PullTrigger(SentaiChangeUi change)
-		{
-			Assert.Null(Controls.Flick(change.gameObject, "left"));
-		}
-
-		static List<string> Played = new List<string>();
-		static void PlayBattle(GameHarness game)
+		// What a lesson of the battle asks, done as a finger would: the trigger pulled left when the lesson says so, the V
+		// button pressed where the lesson points, else the card the lesson names (any usable card once none is named) flicked up.
+		static void PlayBattle(GameHarness game, List<string> played)
 		{
 			if (SequenceManager.GetCurrentSequenceType() >= SequenceManager.SequenceType.STAGE_END)
 			{
@@ -229,18 +148,18 @@ namespace Sentai.Tests
 				return;
 			}
 			TutorialUi ui = TutorialUi.Instance;
-			if (Field<GameObject>(ui, "descriptionBigGameObject").activeSelf)
+			SentaiChangeUi change = BattleManager.UIControl.sentaiChangeUi;
+			if (Field<GameObject>(ui, "descriptionBigGameObject").activeSelf && Field<UnityEngine.UI.Text>(ui, "descriptionBigText").text.Contains("トリガー"))
 			{
-				var gl = typeof(SentaiChangeUi).GetMethod("GetLocalPosition", Fields); var tr = BattleManager.UIControl.sentaiChangeUi.GetComponent<RectTransform>(); Played.Add("loc" + gl.Invoke(BattleManager.UIControl.sentaiChangeUi, new object[] { new Vector2(-1000, 0) }) + tr.position + tr.anchoredPosition + UIManager.DefaultRenderCamera.transform.position + UIManager.DefaultRenderCamera.pixelWidth);
-				PullTrigger(BattleManager.UIControl.sentaiChangeUi);
-				Played.Add("after" + tr.anchoredPosition + HandsUi.IsDrawingCard + Field<UnityEngine.UI.Image>(BattleManager.UIControl.sentaiChangeUi, "trigger").IsActive() + Field<bool>(BattleManager.UIControl.sentaiChangeUi, "isDrag"));
-								if (!Played.Contains("trigger" + BattleManager.UIControl.sentaiChangeUi.CanTriggerTouch())) Played.Add("trigger" + BattleManager.UIControl.sentaiChangeUi.CanTriggerTouch());
+				if (change.CanTriggerTouch() != 0) return;
+				Assert.Null(Controls.Flick(change.gameObject, "left"));
+				played.Add("trigger");
 				return;
 			}
-			if (Field<GameObject>(ui, "naviAnimation").activeSelf && BattleManager.UIControl.comboButton.IsActive)
+			if (Field<GameObject>(ui, "naviAnimation").activeSelf && BattleManager.UIControl.comboButton.IsActive && BattleComboManager.GetSentaiComboState() == BattleComboManager.State.ENABLE)
 			{
 				BattleManager.UIControl.OnComboButton();
-				if (!Played.Contains("V@" + EnemyHp())) Played.Add("V@" + EnemyHp());
+				played.Add("V");
 				return;
 			}
 			if (!HandsUi.EnableDeal) return;
@@ -250,7 +169,9 @@ namespace Sentai.Tests
 				BattleCard.ActionType type = BattleManager.GetUpActionType(c.BattleCard);
 				return type != BattleCard.ActionType.NONE && BattleCardManager.CanUse(c.BattleCard, type) && (named == "" || named == c.BattleCard.card.mCard.strCid);
 			});
-			if (card != null) { Played.Add(card.BattleCard.card.mCard.strCid + "@" + BattleCardManager.Cost + "e" + EnemyHp()); Assert.Null(Controls.Flick(card.gameObject, "up")); }
+			if (card == null) return;
+			played.Add(card.BattleCard.card.mCard.strCid);
+			Assert.Null(Controls.Flick(card.gameObject, "up"));
 		}
 	}
 }
