@@ -152,6 +152,7 @@ namespace Sentai.Host
 			foreach (GameObject go in all)
 			{
 				seen[go.name] = seen.TryGetValue(go.name, out int i) ? i + 1 : 1;
+				if (!Seen(go)) continue;
 				string kind = Kind(go);
 				Text text = Get<Text>(go);
 				if (kind == null && (text == null || text.text.Length == 0 || Owner(go.transform.parent) != null)) continue;
@@ -176,6 +177,19 @@ namespace Sentai.Host
 		{
 			T c;
 			return go.TryGetComponent(out c) ? c : null;
+		}
+
+		// Not faded out by a canvas group over it.
+		static bool Seen(GameObject go)
+		{
+			for (Transform t = go.transform; t != null; t = t.parent)
+			{
+				CanvasGroup g = Get<CanvasGroup>(t.gameObject);
+				if (g == null) continue;
+				if (g.alpha <= 0f) return false;
+				if (g.ignoreParentGroups) break;
+			}
+			return true;
 		}
 
 		// The nearest control at or above the object.

@@ -35,7 +35,8 @@ namespace Sentai.Host
 			{
 				EnginePlayer.Frame();
 				bool ended = inputEnded;
-				while (taps.TryDequeue(out var tap))
+				// One line a frame, as a player's actions come between the engine's frames.
+				if (taps.TryDequeue(out var tap))
 				{
 					if (tap == "quit") return 0;
 					try

@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -105,10 +106,19 @@ namespace Sentai.Host
 			return OnClick(Add<Button>(name, parent), handler);
 		}
 
+		// A handler of the scene's objects is wired as the scene file holds it (a copy of a prefab calls its copy's).
 		public static Button OnClick(Button button, UnityAction handler)
 		{
-			button.onClick.AddListener(handler);
+			if (handler.Target is UnityEngine.Object) UnityEventTools.AddPersistentListener(button.onClick, handler);
+			else button.onClick.AddListener(handler);
 			return button;
+		}
+
+		// A card icon's button, passing the card to its OnClick.
+		public static CardData CardButton(CardData card)
+		{
+			UnityEventTools.AddObjectPersistentListener<CardData>(card.gameObject.AddComponent<Button>().onClick, card.OnClick, card);
+			return card;
 		}
 
 		// An animation clip as an animator controller holds it: its length, and a message sent when it ends.

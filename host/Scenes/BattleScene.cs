@@ -42,6 +42,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "deckAutoImage", autoImage);
 			SceneBuilder.Set(ui, "_rewardUi", Reward(ui.transform));
 			SceneBuilder.Set(ui, "_retryUi", Retry(ui.transform));
+			SceneBuilder.Set(ui, "_gameOverUi", GameOver(ui.transform));
 			Pause(ui);
 		}
 
@@ -81,6 +82,21 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(reward, "rewardPrefab", icon);
 			SceneBuilder.OnClick(SceneBuilder.Add<Button>("RewardCloseButton", window.transform), reward.OnClickClose);
 			return reward;
+		}
+
+		// The game over screen: its dark back, the band (scaled in) and its light, the time up band, retry and back.
+		static GameOverUi GameOver(Transform parent)
+		{
+			GameOverUi over = SceneBuilder.Add<GameOverUi>("GameOverUi", parent, false);
+			over.gameObject.AddComponent<Image>();
+			Part<Image, uTweenScale>(over, "gameOver");
+			Part<Image, uTweenAlpha>(over, "light");
+			Part<Image, uTweenScale>(over, "timeUp");
+			GameObject buttons = SceneBuilder.Object("Buttons", over.transform, false);
+			SceneBuilder.Button(buttons.transform, "GameOverRetryButton", over.OnClickRetry);
+			SceneBuilder.Button(buttons.transform, "GameOverBackButton", over.OnClickBack);
+			SceneBuilder.Set(over, "buttons", buttons);
+			return over;
 		}
 
 		// The retry dialog after a stage: next stage, retry, return.
@@ -176,10 +192,11 @@ namespace Sentai.Host.Scenes
 		static BattleCardUi CardUi(Transform parent)
 		{
 			GameObject go = SceneBuilder.Object("BattleCardUiPrefab", parent);
-			go.AddComponent<CanvasGroup>();
+			CanvasGroup group = go.AddComponent<CanvasGroup>();
 			go.AddComponent<uTweenAnchoredPosition>().enabled = false;
 			go.AddComponent<uTweenAlpha>().enabled = false;
 			BattleCardUi card = go.AddComponent<BattleCardUi>();
+			SceneBuilder.Set(card, "group", group);
 			EnableSenatiChangeNaviAnimControl change = SceneBuilder.Add<EnableSenatiChangeNaviAnimControl>("EnableSentaiChange", go.transform);
 			change.gameObject.AddComponent<Animator>();
 			SceneBuilder.Set(card, "enableSentaiChange", change);

@@ -28,7 +28,7 @@ namespace Sentai.Host.Scenes
 			scroll.content = SceneBuilder.Object("Content", list.transform).GetComponent<RectTransform>();
 			SceneBuilder.Set(list, "scrollRect", scroll);
 			icons = SceneBuilder.Add<CardIconManager>("CardIconManager", parent);
-			CardData icon = SceneBuilder.Add<CardData>("CardIcon", icons.transform, false);
+			CardData icon = SceneBuilder.CardButton(SceneBuilder.Add<CardData>("CardIcon", icons.transform, false));
 			SceneBuilder.Set(icon, "cardModel", SceneBuilder.Add<CardModel>("CardModel", icon.transform));
 			SceneBuilder.Set(icons, "cardIconPrefab", icon.gameObject);
 			SceneBuilder.Set(icons, "poolRoot", SceneBuilder.Object("Pool", icons.transform, false).transform);

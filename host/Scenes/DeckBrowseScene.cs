@@ -13,11 +13,27 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "scrollRect", list.GetComponent<UnityEngine.UI.ScrollRect>());
 			DeckDetailUi detail = SceneBuilder.Add<DeckDetailUi>("DeckDetail", ui.transform);
 			SceneBuilder.Set(ui, "deckDetail", detail);
+			SceneBuilder.Set(ui, "backButton", SceneBuilder.Button(ui.transform, "BackButton", ui.OnClickBack));
+			SceneBuilder.Set(ui, "battleStartButton", Common(ui.transform, "BattleStartButton", ui.OnClickBattleStart));
+			SceneBuilder.Set(ui, "cancelButton", Common(ui.transform, "CancelButton", ui.OnClickCancel));
+			SceneBuilder.Set(ui, "starterButtonLeft", SceneBuilder.Button(ui.transform, "StarterButtonLeft", ui.OnClickStarterSetting));
+			SceneBuilder.Set(ui, "starterButtonRight", SceneBuilder.Button(ui.transform, "StarterButtonRight", ui.OnClickStarterSetting));
+			SceneBuilder.Set(ui, "deckButton", Common(ui.transform, "OtherDeckButton", ui.OnClickOtherDeck));
+			SceneBuilder.Set(ui, "homeButton", Common(ui.transform, "HomeButton", ui.OnClickHome));
 			SceneBuilder.Set(manager, "deckdetailUi", detail);
 			SceneBuilder.Set(manager, "ui", ui);
 			SceneBuilder.Set(manager, "itemControllerLimited", list);
 			SceneBuilder.Set(manager, "cardIconManager", icons);
 			SceneBuilder.Set(manager, "cardStatus", CardListSelectScene.CardStatus(root.SsOverlayUiRoot));
+		}
+
+		// A button that dims while it can't be pressed.
+		static CommonButton Common(UnityEngine.Transform parent, string name, UnityEngine.Events.UnityAction handler)
+		{
+			UnityEngine.UI.Button button = SceneBuilder.Button(parent, name, handler);
+			CommonButton common = button.gameObject.AddComponent<CommonButton>();
+			SceneBuilder.Set(common, "button", button);
+			return common;
 		}
 	}
 }

@@ -43,7 +43,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Button(t, "DojoCancelButton", ui.OnClickCancel);
 
 			SelectCardDialog cardDialog = SceneBuilder.Add<SelectCardDialog>("SelectCardDialog", t);
-			SceneBuilder.Set(cardDialog, "selectPrefab", Card(cardDialog.transform, "SelectCard"));
+			SceneBuilder.Set(cardDialog, "selectPrefab", SceneBuilder.CardButton(Card(cardDialog.transform, "SelectCard")));
 			SceneBuilder.Set(cardDialog, "selectContentArea", SceneBuilder.Object("SelectCardContent", cardDialog.transform));
 			SceneBuilder.Button(cardDialog.transform, "SelectCardSeekButton", cardDialog.OnClickSeek);
 			SceneBuilder.Button(cardDialog.transform, "SelectCardCloseButton", cardDialog.OnClickClose);

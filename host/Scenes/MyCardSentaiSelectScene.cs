@@ -15,7 +15,7 @@ namespace Sentai.Host.Scenes
 			ScrollRect scroll = SceneBuilder.Add<ScrollRect>("SentaiScrollView", ui.transform);
 			scroll.content = SceneBuilder.Object("Content", scroll.transform).GetComponent<RectTransform>();
 			SceneBuilder.Set(ui, "scrollRect", scroll);
-			SceneBuilder.Set(ui, "sentaiIconPrefab", SentaiIcon(scroll.content).gameObject);
+			SceneBuilder.Set(ui, "sentaiIconPrefab", SentaiIcon(scroll.content, ui).gameObject);
 			SceneBuilder.Set(ui, "backButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("BackButton", ui.transform), ui.OnClickBack));
 			Button badge = SceneBuilder.OnClick(SceneBuilder.Add<Button>("BadgeButton", ui.transform), ui.OnClickDispBadge);
 			SceneBuilder.Set(ui, "badgeButton", badge);
@@ -24,10 +24,11 @@ namespace Sentai.Host.Scenes
 		}
 
 		// The icon prefab: its emblem under a frame of its own (shown only in badge mode), logo, names and counts.
-		static SentaiEmblemFrame SentaiIcon(Transform parent)
+		static SentaiEmblemFrame SentaiIcon(Transform parent, MyCardSentaiSelectUI ui)
 		{
 			SentaiEmblemFrame frame = SceneBuilder.Add<SentaiEmblemFrame>("SentaiIcon", parent);
 			Button button = frame.gameObject.AddComponent<Button>();
+			UnityEditor.Events.UnityEventTools.AddObjectPersistentListener<GameObject>(button.onClick, ui.OnClickIconSentai, frame.gameObject);
 			SceneBuilder.Set(frame, "sentaiButton", button);
 			GameObject emblemRoot = SceneBuilder.Object("EmblemRoot", frame.transform);
 			SceneBuilder.Set(frame, "emblemModel", SceneBuilder.Add<EmblemModel>("Emblem", emblemRoot.transform));

@@ -47,6 +47,9 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "presentPrefab", Present(prefabs, ui).gameObject);
 			ItemData item = SceneBuilder.Add<ItemData>("ItemData", prefabs);
 			SceneBuilder.Set(item, "ui", ui);
+			GameObject description = SceneBuilder.Object("Description", item.transform);
+			SceneBuilder.Add<Text>("Text", description.transform);
+			SceneBuilder.Set(item, "description", description);
 			SceneBuilder.Set(ui, "itemPrefab", item.gameObject);
 
 			PresentReceiveDialog receive = SceneBuilder.Dialog<PresentReceiveDialog>("PresentReceiveDialog", uiRoot);

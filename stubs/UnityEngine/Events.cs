@@ -1,6 +1,7 @@
 // Stands in for the Unity engine (UnityEngine.dll): UnityEvent and UnityAction.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -10,14 +11,59 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 	public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
-	// Listeners are called in the order they were added; a listener added or removed during Invoke takes effect next time.
+	// A listener as a scene or prefab holds it: a method of an object, with the event's arguments or one set there.
+	// It is serialized with the event, so a copy of the object (Instantiate) calls the copy's method with the copy's argument.
+	[Serializable]
+	internal sealed class PersistentCall
+	{
+		public Object target;
+		public string methodName;
+		public bool withArgument;
+		public Object argument;
+
+		internal void Invoke(object[] args)
+		{
+			if (target == null)
+			{
+				return;
+			}
+			foreach (MethodInfo m in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				if (m.Name == methodName && m.GetParameters().Length == (withArgument ? 1 : args.Length))
+				{
+					try
+					{
+						m.Invoke(target, withArgument ? new object[] { argument } : args);
+					}
+					catch (TargetInvocationException e)
+					{
+						throw e.InnerException ?? e;
+					}
+					return;
+				}
+			}
+		}
+	}
+
+	// Persistent listeners are called first, then those added in code, in the order they were added; a listener added
+	// or removed during Invoke takes effect next time.
 	public abstract class UnityEventBase
 	{
 		internal readonly List<Delegate> listeners = new List<Delegate>();
+		internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
 		public void RemoveAllListeners() { listeners.Clear(); }
 
-		internal Delegate[] Snapshot() { return listeners.ToArray(); }
+		// Calls the persistent listeners with the event's arguments; gives those added in code, to be called next.
+		internal Delegate[] Snapshot(params object[] args)
+		{
+			Delegate[] added = listeners.ToArray();
+			foreach (PersistentCall call in m_PersistentCalls.ToArray())
+			{
+				call.Invoke(args);
+			}
+			return added;
+		}
 	}
 
 	[Serializable]
@@ -43,7 +89,7 @@ namespace UnityEngine.Events
 
 		public void Invoke(T0 arg0)
 		{
-			foreach (Delegate d in Snapshot())
+			foreach (Delegate d in Snapshot(arg0))
 			{
 				((UnityAction<T0>)d)(arg0);
 			}
@@ -58,10 +104,31 @@ namespace UnityEngine.Events
 
 		public void Invoke(T0 arg0, T1 arg1)
 		{
-			foreach (Delegate d in Snapshot())
+			foreach (Delegate d in Snapshot(arg0, arg1))
 			{
 				((UnityAction<T0, T1>)d)(arg0, arg1);
 			}
+		}
+	}
+}
+
+namespace UnityEditor.Events
+{
+	using UnityEngine;
+	using UnityEngine.Events;
+
+	// The editor's way to wire an event as a scene or prefab holds it (the scene builders use it): the call's target
+	// must be an object of the scene.
+	public static class UnityEventTools
+	{
+		public static void AddPersistentListener(UnityEventBase unityEvent, System.Delegate call)
+		{
+			unityEvent.m_PersistentCalls.Add(new PersistentCall { target = (Object)call.Target, methodName = call.Method.Name });
+		}
+
+		public static void AddObjectPersistentListener<T>(UnityEventBase unityEvent, UnityAction<T> call, T argument) where T : Object
+		{
+			unityEvent.m_PersistentCalls.Add(new PersistentCall { target = (Object)call.Target, methodName = call.Method.Name, withArgument = true, argument = argument });
 		}
 	}
 }
