@@ -14,6 +14,10 @@ namespace Sentai.Host.Scenes
 			CardIconManager icons;
 			ItemControllerLimited list = CardList(ui.transform, out icons);
 			SceneBuilder.Set(ui, "scrollRect", list.GetComponent<ScrollRect>());
+			SceneBuilder.Set(ui, "closeButton", SceneBuilder.Button(ui.transform, "CardListCloseButton", ui.OnClickClose));
+			SceneBuilder.Set(ui, "cancelButton", SceneBuilder.Button(ui.transform, "CancelButton", ui.OnClickClose));
+			SceneBuilder.Set(ui, "addDeckButton", SceneBuilder.Button(ui.transform, "AddDeckButton", ui.OnClickAddDeck));
+			SceneBuilder.Set(ui, "filterButton", SceneBuilder.Button(ui.transform, "FilterButton", ui.OnClickFilter));
 			SceneBuilder.Set(manager, "ui", ui);
 			SceneBuilder.Set(manager, "itemControllerLimited", list);
 			SceneBuilder.Set(manager, "cardIconManager", icons);

@@ -37,7 +37,7 @@ namespace UnityEngine.Events
 					}
 					catch (TargetInvocationException e)
 					{
-						throw e.InnerException ?? e;
+						System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException ?? e).Throw();
 					}
 					return;
 				}

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Sentai.Host;
 using Sentai.Server;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Sentai.Tests

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using Sentai.Host;
 using Sentai.Server;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -59,7 +59,7 @@ namespace Sentai.Tests
 			Assert.True(game.Tap("DeckDetailUi.OnClickEmblemEmptyIcon"));
 			game.WaitForScene(SceneID.MyCardSentaiSelect);
 			SentaiEmblemFrame frame = Object.FindObjectsOfType<SentaiEmblemFrame>().First(f => f.SentaiId == sentaiId);
-			Object.FindObjectOfType<MyCardSentaiSelectUI>().OnClickIconSentai(frame.gameObject);
+			Assert.Null(Controls.Press(frame.gameObject));
 			game.WaitForScene(SceneID.CardListSelect);
 		}
 
@@ -68,7 +68,7 @@ namespace Sentai.Tests
 		{
 			Assert.True(game.Tap("HomeUi.OnClickStrengthening"));
 			game.WaitForScene(SceneID.CardListSelect);
-			Icon(cid).OnClick(Icon(cid));
+			Assert.Null(Controls.Press(Icon(cid).gameObject));
 			var status = Object.FindObjectOfType<CardStatusDialogUi>();
 			Assert.True(game.RunUntil(() => status.IsOpen && Object.FindObjectOfType<InfoViewUi>() != null, 10f), "no status dialog");
 			return Object.FindObjectOfType<InfoViewUi>();
@@ -79,13 +79,11 @@ namespace Sentai.Tests
 			return view.transform.Find(name).GetComponent<Text>().text;
 		}
 
-		// The finger held on a badge button for the given time, then lifted.
+		// The finger held on a badge button for the given time, then lifted (nothing if the button is not interactable).
 		static void HoldBadge(GameHarness game, UpgradeBadgeButton badge, float seconds)
 		{
-			var pointer = new PointerEventData(EventSystem.current);
-			badge.OnPointerDown(pointer);
-			game.RunFor(seconds);
-			badge.OnPointerUp(pointer);
+			Controls.Press(badge.gameObject, seconds);
+			game.RunFor(seconds + 0.1f);
 		}
 
 		// A held card is checked in the sentai's list and goes into the deck; the deck screen shows it.
@@ -104,7 +102,7 @@ namespace Sentai.Tests
 
 				PickFromSentai(game, 2);
 				Assert.Equal(user.cards.Where(c => c.cid >= 1005 && c.cid <= 1008).Select(c => c.cid).OrderBy(c => c), ShownCids());
-				Icon(1007).OnClick(Icon(1007));
+				Assert.Null(Controls.Press(Icon(1007).gameObject));
 				Assert.True(game.Tap("CardListSelectUi.OnClickAddDeck"));
 				game.WaitForScene(SceneID.DeckBrowse);
 
@@ -129,7 +127,7 @@ namespace Sentai.Tests
 				Assert.Equal(8, before.Count);
 				OpenDeck(game);
 				PickFromSentai(game, 2);
-				Icon(1007).OnClick(Icon(1007));
+				Assert.Null(Controls.Press(Icon(1007).gameObject));
 				Assert.True(game.Tap("CardListSelectUi.OnClickAddDeck"));
 				Assert.True(game.RunUntil(() => SystemDialog.IsOpen, 10f), "no error dialog");
 				Assert.Contains("デッキに入るカードの上限です。", DialogTexts());
@@ -139,7 +137,7 @@ namespace Sentai.Tests
 			{
 				ServerUser user = game.BootToHome("Last", u => SetDeck(game, u, 1001));
 				OpenDeck(game);
-				Icon(1001).OnClick(Icon(1001));
+				Assert.Null(Controls.Press(Icon(1001).gameObject));
 				var status = Object.FindObjectOfType<CardStatusDialogUi>();
 				Assert.True(game.RunUntil(() => status.IsOpen, 10f));
 				Assert.True(game.Tap("CardStatusDialogUi.OnClickDeckButton"));
@@ -160,8 +158,8 @@ namespace Sentai.Tests
 				});
 				OpenDeck(game);
 				PickFromSentai(game, 2);
-				Icon(1007).OnClick(Icon(1007));
-				Icon(1008).OnClick(Icon(1008));
+				Assert.Null(Controls.Press(Icon(1007).gameObject));
+				Assert.Null(Controls.Press(Icon(1008).gameObject));
 				Assert.True(game.RunUntil(() => SystemDialog.IsOpen, 10f), "no switch dialog");
 				Assert.Contains(DialogTexts(), t => t.StartsWith("既に同一キャラクターが選択されています"));
 				Object.FindObjectOfType<SystemDialog>().GetComponentsInChildren<Button>().First(b => b.name == "buttonRight").onClick.Invoke();

@@ -1,4 +1,5 @@
 using System.Linq;
+using Sentai.Host;
 using Sentai.Server;
 using UnityEngine;
 using UnityEngine.UI;
@@ -116,7 +117,7 @@ namespace Sentai.Tests
 			CardData[] offered = GameObject.Find("SelectCardContent").GetComponentsInChildren<CardData>();
 			Assert.DoesNotContain(offered, c => PartyShown().Contains(c.uCard.tUserCard.cid));
 			CardData pick = offered.Single(c => c.uCard.tUserCard.cid == cid);
-			pick.OnClick(pick);
+			Assert.Null(Controls.Press(pick.gameObject));
 			Assert.True(game.RunUntil(() => !Shown("SelectCardDialog")));
 		}
 	}

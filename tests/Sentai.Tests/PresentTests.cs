@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Sentai.Host;
 using Sentai.Server;
 using UnityEngine;
 using UnityEngine.UI;
@@ -37,7 +38,7 @@ namespace Sentai.Tests
 
 		static void Receive(PresentData present)
 		{
-			present.transform.Find("ReceiveButton").GetComponent<Button>().onClick.Invoke();
+			Assert.Null(Controls.Press(present.transform.Find("ReceiveButton").gameObject));
 		}
 
 		static void OpenAchievements(GameHarness game)
@@ -202,7 +203,7 @@ namespace Sentai.Tests
 				MissionNodeData cleared = Node("第1章その1をクリア");
 				Assert.True(ReceiveButton(cleared).gameObject.activeInHierarchy);
 
-				ReceiveButton(cleared).onClick.Invoke();
+				Assert.Null(Controls.Press(ReceiveButton(cleared).gameObject));
 				Assert.True(game.RunUntil(() => user.missionFlags.ContainsKey(1) && Node("第1章その1をクリア") != null && Node("第1章その1をクリア") != cleared));
 				Assert.True(game.RunUntil(() => GameObject.Find("MissionRewardDialog") != null));
 				Assert.Equal("Vジェム × 20", GameObject.Find("MissionRewardDialog").transform.Find("RewardText").GetComponent<Text>().text);
