@@ -25,9 +25,9 @@ namespace Sentai.Host
 				return true;
 			}
 			if (verb != "press" && verb != "type" && verb != "slide" && verb != "choose" && verb != "flick") return false;
+			Debug.Log(line);
 			string why = words.Length < 2 ? "a control's name is wanted" : Do(verb, words[1], words.Length > 2 ? words[2] : null);
-			if (why != null) Debug.LogWarning(line + ": " + why);
-			else Debug.Log(line);
+			if (why != null) Debug.LogWarning(line + ": not done, " + why);
 			return true;
 		}
 

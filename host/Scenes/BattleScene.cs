@@ -208,7 +208,7 @@ namespace Sentai.Host.Scenes
 			return card;
 		}
 
-		// The hand: the cards dealt from the deck, one draw animator for each card of a full hand.
+		// The hand: the cards dealt from the deck (the others wait hidden in the pool), one draw animator for each card of a full hand.
 		static HandsUi Hands(Transform parent)
 		{
 			GameObject go = SceneBuilder.Object("HandsUi", parent);
@@ -225,6 +225,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(hands, "textCantUseCard", SceneBuilder.Add<Text>("TextCantUseCard", cantUse.transform));
 			GameObject prefabs = SceneBuilder.Object("Prefabs", go.transform, false);
 			SceneBuilder.Set(hands, "cardUiPrefab", CardUi(prefabs.transform).gameObject);
+			SceneBuilder.Set(hands, "cardPoolRoot", SceneBuilder.Object("CardPool", go.transform, false).transform);
 			SentaiEmblem emblem = SceneBuilder.Add<SentaiEmblem>("SentaiEmblem", go.transform);
 			int sentais = 1;
 			foreach (MSentai sentai in MasterDataSentai.GetAllSentaiData()) sentais = Mathf.Max(sentais, sentai.sid + 1);
