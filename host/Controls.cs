@@ -100,8 +100,11 @@ namespace Sentai.Host
 			return null;
 		}
 
+		// Why a finger can't press the control (null if it can): hidden, passed through, nothing answering, not interactable.
 		static string Takes(GameObject go)
 		{
+			string why = PointerInput.CannotTouch(go);
+			if (why != null) return why;
 			GameObject handler = PointerInput.Handler(go);
 			if (handler == null) return "nothing on it answers a touch";
 			Selectable selectable = Get<Selectable>(handler);
