@@ -204,13 +204,15 @@ namespace Sentai.Tests
 			}
 		}
 
-		// A search for an unknown id shows the game's error and no request is kept; a request answered no makes no friends.
+		// A search for an unknown id shows the game's error and no request is kept; a request sent from the recommended
+		// list leaves the rest of that list shown, and cancelled from the sent list empties it; a request answered no makes no friends.
 		[Fact]
-		public void UnknownIdAndRefusedRequestMakeNoFriends()
+		public void UnknownIdCancelledAndRefusedRequestsMakeNoFriends()
 		{
 			using (var game = new GameHarness())
 			{
 				ServerUser other = game.Server.Users.Create("Kuro", true);
+				game.Server.Users.Create("Midori", true);
 				ServerUser user = game.BootToHome("Gin");
 				Assert.True(game.Tap("HomeUi.OnClickFriend"));
 				game.WaitForScene(SceneID.Friend);
@@ -218,6 +220,26 @@ namespace Sentai.Tests
 				GameObject.Find("SearchText").GetComponent<InputField>().text = "NO-SUCH-ID";
 				Assert.True(game.Tap("FriendUi.OnClickSearch"));
 				Assert.Contains("見つかりませんでした", Texts(WaitForDialog(game)));
+				Assert.Empty(user.sentRequests);
+
+				System.Func<FriendData[]> shown = () => Object.FindObjectsOfType<FriendData>().Where(d => d.gameObject.activeInHierarchy).ToArray();
+				Assert.True(game.Tap("FriendUi.OnClickRecommendUser(2)"));
+				Assert.True(game.RunUntil(() => shown().Any(d => Texts(d).Contains("Midori")), 10f));
+				shown().First(d => Texts(d).Contains("Kuro")).OnClickRequest();
+				Assert.True(game.RunUntil(() => PlayerManager.SendFriendList.Count == 1, 10f));
+				game.RunFor(0.5f);
+				Assert.Contains(shown(), d => Texts(d).Contains("Midori"));
+				Assert.DoesNotContain(shown(), d => Texts(d).Contains("Kuro"));
+				Assert.Contains(other.Uid, user.sentRequests);
+
+				Assert.True(game.Tap("FriendUi.OnClickSendRequest(3)"));
+				game.RunFor(0.5f);
+				Assert.True(Texts(shown().Single()).Contains("Kuro"));
+				Assert.True(game.Tap("FriendData.OnClickCancel"));
+				Assert.True(game.RunUntil(() => PlayerManager.SendFriendList.Count == 0, 10f));
+				game.RunFor(0.5f);
+				Assert.Empty(shown());
+				Assert.Equal(FriendUi.ShowType.SENDED, Object.FindObjectOfType<FriendUi>().CurrentShow);
 				Assert.Empty(user.sentRequests);
 
 				Assert.True(game.Server.WithState(u => u.Find(user.Uid).sentRequests.Add(other.Uid)));

@@ -26,9 +26,10 @@ namespace Sentai
 		public const Restart.State None = Restart.State.NONE;
 	}
 
+	/// <summary>フレンド一覧の表示種別(FriendUi.ShowType と同じ値)</summary>
 	public enum FriendShowType
 	{
-		FRIEND,
+		FRIEND = 1,
 		RECOMMEND,
 		SendRequest,
 		ReceiveRequest,
