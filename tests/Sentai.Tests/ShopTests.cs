@@ -205,7 +205,8 @@ namespace Sentai.Tests
 		}
 
 		// A search for an unknown id shows the game's error and no request is kept; a request sent from the recommended
-		// list leaves the rest of that list shown, and cancelled from the sent list empties it; a request answered no makes no friends.
+		// list leaves the rest of that list shown, and cancelled from the sent list empties it; back on the friend list its
+		// option shows again; a request answered no makes no friends.
 		[Fact]
 		public void UnknownIdCancelledAndRefusedRequestsMakeNoFriends()
 		{
@@ -241,6 +242,8 @@ namespace Sentai.Tests
 				Assert.Empty(shown());
 				Assert.Equal(FriendUi.ShowType.SENDED, Object.FindObjectOfType<FriendUi>().CurrentShow);
 				Assert.Empty(user.sentRequests);
+				Assert.True(game.Tap("FriendUi.OnClickFriendList(1)"));
+				Assert.NotNull(GameObject.Find("OptionButton"));
 
 				Assert.True(game.Server.WithState(u => u.Find(user.Uid).sentRequests.Add(other.Uid)));
 				Respond(game, other, user, 2);

@@ -186,7 +186,7 @@ public class FriendUi : CustomMonoBehaviour {
         }
         if (null != OnClickFriendListEvent) {
             OnClickFriendListEvent(num);
-            optionButton.GetComponentInChildren<Text>().text = "オプション";
+            optionButton.GetComponentInChildren<Text>(true).text = "オプション";
             optionButton.gameObject.SetActive(true);
         }
     }
@@ -198,7 +198,7 @@ public class FriendUi : CustomMonoBehaviour {
         if (null != OnClickRecommendUserEvent) {
             searchText.text = string.Empty;
             OnClickRecommendUserEvent(num);
-            optionButton.GetComponentInChildren<Text>().text = "オプション";
+            optionButton.GetComponentInChildren<Text>(true).text = "オプション";
             optionButton.gameObject.SetActive(false);
         }
     }
@@ -209,7 +209,7 @@ public class FriendUi : CustomMonoBehaviour {
         }
         if (null != OnClickSendRequestEvent) {
             OnClickSendRequestEvent(num);
-            optionButton.GetComponentInChildren<Text>().text = "オプション";
+            optionButton.GetComponentInChildren<Text>(true).text = "オプション";
             optionButton.gameObject.SetActive(false);
         }
     }
@@ -223,7 +223,7 @@ public class FriendUi : CustomMonoBehaviour {
         }
         if (null != OnClickReceiveRequestEvent) {
             OnClickReceiveRequestEvent(num);
-            optionButton.GetComponentInChildren<Text>().text = "全て拒否";
+            optionButton.GetComponentInChildren<Text>(true).text = "全て拒否";
             optionButton.gameObject.SetActive(false);
         }
     }
