@@ -263,10 +263,11 @@ namespace Sentai.Server
 			return type == "GEM" ? user.Gems : type == "ITEM" ? user.Item(id) : 0;
 		}
 
+		// in the order the client shows them: highest listOrder first (the client takes the first as the one shown)
 		private JObject ShowAvailableGasha()
 		{
 			JArray list = new JArray();
-			foreach (JObject g in OpenGasha().OrderBy(g => (int)g["listOrder"]))
+			foreach (JObject g in OpenGasha().OrderByDescending(g => (int)g["listOrder"]))
 			{
 				list.Add(new JObject
 				{

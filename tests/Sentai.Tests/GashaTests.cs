@@ -92,6 +92,12 @@ namespace Sentai.Tests
 				// back on the gasha screen, its series button counts the draws the gems still buy
 				Assert.True(game.RunUntil(() => GameObject.Find(Legend) != null));
 				Assert.Equal("9", TextOf(GameObject.Find(Legend).GetComponent<GashaButtonData>(), "Num"));
+				// the same gasha stays shown, and its single draw again takes gems, not a ticket
+				Assert.Equal(Legend, ui.showPreviewGashaInfo.name);
+				Assert.Equal("所持数：270", Draw(game, "GashaUi.OnClickSingleGasha"));
+				TapThroughShow(game, ui);
+				Assert.Equal(240, user.Gems);
+				Assert.Equal(1, user.Item(5));
 			}
 		}
 
