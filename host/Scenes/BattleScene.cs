@@ -42,7 +42,23 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "deckAutoImage", autoImage);
 			SceneBuilder.Set(ui, "_rewardUi", Reward(ui.transform));
 			SceneBuilder.Set(ui, "_retryUi", Retry(ui.transform));
+			SceneBuilder.Set(ui, "_gameOverUi", GameOver(ui.transform));
 			Pause(ui);
+		}
+
+		// The game over's band, its light and the time-up band, each played by its tween; then retry and back.
+		static GameOverUi GameOver(Transform parent)
+		{
+			GameOverUi over = SceneBuilder.Add<GameOverUi>("GameOverUi", parent, false);
+			over.gameObject.AddComponent<Image>();
+			Part<Image, uTweenScale>(over, "gameOver").gameObject.SetActive(false);
+			Part<Image, uTweenAlpha>(over, "light").gameObject.SetActive(false);
+			Part<Image, uTweenScale>(over, "timeUp").gameObject.SetActive(false);
+			GameObject buttons = SceneBuilder.Object("GameOverButtons", over.transform, false);
+			SceneBuilder.Button(buttons.transform, "GameOverRetryButton", over.OnClickRetry);
+			SceneBuilder.Button(buttons.transform, "GameOverBackButton", over.OnClickBack);
+			SceneBuilder.Set(over, "buttons", buttons);
+			return over;
 		}
 
 		// The menu's pause screen: resume, or retire through its dialog.

@@ -260,8 +260,8 @@ namespace UnityEngine
 			foreach (var a in FindObjects(typeof(Animator), false)) ((Animator)a).Tick();
 			Resume(Coroutine.Wait.Frame);
 			Each("LateUpdate");
-			Resume(Coroutine.Wait.EndOfFrame);
 
+			// as the engine does, the frame's destroys are done before it renders, so before the end-of-frame waits resume
 			for (int i = 0; i < doomed.Count; i++)
 			{
 				var d = doomed[i];
@@ -269,6 +269,7 @@ namespace UnityEngine
 				doomed.RemoveAt(i--);
 				DestroyNow(d.Key);
 			}
+			Resume(Coroutine.Wait.EndOfFrame);
 			coroutines.RemoveAll(c => c.done);
 		}
 

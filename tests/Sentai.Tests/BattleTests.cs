@@ -208,6 +208,15 @@ namespace Sentai.Tests
 				Assert.False(user.clearStages.ContainsKey(Stage));
 				Assert.Equal(new[] { gems, mana, badges, exp, energy }, new[] { user.header.gemQuantity, user.header.manaQuantity, user.Item(2), user.exp, user.header.vEnergy });
 				Assert.False(GameObject.Find("PauseScreen") != null);
+
+				// After the game over's lesson, its retry leads back to the deck screen; nothing of the battle runs on there.
+				var errors = new List<string>();
+				Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Exception) errors.Add(text); };
+				Assert.True(game.RunUntil(() => { game.Tap("TutorialUi.OnClickOk"); return GameObject.Find("GameOverRetryButton") != null; }, 20f), "no game over");
+				Assert.True(game.Tap("GameOverUi.OnClickRetry"));
+				game.WaitForScene(SceneID.DeckBrowse);
+				Assert.Empty(errors);
+				Assert.False(SingletonMonoBehaviour<BattleManager>.DoesInstanceExist());
 			}
 		}
 

@@ -89,8 +89,8 @@ namespace Sentai.Tests
 				Assert.Contains(MasterDataCard.GetCardData(cid).name, shown[0]);
 				Assert.NotNull(DeckManager.GetUserCardDataFromId(cid));
 				Assert.Equal(270, PlayerManager.UserInfo.gemQuantity);
-				// back on the gasha screen, its series button counts the draws the gems still buy
-				Assert.True(game.RunUntil(() => GameObject.Find(Legend) != null));
+				// back on the gasha screen (the buttons before the draw gone at the frame's end), its series button counts the draws the gems still buy
+				Assert.True(game.RunUntil(() => Object.FindObjectsOfType<GashaButtonData>().Count(b => b.name == Legend) == 1));
 				Assert.Equal("9", TextOf(GameObject.Find(Legend).GetComponent<GashaButtonData>(), "Num"));
 				// the same gasha stays shown, and its single draw again takes gems, not a ticket
 				Assert.Equal(Legend, ui.showPreviewGashaInfo.name);
