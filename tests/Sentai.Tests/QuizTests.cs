@@ -54,13 +54,29 @@ namespace Sentai.Tests
 			return game.Server.Game.Objects("quiz").First(q => (string)q["question"] == question);
 		}
 
+		// A player holding no ticket buys the beginner's tickets in the shop, then answers a beginner's quiz right.
 		[Fact]
-		public void RightAnswerGivesLegendPoints()
+		public void TicketBoughtInTheShopPlaysAQuizWhoseRightAnswerGivesLegendPoints()
 		{
 			using (var game = new GameHarness())
 			{
-				ServerUser user = ToQuiz(game, 2);
-				Assert.Equal("2", TextOf<QuizUi>("Number"));
+				ServerUser user = game.BootToHome("Quiz");
+				Assert.True(game.Tap("HomeUi.OnClickShop"));
+				game.WaitForScene(SceneID.Shop);
+				ShopItemData product = null;
+				Assert.True(game.RunUntil(() => (product = Object.FindObjectsOfType<ShopItemData>().FirstOrDefault(d => d.gameObject.activeInHierarchy && d.IsGoods() && d.Goods.shopId == 104)) != null), "no quiz ticket in the shop");
+				product.PressEvent();
+				game.RunFor(0.5f);
+				Assert.True(game.Tap("ProductDialogUi.OnClickPurchase"));
+				Assert.True(game.RunUntil(() => SystemDialog.IsOpen, 10f));
+				Assert.Equal(3, user.Item(BeginnerTicket));
+				Object.FindObjectOfType<SystemDialog>().GetComponentsInChildren<Button>().First(b => b.gameObject.activeInHierarchy).onClick.Invoke();
+				game.RunFor(1f);
+				Assert.True(game.Tap("ShopUi.OnClickClose"));
+				game.WaitForScene(SceneID.Home);
+				Assert.True(game.Tap("HomeUi.OnClickQuiz"));
+				game.WaitForScene(SceneID.Quiz);
+				Assert.Equal("3", TextOf<QuizUi>("Number"));
 				JObject quiz = ShowQuestion(game);
 				Assert.Equal((string)quiz["choice" + quiz["answer"]], GameObject.Find("AnswerButton" + ((int)quiz["answer"] - 1)).GetComponentInChildren<Text>().text);
 
@@ -70,12 +86,12 @@ namespace Sentai.Tests
 				int point = (int)quiz["point"];
 				Assert.Equal(point, user.legendPoint);
 				Assert.Equal(point.ToString("N0"), TextOf<QuizUi>("LegendPoint"));
-				Assert.Equal(1, user.Item(BeginnerTicket));
+				Assert.Equal(2, user.Item(BeginnerTicket));
 				Assert.Contains((int)quiz["quizId"], user.answeredQuiz);
 
 				// the result ends by itself and the start screen comes back with the ticket spent
 				Assert.True(game.RunUntil(() => Shown("DifficultyButton0"), 20f));
-				Assert.Equal("1", TextOf<QuizUi>("Number"));
+				Assert.Equal("2", TextOf<QuizUi>("Number"));
 			}
 		}
 
