@@ -117,6 +117,36 @@ namespace Sentai.Tests
 			}
 		}
 
+		// Home's hero power messages, closed as they come (after the login bonus and the notices), grant auto at the
+		// auto message; in the stage the auto button plays the hand, the sentai change and the combos until the clear.
+		[Fact]
+		public void AutoEarnedAtHomeFightsTheStageToItsClear()
+		{
+			using (var game = new GameHarness())
+			{
+				ServerUser user = game.BootToHome("Akane");
+				Assert.True(game.RunUntil(() =>
+				{
+					if (!game.Tap("LoginBonusUi.onClickClose") && !game.Tap("InformationUi.OnClickClose") && SystemDialog.IsOpen) PressDialogButton();
+					return user.records.ContainsKey("AUTO_OK") && !SystemDialog.IsOpen;
+				}, 60f), "auto not granted");
+				StartStage(game, Stage);
+				game.WaitForScene(SceneID.Battle);
+				game.TapWhenShown("DeckAutoOffButton", "BattleUiControl.OnDeckAutoButton", 60f);
+				Assert.True(DeckAutoManager.IsAutoMode);
+
+				Assert.True(game.RunUntil(() =>
+				{
+					if (GameObject.Find("LegendMemoryCloseButton") != null) game.Tap("LegendMemoryUi.OnClickClose");
+					return StageOver();
+				}, 400f), "the stage did not end on auto: " + SequenceManager.GetCurrentSequenceType() + ", enemy hp " + EnemyHp() + ", deck hp " + BattleManager.DeckHp);
+				Assert.Equal(SequenceManager.SequenceType.STAGE_END, SequenceManager.GetCurrentSequenceType());
+				Assert.Equal(0, EnemyHp());
+				Assert.True(game.RunUntil(() => GameObject.Find("RewardCloseButton") != null, 30f), "no reward window");
+				Assert.True(user.clearStages.ContainsKey(Stage));
+			}
+		}
+
 		[Fact]
 		public void WhenThePlayersUnitsAllFallAnEntryCardBringsANewUnitIn()
 		{
