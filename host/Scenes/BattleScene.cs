@@ -124,13 +124,15 @@ namespace Sentai.Host.Scenes
 			return change;
 		}
 
-		// The super skill's name box, played by its animation, which ends in FinishAnimation.
+		// The super skill's name box, played by its animation, which ends in FinishAnimation and closes the box.
 		static SkillTextUi SkillText(Transform parent)
 		{
 			SkillTextUi text = SceneBuilder.Add<SkillTextUi>("SkillTextUi", parent, false);
 			text.gameObject.AddComponent<CanvasGroup>();
 			Animator anim = text.gameObject.AddComponent<Animator>();
-			anim.runtimeAnimatorController = new RuntimeAnimatorController(new[] { SceneBuilder.Clip("SuperSkill_Anim", 1.5f, "FinishAnimation") });
+			AnimationClip clip = SceneBuilder.Clip("SuperSkill_Anim", 1.5f, "FinishAnimation");
+			clip.AddEvent(new AnimationEvent { functionName = "CloseSkillTextBox", time = clip.length });
+			anim.runtimeAnimatorController = new RuntimeAnimatorController(new[] { clip });
 			SceneBuilder.Set(text, "anim", anim);
 			SceneBuilder.Set(text, "textSprits", Sprites("SkillText", 2));
 			SceneBuilder.Set(text, "flareColors", new[] { Color.yellow, Color.red });

@@ -118,13 +118,15 @@ namespace Sentai.Tests
 		}
 
 		// Home's hero power messages, closed as they come (after the login bonus and the notices), grant auto at the
-		// auto message; in the stage the auto button plays the hand, the sentai change and the combos until the clear.
+		// auto message; in the stage the auto button plays the hand, the sentai changes and the combos until the clear.
+		// The battle's draws (seed 5) bring the field's fall and a sentai change after a super skill's name box.
 		[Fact]
 		public void AutoEarnedAtHomeFightsTheStageToItsClear()
 		{
 			using (var game = new GameHarness())
 			{
 				ServerUser user = game.BootToHome("Akane");
+				UnityEngine.Random.InitState(5);
 				Assert.True(game.RunUntil(() =>
 				{
 					if (!game.Tap("LoginBonusUi.onClickClose") && !game.Tap("InformationUi.OnClickClose") && SystemDialog.IsOpen) PressDialogButton();
@@ -135,15 +137,19 @@ namespace Sentai.Tests
 				game.TapWhenShown("DeckAutoOffButton", "BattleUiControl.OnDeckAutoButton", 60f);
 				Assert.True(DeckAutoManager.IsAutoMode);
 
+				bool changed = false, skill = false;
 				Assert.True(game.RunUntil(() =>
 				{
 					if (GameObject.Find("LegendMemoryCloseButton") != null) game.Tap("LegendMemoryUi.OnClickClose");
+					changed |= BattleComboManager.isChangeMode;
+					skill |= BattleManager.UIControl.skillTextUi.gameObject.activeInHierarchy;
 					return StageOver();
 				}, 400f), "the stage did not end on auto: " + SequenceManager.GetCurrentSequenceType() + ", enemy hp " + EnemyHp() + ", deck hp " + BattleManager.DeckHp);
 				Assert.Equal(SequenceManager.SequenceType.STAGE_END, SequenceManager.GetCurrentSequenceType());
 				Assert.Equal(0, EnemyHp());
 				Assert.True(game.RunUntil(() => GameObject.Find("RewardCloseButton") != null, 30f), "no reward window");
 				Assert.True(user.clearStages.ContainsKey(Stage));
+				Assert.True(changed && skill);
 			}
 		}
 

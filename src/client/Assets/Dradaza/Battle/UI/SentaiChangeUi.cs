@@ -550,7 +550,7 @@ namespace Sentai
 		}
 		public void SentaiChangeMode () {
 			
-			batonTouch.GetComponentInChildren<Text>().text = "次のメイン戦隊へバトンタッチだ！";
+			batonTouch.GetComponentInChildren<Text>(true).text = "次のメイン戦隊へバトンタッチだ！";
 			SetActiveBatonTouch(true);
 			BattleManager.UIControl.OnSentaiChangeButton();
 			if (DeckAutoManager.IsAutoMode && !DeckAutoManager.ExistAuto(Auto.Flag.SENTAI_CHANGE)) {DeckAutoManager.AddCoroutine(Auto.Flag.SENTAI_CHANGE, AutoUpCommand());}
