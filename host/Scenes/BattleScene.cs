@@ -46,6 +46,21 @@ namespace Sentai.Host.Scenes
 			Pause(ui);
 		}
 
+		// The game over's band, its light and the time-up band, each played by its tween; then retry and back.
+		static GameOverUi GameOver(Transform parent)
+		{
+			GameOverUi over = SceneBuilder.Add<GameOverUi>("GameOverUi", parent, false);
+			over.gameObject.AddComponent<Image>();
+			Part<Image, uTweenScale>(over, "gameOver").gameObject.SetActive(false);
+			Part<Image, uTweenAlpha>(over, "light").gameObject.SetActive(false);
+			Part<Image, uTweenScale>(over, "timeUp").gameObject.SetActive(false);
+			GameObject buttons = SceneBuilder.Object("GameOverButtons", over.transform, false);
+			SceneBuilder.Button(buttons.transform, "GameOverRetryButton", over.OnClickRetry);
+			SceneBuilder.Button(buttons.transform, "GameOverBackButton", over.OnClickBack);
+			SceneBuilder.Set(over, "buttons", buttons);
+			return over;
+		}
+
 		// The menu's pause screen: resume, or retire through its dialog.
 		static void Pause(BattleUiControl ui)
 		{
@@ -84,21 +99,6 @@ namespace Sentai.Host.Scenes
 			return reward;
 		}
 
-		// The game over screen: its dark back, the band (scaled in) and its light, the time up band, retry and back.
-		static GameOverUi GameOver(Transform parent)
-		{
-			GameOverUi over = SceneBuilder.Add<GameOverUi>("GameOverUi", parent, false);
-			over.gameObject.AddComponent<Image>();
-			Part<Image, uTweenScale>(over, "gameOver");
-			Part<Image, uTweenAlpha>(over, "light");
-			Part<Image, uTweenScale>(over, "timeUp");
-			GameObject buttons = SceneBuilder.Object("Buttons", over.transform, false);
-			SceneBuilder.Button(buttons.transform, "GameOverRetryButton", over.OnClickRetry);
-			SceneBuilder.Button(buttons.transform, "GameOverBackButton", over.OnClickBack);
-			SceneBuilder.Set(over, "buttons", buttons);
-			return over;
-		}
-
 		// The retry dialog after a stage: next stage, retry, return.
 		static RetryUi Retry(Transform parent)
 		{
@@ -124,13 +124,15 @@ namespace Sentai.Host.Scenes
 			return change;
 		}
 
-		// The super skill's name box, played by its animation, which ends in FinishAnimation.
+		// The super skill's name box, played by its animation, which ends in FinishAnimation and closes the box.
 		static SkillTextUi SkillText(Transform parent)
 		{
 			SkillTextUi text = SceneBuilder.Add<SkillTextUi>("SkillTextUi", parent, false);
 			text.gameObject.AddComponent<CanvasGroup>();
 			Animator anim = text.gameObject.AddComponent<Animator>();
-			anim.runtimeAnimatorController = new RuntimeAnimatorController(new[] { SceneBuilder.Clip("SuperSkill_Anim", 1.5f, "FinishAnimation") });
+			AnimationClip clip = SceneBuilder.Clip("SuperSkill_Anim", 1.5f, "FinishAnimation");
+			clip.AddEvent(new AnimationEvent { functionName = "CloseSkillTextBox", time = clip.length });
+			anim.runtimeAnimatorController = new RuntimeAnimatorController(new[] { clip });
 			SceneBuilder.Set(text, "anim", anim);
 			SceneBuilder.Set(text, "textSprits", Sprites("SkillText", 2));
 			SceneBuilder.Set(text, "flareColors", new[] { Color.yellow, Color.red });
