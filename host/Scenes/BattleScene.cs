@@ -20,12 +20,17 @@ namespace Sentai.Host.Scenes
 			Camera main = SceneBuilder.Add<Camera>("MainCamera", camera.transform);
 			SceneBuilder.Set(camera, "mainCamera", main);
 			SceneBuilder.Set(camera, "_postEffect", main.gameObject.AddComponent<PostEffectManager>());
+			// The camera rig's animator plays one of the dungeon's camera clips in its state "Camera" (a party battle's camera).
+			Animator rig = camera.gameObject.AddComponent<Animator>();
+			rig.runtimeAnimatorController = new RuntimeAnimatorController(new[] { SceneBuilder.Clip("Camera", 6f) });
+			SceneBuilder.Set(camera, "cameraAnimator", rig);
+			SceneBuilder.Set(camera, "defaultCameraAnimations", new System.Collections.Generic.List<AnimationClip> { SceneBuilder.Clip("CameraFront", 6f), SceneBuilder.Clip("CameraSide", 6f), SceneBuilder.Clip("CameraBack", 6f) });
 			SceneBuilder.Set(battle, "cameraControl", camera);
 			Gadget(ui.transform);
 			Hands(ui.transform);
 			SentaiChange(ui.transform);
 			SceneBuilder.Set(ui, "_pinchModeUi", PinchMode(ui.transform));
-			SceneBuilder.Set(ui, "_skillSelectUi", SceneBuilder.Add<SkillSelectUi>("SkillSelectUi", ui.transform, false));
+			SceneBuilder.Set(ui, "_skillSelectUi", SkillSelect(ui.transform));
 			SceneBuilder.Set(ui, "_cardSelectUi", SceneBuilder.Add<CardSelectUi>("CardSelectUi", ui.transform, false));
 			SceneBuilder.Set(ui, "_handsSelectUi", SceneBuilder.Add<HandsSelectUi>("HandsSelectUi", ui.transform, false));
 			SceneBuilder.Set(ui, "_skillTextUi", SkillText(ui.transform));
@@ -75,6 +80,38 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(retire, "uiControll", ui);
 			SceneBuilder.OnClick(SceneBuilder.Add<Button>("RetireButton", retire.transform), retire.onClickRetire);
 			SceneBuilder.Set(ui, "retireDialog", retire);
+		}
+
+		// A party battle's choice of the acting unit's four skills: each button selects as it is pressed, its
+		// description shown while held.
+		static SkillSelectUi SkillSelect(Transform parent)
+		{
+			SkillSelectUi select = SceneBuilder.Add<SkillSelectUi>("SkillSelectUi", parent, false);
+			var skills = new CardSkillDescriptionUi[4];
+			for (int i = 0; i < skills.Length; i++)
+			{
+				int index = i;
+				skills[i] = SceneBuilder.Add<CardSkillDescriptionUi>("BattleSkillButton" + i, select.transform);
+				skills[i].gameObject.AddComponent<Image>();
+				SceneBuilder.Set(skills[i], "button", skills[i].gameObject.AddComponent<Button>());
+				var trigger = skills[i].gameObject.AddComponent<UnityEngine.EventSystems.EventTrigger>();
+				foreach (var id in new[] { UnityEngine.EventSystems.EventTriggerType.PointerDown, UnityEngine.EventSystems.EventTriggerType.PointerUp, UnityEngine.EventSystems.EventTriggerType.PointerExit })
+				{
+					var entry = new UnityEngine.EventSystems.EventTrigger.Entry { eventID = id };
+					entry.callback.AddListener(e => { if (id == UnityEngine.EventSystems.EventTriggerType.PointerDown) select.OnButtonDown(index); else if (id == UnityEngine.EventSystems.EventTriggerType.PointerUp) select.OnButtonUp(index); else select.OnButtonExit(index); });
+					trigger.triggers.Add(entry);
+				}
+				foreach (string text in new[] { "nameText", "descriptionText", "chargeTimeText" }) SceneBuilder.Set(skills[i], text, SceneBuilder.Add<Text>(text, skills[i].transform));
+				SceneBuilder.Set(skills[i], "selectFrame", SceneBuilder.Object("SelectFrame", skills[i].transform, false));
+				SceneBuilder.Set(skills[i], "disableCover", SceneBuilder.Object("DisableCover", skills[i].transform, false));
+			}
+			SceneBuilder.Set(select, "battleSkillNameUi", skills);
+			GameObject description = SceneBuilder.Object("SkillDescription", select.transform, false);
+			description.AddComponent<CanvasGroup>();
+			description.AddComponent<uTweenAlpha>().enabled = false;
+			SceneBuilder.Set(select, "battleSkillDescriptionUi", description);
+			SceneBuilder.Set(select, "discriptionTime", 0.5f);
+			return select;
 		}
 
 		// The victory band and the reward window, closed by its button.
@@ -190,7 +227,7 @@ namespace Sentai.Host.Scenes
 			return sprites;
 		}
 
-		// A card of the hand as its prefab holds it: its own navigation arrows and animations.
+		// A card of the hand as its prefab holds it: its face, its own navigation arrows and animations.
 		static BattleCardUi CardUi(Transform parent)
 		{
 			GameObject go = SceneBuilder.Object("BattleCardUiPrefab", parent);
@@ -199,6 +236,8 @@ namespace Sentai.Host.Scenes
 			go.AddComponent<uTweenAlpha>().enabled = false;
 			BattleCardUi card = go.AddComponent<BattleCardUi>();
 			SceneBuilder.Set(card, "group", group);
+			// The card's face takes the finger (the arrows and marks drawn over it let touches through to it).
+			SceneBuilder.Set(card, "cardImage", SceneBuilder.Add<Image>("cardImage", go.transform));
 			EnableSenatiChangeNaviAnimControl change = SceneBuilder.Add<EnableSenatiChangeNaviAnimControl>("EnableSentaiChange", go.transform);
 			change.gameObject.AddComponent<Animator>();
 			SceneBuilder.Set(card, "enableSentaiChange", change);

@@ -50,6 +50,37 @@ namespace UnityEngine.EventSystems
 		}
 	}
 
+	public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
+
+	// A scene's relay of its object's pointer events to the calls wired in its entries.
+	public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerExitHandler
+	{
+		public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
+
+		public class Entry
+		{
+			public EventTriggerType eventID = EventTriggerType.PointerClick;
+			public TriggerEvent callback = new TriggerEvent();
+		}
+
+		public List<Entry> triggers = new List<Entry>();
+
+		void Execute(EventTriggerType id, BaseEventData eventData)
+		{
+			foreach (Entry entry in triggers)
+			{
+				if (entry.eventID == id)
+				{
+					entry.callback.Invoke(eventData);
+				}
+			}
+		}
+
+		public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
+		public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
+		public virtual void OnPointerExit(PointerEventData eventData) { Execute(EventTriggerType.PointerExit, eventData); }
+	}
+
 	public class BaseEventData
 	{
 		readonly EventSystem eventSystem;

@@ -125,6 +125,7 @@ namespace Sentai
 				Destroy(rewards[i].gameObject);
 			}
 			rewards.Clear();
+			rewardWindow.SetActive(true);
 			foreach (BonusDto bonus in GetBonuses(clearDto))
 			{
 				Image reward = Instantiate(rewardPrefab);
@@ -138,7 +139,6 @@ namespace Sentai
 				}
 				rewards.Add(reward);
 			}
-			rewardWindow.SetActive(true);
 			AtomSoundManager.PlaySe(SeCue.button_touch);
 		}
 
