@@ -92,6 +92,9 @@ namespace Sentai.Tests
 				Assert.Equal(Stage, user.battle.stageId);
 				Assert.Equal(energy - (int)stage.energy, user.header.vEnergy);
 
+				// A flick shows the card's detail, which slides away as the card is played (the finger lands on the card's face).
+				var errors = new List<string>();
+				Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Exception || text.StartsWith("Coroutine")) errors.Add(text); };
 				Assert.True(Fight(game, 400f), "the stage did not end: " + SequenceManager.GetCurrentSequenceType() + ", enemy hp " + EnemyHp() + ", deck hp " + BattleManager.DeckHp
 					+ ", units " + string.Join(",", BattleManager.GetBattleUnits(BattleUnit.UnitType.Player).ConvertAll(u => u.hp)) + ", hand " + string.Join(",", Hand().ConvertAll(c => BattleManager.GetUpActionType(c.BattleCard))) + ", deal " + HandsUi.EnableDeal);
 				Assert.Equal(SequenceManager.SequenceType.STAGE_END, SequenceManager.GetCurrentSequenceType());
@@ -101,6 +104,8 @@ namespace Sentai.Tests
 				// The result: the clear and its rewards (drops, first-clear bonus, exp) kept on the server and shown.
 				Assert.Equal("ステージクリア", TextOf("TitleText"));
 				Assert.Equal(4, GameObject.Find("Rewards").transform.childCount);
+				Assert.Equal(new[] { "×10", "×2", "×1", "×50" }, System.Array.ConvertAll(GameObject.Find("Rewards").GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text));
+				Assert.Empty(errors);
 				Assert.True(user.clearStages.ContainsKey(Stage));
 				Assert.Null(user.battle);
 				Assert.Equal(gems + 10, user.header.gemQuantity);

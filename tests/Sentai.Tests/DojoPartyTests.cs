@@ -62,6 +62,8 @@ namespace Sentai.Tests
 				long[] first = user.cards.Take(PartyManager.DOJO_PARTY_COUNT).Select(c => c.cid).ToArray();
 				Assert.Equal(first, PartyShown());
 
+				var errors = new System.Collections.Generic.List<string>();
+				Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Exception) errors.Add(text); };
 				Assert.True(game.Tap("DojoPartyUi.OnClickBattleStart"));
 				game.WaitForScene(SceneID.Battle);
 				Assert.Equal(DojoStage, BattleStageManager.mStage.stageId);
@@ -69,6 +71,21 @@ namespace Sentai.Tests
 				Assert.Equal(energy - (int)MasterDataStage.GetStageData(DojoStage).energy, user.header.vEnergy);
 				Assert.True(game.RunUntil(() => BattleParty().Length == first.Length));
 				Assert.Equal(first.OrderBy(c => c), BattleParty());
+
+				// A party battle: as each unit's turn comes, its first skill pressed, then an enemy, to the clear
+				// and its reward window; the scene's camera and skill choice throw nothing.
+				float end = Time.time + 300f;
+				while (SequenceManager.GetCurrentSequenceType() < SequenceManager.SequenceType.STAGE_END && Time.time < end)
+				{
+					if (!game.RunUntil(() => Shown("BattleSkillButton0") || SequenceManager.GetCurrentSequenceType() >= SequenceManager.SequenceType.STAGE_END, end - Time.time)) break;
+					if (!Shown("BattleSkillButton0")) break;
+					Assert.Null(Controls.Press(GameObject.Find("BattleSkillButton0")));
+					Assert.Null(Controls.Press(BattleManager.GetBattleUnits(BattleUnit.UnitType.Enemy).First(u => u.hp > 0).gameObject));
+					game.RunFor(0.2f);
+				}
+				Assert.Empty(errors);
+				Assert.True(game.RunUntil(() => Shown("RewardCloseButton"), 30f), "no reward window");
+				Assert.Contains(DojoStage, user.clearStages.Keys);
 			}
 		}
 
