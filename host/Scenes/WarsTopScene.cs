@@ -2,7 +2,7 @@ using UnityEngine.UI;
 
 namespace Sentai.Host.Scenes
 {
-	// The wars top: one button per kind of war (its argument the Stage.Type), shown while a chapter of that kind is open.
+	// The wars top: one button per kind of war (its argument the Stage.Type), shown while a chapter of that kind is open; the survival button.
 	public static class WarsTopScene
 	{
 		public static void Build()
@@ -14,6 +14,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(manager, "eventButton", Mode(t, "EventButton", manager, Stage.Type.EVENT));
 			SceneBuilder.Set(manager, "kirisakuButton", Mode(t, "KirisakuButton", manager, Stage.Type.KIRISAKU));
 			SceneBuilder.Set(manager, "dojoButton", Mode(t, "DojoButton", manager, Stage.Type.DOJO));
+			SceneBuilder.Button(t, "SurvivalButton", manager.OnClickSurvival);
 			SceneBuilder.OnClick(SceneBuilder.Add<Button>("WarsTopBackButton", t), manager.OnClickBack);
 		}
 

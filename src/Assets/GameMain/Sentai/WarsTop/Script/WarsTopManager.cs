@@ -69,6 +69,15 @@ namespace Sentai
             SceneChangeManager.SceneChange(SceneID.WarsTop, SceneID.StageSelect);
         }
 
+        /// <summary>
+        /// サバイバルボタン押下時
+        /// </summary>
+        public void OnClickSurvival()
+        {
+            AtomSoundManager.PlaySe(SeCue.button_touch);
+            SceneChangeManager.SceneChange(SceneID.WarsTop, SceneID.SurvivalTop);
+        }
+
         public void OnClickBack()
         {
             AtomSoundManager.PlaySe(SeCue.button_cancel);
