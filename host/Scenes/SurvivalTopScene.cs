@@ -31,16 +31,17 @@ namespace Sentai.Host.Scenes
 			ScrollRect scroll = SceneBuilder.Add<ScrollRect>("DialogScroll", window.transform);
 			SceneBuilder.Set(dialog, "DialogWindow", window);
 			SceneBuilder.Set(dialog, "scrollField", SceneBuilder.Object("ScrollField", scroll.transform));
-			SceneBuilder.Set(dialog, "RewardNode", Node(dialog.transform, "RewardNode"));
-			SceneBuilder.Set(dialog, "addEffectNode", Node(dialog.transform, "AddEffectNode"));
+			GameObject nodes = SceneBuilder.Object("NodePrefabs", dialog.transform, false);
+			SceneBuilder.Set(dialog, "RewardNode", Node(nodes.transform, "RewardNode"));
+			SceneBuilder.Set(dialog, "addEffectNode", Node(nodes.transform, "AddEffectNode"));
 			SceneBuilder.Button(window.transform, "SurvivalDialogCloseButton", dialog.FastClose);
 			SceneBuilder.Set(manager, "dialogUi", dialog);
 		}
 
-		// A node to copy into the dialog's scroll: its icon and text.
+		// A node to copy into the dialog's scroll (as a prefab, kept out of sight): its icon and text.
 		static GameObject Node(Transform parent, string name)
 		{
-			GameObject node = SceneBuilder.Object(name, parent, false);
+			GameObject node = SceneBuilder.Object(name, parent);
 			SceneBuilder.Add<Image>("Icon", node.transform);
 			SceneBuilder.Add<Text>("Text", node.transform);
 			return node;

@@ -120,7 +120,7 @@ namespace Sentai
 	/// <summary>天候</summary>
 	public enum ConditionType
 	{
-		Sunny = 1,
+		Sunny = 0,
 		Cloud,
 		Rain,
 		Snow,

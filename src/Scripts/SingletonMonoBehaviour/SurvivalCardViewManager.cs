@@ -44,7 +44,7 @@ namespace Sentai
 
             List<UserLgdDto> partyLgdList = PartyManager.GetPartyLegendia();
             for(int i=0; i<3; i++) {
-                partyLegendia.Add(partyLgdList[i]);
+                partyLegendia.Add(i < partyLgdList.Count ? partyLgdList[i] : null);
             }
 
             ui.Load(partyLegendia);

@@ -375,7 +375,7 @@ namespace Sentai
             //持っているカードの先頭から順に道場1からセットする
             if (Instance.party.Count == 0)
             {
-                for (int i = 0; i < count; i++)
+                for (int i = 0; i < count && i < cards.Count; i++)
                 {
                     Instance.party.Add(cards[i].tUserCard.cid);
                 }

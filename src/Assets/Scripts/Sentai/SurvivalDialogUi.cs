@@ -46,7 +46,7 @@ namespace Sentai
             }
 
             //各ダイアログのスクロール座標を更新
-            var scroll = DialogWindow.GetComponentInChildren<ScrollRect>();
+            var scroll = DialogWindow.GetComponentInChildren<ScrollRect>(true);
             scroll.verticalNormalizedPosition = 1.0f;
 
 
