@@ -4,7 +4,7 @@ using UnityEngine.UI;
 namespace Sentai.Host.Scenes
 {
 	// The survival party's card view: the eight party cards (each a frame whose empty slot opens the card choice),
-	// the three legendia slots with their texts, the card and legendia choice dialogs, the decision and cancel buttons.
+	// the three legendia slots (an empty slot's button, the legendia set there, which taken out empties it) with their texts, the card and legendia choice dialogs, the decision and cancel buttons.
 	public static class SurvivalCardViewScene
 	{
 		public static void Build()
@@ -39,6 +39,7 @@ namespace Sentai.Host.Scenes
 				GameObject frame = SceneBuilder.Object("LegendiaFrame" + i, t);
 				empties[i] = SceneBuilder.Button(frame.transform, "EmptyLegendiaButton" + i, () => ui.OnClickEmptyLegendia(no));
 				icons[i] = SceneBuilder.Add<LegendiaIcon>("SelectedLegendia" + i, frame.transform, false);
+				SceneBuilder.OnClick(icons[i].gameObject.AddComponent<Button>(), icons[i].OnClick);
 				texts[i] = SceneBuilder.Add<Text>("LegendiaText" + i, frame.transform);
 			}
 			SceneBuilder.Set(ui, "selectedLegendia", icons);

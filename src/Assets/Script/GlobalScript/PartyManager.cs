@@ -279,12 +279,14 @@ namespace Sentai
                     {
                         for (int i = 0; i < SURVIVAL_PARTY_COUNT; i++)
                         {
-                            PlayerPrefs.SetString(SURVIVAL_KEY + partyNo + "_" + i, Instance.party[i].ToString());
+                            if (i < Instance.party.Count) PlayerPrefs.SetString(SURVIVAL_KEY + partyNo + "_" + i, Instance.party[i].ToString());
+                            else PlayerPrefs.DeleteKey(SURVIVAL_KEY + partyNo + "_" + i);
                         }
 
                         for (int i = 0; i < SURVIVAL_LEGENDIA_COUNT; i++)
                         {
-                            PlayerPrefs.SetString("SurvivalPartyLegendia" + partyNo + "_" + i, Instance.partyLgd[i].ToString());
+                            if (i < Instance.partyLgd.Count) PlayerPrefs.SetString("SurvivalPartyLegendia" + partyNo + "_" + i, Instance.partyLgd[i].ToString());
+                            else PlayerPrefs.DeleteKey("SurvivalPartyLegendia" + partyNo + "_" + i);
                         }
                     }
                     break;
@@ -714,14 +716,12 @@ namespace Sentai
         /// <param name="newParty">新しいパーティ</param>
         public static void SetupPartyMember(List<UserCardDto> newParty)
         {
+            Instance.party.Clear();
             for ( int i = 0; i < newParty.Count; i++ )
             {
-                if ( i >= Instance.party.Count )
-                {
-                    Debug.LogError( "設定しようとしたPTメンバーが用意されたPT枠より多い" );
-                }
+                if ( newParty[ i ] == null )continue;
 
-                Instance.party[ i ] = newParty[ i ].tUserCard.cid;
+                Instance.party.Add( newParty[ i ].tUserCard.cid );
                 //編集したので履歴に反映
                 AddRecentlyCardList( newParty[ i ] );
             }
@@ -733,14 +733,12 @@ namespace Sentai
         /// <param name="newLgd">新しいパーティレジェンダイヤ</param>
         public static void SetupPartyLegendia(List<UserLgdDto> newLgd)
         {
+            Instance.partyLgd.Clear();
             for (int i = 0; i < newLgd.Count; i++)
             {
-                if (i >= Instance.partyLgd.Count)
-                {
-                    Debug.LogError("設定しようとしたレジェンダイヤが用意された枠より多い");
-                }
+                if (newLgd[i] == null) continue;
 
-                Instance.partyLgd[i] = newLgd[i].tUserLegendia.id;
+                Instance.partyLgd.Add(newLgd[i].tUserLegendia.id);
                 //編集したので履歴に反映
                 AddRecentlyDiaList(newLgd[i]);
             }

@@ -135,6 +135,8 @@ namespace Sentai
             SetActiveFilter(false);
             curve.Clear();
             curve.Add(new Vector3(-390.0f, -66.0f), new Vector3(-277.0f, 95.0f), new Vector3(-109.0f, -85.0f), new Vector3(33.0f, -32.0f), new Vector3(160.0f, -109.0f), new Vector3(328.0f, -21.0f));
+            //非表示中(ギブアップ)はモデルを作り直せないので今のモデルを使う
+            if (!gameObject.activeInHierarchy) return;
             Destroy(modelObject);
             modelObject = null;
             StartCoroutine(ModelCreate());

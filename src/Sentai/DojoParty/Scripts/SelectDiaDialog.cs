@@ -48,7 +48,7 @@ namespace Sentai
                 select.transform.localScale = new Vector3(0.8f, 0.8f, 1);
                 select.gameObject.SetActive(true);
                 selectDiaList.Add(select);
-                LegendiaIcon icon = select.GetComponentInChildren<LegendiaIcon>();
+                LegendiaIcon icon = select.GetComponentInChildren<LegendiaIcon>(true);
                 icon.Initialize(list[i], OnClickSelectLegendia);
                 icon.DispName(false);
             }
