@@ -42,7 +42,23 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "deckAutoImage", autoImage);
 			SceneBuilder.Set(ui, "_rewardUi", Reward(ui.transform));
 			SceneBuilder.Set(ui, "_retryUi", Retry(ui.transform));
+			SceneBuilder.Set(ui, "_gameOverUi", GameOver(ui.transform));
 			Pause(ui);
+		}
+
+		// The game over's band, its light and the time-up band, each played by its tween; then retry and back.
+		static GameOverUi GameOver(Transform parent)
+		{
+			GameOverUi over = SceneBuilder.Add<GameOverUi>("GameOverUi", parent, false);
+			over.gameObject.AddComponent<Image>();
+			Part<Image, uTweenScale>(over, "gameOver").gameObject.SetActive(false);
+			Part<Image, uTweenAlpha>(over, "light").gameObject.SetActive(false);
+			Part<Image, uTweenScale>(over, "timeUp").gameObject.SetActive(false);
+			GameObject buttons = SceneBuilder.Object("GameOverButtons", over.transform, false);
+			SceneBuilder.Button(buttons.transform, "GameOverRetryButton", over.OnClickRetry);
+			SceneBuilder.Button(buttons.transform, "GameOverBackButton", over.OnClickBack);
+			SceneBuilder.Set(over, "buttons", buttons);
+			return over;
 		}
 
 		// The menu's pause screen: resume, or retire through its dialog.
@@ -108,13 +124,15 @@ namespace Sentai.Host.Scenes
 			return change;
 		}
 
-		// The super skill's name box, played by its animation, which ends in FinishAnimation.
+		// The super skill's name box, played by its animation, which ends in FinishAnimation and closes the box.
 		static SkillTextUi SkillText(Transform parent)
 		{
 			SkillTextUi text = SceneBuilder.Add<SkillTextUi>("SkillTextUi", parent, false);
 			text.gameObject.AddComponent<CanvasGroup>();
 			Animator anim = text.gameObject.AddComponent<Animator>();
-			anim.runtimeAnimatorController = new RuntimeAnimatorController(new[] { SceneBuilder.Clip("SuperSkill_Anim", 1.5f, "FinishAnimation") });
+			AnimationClip clip = SceneBuilder.Clip("SuperSkill_Anim", 1.5f, "FinishAnimation");
+			clip.AddEvent(new AnimationEvent { functionName = "CloseSkillTextBox", time = clip.length });
+			anim.runtimeAnimatorController = new RuntimeAnimatorController(new[] { clip });
 			SceneBuilder.Set(text, "anim", anim);
 			SceneBuilder.Set(text, "textSprits", Sprites("SkillText", 2));
 			SceneBuilder.Set(text, "flareColors", new[] { Color.yellow, Color.red });
@@ -176,10 +194,11 @@ namespace Sentai.Host.Scenes
 		static BattleCardUi CardUi(Transform parent)
 		{
 			GameObject go = SceneBuilder.Object("BattleCardUiPrefab", parent);
-			go.AddComponent<CanvasGroup>();
+			CanvasGroup group = go.AddComponent<CanvasGroup>();
 			go.AddComponent<uTweenAnchoredPosition>().enabled = false;
 			go.AddComponent<uTweenAlpha>().enabled = false;
 			BattleCardUi card = go.AddComponent<BattleCardUi>();
+			SceneBuilder.Set(card, "group", group);
 			EnableSenatiChangeNaviAnimControl change = SceneBuilder.Add<EnableSenatiChangeNaviAnimControl>("EnableSentaiChange", go.transform);
 			change.gameObject.AddComponent<Animator>();
 			SceneBuilder.Set(card, "enableSentaiChange", change);
@@ -191,7 +210,7 @@ namespace Sentai.Host.Scenes
 			return card;
 		}
 
-		// The hand: the cards dealt from the deck, one draw animator for each card of a full hand.
+		// The hand: the cards dealt from the deck (the others wait hidden in the pool), one draw animator for each card of a full hand.
 		static HandsUi Hands(Transform parent)
 		{
 			GameObject go = SceneBuilder.Object("HandsUi", parent);
@@ -208,6 +227,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(hands, "textCantUseCard", SceneBuilder.Add<Text>("TextCantUseCard", cantUse.transform));
 			GameObject prefabs = SceneBuilder.Object("Prefabs", go.transform, false);
 			SceneBuilder.Set(hands, "cardUiPrefab", CardUi(prefabs.transform).gameObject);
+			SceneBuilder.Set(hands, "cardPoolRoot", SceneBuilder.Object("CardPool", go.transform, false).transform);
 			SentaiEmblem emblem = SceneBuilder.Add<SentaiEmblem>("SentaiEmblem", go.transform);
 			int sentais = 1;
 			foreach (MSentai sentai in MasterDataSentai.GetAllSentaiData()) sentais = Mathf.Max(sentais, sentai.sid + 1);

@@ -14,6 +14,10 @@ namespace Sentai.Host.Scenes
 			CardIconManager icons;
 			ItemControllerLimited list = CardList(ui.transform, out icons);
 			SceneBuilder.Set(ui, "scrollRect", list.GetComponent<ScrollRect>());
+			SceneBuilder.Set(ui, "closeButton", SceneBuilder.Button(ui.transform, "CardListCloseButton", ui.OnClickClose));
+			SceneBuilder.Set(ui, "cancelButton", SceneBuilder.Button(ui.transform, "CancelButton", ui.OnClickClose));
+			SceneBuilder.Set(ui, "addDeckButton", SceneBuilder.Button(ui.transform, "AddDeckButton", ui.OnClickAddDeck));
+			SceneBuilder.Set(ui, "filterButton", SceneBuilder.Button(ui.transform, "FilterButton", ui.OnClickFilter));
 			SceneBuilder.Set(manager, "ui", ui);
 			SceneBuilder.Set(manager, "itemControllerLimited", list);
 			SceneBuilder.Set(manager, "cardIconManager", icons);
@@ -28,7 +32,7 @@ namespace Sentai.Host.Scenes
 			scroll.content = SceneBuilder.Object("Content", list.transform).GetComponent<RectTransform>();
 			SceneBuilder.Set(list, "scrollRect", scroll);
 			icons = SceneBuilder.Add<CardIconManager>("CardIconManager", parent);
-			CardData icon = SceneBuilder.Add<CardData>("CardIcon", icons.transform, false);
+			CardData icon = SceneBuilder.CardButton(SceneBuilder.Add<CardData>("CardIcon", icons.transform, false));
 			SceneBuilder.Set(icon, "cardModel", SceneBuilder.Add<CardModel>("CardModel", icon.transform));
 			SceneBuilder.Set(icons, "cardIconPrefab", icon.gameObject);
 			SceneBuilder.Set(icons, "poolRoot", SceneBuilder.Object("Pool", icons.transform, false).transform);

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 namespace Sentai.Host.Scenes
 {
 	// The survival party's card view: the eight party cards (each a frame whose empty slot opens the card choice),
-	// the three legendia slots (an empty slot's button, the legendia set there, which taken out empties it) with their texts, the card and legendia choice dialogs, the decision and cancel buttons.
+	// the three legendia slots (an empty slot's button, the legendia set there, which taken out empties it) with their texts, the card and legendia choice dialogs (each choice a button), the decision and cancel buttons.
 	public static class SurvivalCardViewScene
 	{
 		public static void Build()
@@ -49,7 +49,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Button(t, "SurvivalCancelButton", ui.OnClickCancel);
 
 			SelectCardDialog cardDialog = SceneBuilder.Add<SelectCardDialog>("SelectCardDialog", t);
-			SceneBuilder.Set(cardDialog, "selectPrefab", Card(cardDialog.transform, "SelectCard"));
+			SceneBuilder.Set(cardDialog, "selectPrefab", SceneBuilder.CardButton(Card(cardDialog.transform, "SelectCard")));
 			SceneBuilder.Set(cardDialog, "selectContentArea", SceneBuilder.Object("SelectCardContent", cardDialog.transform));
 			SceneBuilder.Button(cardDialog.transform, "SelectCardSeekButton", cardDialog.OnClickSeek);
 			SceneBuilder.Button(cardDialog.transform, "SelectCardCloseButton", cardDialog.OnClickClose);
@@ -57,7 +57,8 @@ namespace Sentai.Host.Scenes
 
 			SelectDiaDialog diaDialog = SceneBuilder.Add<SelectDiaDialog>("SelectDiaDialog", t);
 			GameObject dia = SceneBuilder.Object("SelectDia", diaDialog.transform);
-			SceneBuilder.Add<LegendiaIcon>("LegendiaIcon", dia.transform);
+			LegendiaIcon choice = SceneBuilder.Add<LegendiaIcon>("LegendiaIcon", dia.transform);
+			SceneBuilder.OnClick(choice.gameObject.AddComponent<Button>(), choice.OnClick);
 			SceneBuilder.Set(diaDialog, "selectPrefab", dia);
 			SceneBuilder.Set(diaDialog, "selectContentArea", SceneBuilder.Object("SelectDiaContent", diaDialog.transform));
 			SceneBuilder.Button(diaDialog.transform, "SelectDiaCloseButton", diaDialog.OnClickClose);

@@ -83,12 +83,17 @@ namespace Sentai.Tests
 			{
 				ServerUser user = game.BootToHome("Momo");
 				ToSurvivalTop(game);
+				// the shop seen first leaves no legendia icon of its own to answer the choice's
+				Press(game, "SurvivalShopButton");
+				game.WaitForScene(SceneID.Shop);
+				Press(game, "BackButton");
+				game.WaitForScene(SceneID.SurvivalTop);
 				Press(game, "SurvivalEditButton");
 				game.WaitForScene(SceneID.SurvivalCardView);
 				Assert.Equal(6, Enumerable.Range(0, 8).Count(i => GameObject.Find("PartyCard" + i) != null));
 				Assert.Null(GameObject.Find("SelectedLegendia0"));
 				Press(game, "EmptyLegendiaButton0");
-				Assert.True(game.Tap("LegendiaIcon.OnClick"));
+				Press(game, "LegendiaIcon");
 				Assert.NotNull(GameObject.Find("SelectedLegendia0"));
 				Press(game, "SurvivalDecisionButton");
 				game.WaitForScene(SceneID.SurvivalTop);
