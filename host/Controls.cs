@@ -25,9 +25,9 @@ namespace Sentai.Host
 				return true;
 			}
 			if (verb != "press" && verb != "type" && verb != "slide" && verb != "choose" && verb != "flick") return false;
+			Debug.Log(line);
 			string why = words.Length < 2 ? "a control's name is wanted" : Do(verb, words[1], words.Length > 2 ? words[2] : null);
-			if (why != null) Debug.LogWarning(line + ": " + why);
-			else Debug.Log(line);
+			if (why != null) Debug.LogWarning(line + ": not done, " + why);
 			return true;
 		}
 
@@ -100,8 +100,11 @@ namespace Sentai.Host
 			return null;
 		}
 
+		// Why a finger can't press the control (null if it can): hidden, passed through, nothing answering, not interactable.
 		static string Takes(GameObject go)
 		{
+			string why = PointerInput.CannotTouch(go);
+			if (why != null) return why;
 			GameObject handler = PointerInput.Handler(go);
 			if (handler == null) return "nothing on it answers a touch";
 			Selectable selectable = Get<Selectable>(handler);
@@ -152,6 +155,7 @@ namespace Sentai.Host
 			foreach (GameObject go in all)
 			{
 				seen[go.name] = seen.TryGetValue(go.name, out int i) ? i + 1 : 1;
+				if (!Seen(go)) continue;
 				string kind = Kind(go);
 				Text text = Get<Text>(go);
 				if (kind == null && (text == null || text.text.Length == 0 || Owner(go.transform.parent) != null)) continue;
@@ -176,6 +180,19 @@ namespace Sentai.Host
 		{
 			T c;
 			return go.TryGetComponent(out c) ? c : null;
+		}
+
+		// Not faded out by a canvas group over it.
+		static bool Seen(GameObject go)
+		{
+			for (Transform t = go.transform; t != null; t = t.parent)
+			{
+				CanvasGroup g = Get<CanvasGroup>(t.gameObject);
+				if (g == null) continue;
+				if (g.alpha <= 0f) return false;
+				if (g.ignoreParentGroups) break;
+			}
+			return true;
 		}
 
 		// The nearest control at or above the object.

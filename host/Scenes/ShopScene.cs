@@ -24,7 +24,9 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "shopBG", shopBG);
 			ShopScrollRect scroll = SceneBuilder.Add<ShopScrollRect>("ShopScroll", shopBG.transform);
 			SceneBuilder.Set(ui, "shopArea", SceneBuilder.Object("ShopArea", scroll.transform));
-			SceneBuilder.Set(ui, "shopPrefab", SceneBuilder.Add<ShopItemData>("ShopItem", shopBG.transform).gameObject);
+			ShopItemData item = SceneBuilder.Add<ShopItemData>("ShopItem", shopBG.transform);
+			SceneBuilder.Set(item, "legendiaIcon", SceneBuilder.Add<LegendiaIcon>("LegendiaIcon", item.transform));
+			SceneBuilder.Set(ui, "shopPrefab", item.gameObject);
 			SceneBuilder.Set(ui, "userInfoDispUi", SceneBuilder.Add<UserInfoDispUi>("UserInfo", ui.transform));
 			var enableTabs = new List<GameObject>();
 			var disableTabs = new List<GameObject>();

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Sentai.Host;
 using Sentai.Server;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Sentai.Tests
@@ -93,6 +92,9 @@ namespace Sentai.Tests
 				Assert.Equal(Stage, user.battle.stageId);
 				Assert.Equal(energy - (int)stage.energy, user.header.vEnergy);
 
+				// A flick shows the card's detail, which slides away as the card is played (the finger lands on the card's face).
+				var errors = new List<string>();
+				Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Exception || text.StartsWith("Coroutine")) errors.Add(text); };
 				Assert.True(Fight(game, 400f), "the stage did not end: " + SequenceManager.GetCurrentSequenceType() + ", enemy hp " + EnemyHp() + ", deck hp " + BattleManager.DeckHp
 					+ ", units " + string.Join(",", BattleManager.GetBattleUnits(BattleUnit.UnitType.Player).ConvertAll(u => u.hp)) + ", hand " + string.Join(",", Hand().ConvertAll(c => BattleManager.GetUpActionType(c.BattleCard))) + ", deal " + HandsUi.EnableDeal);
 				Assert.Equal(SequenceManager.SequenceType.STAGE_END, SequenceManager.GetCurrentSequenceType());
@@ -102,6 +104,8 @@ namespace Sentai.Tests
 				// The result: the clear and its rewards (drops, first-clear bonus, exp) kept on the server and shown.
 				Assert.Equal("ステージクリア", TextOf("TitleText"));
 				Assert.Equal(4, GameObject.Find("Rewards").transform.childCount);
+				Assert.Equal(new[] { "×10", "×2", "×1", "×50" }, System.Array.ConvertAll(GameObject.Find("Rewards").GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text));
+				Assert.Empty(errors);
 				Assert.True(user.clearStages.ContainsKey(Stage));
 				Assert.Null(user.battle);
 				Assert.Equal(gems + 10, user.header.gemQuantity);
@@ -114,6 +118,42 @@ namespace Sentai.Tests
 				Assert.True(game.RunUntil(() => SystemDialog.IsOpen, 10f), "no return dialog");
 				PressDialogButton();
 				game.WaitForScene(SceneID.Home);
+			}
+		}
+
+		// Home's hero power messages, closed as they come (after the login bonus and the notices), grant auto at the
+		// auto message; in the stage the auto button plays the hand, the sentai changes and the combos until the clear.
+		// The battle's draws (seed 5) bring the field's fall and a sentai change after a super skill's name box.
+		[Fact]
+		public void AutoEarnedAtHomeFightsTheStageToItsClear()
+		{
+			using (var game = new GameHarness())
+			{
+				ServerUser user = game.BootToHome("Akane");
+				UnityEngine.Random.InitState(5);
+				Assert.True(game.RunUntil(() =>
+				{
+					if (!game.Tap("LoginBonusUi.onClickClose") && !game.Tap("InformationUi.OnClickClose") && SystemDialog.IsOpen) PressDialogButton();
+					return user.records.ContainsKey("AUTO_OK") && !SystemDialog.IsOpen;
+				}, 60f), "auto not granted");
+				StartStage(game, Stage);
+				game.WaitForScene(SceneID.Battle);
+				game.TapWhenShown("DeckAutoOffButton", "BattleUiControl.OnDeckAutoButton", 60f);
+				Assert.True(DeckAutoManager.IsAutoMode);
+
+				bool changed = false, skill = false;
+				Assert.True(game.RunUntil(() =>
+				{
+					if (GameObject.Find("LegendMemoryCloseButton") != null) game.Tap("LegendMemoryUi.OnClickClose");
+					changed |= BattleComboManager.isChangeMode;
+					skill |= BattleManager.UIControl.skillTextUi.gameObject.activeInHierarchy;
+					return StageOver();
+				}, 400f), "the stage did not end on auto: " + SequenceManager.GetCurrentSequenceType() + ", enemy hp " + EnemyHp() + ", deck hp " + BattleManager.DeckHp);
+				Assert.Equal(SequenceManager.SequenceType.STAGE_END, SequenceManager.GetCurrentSequenceType());
+				Assert.Equal(0, EnemyHp());
+				Assert.True(game.RunUntil(() => GameObject.Find("RewardCloseButton") != null, 30f), "no reward window");
+				Assert.True(user.clearStages.ContainsKey(Stage));
+				Assert.True(changed && skill);
 			}
 		}
 
@@ -209,6 +249,15 @@ namespace Sentai.Tests
 				Assert.False(user.clearStages.ContainsKey(Stage));
 				Assert.Equal(new[] { gems, mana, badges, exp, energy }, new[] { user.header.gemQuantity, user.header.manaQuantity, user.Item(2), user.exp, user.header.vEnergy });
 				Assert.False(GameObject.Find("PauseScreen") != null);
+
+				// After the game over's lesson, its retry leads back to the deck screen; nothing of the battle runs on there.
+				var errors = new List<string>();
+				Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Exception) errors.Add(text); };
+				Assert.True(game.RunUntil(() => { game.Tap("TutorialUi.OnClickOk"); return GameObject.Find("GameOverRetryButton") != null; }, 20f), "no game over");
+				Assert.True(game.Tap("GameOverUi.OnClickRetry"));
+				game.WaitForScene(SceneID.DeckBrowse);
+				Assert.Empty(errors);
+				Assert.False(SingletonMonoBehaviour<BattleManager>.DoesInstanceExist());
 			}
 		}
 
