@@ -20,20 +20,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(manager, "ui", ui);
 			SceneBuilder.Set(manager, "cardSpriteLoader", sprites);
 
-			GameObject list = SceneBuilder.Object("CardList", t);
-			CardDragSwap swap = list.AddComponent<CardDragSwap>();
-			SceneBuilder.Set(swap, "canvasScaler", list.AddComponent<CanvasScaler>());
-			var cards = new CardData[PartyManager.DOJO_PARTY_COUNT];
-			for (int i = 0; i < cards.Length; i++)
-			{
-				int no = i;
-				GameObject frame = SceneBuilder.Object("PartyFrame" + i, list.transform);
-				SceneBuilder.Button(frame.transform, "EmptyCardButton" + i, () => ui.OnClickEmptyCard(no));
-				cards[i] = Card(frame.transform, "PartyCard" + i);
-			}
-			SceneBuilder.Set(swap, "cardData", cards);
-			SceneBuilder.Set(manager, "cardDragSwapUi", swap);
-			SceneBuilder.Set(manager, "cardList", list);
+			SceneBuilder.Set(manager, "cardList", PartyCards(t, manager, PartyManager.DOJO_PARTY_COUNT, ui.OnClickEmptyCard));
 
 			LegendiaIcon legendia = SceneBuilder.Add<LegendiaIcon>("SelectedLegendia", t, false);
 			SceneBuilder.Set(ui, "selectedLegendia", legendia);
@@ -42,20 +29,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Button(t, "DojoBattleStartButton", ui.OnClickBattleStart);
 			SceneBuilder.Button(t, "DojoCancelButton", ui.OnClickCancel);
 
-			SelectCardDialog cardDialog = SceneBuilder.Add<SelectCardDialog>("SelectCardDialog", t);
-			SceneBuilder.Set(cardDialog, "selectPrefab", SceneBuilder.CardButton(Card(cardDialog.transform, "SelectCard")));
-			SceneBuilder.Set(cardDialog, "selectContentArea", SceneBuilder.Object("SelectCardContent", cardDialog.transform));
-			SceneBuilder.Button(cardDialog.transform, "SelectCardSeekButton", cardDialog.OnClickSeek);
-			SceneBuilder.Button(cardDialog.transform, "SelectCardCloseButton", cardDialog.OnClickClose);
-			SceneBuilder.Set(manager, "selectCardDialog", cardDialog);
-
-			SelectDiaDialog diaDialog = SceneBuilder.Add<SelectDiaDialog>("SelectDiaDialog", t);
-			GameObject dia = SceneBuilder.Object("SelectDia", diaDialog.transform);
-			SceneBuilder.Add<LegendiaIcon>("LegendiaIcon", dia.transform);
-			SceneBuilder.Set(diaDialog, "selectPrefab", dia);
-			SceneBuilder.Set(diaDialog, "selectContentArea", SceneBuilder.Object("SelectDiaContent", diaDialog.transform));
-			SceneBuilder.Button(diaDialog.transform, "SelectDiaCloseButton", diaDialog.OnClickClose);
-			SceneBuilder.Set(manager, "selectDiaDialog", diaDialog);
+			SelectDialogs(t, manager);
 
 			BossDetailDialogUi boss = SceneBuilder.Add<BossDetailDialogUi>("BossDetailDialog", t, false);
 			SceneBuilder.Set(boss, "tweenScale", SceneBuilder.Tween<WindowAnimation>("Window", boss.transform, 0.2f));
@@ -68,6 +42,46 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(model, "baseController", new RuntimeAnimatorController(new[] { SceneBuilder.Clip("Idle", 1f) }));
 			SceneBuilder.Set(model, "anim", model.gameObject.AddComponent<Animator>());
 			SceneBuilder.Set(manager, "bossModel", model);
+		}
+
+		// The party's cards (each a frame whose empty slot's button calls onEmpty with its place) under CardList, which
+		// swaps them by drag; set as the manager's cardDragSwapUi.
+		public static GameObject PartyCards(Transform parent, Component manager, int count, UnityEngine.Events.UnityAction<int> onEmpty)
+		{
+			GameObject list = SceneBuilder.Object("CardList", parent);
+			CardDragSwap swap = list.AddComponent<CardDragSwap>();
+			SceneBuilder.Set(swap, "canvasScaler", list.AddComponent<CanvasScaler>());
+			var cards = new CardData[count];
+			for (int i = 0; i < cards.Length; i++)
+			{
+				int no = i;
+				GameObject frame = SceneBuilder.Object("PartyFrame" + i, list.transform);
+				SceneBuilder.Button(frame.transform, "EmptyCardButton" + i, () => onEmpty(no));
+				cards[i] = Card(frame.transform, "PartyCard" + i);
+			}
+			SceneBuilder.Set(swap, "cardData", cards);
+			SceneBuilder.Set(manager, "cardDragSwapUi", swap);
+			return list;
+		}
+
+		// The card and legendia choice dialogs (each choice pressable), set as the manager's selectCardDialog and selectDiaDialog.
+		public static void SelectDialogs(Transform parent, Component manager)
+		{
+			SelectCardDialog cardDialog = SceneBuilder.Add<SelectCardDialog>("SelectCardDialog", parent);
+			SceneBuilder.Set(cardDialog, "selectPrefab", SceneBuilder.CardButton(Card(cardDialog.transform, "SelectCard")));
+			SceneBuilder.Set(cardDialog, "selectContentArea", SceneBuilder.Object("SelectCardContent", cardDialog.transform));
+			SceneBuilder.Button(cardDialog.transform, "SelectCardSeekButton", cardDialog.OnClickSeek);
+			SceneBuilder.Button(cardDialog.transform, "SelectCardCloseButton", cardDialog.OnClickClose);
+			SceneBuilder.Set(manager, "selectCardDialog", cardDialog);
+
+			SelectDiaDialog diaDialog = SceneBuilder.Add<SelectDiaDialog>("SelectDiaDialog", parent);
+			GameObject dia = SceneBuilder.Object("SelectDia", diaDialog.transform);
+			LegendiaIcon choice = SceneBuilder.Add<LegendiaIcon>("LegendiaIcon", dia.transform);
+			SceneBuilder.OnClick(choice.gameObject.AddComponent<Button>(), choice.OnClick);
+			SceneBuilder.Set(diaDialog, "selectPrefab", dia);
+			SceneBuilder.Set(diaDialog, "selectContentArea", SceneBuilder.Object("SelectDiaContent", diaDialog.transform));
+			SceneBuilder.Button(diaDialog.transform, "SelectDiaCloseButton", diaDialog.OnClickClose);
+			SceneBuilder.Set(manager, "selectDiaDialog", diaDialog);
 		}
 
 		static CardData Card(Transform parent, string name)

@@ -16,19 +16,7 @@ namespace Sentai.Host.Scenes
 			ui.transform.SetParent(t, false);
 			SceneBuilder.Set(manager, "ui", ui);
 
-			GameObject list = SceneBuilder.Object("CardList", t);
-			CardDragSwap swap = list.AddComponent<CardDragSwap>();
-			SceneBuilder.Set(swap, "canvasScaler", list.AddComponent<CanvasScaler>());
-			var cards = new CardData[PartyManager.SURVIVAL_PARTY_COUNT];
-			for (int i = 0; i < cards.Length; i++)
-			{
-				int no = i;
-				GameObject frame = SceneBuilder.Object("PartyFrame" + i, list.transform);
-				SceneBuilder.Button(frame.transform, "EmptyCardButton" + i, () => ui.OnClickEmptyCard(no));
-				cards[i] = Card(frame.transform, "PartyCard" + i);
-			}
-			SceneBuilder.Set(swap, "cardData", cards);
-			SceneBuilder.Set(manager, "cardDragSwapUi", swap);
+			DojoPartyScene.PartyCards(t, manager, PartyManager.SURVIVAL_PARTY_COUNT, ui.OnClickEmptyCard);
 
 			var icons = new LegendiaIcon[PartyManager.SURVIVAL_LEGENDIA_COUNT];
 			var empties = new Button[icons.Length];
@@ -48,28 +36,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(manager, "decisionButton", SceneBuilder.Button(t, "SurvivalDecisionButton", ui.OnClickDecision));
 			SceneBuilder.Button(t, "SurvivalCancelButton", ui.OnClickCancel);
 
-			SelectCardDialog cardDialog = SceneBuilder.Add<SelectCardDialog>("SelectCardDialog", t);
-			SceneBuilder.Set(cardDialog, "selectPrefab", SceneBuilder.CardButton(Card(cardDialog.transform, "SelectCard")));
-			SceneBuilder.Set(cardDialog, "selectContentArea", SceneBuilder.Object("SelectCardContent", cardDialog.transform));
-			SceneBuilder.Button(cardDialog.transform, "SelectCardSeekButton", cardDialog.OnClickSeek);
-			SceneBuilder.Button(cardDialog.transform, "SelectCardCloseButton", cardDialog.OnClickClose);
-			SceneBuilder.Set(manager, "selectCardDialog", cardDialog);
-
-			SelectDiaDialog diaDialog = SceneBuilder.Add<SelectDiaDialog>("SelectDiaDialog", t);
-			GameObject dia = SceneBuilder.Object("SelectDia", diaDialog.transform);
-			LegendiaIcon choice = SceneBuilder.Add<LegendiaIcon>("LegendiaIcon", dia.transform);
-			SceneBuilder.OnClick(choice.gameObject.AddComponent<Button>(), choice.OnClick);
-			SceneBuilder.Set(diaDialog, "selectPrefab", dia);
-			SceneBuilder.Set(diaDialog, "selectContentArea", SceneBuilder.Object("SelectDiaContent", diaDialog.transform));
-			SceneBuilder.Button(diaDialog.transform, "SelectDiaCloseButton", diaDialog.OnClickClose);
-			SceneBuilder.Set(manager, "selectDiaDialog", diaDialog);
-		}
-
-		static CardData Card(Transform parent, string name)
-		{
-			CardData card = SceneBuilder.Add<CardData>(name, parent);
-			SceneBuilder.Set(card, "cardModel", SceneBuilder.Add<CardModel>("CardModel", card.transform));
-			return card;
+			DojoPartyScene.SelectDialogs(t, manager);
 		}
 	}
 }
