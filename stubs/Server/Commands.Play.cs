@@ -286,7 +286,7 @@ namespace Sentai.Server
 			return new JObject { ["listGashaInfoDto"] = list };
 		}
 
-		// takes the price, then draws drawableQuantity cards from the pool by rate
+		// takes the price, then draws drawableQuantity cards from the pool by rate (and gives its present)
 		private JObject DrawGasha()
 		{
 			int gdid = Int("gdid");
@@ -311,6 +311,8 @@ namespace Sentai.Server
 				JObject hit = pool.First(p => (roll -= (int)p["rate"]) < 0);
 				drawn.Add(users.GiveCard(user, (long)hit["cid"]));
 			}
+			// the tutorial gasha's present, shown after the draw, is held too
+			if (gasha["present"] != null) users.GiveCard(user, (long)gasha["present"]);
 			user.AddCount(UserStore.CounterGasha, times);
 			return new JObject { ["listDrawnCardDto"] = drawn };
 		}
