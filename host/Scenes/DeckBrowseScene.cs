@@ -1,6 +1,6 @@
 namespace Sentai.Host.Scenes
 {
-	// The deck: its cards, the sentai emblems and legendia of the deck, the card's status dialog.
+	// The deck: its cards, the sentai emblems and legendia of the deck, the card's status dialog, a sentai's edit dialog.
 	public static class DeckBrowseScene
 	{
 		public static void Build()
@@ -13,6 +13,14 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "scrollRect", list.GetComponent<UnityEngine.UI.ScrollRect>());
 			DeckDetailUi detail = SceneBuilder.Add<DeckDetailUi>("DeckDetail", ui.transform);
 			SceneBuilder.Set(ui, "deckDetail", detail);
+			var emblems = new EmblemModel[4];
+			for (int i = 0; i < emblems.Length; i++)
+			{
+				int index = i;
+				emblems[i] = SceneBuilder.Add<EmblemModel>("SentaiEmblem", detail.transform);
+				SceneBuilder.OnClick(emblems[i].gameObject.AddComponent<UnityEngine.UI.Button>(), () => detail.OnClickEmblem(index));
+			}
+			SceneBuilder.Set(detail, "emblems", emblems);
 			SceneBuilder.Set(ui, "backButton", SceneBuilder.Button(ui.transform, "BackButton", ui.OnClickBack));
 			SceneBuilder.Set(ui, "battleStartButton", Common(ui.transform, "BattleStartButton", ui.OnClickBattleStart));
 			SceneBuilder.Set(ui, "cancelButton", Common(ui.transform, "CancelButton", ui.OnClickCancel));
@@ -25,6 +33,11 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(manager, "itemControllerLimited", list);
 			SceneBuilder.Set(manager, "cardIconManager", icons);
 			SceneBuilder.Set(manager, "cardStatus", CardListSelectScene.CardStatus(root.SsOverlayUiRoot));
+			SentaiEditDialog sentaiEdit = SceneBuilder.Dialog<SentaiEditDialog>("SentaiEditDialog", root.SsOverlayUiRoot);
+			SceneBuilder.Set(sentaiEdit, "sentaiLogo", SceneBuilder.Add<UnityEngine.UI.Image>("SentaiLogo", sentaiEdit.transform));
+			SceneBuilder.Button(sentaiEdit.transform, "SentaiCardButton", sentaiEdit.OnClickSentaiCard);
+			SceneBuilder.Button(sentaiEdit.transform, "SentaiRemoveButton", sentaiEdit.OnClickSentaiRemove);
+			SceneBuilder.Set(manager, "sentaiEditDialog", sentaiEdit);
 		}
 
 		// A button that dims while it can't be pressed.

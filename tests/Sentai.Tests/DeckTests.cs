@@ -29,7 +29,7 @@ namespace Sentai.Tests
 		}
 
 		// The shown icon of a card in the scene's card list.
-		static CardData Icon(long cid)
+		internal static CardData Icon(long cid)
 		{
 			return Object.FindObjectsOfType<CardData>().FirstOrDefault(c => c.uCard != null && c.uCard.tUserCard.cid == cid);
 		}

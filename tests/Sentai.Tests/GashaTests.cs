@@ -168,7 +168,7 @@ namespace Sentai.Tests
 
 		// A player whose tutorial gasha is still to draw (the game leads there from Opening; here from Home, with the
 		// limit-break guide already seen so it does not take the tutorial's place): only the free tutorial gasha is
-		// open, the tutorial's messages lead through the draw and the present card, then on to the deck for stage 3.
+		// open, the tutorial's messages lead through the draw and the present card (held too), then on to the deck for stage 3.
 		[Fact]
 		public void TutorialGashaIsFreeAndLeadsOnToTheDeck()
 		{
@@ -190,7 +190,7 @@ namespace Sentai.Tests
 				}));
 
 				Assert.Equal(300, user.Gems);
-				Assert.Equal(new List<long> { 1004 }, Gained(user, before));
+				Assert.Equal(new List<long> { 1004, 2016 }, Gained(user, before));
 				Assert.Equal("true", user.records["TutorialGasha"]);
 				Assert.Equal(TutorialManager.TutorialStageId_3, SceneChangeManager.CurrentStageIndex);
 			}

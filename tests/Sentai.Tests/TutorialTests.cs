@@ -37,6 +37,12 @@ namespace Sentai.Tests
 			return game.Server.Users.Find(Data.Load(Data.Key.UID, -1));
 		}
 
+		// A lesson's message or picture is up.
+		static bool Reading()
+		{
+			return TutorialUi.IsActive() && (Field<GameObject>(TutorialUi.Instance, "imageObject").activeSelf || Field<GameObject>(TutorialUi.Instance, "messageObject").activeSelf);
+		}
+
 		static string Shown()
 		{
 			return Field<UnityEngine.UI.Text>(TutorialUi.Instance, "messageText").text;
@@ -92,7 +98,7 @@ namespace Sentai.Tests
 
 		// A new player plays the tutorial from the title as each lesson asks: stage 1's two battles (the named cards flicked
 		// up, the V button, the sentai change trigger pulled left), stage 2's combos until the soul runs short, its sentai
-		// change and V, then the free tutorial gasha, up to the deck edit lesson; each step is recorded on the server.
+		// change and V, then the free tutorial gasha, the deck edit and level-up lessons, to stage 3; each step is recorded on the server.
 		[Fact]
 		public void NewPlayerPlaysTheTutorialBattlesAndGashaToTheDeckLesson()
 		{
@@ -135,6 +141,41 @@ namespace Sentai.Tests
 				Assert.Equal(TutorialManager.TutorialStageId_3, SceneChangeManager.CurrentStageIndex);
 				Assert.Single(user.cards, c => c.cid == 1004);
 				Assert.Equal(gems + 10, user.header.gemQuantity);
+
+				// The deck lesson, each control pressed once its lesson points at it: the Juohger emblem, its cards, the
+				// new HERO Juoh Eagle (the held N one swapped out), the deck; then the eagle strengthened by holding its
+				// badge button, its status closed and the battle started.
+				var steps = new Queue<(TutorialManager.TutorialType lesson, System.Func<GameObject> control, float hold)>(new (TutorialManager.TutorialType, System.Func<GameObject>, float)[]
+				{
+					(TutorialManager.TutorialType.TutorialDeckEdit, () => System.Array.Find(Object.FindObjectsOfType<EmblemModel>(), e => e.SentaiId == 40)?.gameObject, 0f),
+					(TutorialManager.TutorialType.TutorialDeckEdit2, () => GameObject.Find("SentaiCardButton"), 0f),
+					(TutorialManager.TutorialType.TutorialDeckEdit3, () => DeckTests.Icon(2016)?.gameObject, 0f),
+					(TutorialManager.TutorialType.TutorialDeckEdit4, () => GameObject.Find("buttonRight"), 0f),
+					(TutorialManager.TutorialType.TutorialDeckEdit6, () => GameObject.Find("AddDeckButton"), 0f),
+					(TutorialManager.TutorialType.TutorialDeckEdit8, () => DeckTests.Icon(2016)?.gameObject, 0f),
+					(TutorialManager.TutorialType.TutorialDeckEdit9, () => GameObject.Find("BadgeButton0"), 3f),
+					(TutorialManager.TutorialType.TutorialDeckEdit10, () => GameObject.Find("CloseButton"), 0f),
+					(TutorialManager.TutorialType.TutorialDeckEdit11, () => GameObject.Find("BattleStartButton"), 0f),
+				});
+				Assert.True(game.RunUntil(() =>
+				{
+					if (ReadTutorial(1f) || Reading() || steps.Count == 0 || !TutorialManager.flags.Contains(steps.Peek().lesson)) { }
+					else if (steps.Peek().control() != null)
+					{
+						var step = steps.Dequeue();
+						Assert.Null(Controls.Press(step.control(), step.hold));
+					}
+					game.RunFor(0.3f);
+					return steps.Count == 0 && game.SceneIsUp(SceneID.Battle);
+				}, 300f), "deck lesson stopped before " + (steps.Count > 0 ? steps.Peek().lesson.ToString() : "the battle") + " in " + SceneManager.CurrentSceneId);
+				Assert.Equal("true", user.records["Tutorial" + TutorialManager.TutorialProgress.DeckEdit]);
+				Assert.Equal("true", user.records["Tutorial" + TutorialManager.TutorialProgress.CardLevelup]);
+				var eagle = user.cards.Find(c => c.cid == 2016);
+				Assert.True(eagle.level > 1);
+				string[] deck = user.Deck(101).cardIds.Split(',');
+				Assert.Contains(eagle.id.ToString(), deck);
+				Assert.DoesNotContain(user.cards.Find(c => c.cid == 2001).id.ToString(), deck);
+				Assert.Equal(TutorialManager.TutorialStageId_3, user.battle.stageId);
 			}
 		}
 
