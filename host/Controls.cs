@@ -171,8 +171,19 @@ namespace Sentai.Host
 				if (PointerInput.CannotTouch(go) != null || (selectable != null ? !selectable.IsInteractable() : Takes(go) != null)) sb.Append(" (not interactable)");
 				foreach (Text t in go.GetComponentsInChildren<Text>())
 					if (t.text.Length > 0 && Owner(t.transform) == go) sb.Append(" \"").Append(t.text.Replace("\n", " ")).Append('"');
+				string card = Pictured(go);
+				if (card != null) sb.Append(" [").Append(card).Append(']');
 			}
 			return sb.ToString();
+		}
+
+		// The card a card control pictures (its art, which the screen does not list), by name.
+		static string Pictured(GameObject go)
+		{
+			BattleCardUi battleCard = Get<BattleCardUi>(go);
+			if (battleCard != null && battleCard.BattleCard != null) return battleCard.BattleCard.card.mCard.name;
+			CardData icon = Get<CardData>(go);
+			return icon != null && icon.uCard != null && icon.uCard.mCard != null ? icon.uCard.mCard.name : null;
 		}
 
 		// The object's component of that type (a placeholder object is not asked, which would make one).

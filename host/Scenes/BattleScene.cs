@@ -31,6 +31,9 @@ namespace Sentai.Host.Scenes
 			SentaiChange(ui.transform);
 			SceneBuilder.Set(ui, "_pinchModeUi", PinchMode(ui.transform));
 			SceneBuilder.Set(ui, "_sentaiComboUi", SentaiCombo(ui.transform));
+			ComboButton combo = SceneBuilder.Add<ComboButton>("ComboButton", ui.transform);
+			SceneBuilder.OnClick(combo.gameObject.AddComponent<Button>(), ui.OnComboButton);
+			SceneBuilder.Set(ui, "_comboButton", combo);
 			SceneBuilder.Set(ui, "_skillSelectUi", SkillSelect(ui.transform));
 			SceneBuilder.Set(ui, "_cardSelectUi", SceneBuilder.Add<CardSelectUi>("CardSelectUi", ui.transform, false));
 			SceneBuilder.Set(ui, "_handsSelectUi", SceneBuilder.Add<HandsSelectUi>("HandsSelectUi", ui.transform, false));

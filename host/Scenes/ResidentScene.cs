@@ -32,7 +32,9 @@ namespace Sentai.Host.Scenes
 			Image backAlpha = SceneBuilder.Add<Image>("BackAlpha", tutorial.transform);
 			backAlpha.gameObject.AddComponent<InstantTextureMask>();
 			SceneBuilder.Set(tutorial, "backAlpha", backAlpha);
-			SceneBuilder.Set(tutorial, "buttonOk", SceneBuilder.Button(tutorial.transform, "buttonOk", tutorial.OnClickOk));
+			GameObject picture = SceneBuilder.Object("imageObject", tutorial.transform, false);
+			SceneBuilder.Set(tutorial, "imageObject", picture);
+			SceneBuilder.Set(tutorial, "buttonOk", SceneBuilder.Button(picture.transform, "buttonOk", tutorial.OnClickOk));
 			foreach (string navi in new[] { "naviAnimation", "naviLongAnimation", "naviLeftAnimation" })
 				SceneBuilder.Set(tutorial, navi, SceneBuilder.Tween<uTweenAnchoredPosition>(navi, tutorial.transform, 0.5f).gameObject);
 			SceneBuilder.Set(tutorial, "descriptionBigGameObject", SceneBuilder.Tween<uTweenAlpha>("DescriptionBig", tutorial.transform, 0.5f).gameObject);

@@ -550,6 +550,12 @@ namespace Sentai.Server
 		private JObject Reward(JObject r)
 		{
 			users.Give(user, (string)r["type"], (long)r["id"], (int)r["quantity"]);
+			// a tutorial's legendia is set into the deck of the stage that teaches it
+			if (r["deckId"] != null)
+			{
+				TUserDeck deck = user.Deck((int)r["deckId"]);
+				deck.legendiaIds = string.Join(",", Dto.Ids(deck.legendiaIds).Concat(new[] { user.legendias.Last().id }));
+			}
 			int rarity = (string)r["type"] == "CARD" ? (int?)master.Find("MCard", "cid", (long)r["id"])?["rarity"] ?? 0 : 0;
 			return Dto.Bonus((string)r["type"], (long)r["id"], (int)r["quantity"], rarity);
 		}

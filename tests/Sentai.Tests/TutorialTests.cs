@@ -125,7 +125,7 @@ namespace Sentai.Tests
 				}, 1200f), "deck lesson not reached: scene " + SceneManager.CurrentSceneId + " " + SequenceManager.GetCurrentSequenceType() + " tutorial " + TutorialUi.IsActive() + " scale " + BattleTimeControl.WorldTotalTimeScale + " enemies " + (BattleManager.Instance != null ? string.Join("/", BattleManager.GetBattleUnits(BattleUnit.UnitType.Enemy).ConvertAll(u => u.hp)) : "") + ", lessons " + string.Join(", ", TutorialManager.flags) + ", played " + string.Join(" ", played));
 
 				Assert.Equal(new[] { "40re101", "40bl101", "40ye101", "40gr101", "40wh101", "V", "trigger", "21re002", "21bl001", "21ye001", "21gr001", "21pi001", "V",
-					"09re002", "09bl001", "09bk001", "21re002", "21bl001", "09ye001", "21ye001", "36ye001", "trigger", "40re101", "40bl101", "40ye101", "40gr101", "40wh101", "V" }, played.ToArray());
+					"09re002", "09bl001", "09bk001", "21re002", "21bl001", "09ye001", "21ye001", "36ye001", "trigger", "40re101", "40bl101", "40ye101", "40gr101", "40wh101", "V slash" }, played.ToArray());
 				foreach (TutorialManager.TutorialType lesson in new[] { TutorialManager.TutorialType.TutorialStageMainNanori, TutorialManager.TutorialType.TutorialStageVComboEnd,
 					TutorialManager.TutorialType.TutorialStageBattle2SentaiChange, TutorialManager.TutorialType.TutorialStageBattle2VComboEnd, TutorialManager.TutorialType.TutorialStageBattle2Victory,
 					TutorialManager.TutorialType.TutorialStage2Combo8, TutorialManager.TutorialType.TutorialStage2SentaiChange2, TutorialManager.TutorialType.TutorialStage2VComboTouch,
@@ -199,8 +199,9 @@ namespace Sentai.Tests
 			}
 			if (Field<GameObject>(ui, "naviAnimation").activeSelf && BattleManager.UIControl.comboButton.IsActive && BattleComboManager.GetSentaiComboState() == BattleComboManager.State.ENABLE)
 			{
-				BattleManager.UIControl.OnComboButton();
-				played.Add("V");
+				Assert.Null(Controls.Press(BattleManager.UIControl.comboButton.gameObject));
+				// V, or "V slash" where a legendia turns it into another skill
+				played.Add(LegendiaManager.GetEffects(Legendia.Effect.CHANGE_COMBO_SKILL).Count > 0 ? "V slash" : "V");
 				return;
 			}
 			if (!HandsUi.EnableDeal) return;
