@@ -138,8 +138,64 @@ namespace Sentai.Tests
 			}
 		}
 
+		// A player back from the deck lessons (the HERO Juoh Eagle swapped into the Juohger deck for the normal one) fights
+		// tutorial stage 3 as its lessons ask, the Eagle's SUPERSKILL by a right flick, to its clear; the second movie and its
+		// bonus, the name asked and registered, Home; started again, the game goes to Home.
+		[Fact]
+		public void PlayerBackFromTheDeckLessonsFightsStage3ToHome()
+		{
+			using (var game = new GameHarness())
+			{
+				ServerUser user = game.Server.Users.Create("", false);
+				foreach (string step in new[] { "Movie1", "Stage1_1", "Stage1_2", "Gasha", "DeckEdit", "CardLevelup" }) user.records["Tutorial" + step] = "true";
+				for (int stage = 2011001; stage <= 2011003; stage++) user.clearStages[stage] = 60000;
+				var deck = user.Deck(101);
+				var ids = new List<string>(deck.cardIds.Split(','));
+				ids.Remove(user.cards.Find(c => c.cid == 2001).id.ToString());
+				ids.Add(game.Server.Users.AddCard(user, 2016).id.ToString());
+				deck.cardIds = string.Join(",", ids);
+				deck.startCardId = long.Parse(ids[0]);
+				game.SavePlayer(user);
+				// The title starts the tutorial again at its movie and first battle, whose end leads to the Opening: from there.
+				game.Boot();
+				game.TapWhenShown("ScreenCoverPCCButton", "TermsOfService.OnClickedPCC");
+				game.WaitForScene(SceneID.Title);
+				Assert.True(game.Tap("TitleManager.OnClickScreen"));
+				game.WaitForScene(SceneID.Battle);
+				SceneChangeManager.SceneChange(SceneID.Battle, SceneID.Opening);
+				game.WaitForScene(SceneID.Battle);
+				Assert.Equal(TutorialManager.TutorialStageId_3, BattleStageManager.mStage.stageId);
+				var played = new List<string>();
+				Assert.True(game.RunUntil(() =>
+				{
+					if (ReadTutorial(1f)) { }
+					else if (game.SceneIsUp(SceneID.Battle)) PlayBattle(game, played);
+					else foreach (string button in new[] { "ResumeButton", "buttonCenter" })
+						if (GameObject.Find(button) != null) Controls.Press(GameObject.Find(button));
+					game.RunFor(0.3f);
+					return GameObject.Find("NameInputField") != null;
+				}, 1200f), "name input not reached: scene " + SceneManager.CurrentSceneId + " " + SequenceManager.GetCurrentSequenceType() + " tutorial " + TutorialUi.IsActive() + ", lessons " + string.Join(", ", TutorialManager.flags) + ", played " + string.Join(" ", played));
+				Assert.Equal(new[] { "40bl101", "40ye101", "40re103 right" }, played.GetRange(0, 3));
+				Assert.Equal("true", user.records["Tutorial" + TutorialManager.TutorialProgress.Stage1_3]);
+				Assert.Equal("true", user.records["Tutorial" + TutorialManager.TutorialProgress.Movie2]);
+
+				Controls.Line("type NameInputField レッド");
+				Assert.Null(Controls.Press(GameObject.Find("NameInputOkButton")));
+				game.WaitForScene(SceneID.Home);
+				Assert.Equal("レッド", user.header.name);
+
+				game.Restart();
+				game.Boot();
+				game.TapWhenShown("ScreenCoverPCCButton", "TermsOfService.OnClickedPCC");
+				game.WaitForScene(SceneID.Title);
+				Assert.True(game.Tap("TitleManager.OnClickScreen"));
+				game.WaitForScene(SceneID.Home);
+			}
+		}
+
 		// What a lesson of the battle asks, done as a finger would: the trigger pulled left when the lesson says so, the V
-		// button pressed where the lesson points, else the card the lesson names (any usable card once none is named) flicked up.
+		// button pressed where the lesson points, the card it names flicked right when it says so, else the card the lesson
+		// names (any usable card once none is named) flicked up.
 		static void PlayBattle(GameHarness game, List<string> played)
 		{
 			if (SequenceManager.GetCurrentSequenceType() >= SequenceManager.SequenceType.STAGE_END)
@@ -162,9 +218,18 @@ namespace Sentai.Tests
 				played.Add("V");
 				return;
 			}
-			if (!HandsUi.EnableDeal) return;
 			string named = Field<string>(HandsUi.Instance, "canDealCard");
-			BattleCardUi card = new List<BattleCardUi>(HandsUi.HandsRoot.GetComponentsInChildren<BattleCardUi>()).Find(c =>
+			var hand = new List<BattleCardUi>(HandsUi.HandsRoot.GetComponentsInChildren<BattleCardUi>());
+			if (Field<GameObject>(ui, "descriptionBigGameObject").activeSelf && Field<UnityEngine.UI.Text>(ui, "descriptionBigText").text.Contains("右フリック"))
+			{
+				BattleCardUi ss = hand.Find(c => c.BattleCard.card.mCard.strCid == named);
+				if (ss == null) return;
+				played.Add(named + " right");
+				Assert.Null(Controls.Flick(ss.gameObject, "right"));
+				return;
+			}
+			if (!HandsUi.EnableDeal || TutorialUi.IsActive()) return;
+			BattleCardUi card = hand.Find(c =>
 			{
 				BattleCard.ActionType type = BattleManager.GetUpActionType(c.BattleCard);
 				return type != BattleCard.ActionType.NONE && BattleCardManager.CanUse(c.BattleCard, type) && (named == "" || named == c.BattleCard.card.mCard.strCid);
