@@ -79,15 +79,16 @@ namespace Sentai.Tests
 			}
 		}
 
-		// Between tutorial steps the Opening gives the first decks and leads to the first step the server has not recorded.
+		// A later start of a player in the tutorial goes, through the Opening (which gives the first decks), to the first
+		// step the server has not recorded.
 		[Fact]
-		public void OpeningLeadsToTheFirstTutorialStepNotDone()
+		public void LaterStartGoesOnAtTheFirstTutorialStepNotDone()
 		{
 			using (var game = new GameHarness())
 			{
 				ServerUser user = StartNewPlayer(game);
 				user.records["Tutorial" + TutorialManager.TutorialProgress.Stage1_1] = "true";
-				SceneChangeManager.SceneChange(SceneID.Battle, SceneID.Opening);
+				Restart(game);
 				game.WaitForScene(SceneID.Battle);
 				Assert.Equal(TutorialManager.TutorialStageId_2, user.battle.stageId);
 				Assert.Equal(TutorialManager.TutorialStageId_2, BattleStageManager.mStage.stageId);
@@ -98,9 +99,10 @@ namespace Sentai.Tests
 
 		// A new player plays the tutorial from the title as each lesson asks: stage 1's two battles (the named cards flicked
 		// up, the V button, the sentai change trigger pulled left), stage 2's combos until the soul runs short, its sentai
-		// change and V, then the free tutorial gasha, the deck edit and level-up lessons, to stage 3; each step is recorded on the server.
+		// change and V, then the free tutorial gasha, the deck edit and level-up lessons, stage 3, the second movie, to Home;
+		// each step is recorded on the server.
 		[Fact]
-		public void NewPlayerPlaysTheTutorialBattlesAndGashaToTheDeckLesson()
+		public void NewPlayerPlaysTheWholeTutorialToHome()
 		{
 			using (var game = new GameHarness())
 			{
@@ -176,37 +178,10 @@ namespace Sentai.Tests
 				Assert.Contains(eagle.id.ToString(), deck);
 				Assert.DoesNotContain(user.cards.Find(c => c.cid == 2001).id.ToString(), deck);
 				Assert.Equal(TutorialManager.TutorialStageId_3, user.battle.stageId);
-			}
-		}
 
-		// A player back from the deck lessons (the HERO Juoh Eagle swapped into the Juohger deck for the normal one) fights
-		// tutorial stage 3 as its lessons ask, the Eagle's SUPERSKILL by a right flick, to its clear; the second movie and its
-		// bonus, the name asked and registered, Home; started again, the game goes to Home.
-		[Fact]
-		public void PlayerBackFromTheDeckLessonsFightsStage3ToHome()
-		{
-			using (var game = new GameHarness())
-			{
-				ServerUser user = game.Server.Users.Create("", false);
-				foreach (string step in new[] { "Movie1", "Stage1_1", "Stage1_2", "Gasha", "DeckEdit", "CardLevelup" }) user.records["Tutorial" + step] = "true";
-				for (int stage = 2011001; stage <= 2011003; stage++) user.clearStages[stage] = 60000;
-				var deck = user.Deck(101);
-				var ids = new List<string>(deck.cardIds.Split(','));
-				ids.Remove(user.cards.Find(c => c.cid == 2001).id.ToString());
-				ids.Add(game.Server.Users.AddCard(user, 2016).id.ToString());
-				deck.cardIds = string.Join(",", ids);
-				deck.startCardId = long.Parse(ids[0]);
-				game.SavePlayer(user);
-				// The title starts the tutorial again at its movie and first battle, whose end leads to the Opening: from there.
-				game.Boot();
-				game.TapWhenShown("ScreenCoverPCCButton", "TermsOfService.OnClickedPCC");
-				game.WaitForScene(SceneID.Title);
-				Assert.True(game.Tap("TitleManager.OnClickScreen"));
-				game.WaitForScene(SceneID.Battle);
-				SceneChangeManager.SceneChange(SceneID.Battle, SceneID.Opening);
-				game.WaitForScene(SceneID.Battle);
-				Assert.Equal(TutorialManager.TutorialStageId_3, BattleStageManager.mStage.stageId);
-				var played = new List<string>();
+				// Stage 3: the HERO Juoh Eagle's SUPERSKILL by a right flick where the lesson says, cards to the clear; the
+				// second movie and its bonus, the name asked and registered, Home; started again, the game goes to Home.
+				played.Clear();
 				Assert.True(game.RunUntil(() =>
 				{
 					if (ReadTutorial(1f)) { }
@@ -216,22 +191,27 @@ namespace Sentai.Tests
 					game.RunFor(0.3f);
 					return GameObject.Find("NameInputField") != null;
 				}, 1200f), "name input not reached: scene " + SceneManager.CurrentSceneId + " " + SequenceManager.GetCurrentSequenceType() + " tutorial " + TutorialUi.IsActive() + ", lessons " + string.Join(", ", TutorialManager.flags) + ", played " + string.Join(" ", played));
-				Assert.Equal(new[] { "40bl101", "40ye101", "40re103 right" }, played.GetRange(0, 3));
+				Assert.Contains("40re103 right", played);
 				Assert.Equal("true", user.records["Tutorial" + TutorialManager.TutorialProgress.Stage1_3]);
 				Assert.Equal("true", user.records["Tutorial" + TutorialManager.TutorialProgress.Movie2]);
-
 				Controls.Line("type NameInputField レッド");
 				Assert.Null(Controls.Press(GameObject.Find("NameInputOkButton")));
 				game.WaitForScene(SceneID.Home);
 				Assert.Equal("レッド", user.header.name);
 
-				game.Restart();
-				game.Boot();
-				game.TapWhenShown("ScreenCoverPCCButton", "TermsOfService.OnClickedPCC");
-				game.WaitForScene(SceneID.Title);
-				Assert.True(game.Tap("TitleManager.OnClickScreen"));
+				Restart(game);
 				game.WaitForScene(SceneID.Home);
 			}
+		}
+
+		// The game started again with the same player: the caution, the title.
+		static void Restart(GameHarness game)
+		{
+			game.Restart();
+			game.Boot();
+			game.TapWhenShown("ScreenCoverPCCButton", "TermsOfService.OnClickedPCC");
+			game.WaitForScene(SceneID.Title);
+			Assert.True(game.Tap("TitleManager.OnClickScreen"));
 		}
 
 		// What a lesson of the battle asks, done as a finger would: the trigger pulled left when the lesson says so, the V

@@ -73,13 +73,8 @@ namespace Sentai
 				return;
 			}
 
-			//チュートリアルの最初のステージから
-			SceneChangeManager.CurrentStageIndex = TutorialManager.TutorialStageId_Movie1;
-			MStage mStage = MasterDataStage.GetStageData(SceneChangeManager.CurrentStageIndex);
-			CutSceneEventManager.SetEvent(mStage.productionFile, SceneID.Battle);
-			BattleRequest.Start(SceneChangeManager.CurrentStageIndex, 0, () => {
-				SceneChangeManager.SceneChange(SceneID.Title, SceneID.CutSceneEvent);
-			}, OnFailed);
+			//チュートリアルのまだ終えていないステップから(オープニングが最初の動画から順に振り分ける)
+			SceneChangeManager.SceneChange(SceneID.Title, SceneID.Opening);
 		}
 	}
 }
