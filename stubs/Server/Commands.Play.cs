@@ -311,8 +311,12 @@ namespace Sentai.Server
 				JObject hit = pool.First(p => (roll -= (int)p["rate"]) < 0);
 				drawn.Add(users.GiveCard(user, (long)hit["cid"]));
 			}
-			// the tutorial gasha's present, shown after the draw, is held too
-			if (gasha["present"] != null) users.GiveCard(user, (long)gasha["present"]);
+			// the tutorial gasha's present (TUTORIAL_PRESENT_CARD, which the client shows after the draw) is held too
+			if ((bool?)gasha["tutorial"] ?? false)
+			{
+				string present = master.ConstValue("TUTORIAL_PRESENT_CARD", "40re103");
+				users.GiveCard(user, (long)master.Where("MCard", c => (string)c["strCid"] == present).First()["cid"]);
+			}
 			user.AddCount(UserStore.CounterGasha, times);
 			return new JObject { ["listDrawnCardDto"] = drawn };
 		}
