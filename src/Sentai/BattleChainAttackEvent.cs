@@ -388,32 +388,32 @@ namespace Sentai {
 
       if (BattleStageManager.mStage.stageId == TutorialManager.TutorialStageId_1) {
         if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageCombo3) && !TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageCombo4)) {
-          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageCombo4, isAsync: true);
+          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageCombo4);
         } else if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageCombo6) && !TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageMainNanori)) {
           var tutorialEvent = BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageMainNanori, isAsync: true);
           while (tutorialEvent != null && !tutorialEvent.IsLoopEnd()) {
             yield return 0;
           }
           yield return new WaitForSeconds(0.5f);
-          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageVCombo, isAsync: true);
+          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageVCombo);
         } else if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageBattle2SentaiChange2) && !TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageBattle2Combo)) {
-          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageBattle2Combo, isAsync: true);
+          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageBattle2Combo);
         } else if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageBattle2Combo2End) && !TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageBattle2Combo3)) {
-          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageBattle2Combo3, isAsync: true);
+          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageBattle2Combo3);
         } else if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageBattle2Combo4End) && !TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStageBattle2VCombo)) {
-          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageBattle2VCombo, isAsync: true);
+          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStageBattle2VCombo);
         }
       } else if (BattleStageManager.mStage.stageId == TutorialManager.TutorialStageId_2) {
         if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStage2Combo2End) && !TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStage2Combo3)) {
-          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStage2Combo3, isAsync: true);
+          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStage2Combo3);
         } else if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStage2Combo4End) && !TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStage2Combo5)) {
-          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStage2Combo5, isAsync: true);
+          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStage2Combo5);
         } else if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStage2Combo7End) && !TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStage2Combo8)) {
-          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStage2Combo8, isAsync: true);
+          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStage2Combo8);
         } else if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStage2SentaiChange2) && !TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStage2Combo9)) {
-          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStage2Combo9, isAsync: true);
+          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStage2Combo9);
         } else if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStage2Combo12End) && !TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStage2VCombo)) {
-          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStage2VCombo, isAsync: true);
+          BattleTutorialEvent.SetTutorial(TutorialManager.TutorialType.TutorialStage2VCombo);
         }
       }
       EventEnd();

@@ -229,6 +229,8 @@ namespace Sentai.Tests
 			if (Field<GameObject>(ui, "descriptionBigGameObject").activeSelf && Field<UnityEngine.UI.Text>(ui, "descriptionBigText").text.Contains("トリガー"))
 			{
 				if (change.CanTriggerTouch() != 0) return;
+				// the lesson leaves the game stopped, so no enemy's attack is under way as the hand waits for the change
+				Assert.Equal(0f, BattleTimeControl.gameTimeScale);
 				Assert.Null(Controls.Flick(change.gameObject, "left"));
 				played.Add("trigger");
 				return;
