@@ -119,13 +119,19 @@ namespace Sentai.Tests
 			ServerUser user = Server.Users.Create(name, true);
 			if (setUp != null) setUp(user);
 			SavePlayer(user);
+			BootSavedPlayer();
+			WaitForScene(SceneID.Home);
+			return user;
+		}
+
+		// The saved player from the start: the caution dialog, then a tap on the title.
+		public void BootSavedPlayer()
+		{
 			Boot();
 			WaitForScene(SceneID.TermsOfService);
 			TapWhenShown("ScreenCoverPCCButton", "TermsOfService.OnClickedPCC");
 			WaitForScene(SceneID.Title);
 			Assert.True(Tap("TitleManager.OnClickScreen"));
-			WaitForScene(SceneID.Home);
-			return user;
 		}
 
 		public void Dispose()

@@ -31,11 +31,7 @@ namespace Sentai.Tests
 		// The saved player from the start to Home again, as BootToHome goes.
 		static void BootSavedPlayerToHome(GameHarness game)
 		{
-			game.Boot();
-			game.WaitForScene(SceneID.TermsOfService);
-			game.TapWhenShown("ScreenCoverPCCButton", "TermsOfService.OnClickedPCC");
-			game.WaitForScene(SceneID.Title);
-			Assert.True(game.Tap("TitleManager.OnClickScreen"));
+			game.BootSavedPlayer();
 			game.WaitForScene(SceneID.Home);
 		}
 

@@ -208,10 +208,7 @@ namespace Sentai.Tests
 		static void Restart(GameHarness game)
 		{
 			game.Restart();
-			game.Boot();
-			game.TapWhenShown("ScreenCoverPCCButton", "TermsOfService.OnClickedPCC");
-			game.WaitForScene(SceneID.Title);
-			Assert.True(game.Tap("TitleManager.OnClickScreen"));
+			game.BootSavedPlayer();
 		}
 
 		// What a lesson of the battle asks, done as a finger would: the trigger pulled left when the lesson says so, the V
