@@ -1,4 +1,6 @@
+using System;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Sentai.Host.Scenes
@@ -36,11 +38,11 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "searchListArea", searchList);
 			SceneBuilder.Set(ui, "searchArea", SceneBuilder.Object("SearchArea", SceneBuilder.Add<ScrollRect>("Scroll", searchList.transform).transform));
 			Transform prefabs = SceneBuilder.Object("Prefabs", ui.transform, false).transform;
-			SceneBuilder.Set(ui, "friendNode", Node("FriendNode", prefabs, ui).gameObject);
+			SceneBuilder.Set(ui, "friendNode", Node("FriendNode", prefabs, ui, manager).gameObject);
 
 			FriendSearchDialogUi search = SceneBuilder.Dialog<FriendSearchDialogUi>("FriendSearchDialog", root.SsOverlayUiRoot);
 			SceneBuilder.Set(search, "ui", ui);
-			SceneBuilder.Set(search, "target", Node("Target", search.transform, ui));
+			SceneBuilder.Set(search, "target", Node("Target", search.transform, ui, manager));
 			SceneBuilder.OnClick(SceneBuilder.Add<Button>("RequestButton", search.transform), search.onClickRequest);
 			SceneBuilder.OnClick(SceneBuilder.Add<Button>("CloseButton", search.transform), search.onClickClose);
 			SceneBuilder.Set(ui, "searchDialog", search);
@@ -50,13 +52,18 @@ namespace Sentai.Host.Scenes
 		}
 
 		// A listed player (its buttons call FriendData's handlers: OnClickRequest, OnClickApproval, OnClickRemove, …;
-		// its HomeButton sends OnClickHome to the FriendManager object, which opens FriendHome).
-		static FriendData Node(string name, Transform parent, FriendUi ui)
+		// its HomeButton calls the FriendManager's OnClickHome, which opens FriendHome), each copy calling its own.
+		static FriendData Node(string name, Transform parent, FriendUi ui, FriendManager manager)
 		{
 			FriendData node = SceneBuilder.Add<FriendData>(name, parent);
+			Transform t = node.transform;
 			SceneBuilder.Set(node, "ui", ui);
-			SceneBuilder.Set(node, "HomeButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("HomeButton", node.transform),
-				() => FriendManager.Instance.gameObject.SendMessage("OnClickHome")));
+			SceneBuilder.Set(node, "HomeButton", SceneBuilder.Button(t, "HomeButton", (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), manager, "OnClickHome")));
+			SceneBuilder.Set(node, "RemoveButton", SceneBuilder.Button(t, "RemoveButton", node.OnClickRemove));
+			SceneBuilder.Set(node, "RequestButton", SceneBuilder.Button(t, "RequestButton", node.OnClickRequest));
+			SceneBuilder.Set(node, "CancelButton", SceneBuilder.Button(t, "CancelButton", node.OnClickCancel));
+			SceneBuilder.Set(node, "ApprovalButton", SceneBuilder.Button(t, "ApprovalButton", node.OnClickApproval));
+			SceneBuilder.Set(node, "DenialButton", SceneBuilder.Button(t, "DenialButton", node.OnClickDenial));
 			return node;
 		}
 	}

@@ -1,4 +1,5 @@
 using System.Linq;
+using Sentai.Host;
 using Sentai.Server;
 using UnityEngine;
 using UnityEngine.UI;
@@ -29,7 +30,7 @@ namespace Sentai.Tests
 
 		static GameObject RemoveButton(FriendData node)
 		{
-			return node.GetComponentsInChildren<Button>(true).Select(b => b.gameObject).First(b => b.name == "RemoveButton");
+			return node.transform.Find("RemoveButton").gameObject;
 		}
 
 		// A friend entry's home button opens FriendHome: five cards of the current deck (FriendHomeUi's provisional cards)
@@ -43,7 +44,7 @@ namespace Sentai.Tests
 				ServerUser user = ToFriends(game, friend, "Shiro");
 				Assert.True(Listed("Aoi"));
 
-				Assert.True(game.Tap("FriendManager.OnClickHome"));
+				Assert.Null(Controls.Press(GameObject.Find("HomeButton")));
 				game.WaitForScene(SceneID.FriendHome);
 				FriendCardData[] cards = Object.FindObjectsOfType<FriendCardData>().Where(c => c.gameObject.activeInHierarchy).ToArray();
 				long[] deck = DeckManager.GetCurrentDeck().Select(c => c.mCard.cid).ToArray();
@@ -54,7 +55,7 @@ namespace Sentai.Tests
 				Transform models = SceneManager.FindSceneObject("FriendHome").GetComponent<SceneRoot>().GameRoot.Find("ModelRoot");
 				Assert.True(game.RunUntil(() => models.gameObject.activeInHierarchy && models.childCount == cards.Length, 10f));
 
-				Assert.True(game.Tap("FriendHomeUi.onClickClose"));
+				Assert.Null(Controls.Press(GameObject.Find("BackButton")));
 				game.WaitForScene(SceneID.Friend);
 				Assert.True(Listed("Aoi"));
 				Assert.Contains(friend.Uid, user.friends);
@@ -72,9 +73,9 @@ namespace Sentai.Tests
 				FriendData node = Object.FindObjectsOfType<FriendData>().First(d => d.gameObject.activeInHierarchy);
 				Assert.False(RemoveButton(node).activeSelf);
 
-				Assert.True(game.Tap("FriendUi.OnClickOption"));
+				Assert.Null(Controls.Press(GameObject.Find("OptionButton")));
 				Assert.True(RemoveButton(node).activeSelf);
-				Assert.True(game.Tap("FriendData.OnClickRemove"));
+				Assert.Null(Controls.Press(RemoveButton(node)));
 				Assert.True(game.RunUntil(() => PlayerManager.FriendList.Count == 0 && !Listed("Aoi"), 10f));
 				Assert.Empty(user.friends);
 				Assert.Empty(friend.friends);
@@ -92,8 +93,8 @@ namespace Sentai.Tests
 				ServerUser user = ToFriends(game, friend, "Shiro");
 				Assert.True(game.Server.WithState(u => u.Find(user.Uid).friends.Remove(friend.Uid) && u.Find(friend.Uid).friends.Remove(user.Uid)));
 
-				Assert.True(game.Tap("FriendUi.OnClickOption"));
-				Assert.True(game.Tap("FriendData.OnClickRemove"));
+				Assert.Null(Controls.Press(GameObject.Find("OptionButton")));
+				Assert.Null(Controls.Press(GameObject.Find("RemoveButton")));
 				Assert.True(game.RunUntil(() => SystemDialog.IsOpen, 10f), "no dialog");
 				Assert.Contains(Object.FindObjectOfType<SystemDialog>().GetComponentsInChildren<Text>(true), t => t.text.Contains("フレンドではありません"));
 				Assert.Empty(user.friends);

@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Text;
 using Newtonsoft.Json.Linq;
+using Sentai.Host;
 using Sentai.Server;
 using UnityEngine;
 using UnityEngine.UI;
@@ -170,14 +171,16 @@ namespace Sentai.Tests
 			}
 		}
 
-		// The player searches another by friend id and sends a request; the other accepts; both are friends and the list shows it.
+		// The player searches another by friend id and sends a request; the other accepts; of two requests received, the
+		// player approves one and denies the other by their rows; both friends show in the list.
 		[Fact]
 		public void FriendRequestAcceptedShowsInTheList()
 		{
 			using (var game = new GameHarness())
 			{
 				ServerUser other = game.Server.Users.Create("Aoi", true);
-				ServerUser user = game.BootToHome("Shiro");
+				ServerUser midori = game.Server.Users.Create("Midori", true), kuro = game.Server.Users.Create("Kuro", true);
+				ServerUser user = game.BootToHome("Shiro", u => { midori.sentRequests.Add(u.Uid); kuro.sentRequests.Add(u.Uid); });
 				Assert.True(game.Tap("HomeUi.OnClickFriend"));
 				game.WaitForScene(SceneID.Friend);
 
@@ -186,7 +189,7 @@ namespace Sentai.Tests
 				FriendSearchDialogUi search = null;
 				Assert.True(game.RunUntil(() => (search = Object.FindObjectOfType<FriendSearchDialogUi>()) != null && search.IsOpen));
 				Assert.Contains("Aoi", Texts(search));
-				Assert.True(game.Tap("FriendSearchDialogUi.onClickRequest"));
+				Assert.Null(Controls.Press(GameObject.Find("RequestButton")));
 				Assert.True(game.RunUntil(() => !search.IsOpen && PlayerManager.SendFriendList.Count == 1));
 				Assert.Contains(other.Uid, user.sentRequests);
 				Assert.Contains(Object.FindObjectsOfType<FriendData>(), d => d.gameObject.activeInHierarchy && Texts(d).Contains("Aoi"));
@@ -195,13 +198,35 @@ namespace Sentai.Tests
 				Assert.Contains(user.Uid, other.friends);
 				Assert.Contains(other.Uid, user.friends);
 
+				Assert.Null(Controls.Press(GameObject.Find("ReceiveRequestButton")));
+				Assert.Null(Press(Shown().First(d => Texts(d).Contains("Midori")), "ApprovalButton"));
+				Assert.True(game.RunUntil(() => PlayerManager.ReceiveFriendList.Count == 1, 10f));
+				game.RunFor(0.5f);
+				Assert.Null(Press(Shown().Single(d => Texts(d).Contains("Kuro")), "DenialButton"));
+				Assert.True(game.RunUntil(() => PlayerManager.ReceiveFriendList.Count == 0, 10f));
+				Assert.Contains(midori.Uid, user.friends);
+				Assert.DoesNotContain(kuro.Uid, user.friends);
+				Assert.Empty(kuro.sentRequests);
+
 				Assert.True(game.Tap("FriendUi.OnClickClose"));
 				game.WaitForScene(SceneID.Home);
 				Assert.True(game.Tap("HomeUi.OnClickFriend"));
 				game.WaitForScene(SceneID.Friend);
 				Assert.Contains(Object.FindObjectsOfType<FriendData>(), d => d.gameObject.activeInHierarchy && Texts(d).Contains("Aoi"));
-				Assert.Contains("1", Texts(Object.FindObjectOfType<FriendUi>()).Split('|'));
+				Assert.Contains("2", Texts(Object.FindObjectOfType<FriendUi>()).Split('|'));
 			}
+		}
+
+		// The players listed on the Friend screen.
+		static FriendData[] Shown()
+		{
+			return Object.FindObjectsOfType<FriendData>().Where(d => d.gameObject.activeInHierarchy).ToArray();
+		}
+
+		// Presses a listed player's button by its name.
+		static string Press(FriendData row, string button)
+		{
+			return Controls.Press(row.transform.Find(button).gameObject);
 		}
 
 		// A search for an unknown id shows the game's error and no request is kept; a request sent from the recommended
@@ -223,23 +248,22 @@ namespace Sentai.Tests
 				Assert.Contains("見つかりませんでした", Texts(WaitForDialog(game)));
 				Assert.Empty(user.sentRequests);
 
-				System.Func<FriendData[]> shown = () => Object.FindObjectsOfType<FriendData>().Where(d => d.gameObject.activeInHierarchy).ToArray();
 				Assert.True(game.Tap("FriendUi.OnClickRecommendUser(2)"));
-				Assert.True(game.RunUntil(() => shown().Any(d => Texts(d).Contains("Midori")), 10f));
-				shown().First(d => Texts(d).Contains("Kuro")).OnClickRequest();
+				Assert.True(game.RunUntil(() => Shown().Any(d => Texts(d).Contains("Midori")), 10f));
+				Assert.Null(Press(Shown().First(d => Texts(d).Contains("Kuro")), "RequestButton"));
 				Assert.True(game.RunUntil(() => PlayerManager.SendFriendList.Count == 1, 10f));
 				game.RunFor(0.5f);
-				Assert.Contains(shown(), d => Texts(d).Contains("Midori"));
-				Assert.DoesNotContain(shown(), d => Texts(d).Contains("Kuro"));
+				Assert.Contains(Shown(), d => Texts(d).Contains("Midori"));
+				Assert.DoesNotContain(Shown(), d => Texts(d).Contains("Kuro"));
 				Assert.Contains(other.Uid, user.sentRequests);
 
 				Assert.True(game.Tap("FriendUi.OnClickSendRequest(3)"));
 				game.RunFor(0.5f);
-				Assert.True(Texts(shown().Single()).Contains("Kuro"));
-				Assert.True(game.Tap("FriendData.OnClickCancel"));
+				Assert.True(Texts(Shown().Single()).Contains("Kuro"));
+				Assert.Null(Press(Shown().Single(), "CancelButton"));
 				Assert.True(game.RunUntil(() => PlayerManager.SendFriendList.Count == 0, 10f));
 				game.RunFor(0.5f);
-				Assert.Empty(shown());
+				Assert.Empty(Shown());
 				Assert.Equal(FriendUi.ShowType.SENDED, Object.FindObjectOfType<FriendUi>().CurrentShow);
 				Assert.Empty(user.sentRequests);
 				Assert.True(game.Tap("FriendUi.OnClickFriendList(1)"));
