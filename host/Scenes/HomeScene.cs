@@ -127,8 +127,9 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(item, "titleText", SceneBuilder.Add<Text>("Title", item.transform));
 			SceneBuilder.OnClick(item.gameObject.AddComponent<Button>(), item.OnClick);
 			SceneBuilder.Set(info, "informationPrefab", item.gameObject);
-			SceneBuilder.Set(info, "informationDetailData", SceneBuilder.Add<InformationData>("InformationDetail", info.transform, false));
-			SceneBuilder.Set(info, "informationMainText", SceneBuilder.Add<Text>("InformationMainText", info.transform));
+			InformationData detail = SceneBuilder.Add<InformationData>("InformationDetail", info.transform, false);
+			SceneBuilder.Set(info, "informationDetailData", detail);
+			SceneBuilder.Set(info, "informationMainText", SceneBuilder.Add<Text>("InformationMainText", detail.transform));
 			SceneBuilder.Set(info, "nonePossessionText", SceneBuilder.Object("NoneInformation", info.transform, false));
 			InformationWebView webView = SceneBuilder.Add<InformationWebView>("InformationWebView", info.transform);
 			webView.gameObject.AddComponent<WebViewObject>();

@@ -169,13 +169,14 @@ namespace Sentai.Tests
 				Assert.Equal(new[] { "サービス開始のお知らせ", "レジェンドガシャ開催中" }, notices.Select(n => n.transform.Find("Title").GetComponent<Text>().text));
 				Assert.All(notices, n => Assert.True(Active(n, "newIcon")));
 
-				// a notice opened shows its message; closed, it is read
-				Assert.True(game.Tap("InformationData.OnClick"));
+				// a notice opened shows its message; closed, it is read and its message goes with it
+				Assert.Null(Sentai.Host.Controls.Press(notices[0].gameObject));
 				game.RunFor(1);
 				Assert.Equal("レジェンドウォーズへようこそ！", Shown("InformationMainText"));
-				Assert.True(game.Tap("InformationUi.OnClickClose"));
+				Assert.Null(Sentai.Host.Controls.Press(GameObject.Find("InformationCloseButton")));
 				game.RunFor(1);
 				Assert.Null(GameObject.Find("InformationDetail"));
+				Assert.Null(GameObject.Find("InformationMainText"));
 				Assert.False(Active(notices[0], "newIcon"));
 				Assert.True(Active(notices[1], "newIcon"));
 
