@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using uTools;
 
@@ -44,8 +45,8 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(manager, "bossModel", model);
 		}
 
-		// The party's cards (each a frame whose empty slot's button calls onEmpty with its place) under CardList, which
-		// swaps them by drag; set as the manager's cardDragSwapUi.
+		// The party's cards (each a frame whose empty slot's button calls onEmpty with its place, its card's pointer
+		// down and up the swap's) under CardList, which swaps them by drag; set as the manager's cardDragSwapUi.
 		public static GameObject PartyCards(Transform parent, Component manager, int count, UnityEngine.Events.UnityAction<int> onEmpty)
 		{
 			GameObject list = SceneBuilder.Object("CardList", parent);
@@ -58,6 +59,9 @@ namespace Sentai.Host.Scenes
 				GameObject frame = SceneBuilder.Object("PartyFrame" + i, list.transform);
 				SceneBuilder.Button(frame.transform, "EmptyCardButton" + i, () => onEmpty(no));
 				cards[i] = Card(frame.transform, "PartyCard" + i);
+				EventTrigger trigger = cards[i].gameObject.AddComponent<EventTrigger>();
+				Pointer(trigger, EventTriggerType.PointerDown, swap.OnCardPointerDown);
+				Pointer(trigger, EventTriggerType.PointerUp, swap.OnCardPointerUp);
 			}
 			SceneBuilder.Set(swap, "cardData", cards);
 			SceneBuilder.Set(manager, "cardDragSwapUi", swap);
@@ -68,7 +72,9 @@ namespace Sentai.Host.Scenes
 		public static void SelectDialogs(Transform parent, Component manager)
 		{
 			SelectCardDialog cardDialog = SceneBuilder.Add<SelectCardDialog>("SelectCardDialog", parent);
-			SceneBuilder.Set(cardDialog, "selectPrefab", SceneBuilder.CardButton(Card(cardDialog.transform, "SelectCard")));
+			CardData select = SceneBuilder.CardButton(Card(cardDialog.transform, "SelectCard"));
+			select.gameObject.SetActive(false);
+			SceneBuilder.Set(cardDialog, "selectPrefab", select);
 			SceneBuilder.Set(cardDialog, "selectContentArea", SceneBuilder.Object("SelectCardContent", cardDialog.transform));
 			SceneBuilder.Button(cardDialog.transform, "SelectCardSeekButton", cardDialog.OnClickSeek);
 			SceneBuilder.Button(cardDialog.transform, "SelectCardCloseButton", cardDialog.OnClickClose);
@@ -82,6 +88,14 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(diaDialog, "selectContentArea", SceneBuilder.Object("SelectDiaContent", diaDialog.transform));
 			SceneBuilder.Button(diaDialog.transform, "SelectDiaCloseButton", diaDialog.OnClickClose);
 			SceneBuilder.Set(manager, "selectDiaDialog", diaDialog);
+		}
+
+		// A pointer event of the trigger's card, as the card's prefab wires it: the call is given the card.
+		static void Pointer(EventTrigger trigger, EventTriggerType id, UnityEngine.Events.UnityAction<GameObject> call)
+		{
+			var entry = new EventTrigger.Entry { eventID = id };
+			UnityEditor.Events.UnityEventTools.AddObjectPersistentListener(entry.callback, call, trigger.gameObject);
+			trigger.triggers.Add(entry);
 		}
 
 		static CardData Card(Transform parent, string name)

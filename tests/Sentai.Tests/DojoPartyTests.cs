@@ -121,16 +121,15 @@ namespace Sentai.Tests
 			}
 		}
 
-		// The frame's card tapped leaves it empty; the empty frame opens the choice of the cards not in the party.
+		// The frame's card pressed leaves it empty; the empty frame opens the choice of the cards not in the party.
 		static void Replace(GameHarness game, int frame, long cid)
 		{
-			CardDragSwap swap = Object.FindObjectOfType<CardDragSwap>();
 			GameObject card = GameObject.Find("PartyCard" + frame);
-			swap.OnCardPointerDown(card);
-			swap.OnCardPointerUp(card);
+			Assert.Null(Controls.Press(card));
 			Assert.False(card.activeSelf);
-			Assert.True(game.Tap("DojoPartyUi.OnClickEmptyCard(" + frame + ")"));
+			Assert.Null(Controls.Press(GameObject.Find("EmptyCardButton" + frame)));
 			Assert.True(game.RunUntil(() => Shown("SelectCardDialog")));
+			Assert.Null(GameObject.Find("SelectCard"));
 			CardData[] offered = GameObject.Find("SelectCardContent").GetComponentsInChildren<CardData>();
 			Assert.DoesNotContain(offered, c => PartyShown().Contains(c.uCard.tUserCard.cid));
 			CardData pick = offered.Single(c => c.uCard.tUserCard.cid == cid);

@@ -21,6 +21,12 @@ namespace Sentai.Tests
 			return o != null ? o.GetComponent<Text>().text : null;
 		}
 
+		// The cards the survival party's frames show, in order.
+		static long[] Party()
+		{
+			return Enumerable.Range(0, PartyManager.SURVIVAL_PARTY_COUNT).Select(i => GameObject.Find("PartyCard" + i)).Where(c => c != null).Select(c => c.GetComponent<CardData>().uCard.tUserCard.cid).ToArray();
+		}
+
 		// Home → the Wars screen → the survival's top.
 		static void ToSurvivalTop(GameHarness game)
 		{
@@ -74,14 +80,15 @@ namespace Sentai.Tests
 			}
 		}
 
-		// The survival party's legendia chosen in an empty slot and decided is kept: back at the Wars screen (the
-		// party cleared) and in again, the card view loads it from the saved party; a cancel keeps it too.
+		// The survival party's legendia chosen in an empty slot and a card pressed out and another chosen in, decided, are
+		// kept: back at the Wars screen (the party cleared) and in again, the card view loads them from the saved party;
+		// a cancel keeps them too.
 		[Fact]
 		public void TheSurvivalPartyDecidedIsKeptWithItsLegendia()
 		{
 			using (var game = new GameHarness())
 			{
-				ServerUser user = game.BootToHome("Momo");
+				ServerUser user = game.BootToHome("Momo", u => { foreach (long cid in new long[] { 1004, 1006, 1008 }) game.Server.Users.AddCard(u, cid); });
 				ToSurvivalTop(game);
 				// the shop seen first leaves no legendia icon of its own to answer the choice's
 				Press(game, "SurvivalShopButton");
@@ -90,11 +97,21 @@ namespace Sentai.Tests
 				game.WaitForScene(SceneID.SurvivalTop);
 				Press(game, "SurvivalEditButton");
 				game.WaitForScene(SceneID.SurvivalCardView);
-				Assert.Equal(6, Enumerable.Range(0, 8).Count(i => GameObject.Find("PartyCard" + i) != null));
+				Assert.Equal(8, Enumerable.Range(0, 8).Count(i => GameObject.Find("PartyCard" + i) != null));
 				Assert.Null(GameObject.Find("SelectedLegendia0"));
 				Press(game, "EmptyLegendiaButton0");
 				Press(game, "LegendiaIcon");
 				Assert.NotNull(GameObject.Find("SelectedLegendia0"));
+				// the first card pressed is taken out, the choice it opens puts the ninth in
+				long[] party = Party();
+				Press(game, "PartyCard0");
+				game.RunFor(0.1f);
+				Assert.Equal(party.Skip(1), Party());
+				Assert.Null(GameObject.Find("SelectCard"));
+				CardData pick = GameObject.Find("SelectCardContent").GetComponentsInChildren<CardData>().First(c => !party.Contains(c.uCard.tUserCard.cid));
+				Assert.Null(Controls.Press(pick.gameObject));
+				party = party.Skip(1).Concat(new[] { pick.uCard.tUserCard.cid }).ToArray();
+				Assert.Equal(party, Party());
 				Press(game, "SurvivalDecisionButton");
 				game.WaitForScene(SceneID.SurvivalTop);
 
@@ -105,6 +122,7 @@ namespace Sentai.Tests
 				Press(game, "SurvivalEditButton");
 				game.WaitForScene(SceneID.SurvivalCardView);
 				Assert.Equal(user.legendias[0].id, GameObject.Find("SelectedLegendia0").GetComponent<LegendiaIcon>().Legendia.tUserLegendia.id);
+				Assert.Equal(party, Party());
 				Assert.False(GameObject.Find("EmptyLegendiaButton0").GetComponent<Button>().interactable);
 				Press(game, "SurvivalCancelButton");
 				game.WaitForScene(SceneID.SurvivalTop);
