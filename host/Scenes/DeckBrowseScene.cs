@@ -1,6 +1,7 @@
 namespace Sentai.Host.Scenes
 {
-	// The deck: its cards, the sentai emblems and legendia of the deck, the card's status dialog, a sentai's edit dialog.
+	// The deck: its cards, the sentai emblems (each place's empty slot a button to add a sentai) and the legendia frame
+	// of the deck (its button opens the legendia list), the card's status dialog, a sentai's edit dialog.
 	public static class DeckBrowseScene
 	{
 		public static void Build()
@@ -14,13 +15,21 @@ namespace Sentai.Host.Scenes
 			DeckDetailUi detail = SceneBuilder.Add<DeckDetailUi>("DeckDetail", ui.transform);
 			SceneBuilder.Set(ui, "deckDetail", detail);
 			var emblems = new EmblemModel[4];
+			var empties = new UnityEngine.GameObject[emblems.Length];
 			for (int i = 0; i < emblems.Length; i++)
 			{
 				int index = i;
 				emblems[i] = SceneBuilder.Add<EmblemModel>("SentaiEmblem", detail.transform);
 				SceneBuilder.OnClick(emblems[i].gameObject.AddComponent<UnityEngine.UI.Button>(), () => detail.OnClickEmblem(index));
+				empties[i] = SceneBuilder.Button(detail.transform, "EmptyEmblemButton", detail.OnClickEmblemEmptyIcon).gameObject;
 			}
 			SceneBuilder.Set(detail, "emblems", emblems);
+			SceneBuilder.Set(detail, "emptyIcons", empties);
+			UnityEngine.UI.Button frame = SceneBuilder.Button(detail.transform, "LegendiaFrame", detail.OnClickLegendiaFrame);
+			var legendias = new LegendiaIcon[3];
+			for (int i = 0; i < legendias.Length; i++)
+				legendias[i] = SceneBuilder.Add<LegendiaIcon>("DeckLegendia", frame.transform);
+			SceneBuilder.Set(detail, "legendiaIcons", legendias);
 			SceneBuilder.Set(ui, "backButton", SceneBuilder.Button(ui.transform, "BackButton", ui.OnClickBack));
 			SceneBuilder.Set(ui, "battleStartButton", Common(ui.transform, "BattleStartButton", ui.OnClickBattleStart));
 			SceneBuilder.Set(ui, "cancelButton", Common(ui.transform, "CancelButton", ui.OnClickCancel));

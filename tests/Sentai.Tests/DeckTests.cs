@@ -53,10 +53,10 @@ namespace Sentai.Tests
 			game.WaitForScene(SceneID.DeckBrowse);
 		}
 
-		// The deck's empty emblem → the sentai filter → that sentai's held cards, checked ones going into the deck.
+		// The deck's empty emblem slot → the sentai filter → that sentai's held cards, checked ones going into the deck.
 		static void PickFromSentai(GameHarness game, int sentaiId)
 		{
-			Assert.True(game.Tap("DeckDetailUi.OnClickEmblemEmptyIcon"));
+			Assert.Null(Controls.Press(GameObject.Find("EmptyEmblemButton")));
 			game.WaitForScene(SceneID.MyCardSentaiSelect);
 			SentaiEmblemFrame frame = Object.FindObjectsOfType<SentaiEmblemFrame>().First(f => f.SentaiId == sentaiId);
 			Assert.Null(Controls.Press(frame.gameObject));
@@ -86,7 +86,8 @@ namespace Sentai.Tests
 			game.RunFor(seconds + 0.1f);
 		}
 
-		// A held card is checked in the sentai's list and goes into the deck; the deck screen shows it.
+		// A sentai taken out of the deck by its emblem, and put back by the empty slot: its held cards checked in the
+		// sentai's list go into the deck; the deck screen shows them.
 		[Fact]
 		public void HeldCardGoesIntoTheDeck()
 		{
@@ -99,9 +100,15 @@ namespace Sentai.Tests
 				});
 				OpenDeck(game);
 				Assert.Equal(new long[] { 1001, 1002, 1003, 1005 }, ShownCids());
+				Assert.True(Controls.Line("press SentaiEmblem#2"));
+				Assert.Equal(2, Object.FindObjectOfType<SentaiEditDialog>().SentaiId);
+				Assert.Null(Controls.Press(GameObject.Find("SentaiRemoveButton")));
+				Assert.True(game.RunUntil(() => DeckCids(user).Count == 3, 10f));
+				Assert.Equal(new long[] { 1001, 1002, 1003 }, ShownCids());
 
 				PickFromSentai(game, 2);
 				Assert.Equal(user.cards.Where(c => c.cid >= 1005 && c.cid <= 1008).Select(c => c.cid).OrderBy(c => c), ShownCids());
+				Assert.Null(Controls.Press(Icon(1005).gameObject));
 				Assert.Null(Controls.Press(Icon(1007).gameObject));
 				Assert.True(game.Tap("CardListSelectUi.OnClickAddDeck"));
 				game.WaitForScene(SceneID.DeckBrowse);

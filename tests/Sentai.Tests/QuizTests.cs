@@ -143,7 +143,7 @@ namespace Sentai.Tests
 			return Object.FindObjectsOfType<LegendiaIcon>().FirstOrDefault(i => i.Legendia != null && i.Legendia.tUserLegendia.lgdId == lgdId);
 		}
 
-		// From the quiz, the legendia list: an icon per held legendia, the status of one with its release condition
+		// From the quiz, the legendia list: an icon per held legendia of the tab's type, the status of one with its release condition
 		// (two Jakq cards in the deck), no deck button on this path; back leads to the quiz.
 		[Fact]
 		public void LegendiaListShowsHeldLegendiaAndTheirConditions()
@@ -154,7 +154,8 @@ namespace Sentai.Tests
 				Press(game, "DiaViewButton");
 				game.WaitForScene(SceneID.LegendiaCheck);
 
-				Assert.Equal(user.legendias.Count, Object.FindObjectsOfType<LegendiaIcon>().Count(i => i.Legendia != null));
+				// the normal tab: the held legendia of its type (the deck's legendia 1 is on the battle tab)
+				Assert.Equal(new[] { 2 }, Object.FindObjectsOfType<LegendiaIcon>().Where(i => i.Legendia != null).Select(i => i.Legendia.tUserLegendia.lgdId));
 				Assert.Equal("レジェンディア2", Icon(2).GetComponentsInChildren<Text>(true).First(t => t.name == "Name").text);
 				var dialog = Object.FindObjectOfType<LegendiaStatusDialog>();
 				if (dialog != null && dialog.IsOpen)

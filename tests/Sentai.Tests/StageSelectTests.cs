@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Sentai.Host;
 using Sentai.Server;
 using UnityEngine;
 using UnityEngine.UI;
@@ -147,34 +148,44 @@ namespace Sentai.Tests
 			}
 		}
 
-		// From the battle's deck screen to the legendia list's battle tab, and the status dialog of the legendia.
-		static void ToLegendiaStatus(GameHarness game, long legendia)
+		// Home → the story's first stage → the deck screen for its battle.
+		static void ToStage1Deck(GameHarness game)
 		{
 			ToStageSelect(game);
 			Stages()[Name(Stage1)].onClick.Invoke();
 			Assert.True(game.RunUntil(() => Shown("StageDetailDialog")));
 			ToDeck(game);
-			Assert.True(game.Tap("DeckDetailUi.OnClickLegendiaFrame"));
+		}
+
+		// From the battle's deck screen by its legendia frame to the legendia list's battle tab, and the status dialog of the legendia.
+		static void ToLegendiaStatus(GameHarness game, long legendia)
+		{
+			Assert.Null(Controls.Press(GameObject.Find("LegendiaFrame")));
 			game.WaitForScene(SceneID.LegendiaCheck);
 			LegendiaIcon icon = null;
 			Assert.True(game.RunUntil(() => (icon = Object.FindObjectsOfType<LegendiaIcon>().FirstOrDefault(i => i.Legendia != null && i.Legendia.tUserLegendia.id == legendia)) != null));
-			icon.OnClick();
+			Assert.Null(Controls.Press(icon.gameObject));
 			Assert.True(game.RunUntil(() => Shown("LegendiaStatusDialog")));
 		}
 
+		// The legendia a player holds from the start in the deck, taken out from the deck's frame and set again, each
+		// kept on the server; the battle starts with it.
 		[Fact]
 		public void LegendiaSetFromTheBattlesDeckStaysInTheDeck()
 		{
 			using (var game = new GameHarness())
 			{
-				ServerUser user = game.BootToHome("Momo", u => { game.Server.Users.AddLegendia(u, 3); u.decks[0].legendiaIds = ""; });
-				long added = user.legendias.Last().id;
-				ToLegendiaStatus(game, added);
-				Assert.True(game.Tap("LegendiaStatusDialog.OnClickEquip"));
-				game.WaitForScene(SceneID.DeckBrowse);
-
-				Assert.Equal(added.ToString(), user.decks[0].legendiaIds);
-				Assert.Contains(DeckManager.GetCurrentDeckData().listUserLgdDto, l => l.tUserLegendia.id == added);
+				ServerUser user = game.BootToHome("Momo");
+				long held = user.legendias.Single().id;
+				ToStage1Deck(game);
+				foreach (string kept in new[] { "", held.ToString() })
+				{
+					ToLegendiaStatus(game, held);
+					Assert.Null(Controls.Press(GameObject.Find("EquipButton")));
+					game.WaitForScene(SceneID.DeckBrowse);
+					Assert.Equal(kept, user.decks[0].legendiaIds);
+				}
+				Assert.Contains(DeckManager.GetCurrentDeckData().listUserLgdDto, l => l.tUserLegendia.id == held);
 				Assert.True(game.Tap("DeckBrowseUI.OnClickBattleStart"));
 				game.WaitForScene(SceneID.Battle);
 				Assert.Equal(Stage1, BattleStageManager.mStage.stageId);
@@ -188,8 +199,9 @@ namespace Sentai.Tests
 			{
 				ServerUser user = game.BootToHome("Midori", u => game.Server.Users.AddLegendia(u, 3));
 				string before = user.decks[0].legendiaIds;
+				ToStage1Deck(game);
 				ToLegendiaStatus(game, user.legendias.Last().id);
-				Assert.True(game.Tap("LegendiaStatusDialog.OnClickEquip"));
+				Assert.Null(Controls.Press(GameObject.Find("EquipButton")));
 				Assert.True(game.RunUntil(() => SystemDialog.IsOpen), "no error dialog");
 				Assert.Contains(Object.FindObjectOfType<SystemDialog>().GetComponentsInChildren<Text>(), t => t.text == "レジェンディアの枠がありません。");
 				Assert.Equal(before, user.decks[0].legendiaIds);
