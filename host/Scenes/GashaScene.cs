@@ -62,13 +62,8 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(manager, "getCardBackEffecct", SceneBuilder.Object("GetCardBackEffect", root.GameRoot));
 
 			// dialogs
-			GashaConfirmDialogUi confirm = SceneBuilder.Dialog<GashaConfirmDialogUi>("GashaConfirmDialog", uiRoot);
-			SceneBuilder.Set(confirm, "ui", ui);
-			SceneBuilder.Set(confirm, "runGashaButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("RunGashaButton", confirm.transform), confirm.OnClickGashaStart));
-			SceneBuilder.OnClick(SceneBuilder.Add<Button>("CancelButton", confirm.transform), confirm.OnClickCloseDialog);
-			SceneBuilder.Set(manager, "dialogUi", confirm);
+			Dialogs(manager, uiRoot, ui);
 			SceneBuilder.Set(manager, "ui", ui);
-			SceneBuilder.Set(manager, "expUi", SceneBuilder.Add<GashaExplanationDialogUi>("GashaExplanationDialog", uiRoot, false));
 			SceneBuilder.Set(ui, "reviewDialog", SceneBuilder.Dialog<GashaReviewDialogUi>("GashaReviewDialog", uiRoot));
 			GashaCardStatusDialogUi status = SceneBuilder.Dialog<GashaCardStatusDialogUi>("GashaCardStatusDialog", uiRoot);
 			SceneBuilder.Set(status, "cardModel", SceneBuilder.Add<CardModel>("CardModel", status.transform));
@@ -115,6 +110,18 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(loop, "normalResultUi", normal);
 			SceneBuilder.Set(loop, "fusionResultUi", SceneBuilder.Add<GetCardFusionResultUi>("FusionResultUi", parent, false));
 			return loop;
+		}
+
+		// The draw's confirm dialog and the explanation dialog, which the manager holds (the Present scene's box holds them
+		// too, with no gasha screen behind them).
+		public static void Dialogs(Component manager, Transform uiRoot, GashaUi ui)
+		{
+			GashaConfirmDialogUi confirm = SceneBuilder.Dialog<GashaConfirmDialogUi>("GashaConfirmDialog", uiRoot);
+			SceneBuilder.Set(confirm, "ui", ui);
+			SceneBuilder.Set(confirm, "runGashaButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("RunGashaButton", confirm.transform), confirm.OnClickGashaStart));
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("CancelButton", confirm.transform), confirm.OnClickCloseDialog);
+			SceneBuilder.Set(manager, "dialogUi", confirm);
+			SceneBuilder.Set(manager, "expUi", SceneBuilder.Add<GashaExplanationDialogUi>("GashaExplanationDialog", uiRoot, false));
 		}
 	}
 }

@@ -6,7 +6,8 @@ namespace Sentai.Host.Scenes
 	// The present box: the present, normal item and event item tabs (PresentTab0…, PresentUi.OnClickTab), a
 	// PresentData per present under PresentArea with its ReceiveButton, receive all (PresentUi.OnClickAllReceive),
 	// all but cards (PresentUi.OnClickReceiveNotCard), the history (PresentUi.OnClickReceiveHistory) and the
-	// dialog telling how many were received (PresentReceiveDialog.OnClickClose).
+	// dialog telling how many were received (PresentReceiveDialog.OnClickClose); the box holds the gasha's card show and
+	// its dialogs, built as the Gasha scene builds them.
 	public static class PresentScene
 	{
 		public static void Build()
@@ -59,6 +60,7 @@ namespace Sentai.Host.Scenes
 
 			SceneBuilder.Set(manager, "ui", ui);
 			SceneBuilder.Set(manager, "getNewCardLoopUi", cardLoop);
+			GashaScene.Dialogs(manager, uiRoot, null);
 			SceneBuilder.Set(manager, "windowTweenUi", SceneBuilder.WindowTween(ui.transform));
 		}
 

@@ -133,7 +133,8 @@ namespace UnityEngine
 	}
 
 	// A scene or a prefab holds the objects its components' serialized fields point at; here they are made
-	// when the component is built: a blank child for an engine type, the scene's one object for a game type.
+	// when the component is built: a blank child for an engine type, the scene's one object for a game type (made
+	// as a child of the first that holds it, so it goes with that scene).
 	// A field of a game's [Serializable] class is never null, as the serializer makes it; its fields are filled too.
 	internal static class References
 	{
@@ -185,6 +186,7 @@ namespace UnityEngine
 			var concrete = Concrete.Of(type);
 			if (concrete == null) return null;
 			var g = owner.transform is RectTransform ? new GameObject(concrete.Name, typeof(RectTransform)) : new GameObject(concrete.Name);
+			g.tf.SetParent(owner.transform, false);
 			return g.AddComponent(concrete);
 		}
 	}

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Sentai.Host;
 using Sentai.Server;
 using UnityEngine;
 using UnityEngine.UI;
@@ -77,6 +78,12 @@ namespace Sentai.Tests
 			{
 				ServerUser user = game.BootToHome("Kiro");
 				var before = Held(user);
+				// the present box first: it leaves none of its objects over Home nor in the gasha's way
+				Assert.Null(Controls.Press(GameObject.Find("BoxButton")));
+				game.WaitForScene(SceneID.Present);
+				Assert.Null(Controls.Press(GameObject.Find("CloseButton")));
+				game.WaitForScene(SceneID.Home);
+				Assert.DoesNotContain("runGashaButton", Controls.Describe());
 				GashaUi ui = OpenGasha(game);
 				Assert.Equal(Legend, ui.showPreviewGashaInfo.name);
 
