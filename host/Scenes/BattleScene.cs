@@ -11,6 +11,8 @@ namespace Sentai.Host.Scenes
 		{
 			SequenceManager sequence = SceneBuilder.Add<SequenceManager>("SequenceManager");
 			BattleManager battle = SceneBuilder.Add<BattleManager>("BattleManager");
+			// The combo manager wakes with the scene, so a battle starts out of the sentai change a given-up one was left in.
+			SceneBuilder.Add<BattleComboManager>("BattleComboManager");
 			SceneRoot root = SceneBuilder.Root("Battle", sequence, battle, sequence);
 			BattleUiControl ui = SceneBuilder.Add<BattleUiControl>("BattleUiControl", root.SsOverlayUiRoot);
 			SceneBuilder.Set(battle, "uiControl", ui);

@@ -258,6 +258,12 @@ namespace Sentai.Tests
 				game.WaitForScene(SceneID.DeckBrowse);
 				Assert.Empty(errors);
 				Assert.False(SingletonMonoBehaviour<BattleManager>.DoesInstanceExist());
+
+				// Given up at the opening choice (上フリックでメイン戦隊をえらべ！), the next battle still deals its hand.
+				game.RunFor(2f);
+				Assert.True(Controls.Line("press BattleStartButton"));
+				game.WaitForScene(SceneID.Battle);
+				Assert.True(game.RunUntil(() => Hand().Count == BattleCardManager.HAND_NUM && HandsUi.EnableDeal, 60f), "no hand dealt after the give-up");
 			}
 		}
 

@@ -430,6 +430,7 @@ namespace Sentai
 
             BattleTimeControl.battleTimeScale = 1.0f;
             BattleTimeControl.pauseTimeScale = 1.0f;
+            BattleTimeControl.dealCardTimeScale = 1.0f;
         }
 
         public static void StageStartInit()
