@@ -67,6 +67,7 @@ namespace Sentai.Tests
 				Assert.True(game.RunUntil(() => (product = Object.FindObjectsOfType<ShopItemData>().FirstOrDefault(d => d.gameObject.activeInHierarchy && d.IsGoods() && d.Goods.shopId == 104)) != null), "no quiz ticket in the shop");
 				product.PressEvent();
 				game.RunFor(0.5f);
+				Assert.Contains("【Vジェム】を5個消費", string.Join("|", Object.FindObjectOfType<ProductDialogUi>().GetComponentsInChildren<Text>(true).Select(t => t.text)));
 				Assert.True(game.Tap("ProductDialogUi.OnClickPurchase"));
 				Assert.True(game.RunUntil(() => SystemDialog.IsOpen, 10f));
 				Assert.Equal(3, user.Item(BeginnerTicket));

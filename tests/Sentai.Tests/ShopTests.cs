@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Text;
 using Newtonsoft.Json.Linq;
+using Sentai.Host;
 using Sentai.Server;
 using UnityEngine;
 using UnityEngine.UI;
@@ -69,7 +70,16 @@ namespace Sentai.Tests
 				ShopItemData ticket = Product(game, d => d.IsGoods() && d.Goods.shopId == 103);
 				Assert.Equal("ガシャチケット", Texts(ticket).Split('|').First(t => t.Length > 0));
 
-				Buy(game, ticket);
+				// After a tab switch, the first tap on a product opens its dialog, which names its price.
+				TabTo(game, 2);
+				TabTo(game, 0);
+				ticket = Product(game, d => d.IsGoods() && d.Goods.shopId == 103);
+				Assert.Null(Controls.Press(ticket.gameObject));
+				game.RunFor(0.5f);
+				ProductDialogUi dialog = Object.FindObjectOfType<ProductDialogUi>();
+				Assert.True(dialog != null && dialog.IsOpen, "the product dialog did not open");
+				Assert.Contains("【Vジェム】を25個消費して購入します", Texts(dialog));
+				Assert.True(Controls.Line("press PurchaseButton"));
 				SystemDialog done = WaitForDialog(game);
 				Assert.Contains("ガシャチケットを1個購入しました。", Texts(done));
 				Assert.Equal(gems - 25, user.header.gemQuantity);

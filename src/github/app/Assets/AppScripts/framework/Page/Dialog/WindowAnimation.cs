@@ -16,9 +16,13 @@ namespace Sentai
 			PlayWindow(callback, PlayDirection.Forward);
 		}
 
-		/// <summary>閉じる(factorが0へ)</summary>
+		/// <summary>閉じる(factorが0へ). 閉じている(表示されていない)ウィンドウには何もしない</summary>
 		public void fadeout(Action callback)
 		{
+			if (!gameObject.activeInHierarchy)
+			{
+				return;
+			}
 			PlayWindow(callback, PlayDirection.Reverse);
 		}
 
