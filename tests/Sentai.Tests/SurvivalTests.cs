@@ -90,7 +90,7 @@ namespace Sentai.Tests
 				game.WaitForScene(SceneID.SurvivalTop);
 				Press(game, "SurvivalEditButton");
 				game.WaitForScene(SceneID.SurvivalCardView);
-				Assert.Equal(6, Enumerable.Range(0, 8).Count(i => GameObject.Find("PartyCard" + i) != null));
+				Assert.Equal(8, Enumerable.Range(0, 8).Count(i => GameObject.Find("PartyCard" + i) != null));
 				Assert.Null(GameObject.Find("SelectedLegendia0"));
 				Press(game, "EmptyLegendiaButton0");
 				Press(game, "LegendiaIcon");
