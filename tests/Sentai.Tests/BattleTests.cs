@@ -123,10 +123,12 @@ namespace Sentai.Tests
 
 		// Home's hero power messages, closed as they come (after the login bonus and the notices), grant auto at the
 		// auto message; in the stage the auto button plays the hand, the sentai changes and the combos until the clear.
-		// The battle's draws (seed 5) bring the field's fall and a sentai change after a super skill's name box.
+		// The first chapter's third stage fells the units again and again: the player's first deck keeps the hand at the
+		// five auto waits for through each sentai change, and the draws (seed 5) bring a super skill's name box.
 		[Fact]
 		public void AutoEarnedAtHomeFightsTheStageToItsClear()
 		{
+			const int Stage = 2021003;
 			using (var game = new GameHarness())
 			{
 				ServerUser user = game.BootToHome("Akane");
@@ -167,7 +169,9 @@ namespace Sentai.Tests
 				game.WaitForScene(SceneID.Battle);
 				List<BattleUnit> units = BattleManager.GetBattleUnits(BattleUnit.UnitType.Player);
 				Assert.True(game.RunUntil(() => Playable() != null, 60f), "no sentai to choose");
-				Controls.Flick(Playable().gameObject, "up");
+				// The sentai chosen is one that the hand holds another ranger of (five cards of the deck's four sentai).
+				Controls.Flick(Hand().Find(c => Hand().Exists(o => o.BattleCard.card.mSentai.sid == c.BattleCard.card.mSentai.sid
+					&& o.BattleCard.card.mCharacter.chid != c.BattleCard.card.mCharacter.chid)).gameObject, "up");
 				Assert.True(game.RunUntil(() => units.Count > 0 && SequenceManager.GetCurrentSequenceType() == SequenceManager.SequenceType.BATTLE, 30f), "no unit entered");
 
 				// The player waits while the enemies strike: the field falls, and the deck battle goes on.
@@ -180,9 +184,9 @@ namespace Sentai.Tests
 				// A card of the field's sentai whose ranger is not on the field enters when flicked up.
 				System.Func<BattleCardUi> entry = () =>
 				{
-					BattleCardUi card = Playable();
-					return card != null && BattleManager.GetUpActionType(card.BattleCard) == BattleCard.ActionType.APPEARANCE
-						&& !units.Exists(u => u.card.mCharacter.chid == card.BattleCard.card.mCharacter.chid) ? card : null;
+					return !HandsUi.EnableDeal ? null : Hand().Find(card => BattleManager.GetUpActionType(card.BattleCard) == BattleCard.ActionType.APPEARANCE
+						&& BattleCardManager.CanUse(card.BattleCard, BattleCard.ActionType.APPEARANCE)
+						&& !units.Exists(u => u.card.mCharacter.chid == card.BattleCard.card.mCharacter.chid));
 				};
 				Assert.True(game.RunUntil(() => entry() != null, 60f), "no entry card could be played");
 				BattleCard played = entry().BattleCard;

@@ -118,7 +118,7 @@ namespace Sentai.Tests
 			}
 		}
 
-		// A 9th card into the full 8-card deck, and the deck's last card taken out: the server refuses, its
+		// A 13th card into the full 12-card deck, and the deck's last card taken out: the server refuses, its
 		// message shows in the system dialog and the deck stays as it was.
 		[Fact]
 		public void DeckBeyondItsLimitsIsRefused()
@@ -127,11 +127,11 @@ namespace Sentai.Tests
 			{
 				ServerUser user = game.BootToHome("Full", u =>
 				{
-					SetDeck(game, u, 1001, 1002, 1003, 1004, 1005, 1006, 1009, 1010);
+					SetDeck(game, u, 1001, 1002, 1003, 1004, 1009, 1010, 1011, 1012, 2011, 2012, 2013, 2014);
 					Held(game, u, 1007);
 				});
 				List<long> before = DeckCids(user);
-				Assert.Equal(8, before.Count);
+				Assert.Equal(12, before.Count);
 				OpenDeck(game);
 				PickFromSentai(game, 2);
 				Assert.Null(Controls.Press(Icon(1007).gameObject));
