@@ -21,6 +21,12 @@ namespace Sentai {
 			Debug.Log("BATTLE_END_SEQUENCE");
 			HandsUi.EnableDealCard(false, "battleEnd");
 
+			//オートが戦隊チェンジのトリガーを引いている途中なら引き終わるのを待ち、戦闘の後では選べない手札の選択を閉じる（時間が止まったままになる）
+			while (HandsUi.IsDealingCardKey("drag")) {
+				yield return 0;
+			}
+			HandsUi.SetDealingCard(false, "sentaiChange");
+
 			//残っているイベントを待つ
 			while (BattleManager.IsActiveBattleEvent(false)) {
 				if (BattleManager.GetCurrentBattleEvent().IsLoopEnd()) {
