@@ -88,7 +88,7 @@ namespace Sentai.Tests
 		{
 			using (var game = new GameHarness())
 			{
-				ServerUser user = game.BootToHome("Momo", u => { foreach (long cid in new long[] { 1004, 1006, 1008 }) game.Server.Users.AddCard(u, cid); });
+				ServerUser user = game.BootToHome("Momo");
 				ToSurvivalTop(game);
 				// the shop seen first leaves no legendia icon of its own to answer the choice's
 				Press(game, "SurvivalShopButton");
@@ -97,7 +97,7 @@ namespace Sentai.Tests
 				game.WaitForScene(SceneID.SurvivalTop);
 				Press(game, "SurvivalEditButton");
 				game.WaitForScene(SceneID.SurvivalCardView);
-				Assert.Equal(8, Enumerable.Range(0, 8).Count(i => GameObject.Find("PartyCard" + i) != null));
+				Assert.Equal(8, Party().Length);
 				Assert.Null(GameObject.Find("SelectedLegendia0"));
 				Press(game, "EmptyLegendiaButton0");
 				Press(game, "LegendiaIcon");
