@@ -193,9 +193,11 @@ namespace Sentai.Host
 			return go.TryGetComponent(out c) ? c : null;
 		}
 
-		// Not faded out by a canvas group over it.
+		// Not scaled to nothing (its own or a parent's scale zero) nor faded out by a canvas group over it.
 		static bool Seen(GameObject go)
 		{
+			Vector3 scale = go.transform.lossyScale;
+			if (scale.x == 0f || scale.y == 0f) return false;
 			for (Transform t = go.transform; t != null; t = t.parent)
 			{
 				CanvasGroup g = Get<CanvasGroup>(t.gameObject);

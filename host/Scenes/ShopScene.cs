@@ -53,9 +53,10 @@ namespace Sentai.Host.Scenes
 			// held shown with its window at scale zero: a tab change closes it before it was ever opened
 			ProductDialogUi product = SceneBuilder.Dialog<ProductDialogUi>("ProductDialog", uiRoot);
 			product.gameObject.SetActive(true);
-			product.transform.Find("Window").localScale = Vector3.zero;
-			SceneBuilder.OnClick(SceneBuilder.Add<Button>("PurchaseButton", product.transform), product.OnClickPurchase);
-			SceneBuilder.OnClick(SceneBuilder.Add<Button>("CloseButton", product.transform), product.OnClickClose);
+			Transform window = product.transform.Find("Window");
+			window.localScale = Vector3.zero;
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("PurchaseButton", window), product.OnClickPurchase);
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("CloseButton", window), product.OnClickClose);
 			BirthdayDialog birthday = SceneBuilder.Dialog<BirthdayDialog>("BirthdayDialog", uiRoot);
 			SceneBuilder.Set(birthday, "yearDropdown", Choices("Year", birthday.transform, 1900, System.DateTime.Today.Year));
 			SceneBuilder.Set(birthday, "monthDropdown", Choices("Month", birthday.transform, 1, 12));

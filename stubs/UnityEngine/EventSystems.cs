@@ -211,12 +211,18 @@ namespace UnityEngine.EventSystems
 	// at the control's position; each event goes to the nearest object up from there that handles it.
 	public static class PointerInput
 	{
-		// Why a finger can't touch the control now (null if it can): not shown, or a canvas group over it lets touches through.
+		// Why a finger can't touch the control now (null if it can): not shown, scaled to nothing (its own or a parent's
+		// scale zero), or a canvas group over it lets touches through.
 		public static string CannotTouch(GameObject control)
 		{
 			if (control == null || !control.activeInHierarchy)
 			{
 				return "it is not shown";
+			}
+			Vector3 scale = control.transform.lossyScale;
+			if (scale.x == 0f || scale.y == 0f)
+			{
+				return "it is scaled to nothing";
 			}
 			for (Transform t = control.transform; t != null; t = t.parent)
 			{

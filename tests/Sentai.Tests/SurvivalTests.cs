@@ -2,6 +2,7 @@ using System.Linq;
 using Sentai.Host;
 using Sentai.Server;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -11,7 +12,7 @@ namespace Sentai.Tests
 	{
 		static void Press(GameHarness game, string name)
 		{
-			Assert.True(game.RunUntil(() => GameObject.Find(name) != null, 10f), name + " not shown");
+			Assert.True(game.RunUntil(() => GameObject.Find(name) != null && PointerInput.CannotTouch(GameObject.Find(name)) == null, 10f), name + " not shown");
 			Assert.Null(Controls.Press(GameObject.Find(name)));
 		}
 
@@ -196,6 +197,28 @@ namespace Sentai.Tests
 				game.WaitForScene(SceneID.SurvivalTop);
 				Press(game, "SurvivalTopBackButton");
 				game.WaitForScene(SceneID.WarsTop);
+			}
+		}
+
+		// A declined search: its confirm closes to scale zero, so its OK is neither listed nor pressable and the search is not made.
+		[Fact]
+		public void ADeclinedSearchIsNotMadeByTheClosedConfirmsOk()
+		{
+			using (var game = new GameHarness())
+			{
+				game.BootToHome("Aka");
+				ToSurvivalTop(game);
+				Press(game, "SurvivalStartButton");
+				game.WaitForScene(SceneID.Survival);
+				Press(game, "SearchButton");
+				game.RunFor(0.5f);
+				Assert.Contains("SurvivalOkButton", Controls.Describe());
+				Press(game, "SurvivalDialogBackButton");
+				game.RunFor(1f);
+				Assert.DoesNotContain("SurvivalOkButton", Controls.Describe());
+				Assert.NotNull(Controls.Press(GameObject.Find("SurvivalOkButton")));
+				game.RunFor(1f);
+				Assert.Equal("100", Shown("EnergyValue"));
 			}
 		}
 	}
