@@ -36,11 +36,12 @@ namespace Sentai.Host.Scenes
 			for (int i = 0; i < Tabs; i++)
 			{
 				int index = i;
+				// the tab is its name: the game hides a tab it doesn't fill by hiding its name
 				Button tab = SceneBuilder.OnClick(SceneBuilder.Add<Button>("ShopTab" + i, ui.transform), () => ui.OnClickTab(index));
+				names.Add(tab.gameObject.AddComponent<Text>());
 				enableTabs.Add(SceneBuilder.Object("Enable", tab.transform));
 				enableNames.Add(SceneBuilder.Add<Text>("Name", enableTabs[i].transform));
 				disableTabs.Add(SceneBuilder.Object("Disable", tab.transform));
-				names.Add(SceneBuilder.Add<Text>("Name", disableTabs[i].transform));
 				saleIcons.Add(SceneBuilder.Object("SaleIcon", tab.transform, false));
 			}
 			SceneBuilder.Set(ui, "enableTabList", enableTabs);

@@ -180,6 +180,24 @@ namespace Sentai.Tests
 			}
 		}
 
+		// Each shop the server fills has its tab; the tab left unfilled is hidden with its name and can't be pressed,
+		// nor can the product dialog's purchase, its window scaled to nothing, before a product is chosen.
+		[Fact]
+		public void TheShopListsOnlyItsFilledTabsAndNoPurchaseBeforeAProduct()
+		{
+			using (var game = new GameHarness())
+			{
+				ToShop(game, "Aoi");
+				Product(game, d => d.IsGoods());
+				string screen = Controls.Describe();
+				Assert.Contains("Button ShopTab2 \"第1章交換所\"", screen);
+				Assert.DoesNotContain("ShopTab3", screen);
+				Assert.NotNull(Controls.Press(Object.FindObjectOfType<ShopUi>().transform.Find("ShopTab3").gameObject));
+				Assert.DoesNotContain("PurchaseButton", screen);
+				Assert.Equal("it is scaled to nothing", Controls.Press(GameObject.Find("PurchaseButton")));
+			}
+		}
+
 		// The player searches another by friend id and sends a request; the other accepts; of two requests received, the
 		// player approves one and denies the other by their rows; both friends show in the list.
 		[Fact]
