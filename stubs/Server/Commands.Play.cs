@@ -299,7 +299,7 @@ namespace Sentai.Server
 			if (valueType == "GEM") Require(user.TakeGems(price), Errors.GashaGem, "ジェムが足りません。");
 			else
 			{
-				Require(user.Item(valueId) >= price, Errors.GashaGem, "チケットが足りません。");
+				Require(user.Item(valueId) >= price, Errors.NotEnough, "チケットが足りません。");
 				user.items[valueId] -= price;
 			}
 			List<JObject> pool = gasha["pool"].OfType<JObject>().ToList();

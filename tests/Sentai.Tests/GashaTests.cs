@@ -173,6 +173,27 @@ namespace Sentai.Tests
 			}
 		}
 
+		// A ticket draw with no ticket: the server refuses with the game's own message, and no gem shop is offered.
+		[Fact]
+		public void TicketDrawWithNoTicketSaysSo()
+		{
+			using (var game = new GameHarness())
+			{
+				ServerUser user = game.BootToHome("Kiro", u => u.items[5] = 0);
+				var before = Held(user);
+				GashaUi ui = OpenGasha(game);
+				Assert.Null(Controls.Press(GameObject.Find("チケットガシャ")));
+				Assert.True(game.RunUntil(() => ui.showPreviewGashaInfo.name == "チケットガシャ"));
+
+				Draw(game, "GashaUi.OnClickSingleGasha");
+				Assert.True(game.RunUntil(() => SystemDialog.IsOpen));
+
+				Assert.Contains(Object.FindObjectOfType<SystemDialog>().GetComponentsInChildren<Text>(true), t => t.text == "チケットが足りません。");
+				Assert.False(ShopIntroductionDialog.IsOpen);
+				Assert.Empty(Gained(user, before));
+			}
+		}
+
 		// A player whose tutorial gasha is still to draw (the game leads there from Opening; here from Home, with the
 		// limit-break guide already seen so it does not take the tutorial's place): only the free tutorial gasha is
 		// open, the tutorial's messages lead through the draw and the present card (held too), then on to the deck for stage 3.
