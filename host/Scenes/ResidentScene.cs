@@ -14,6 +14,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Add<UIManager>("UIManager");
 			SceneBuilder.Add<LayerManager>("LayerManager");
 			SceneBuilder.Add<AtomSoundManager>("AtomSoundManager");
+			SceneBuilder.Add<com.adjust.sdk.Adjust>("Adjust");
 			SystemDialog dialog = SceneBuilder.Add<SystemDialog>("SystemDialog");
 			SceneBuilder.Set(dialog, "tweenScale", SceneBuilder.Tween<WindowAnimation>("Window", dialog.transform, 0.2f));
 			SceneBuilder.Set(dialog, "tweenAlpha", SceneBuilder.Tween<uTweenAlpha>("Back", dialog.transform, 0.2f));

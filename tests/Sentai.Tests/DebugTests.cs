@@ -1,3 +1,5 @@
+using System.Linq;
+using com.adjust.sdk;
 using Sentai.Host;
 using Sentai.Server;
 using UnityEngine;
@@ -34,6 +36,21 @@ namespace Sentai.Tests
 				Assert.NotNull(user);
 				Assert.NotEqual(old.header.uid, user.header.uid);
 				Assert.Equal(user.uuid, Data.Load(Data.Key.UUID, ""));
+			}
+		}
+
+		// The debug menu's Adjust test, once the master data is loaded, sends the billing event by the token the external consts hold.
+		[Fact]
+		public void AdjustTestSendsTheBillingEvent()
+		{
+			using (var game = new GameHarness())
+			{
+				game.BootToHome("Adjust");
+				Assert.True(game.Tap("SceneChangeManager.jump(Debug)"));
+				Assert.True(game.RunUntil(() => GameObject.Find("AdjustTest1Button") != null));
+				int before = Adjust.Recorder.events.Count;
+				Assert.Null(Controls.Press(GameObject.Find("AdjustTest1Button")));
+				Assert.Equal("billing", Adjust.Recorder.events.Skip(before).Single().eventToken);
 			}
 		}
 	}
