@@ -36,11 +36,12 @@ namespace Sentai.Host.Scenes
 			for (int i = 0; i < Tabs; i++)
 			{
 				int index = i;
+				// the tab is its name: the game hides a tab it doesn't fill by hiding its name
 				Button tab = SceneBuilder.OnClick(SceneBuilder.Add<Button>("ShopTab" + i, ui.transform), () => ui.OnClickTab(index));
+				names.Add(tab.gameObject.AddComponent<Text>());
 				enableTabs.Add(SceneBuilder.Object("Enable", tab.transform));
 				enableNames.Add(SceneBuilder.Add<Text>("Name", enableTabs[i].transform));
 				disableTabs.Add(SceneBuilder.Object("Disable", tab.transform));
-				names.Add(SceneBuilder.Add<Text>("Name", disableTabs[i].transform));
 				saleIcons.Add(SceneBuilder.Object("SaleIcon", tab.transform, false));
 			}
 			SceneBuilder.Set(ui, "enableTabList", enableTabs);
@@ -53,9 +54,10 @@ namespace Sentai.Host.Scenes
 			// held shown with its window at scale zero: a tab change closes it before it was ever opened
 			ProductDialogUi product = SceneBuilder.Dialog<ProductDialogUi>("ProductDialog", uiRoot);
 			product.gameObject.SetActive(true);
-			product.transform.Find("Window").localScale = Vector3.zero;
-			SceneBuilder.OnClick(SceneBuilder.Add<Button>("PurchaseButton", product.transform), product.OnClickPurchase);
-			SceneBuilder.OnClick(SceneBuilder.Add<Button>("CloseButton", product.transform), product.OnClickClose);
+			Transform window = product.transform.Find("Window");
+			window.localScale = Vector3.zero;
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("PurchaseButton", window), product.OnClickPurchase);
+			SceneBuilder.OnClick(SceneBuilder.Add<Button>("CloseButton", window), product.OnClickClose);
 			BirthdayDialog birthday = SceneBuilder.Dialog<BirthdayDialog>("BirthdayDialog", uiRoot);
 			SceneBuilder.Set(birthday, "yearDropdown", Choices("Year", birthday.transform, 1900, System.DateTime.Today.Year));
 			SceneBuilder.Set(birthday, "monthDropdown", Choices("Month", birthday.transform, 1, 12));
