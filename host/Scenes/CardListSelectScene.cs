@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -40,10 +42,11 @@ namespace Sentai.Host.Scenes
 			return list;
 		}
 
-		// The card's status dialog: its info view with a strengthen button per badge kind.
+		// The card's status dialog, closed: its info view with a strengthen button per badge kind, the skill and awaken
+		// views, a tab for each, and the skill level-up dialog.
 		public static CardStatusDialogUi CardStatus(Transform parent)
 		{
-			CardStatusDialogUi status = SceneBuilder.Add<CardStatusDialogUi>("CardStatusDialog", parent);
+			CardStatusDialogUi status = SceneBuilder.Dialog<CardStatusDialogUi>("CardStatusDialog", parent);
 			Button deck = SceneBuilder.OnClick(SceneBuilder.Add<Button>("DeckButton", status.transform), status.OnClickDeckButton);
 			SceneBuilder.Add<Text>("Label", deck.transform);
 			SceneBuilder.Set(status, "deckButton", deck);
@@ -76,9 +79,86 @@ namespace Sentai.Host.Scenes
 			GameObject effects = SceneBuilder.Object("Effects", info.transform);
 			SceneBuilder.Set(info, "levelUpEffectBase", SceneBuilder.Add<EffectPlayer>("LevelUpEffect", SceneBuilder.Object("LevelUp", effects.transform).transform));
 			SceneBuilder.Set(status, "infoView", info);
-			SceneBuilder.Set(status, "skillView", SceneBuilder.Add<SkillViewUi>("SkillView", status.transform, false));
-			SceneBuilder.Set(status, "evolutionView", SceneBuilder.Add<EvolutionViewUi>("EvolutionView", status.transform, false));
+			SceneBuilder.Set(status, "infoButton", SceneBuilder.Button(status.transform, "InfoTabButton", status.OnClickInfoView));
+			SceneBuilder.Set(status, "skillButton", SceneBuilder.Button(status.transform, "SkillTabButton", status.OnClickSkillView));
+			SceneBuilder.Set(status, "evolutionButton", SceneBuilder.Button(status.transform, "AwakenTabButton", status.OnClickEvolutionView));
+			SceneBuilder.Set(status, "skillView", SkillView(status.transform));
+			SceneBuilder.Set(status, "evolutionView", EvolutionView(status));
 			return status;
+		}
+
+		// The skill view: a scroll of the card's skills, each copied from its template (skills, super skills) with its
+		// level-up button, and the skill level-up dialog that button opens.
+		static SkillViewUi SkillView(Transform parent)
+		{
+			SkillViewUi view = SceneBuilder.Add<SkillViewUi>("SkillView", parent, false);
+			ScrollRect scroll = SceneBuilder.Add<ScrollRect>("SkillScrollView", view.transform);
+			scroll.content = SceneBuilder.Object("DispArea", scroll.transform).GetComponent<RectTransform>();
+			SceneBuilder.Set(view, "scrollRect", scroll);
+			SceneBuilder.Set(view, "dispArea", scroll.content.gameObject);
+			SceneBuilder.Set(view, "chargeTimePrefab", SkillData(view, "SkillData"));
+			SceneBuilder.Set(view, "emblemPrefab", SkillData(view, "SuperSkillData"));
+			SceneBuilder.Set(view, "skillLevelUpDialog", SkillLevelUp(parent));
+			return view;
+		}
+
+		// A skill's row: its name, level, charge time and description, and its level-up button passing the row.
+		static GameObject SkillData(SkillViewUi view, string name)
+		{
+			SkillViewDataUi data = SceneBuilder.Add<SkillViewDataUi>(name, view.transform, false);
+			foreach (string text in new[] { "nameText", "levelText", "chargeTimeText", "descriptionText" })
+				SceneBuilder.Set(data, text, SceneBuilder.Add<Text>(char.ToUpper(text[0]) + text.Substring(1), data.transform));
+			Button levelUp = SceneBuilder.Add<Button>("SkillLevelUpButton", data.transform);
+			UnityEventTools.AddObjectPersistentListener<SkillViewDataUi>(levelUp.onClick, view.OnClickSkillLevelUp, data);
+			SceneBuilder.Set(data, "levelUpButton", levelUp);
+			return data.gameObject;
+		}
+
+		// The skill level-up dialog, closed: the skill's name, its level effects, the V stars and mana it takes and
+		// those held, the level-up and close buttons.
+		static SkillLevelUpDialog SkillLevelUp(Transform parent)
+		{
+			SkillLevelUpDialog dialog = SceneBuilder.Dialog<SkillLevelUpDialog>("SkillLevelUpDialog", parent);
+			foreach (string text in new[] { "nameText", "playerStarText", "useStarText", "playerManaText", "useManaText" })
+				SceneBuilder.Set(dialog, text, SceneBuilder.Add<Text>(char.ToUpper(text[0]) + text.Substring(1), dialog.transform));
+			var effects = new GameObject[4];
+			for (int i = 0; i < effects.Length; i++)
+			{
+				effects[i] = SceneBuilder.Object("SkillEffect" + i, dialog.transform, false);
+				SceneBuilder.Add<Text>("LvText", effects[i].transform);
+				SceneBuilder.Add<Text>("EffectText", effects[i].transform);
+			}
+			SceneBuilder.Set(dialog, "SkillEffectObject", effects);
+			SceneBuilder.Set(dialog, "skillDefaultColor", Color.white);
+			SceneBuilder.Set(dialog, "levelUpButton", SceneBuilder.Button(dialog.transform, "SkillLevelUpExecButton", dialog.OnClickSkillLevelUpExec));
+			SceneBuilder.Button(dialog.transform, "SkillLevelUpCloseButton", dialog.OnClickClose);
+			return dialog;
+		}
+
+		// The awaken view: a slot per material it takes (its icon and held/needed), the text and, with the
+		// materials, the awaken button.
+		static EvolutionViewUi EvolutionView(CardStatusDialogUi status)
+		{
+			EvolutionViewUi view = SceneBuilder.Add<EvolutionViewUi>("EvolutionView", status.transform, false);
+			SceneBuilder.Set(view, "cardStatusUi", status);
+			SceneBuilder.Set(view, "awakeText", SceneBuilder.Add<Text>("AwakeText", view.transform));
+			GameObject materials = SceneBuilder.Object("AwakeMaterials", view.transform);
+			SceneBuilder.Set(view, "AwakeMaterials", materials);
+			const int slots = 3;
+			var roots = new GameObject[slots];
+			var counts = new Text[slots];
+			var icons = new List<Image>();
+			for (int i = 0; i < slots; i++)
+			{
+				roots[i] = SceneBuilder.Object("Material" + i, materials.transform, false);
+				icons.Add(SceneBuilder.Add<Image>("Icon", roots[i].transform));
+				counts[i] = SceneBuilder.Add<Text>("Count", roots[i].transform);
+			}
+			SceneBuilder.Set(view, "useMaterialRoot", roots);
+			SceneBuilder.Set(view, "useMaterialCountText", counts);
+			SceneBuilder.Set(view, "useMaterialIcons", icons);
+			SceneBuilder.Set(view, "awakinButton", SceneBuilder.Button(materials.transform, "AwakenButton", view.OnClickEvolution));
+			return view;
 		}
 	}
 }

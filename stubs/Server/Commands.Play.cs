@@ -223,14 +223,16 @@ namespace Sentai.Server
 			TUserCard card = CardArg();
 			JObject m = MCard(card.cid);
 			Require(card.awakenFlag == 0, Errors.Invalid, "既に覚醒しています。");
-			Require(card.level >= (int)m["limitLevel"], Errors.Invalid, "レベルが最大になると覚醒できます。");
+			int level = int.Parse(master.ConstValue("EvolutionLevel", "5"));
+			Require(card.level >= level, Errors.Invalid, "レベルが" + level + "になると覚醒できます。");
 			int need = (int)game.Start["awakenMaterial"] * (int)m["rarity"];
 			Require(TakeMaterials(3) >= need, Errors.NotEnough, "覚醒素材が足りません。");
 			card.awakenFlag = 1;
 			return new JObject { ["afterUserCardDto"] = Dto.Card(card) };
 		}
 
-		// skillColumnName names a TUserCard skill level (bsLevel1 … skLevel2); each level costs 100 mana times the level
+		// skillColumnName names a TUserCard skill level (bsLevel1 … skLevel2); each level costs the V stars and mana the
+		// client shows (SkullLevelUpUseVStar, SkullLevelUpUseMana: MExternalConst, else 1 and 50)
 		private JObject SkillLevelUp()
 		{
 			TUserCard card = CardArg();
@@ -239,11 +241,12 @@ namespace Sentai.Server
 			Require(field != null && field.FieldType == typeof(int) && column.Contains("Level"), Errors.Invalid, "そのスキルはありません。");
 			int level = (int)field.GetValue(card);
 			Require(level < (int)game.Start["skillLevelMax"], Errors.Invalid, "これ以上スキルレベルは上がりません。");
-			int mana = 100 * level;
+			int stars = int.Parse(master.ConstValue("SkullLevelUpUseVStar", "1")), mana = int.Parse(master.ConstValue("SkullLevelUpUseMana", "50"));
+			Require(user.vStar >= stars, Errors.NotEnough, "Vスターが足りません。");
 			Require(user.header.manaQuantity >= mana, Errors.NotEnough, "マナが足りません。");
 			user.header.manaQuantity -= mana;
 			field.SetValue(card, level + 1);
-			user.vStar++;
+			user.vStar -= stars;
 			return new JObject { ["afterUserCardDto"] = Dto.Card(card) };
 		}
 

@@ -126,7 +126,7 @@ namespace Sentai.Server
 				case "DeckAction.registUserDeck": return RegistUserDeck();
 				case "StrengthAction.showBadge": return ShowMaterials(2);
 				case "StrengthAction.showAllBadge": return ShowMaterials(2);
-				case "StrengthAction.showAwakenItem": return ShowMaterials(3);
+				case "StrengthAction.showAwakenItem": return AwakenItems();
 				case "StrengthAction.needItem": return NeedItem();
 				case "StrengthAction.strengthenCard": return StrengthenCard();
 				case "StrengthAction.awakenCard": return AwakenCard();
@@ -328,6 +328,16 @@ namespace Sentai.Server
 		private JObject ItemForm()
 		{
 			return new JObject { ["listUserItemDto"] = new JArray(user.items.Where(i => i.Value > 0).Select(i => new JObject { ["iid"] = i.Key, ["quantity"] = i.Value })) };
+		}
+
+		// the awakening items (effect 3) the card takes: awakenMaterial times its rarity, as the client compares them with
+		// those held
+		private JObject AwakenItems()
+		{
+			int need = (int)game.Start["awakenMaterial"] * (int)MCard(Long("cid"))["rarity"];
+			JObject list = ShowMaterials(3);
+			foreach (JObject item in list["listNeedItemDto"]) item["quantity"] = need;
+			return list;
 		}
 
 		// item effect 1: V energy recovered by effectArg1 each

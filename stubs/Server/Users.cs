@@ -193,6 +193,7 @@ namespace Sentai.Server
 			user.header.gemQuantity = (int)start["gem"];
 			user.header.manaQuantity = (int)start["mana"];
 			user.header.cardQuantityMax = (int)start["cardMax"];
+			user.vStar = (int)start["vStar"];
 			user.header.vEnergyMax = VEnergyMax(1);
 			user.header.vEnergy = user.header.vEnergyMax;
 			user.header.vEnergyMsTime = Clock.NowMs;

@@ -69,14 +69,27 @@ namespace Sentai.Tests
 			Assert.True(game.Tap("HomeUi.OnClickStrengthening"));
 			game.WaitForScene(SceneID.CardListSelect);
 			Assert.Null(Controls.Press(Icon(cid).gameObject));
-			var status = Object.FindObjectOfType<CardStatusDialogUi>();
-			Assert.True(game.RunUntil(() => status.IsOpen && Object.FindObjectOfType<InfoViewUi>() != null, 10f), "no status dialog");
+			Assert.True(game.RunUntil(() => StatusOpen() && Object.FindObjectOfType<InfoViewUi>() != null, 10f), "no status dialog");
 			return Object.FindObjectOfType<InfoViewUi>();
+		}
+
+		// The card's status dialog is shown and open (it is built closed).
+		static bool StatusOpen()
+		{
+			var status = Object.FindObjectOfType<CardStatusDialogUi>();
+			return status != null && status.IsOpen;
 		}
 
 		static string Shown(Component view, string name)
 		{
 			return view.transform.Find(name).GetComponent<Text>().text;
+		}
+
+		// The shown control of that name pressed (the first if several).
+		static void Press(GameHarness game, string name)
+		{
+			Assert.True(game.RunUntil(() => GameObject.Find(name) != null, 10f), name + " not shown");
+			Assert.Null(Controls.Press(GameObject.Find(name)));
 		}
 
 		// The finger held on a badge button for the given time, then lifted (nothing if the button is not interactable).
@@ -145,8 +158,7 @@ namespace Sentai.Tests
 				ServerUser user = game.BootToHome("Last", u => SetDeck(game, u, 1001));
 				OpenDeck(game);
 				Assert.Null(Controls.Press(Icon(1001).gameObject));
-				var status = Object.FindObjectOfType<CardStatusDialogUi>();
-				Assert.True(game.RunUntil(() => status.IsOpen, 10f));
+				Assert.True(game.RunUntil(StatusOpen, 10f));
 				Assert.True(game.Tap("CardStatusDialogUi.OnClickDeckButton"));
 				Assert.True(game.RunUntil(() => SystemDialog.IsOpen, 10f), "no error dialog");
 				Assert.Contains("デッキのカードを0枚にはできません。", DialogTexts());
@@ -226,6 +238,51 @@ namespace Sentai.Tests
 				Assert.True(game.RunUntil(() => SystemDialog.IsOpen, 10f), "no error dialog");
 				Assert.Contains("マナが足りません。", DialogTexts());
 				Assert.Equal(new[] { 1, 5, 40 }, new[] { user.cards.First(c => c.cid == 1001).level, user.Item(2), user.header.manaQuantity });
+			}
+		}
+
+		// The skill tab lists the card's skills; a skill's level-up button opens its dialog, and levelling up spends a V
+		// star and 50 mana on the server and the view shows the new level; with no V star left the game refuses.
+		[Fact]
+		public void SkillLevelsUpWhileVStarsLast()
+		{
+			using (var game = new GameHarness())
+			{
+				ServerUser user = game.BootToHome("Skill", u => u.vStar = 1);
+				Sentai.Server.TUserCard card = user.cards.First(c => c.cid == 1001);
+				OpenCardInfo(game, 1001);
+				Press(game, "SkillTabButton");
+				for (int i = 0; i < 2; i++)
+				{
+					SkillViewDataUi skill = Object.FindObjectsOfType<SkillViewDataUi>().First(d => d.SkillIndex == 0);
+					Assert.Null(Controls.Press(skill.transform.Find("SkillLevelUpButton").gameObject));
+					Press(game, "SkillLevelUpExecButton");
+					Assert.True(game.RunUntil(() => SystemDialog.IsOpen, 10f), "no dialog");
+					Assert.Contains(i == 0 ? "スキルレベルが上がりました" : "Vスターが足りません", DialogTexts());
+					Assert.Equal(new[] { 2, 0, 950 }, new[] { card.bsLevel1, user.vStar, user.header.manaQuantity });
+					Press(game, "buttonCenter");
+					game.RunFor(0.5f);
+				}
+				Assert.Equal("2/5", Object.FindObjectsOfType<SkillViewDataUi>().First(d => d.SkillIndex == 0).transform.Find("LevelText").GetComponent<Text>().text);
+			}
+		}
+
+		// A card at level 5 is awakened on the awaken tab: the crystal it takes (1 of 1 held) is spent on the server.
+		[Fact]
+		public void AwakeningSpendsTheCrystal()
+		{
+			using (var game = new GameHarness())
+			{
+				ServerUser user = game.BootToHome("Awaken", u => u.cards.First(c => c.cid == 1001).level = 5);
+				Sentai.Server.TUserCard card = user.cards.First(c => c.cid == 1001);
+				OpenCardInfo(game, 1001);
+				Press(game, "AwakenTabButton");
+				Assert.True(game.RunUntil(() => GameObject.Find("AwakenButton") != null && GameObject.Find("AwakenButton").GetComponent<Button>().interactable, 10f));
+				Assert.Equal("1/1", GameObject.Find("AwakeMaterials").GetComponentInChildren<Text>().text);
+				Press(game, "AwakenButton");
+				Press(game, "buttonRight");
+				Assert.True(game.RunUntil(() => card.awakenFlag == 1, 10f), "not awakened");
+				Assert.Equal(0, user.Item(4));
 			}
 		}
 	}
