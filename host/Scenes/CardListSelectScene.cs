@@ -5,7 +5,8 @@ using UnityEngine.UI;
 
 namespace Sentai.Host.Scenes
 {
-	// The card list: every held card (or, adding to a deck, a sentai's cards to check), the card's status dialog.
+	// The card list: every held card (or, adding to a deck, a sentai's cards to check), their sort, the card's
+	// status dialog.
 	public static class CardListSelectScene
 	{
 		public static void Build()
@@ -20,10 +21,21 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "cancelButton", SceneBuilder.Button(ui.transform, "CancelButton", ui.OnClickClose));
 			SceneBuilder.Set(ui, "addDeckButton", SceneBuilder.Button(ui.transform, "AddDeckButton", ui.OnClickAddDeck));
 			SceneBuilder.Set(ui, "filterButton", SceneBuilder.Button(ui.transform, "FilterButton", ui.OnClickFilter));
+			SortDropdown(ui.transform, ui.ChangeDropdown);
 			SceneBuilder.Set(manager, "ui", ui);
 			SceneBuilder.Set(manager, "itemControllerLimited", list);
 			SceneBuilder.Set(manager, "cardIconManager", icons);
 			SceneBuilder.Set(manager, "cardStatus", CardStatus(root.SsOverlayUiRoot));
+		}
+
+		// The sort of a card list: the orders of DeckManager.GetSortList (sentai, cost, rarity, level, newest), the
+		// dropdown handed to its handler.
+		public static Dropdown SortDropdown(Transform parent, UnityEngine.Events.UnityAction<Dropdown> handler)
+		{
+			Dropdown sort = SceneBuilder.Add<Dropdown>("SortDropdown", parent);
+			foreach (string option in new[] { "戦隊順", "コスト順", "レア順", "レベル順", "入手順" }) sort.options.Add(new Dropdown.OptionData(option));
+			UnityEventTools.AddObjectPersistentListener<Dropdown>(sort.onValueChanged, handler, sort);
+			return sort;
 		}
 
 		// A scroll view of card icons, each a copy of the card icon prefab.

@@ -1,7 +1,7 @@
 namespace Sentai.Host.Scenes
 {
-	// The deck: its cards, the sentai emblems (each place's empty slot a button to add a sentai) and the legendia frame
-	// of the deck (its button opens the legendia list), the card's status dialog, a sentai's edit dialog.
+	// The deck: its cards and their sort, the sentai emblems (each place's empty slot a button to add a sentai) and the
+	// legendia frame of the deck (its button opens the legendia list), the card's status dialog, a sentai's edit dialog.
 	public static class DeckBrowseScene
 	{
 		public static void Build()
@@ -12,6 +12,7 @@ namespace Sentai.Host.Scenes
 			CardIconManager icons;
 			ItemControllerLimited list = CardListSelectScene.CardList(ui.transform, out icons);
 			SceneBuilder.Set(ui, "scrollRect", list.GetComponent<UnityEngine.UI.ScrollRect>());
+			CardListSelectScene.SortDropdown(ui.transform, ui.ChangeDropdown);
 			DeckDetailUi detail = SceneBuilder.Add<DeckDetailUi>("DeckDetail", ui.transform);
 			SceneBuilder.Set(ui, "deckDetail", detail);
 			var emblems = new EmblemModel[4];

@@ -92,6 +92,12 @@ namespace Sentai.Tests
 			Assert.Null(Controls.Press(GameObject.Find(name)));
 		}
 
+		// The card names the list shows, in its order, as `screen` lists them.
+		static string[] ListedCards()
+		{
+			return Controls.Describe().Split('\n').Where(l => l.Contains("CardIcon(Clone)")).Select(l => l.Substring(l.IndexOf('[') + 1).TrimEnd().TrimEnd(']')).ToArray();
+		}
+
 		// The finger held on a badge button for the given time, then lifted (nothing if the button is not interactable).
 		static void HoldBadge(GameHarness game, UpgradeBadgeButton badge, float seconds)
 		{
@@ -283,6 +289,38 @@ namespace Sentai.Tests
 				Press(game, "buttonRight");
 				Assert.True(game.RunUntil(() => card.awakenFlag == 1, 10f), "not awakened");
 				Assert.Equal(0, user.Item(4));
+			}
+		}
+
+		// Home's card list and the deck screen sort their cards by the dropdown's order: by cost, and newest first.
+		[Fact]
+		public void CardListsSortByTheChosenOrder()
+		{
+			using (var game = new GameHarness())
+			{
+				game.BootToHome("Sort");
+				Assert.True(game.Tap("HomeUi.OnClickStrengthening"));
+				game.WaitForScene(SceneID.CardListSelect);
+				Assert.True(Controls.Line("choose SortDropdown 1"));
+				game.RunFor(0.5f);
+				Assert.Equal(new[] { "戦士1-1(N)", "戦士1-2(N)", "ゴーカイレッド(N)", "ゴーカイブルー(N)", "ゴーカイイエロー(N)", "ジュウオウイーグル(N)",
+					"ジュウオウシャーク(N)", "ジュウオウライオン(N)", "ガオレッド(N)", "ガオブルー(N)", "ガオイエロー(N)" }, ListedCards());
+				Assert.True(Controls.Line("choose SortDropdown 4"));
+				game.RunFor(0.5f);
+				Assert.Equal(new[] { "ガオイエロー(N)", "ガオブルー(N)", "ガオレッド(N)", "ゴーカイイエロー(N)", "ゴーカイブルー(N)", "ゴーカイレッド(N)",
+					"ジュウオウライオン(N)", "ジュウオウシャーク(N)", "ジュウオウイーグル(N)", "戦士1-2(N)", "戦士1-1(N)" }, ListedCards());
+			}
+			using (var game = new GameHarness())
+			{
+				game.BootToHome("DeckSort", u => SetDeck(game, u, 2011, 1001, 2006));
+				OpenDeck(game);
+				Assert.Equal(new[] { "戦士1-1(N)", "ガオレッド(N)", "ゴーカイレッド(N)" }, ListedCards());
+				Assert.True(Controls.Line("choose SortDropdown 1"));
+				game.RunFor(0.5f);
+				Assert.Equal(new[] { "戦士1-1(N)", "ゴーカイレッド(N)", "ガオレッド(N)" }, ListedCards());
+				Assert.True(Controls.Line("choose SortDropdown 4"));
+				game.RunFor(0.5f);
+				Assert.Equal(new[] { "ガオレッド(N)", "ゴーカイレッド(N)", "戦士1-1(N)" }, ListedCards());
 			}
 		}
 	}
