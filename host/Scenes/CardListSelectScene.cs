@@ -6,7 +6,7 @@ using UnityEngine.UI;
 namespace Sentai.Host.Scenes
 {
 	// The card list: every held card (or, adding to a deck, a sentai's cards to check), their sort, the card's
-	// status dialog.
+	// status dialog and the top bar, all in the screen's own layout.
 	public static class CardListSelectScene
 	{
 		public static void Build()
@@ -23,9 +23,12 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "filterButton", SceneBuilder.Button(ui.transform, "FilterButton", ui.OnClickFilter));
 			SortDropdown(ui.transform, ui.ChangeDropdown);
 			SceneBuilder.Set(manager, "ui", ui);
+			SceneBuilder.Set(manager, "topUi", TopWindow(root.SsOverlayUiRoot));
 			SceneBuilder.Set(manager, "itemControllerLimited", list);
 			SceneBuilder.Set(manager, "cardIconManager", icons);
-			SceneBuilder.Set(manager, "cardStatus", CardStatus(root.SsOverlayUiRoot));
+			CardStatusDialogUi status = CardStatus(root.SsOverlayUiRoot);
+			SceneBuilder.Set(manager, "cardStatus", status);
+			SceneBuilder.Set(manager, "skillLevelUpDialog", status.GetComponentInChildren<SkillLevelUpDialog>(true));
 		}
 
 		// The sort of a card list: the orders of DeckManager.GetSortList (sentai, cost, rarity, level, newest), the
@@ -36,6 +39,19 @@ namespace Sentai.Host.Scenes
 			foreach (string option in new[] { "戦隊順", "コスト順", "レア順", "レベル順", "入手順" }) sort.options.Add(new Dropdown.OptionData(option));
 			UnityEventTools.AddObjectPersistentListener<Dropdown>(sort.onValueChanged, handler, sort);
 			return sort;
+		}
+
+		// The top bar: the player's name, V energy, gems and mana.
+		static TopWindowUi TopWindow(Transform parent)
+		{
+			TopWindowUi top = SceneBuilder.Add<TopWindowUi>("TopWindow", parent);
+			SceneBuilder.Set(top, "userNameText", SceneBuilder.Add<Text>("UserName", top.transform));
+			UserInfoDispUi info = SceneBuilder.Add<UserInfoDispUi>("UserInfo", top.transform);
+			SceneBuilder.Set(info, "energyText", SceneBuilder.Add<Text>("VEnergy", info.transform));
+			SceneBuilder.Set(info, "gemText", SceneBuilder.Add<Text>("VGem", info.transform));
+			SceneBuilder.Set(info, "manaText", SceneBuilder.Add<Text>("Mana", info.transform));
+			SceneBuilder.Set(top, "userInfo", info);
+			return top;
 		}
 
 		// A scroll view of card icons, each a copy of the card icon prefab.

@@ -42,7 +42,9 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(manager, "ui", ui);
 			SceneBuilder.Set(manager, "itemControllerLimited", list);
 			SceneBuilder.Set(manager, "cardIconManager", icons);
-			SceneBuilder.Set(manager, "cardStatus", CardListSelectScene.CardStatus(root.SsOverlayUiRoot));
+			CardStatusDialogUi status = CardListSelectScene.CardStatus(root.SsOverlayUiRoot);
+			SceneBuilder.Set(manager, "cardStatus", status);
+			SceneBuilder.Set(manager, "skillLevelUpDialog", status.GetComponentInChildren<SkillLevelUpDialog>(true));
 			SentaiEditDialog sentaiEdit = SceneBuilder.Dialog<SentaiEditDialog>("SentaiEditDialog", root.SsOverlayUiRoot);
 			SceneBuilder.Set(sentaiEdit, "sentaiLogo", SceneBuilder.Add<UnityEngine.UI.Image>("SentaiLogo", sentaiEdit.transform));
 			SceneBuilder.Button(sentaiEdit.transform, "SentaiCardButton", sentaiEdit.OnClickSentaiCard);

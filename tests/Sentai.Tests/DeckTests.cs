@@ -323,5 +323,21 @@ namespace Sentai.Tests
 				Assert.Equal(new[] { "ガオレッド(N)", "ゴーカイレッド(N)", "戦士1-1(N)" }, ListedCards());
 			}
 		}
+
+		// The card list's top bar and level-up dialog go with the screen: back on Home, neither is listed.
+		[Fact]
+		public void CardListLeavesNothingOnHome()
+		{
+			using (var game = new GameHarness())
+			{
+				game.BootToHome("Strays");
+				Assert.True(game.Tap("HomeUi.OnClickStrengthening"));
+				game.WaitForScene(SceneID.CardListSelect);
+				Press(game, "CardListCloseButton");
+				game.WaitForScene(SceneID.Home);
+				Assert.Null(GameObject.Find("levelUpButton"));
+				Assert.Empty(Object.FindObjectsOfType<TopWindowUi>());
+			}
+		}
 	}
 }
