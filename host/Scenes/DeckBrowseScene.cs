@@ -1,7 +1,7 @@
 namespace Sentai.Host.Scenes
 {
-	// The deck: its cards, the sentai emblems (each place's empty slot a button to add a sentai) and the legendia frame
-	// of the deck (its button opens the legendia list), the card's status dialog, a sentai's edit dialog.
+	// The deck: its cards and their sort, the sentai emblems (each place's empty slot a button to add a sentai) and the
+	// legendia frame of the deck (its button opens the legendia list), the card's status dialog, a sentai's edit dialog.
 	public static class DeckBrowseScene
 	{
 		public static void Build()
@@ -12,6 +12,7 @@ namespace Sentai.Host.Scenes
 			CardIconManager icons;
 			ItemControllerLimited list = CardListSelectScene.CardList(ui.transform, out icons);
 			SceneBuilder.Set(ui, "scrollRect", list.GetComponent<UnityEngine.UI.ScrollRect>());
+			CardListSelectScene.SortDropdown(ui.transform, ui.ChangeDropdown);
 			DeckDetailUi detail = SceneBuilder.Add<DeckDetailUi>("DeckDetail", ui.transform);
 			SceneBuilder.Set(ui, "deckDetail", detail);
 			var emblems = new EmblemModel[4];
@@ -41,7 +42,9 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(manager, "ui", ui);
 			SceneBuilder.Set(manager, "itemControllerLimited", list);
 			SceneBuilder.Set(manager, "cardIconManager", icons);
-			SceneBuilder.Set(manager, "cardStatus", CardListSelectScene.CardStatus(root.SsOverlayUiRoot));
+			CardStatusDialogUi status = CardListSelectScene.CardStatus(root.SsOverlayUiRoot);
+			SceneBuilder.Set(manager, "cardStatus", status);
+			SceneBuilder.Set(manager, "skillLevelUpDialog", status.GetComponentInChildren<SkillLevelUpDialog>(true));
 			SentaiEditDialog sentaiEdit = SceneBuilder.Dialog<SentaiEditDialog>("SentaiEditDialog", root.SsOverlayUiRoot);
 			SceneBuilder.Set(sentaiEdit, "sentaiLogo", SceneBuilder.Add<UnityEngine.UI.Image>("SentaiLogo", sentaiEdit.transform));
 			SceneBuilder.Button(sentaiEdit.transform, "SentaiCardButton", sentaiEdit.OnClickSentaiCard);
