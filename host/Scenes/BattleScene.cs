@@ -202,12 +202,16 @@ namespace Sentai.Host.Scenes
 			return combo;
 		}
 
-		// The pinch banner: a siren, an arrow and a hand pointing at the sentai change.
+		// The pinch banner: a siren, an arrow and a hand pointing at the sentai change; its animator's start clip
+		// lights the siren as it ends, and its end clip ends the pinch.
 		static PinchModeUi PinchMode(Transform parent)
 		{
 			PinchModeUi pinch = SceneBuilder.Add<PinchModeUi>("PinchModeUi", parent);
 			foreach (string field in new[] { "titleBg", "sirenLight" }) Part<Image, uTweenScale>(pinch, field);
 			foreach (string field in new[] { "arrow", "handIcon" }) Part<Image, uTweenAnchoredPosition>(pinch, field);
+			Animator anim = pinch.gameObject.AddComponent<Animator>();
+			anim.runtimeAnimatorController = new RuntimeAnimatorController(new[] { SceneBuilder.Clip(pinch.PinchModeStartStateName, 1f, "OnFinishedPinchModeStartAnimation"), SceneBuilder.Clip(pinch.PinchModeEndStateName, 0.5f, "OnFinishedPinchModeEndAnimation") });
+			SceneBuilder.Set(pinch, "pinchModeAnimator", anim);
 			return pinch;
 		}
 

@@ -159,6 +159,41 @@ namespace Sentai.Tests
 			}
 		}
 
+		// One act of tutorial stage 1 as README's lines do it: the guide's words read, the trigger pulled in a pinch, V
+		// when it can be pressed, else the card the lesson names (dealt first) flicked up.
+		static void Lesson(GameHarness game)
+		{
+			if (GameObject.Find("buttonOk") != null) Controls.Line("press buttonOk");
+			else if (TutorialUi.IsActive()) Controls.Line("press TutorialUi");
+			else if (BattleManager.UIControl.pinchModeUi.IsPinchMode) Controls.Line("flick SentaiChangeUi left");
+			else if (BattleComboManager.GetSentaiComboState() == BattleComboManager.State.ENABLE) Controls.Line("press ComboButton");
+			else if (HandsUi.EnableDeal) Controls.Line("flick BattleCardUiPrefab(Clone)#1 up");
+			game.RunFor(0.5f);
+		}
+
+		// Tutorial stage 1: after the V combo the pinch's banner calls for the sentai change and the deck loses 1% of its
+		// HP a second; the trigger pulled, the change plays the pinch's end clip, whose end event ends the pinch, and the
+		// HP stops falling.
+		[Fact]
+		public void TheSentaiChangeEndsThePinch()
+		{
+			using (var game = new GameHarness())
+			{
+				game.NewPlayerThroughTheTitle();
+				game.WaitForScene(SceneID.Battle);
+				PinchModeUi pinch = BattleManager.UIControl.pinchModeUi;
+				Assert.True(game.RunUntil(() => { if (!pinch.IsPinchMode) Lesson(game); return pinch.IsPinchMode; }, 400f), "no pinch");
+				int hp = BattleManager.DeckHp;
+				Assert.True(game.RunUntil(() => BattleManager.DeckHp < hp, 30f), "the pinch took no HP");
+
+				Assert.True(game.RunUntil(() => { Lesson(game); return BattleComboManager.isChangeMode; }, 30f), "no sentai change");
+				Assert.True(game.RunUntil(() => !pinch.IsPinchMode, 5f), "the pinch stayed on");
+				hp = BattleManager.DeckHp;
+				game.RunFor(5f);
+				Assert.True(BattleManager.DeckHp >= hp, "the HP still falls");
+			}
+		}
+
 		[Fact]
 		public void WhenThePlayersUnitsAllFallAnEntryCardBringsANewUnitIn()
 		{

@@ -144,6 +144,9 @@ namespace Sentai.Tests
 				Assert.Single(user.cards, c => c.cid == 1004);
 				Assert.Equal(gems + 10, user.header.gemQuantity);
 
+				// Stage 3's hand is drawn at random: a set seed deals the HERO Juoh Eagle before the enemy falls.
+				UnityEngine.Random.InitState(1);
+
 				// The deck lesson, each control pressed once its lesson points at it: the Juohger emblem, its cards, the
 				// new HERO Juoh Eagle (the held N one swapped out), the deck; then the eagle strengthened by holding its
 				// badge button, its status closed and the battle started.
