@@ -51,6 +51,9 @@ namespace Sentai.Host.Scenes
 			GameObject autoImage = SceneBuilder.Object("DeckAutoImage", ui.transform);
 			SceneBuilder.Tween<uTweenAlpha>("Blink", autoImage.transform, 0.5f);
 			SceneBuilder.Set(ui, "deckAutoImage", autoImage);
+			SceneBuilder.Set(ui, "_orbDetailListUi", OrbDetailList(ui.transform));
+			SceneBuilder.Set(ui, "deckLegendiaDetailButton", LegendiaDetailButton(ui));
+			SceneBuilder.Set(ui, "animationSkipButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("AnimationSkipButton", ui.transform, false), ui.OnAnimationSkipButton));
 			SceneBuilder.Set(ui, "_rewardUi", Reward(ui.transform));
 			SceneBuilder.Set(ui, "_retryUi", Retry(ui.transform));
 			SceneBuilder.Set(ui, "_gameOverUi", GameOver(ui.transform));
@@ -118,6 +121,29 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(select, "battleSkillDescriptionUi", description);
 			SceneBuilder.Set(select, "discriptionTime", 0.5f);
 			return select;
+		}
+
+		// The deck's legendia list, closed until the detail button is held: a line of name and effect for each legendia.
+		static OrbDetailListUi OrbDetailList(Transform parent)
+		{
+			OrbDetailListUi list = SceneBuilder.Add<OrbDetailListUi>("OrbDetailListUi", parent, false);
+			SceneBuilder.Set(list, "listRoot", SceneBuilder.Object("OrbDetailList", list.transform).transform);
+			SceneBuilder.Set(list, "itemPrefab", SceneBuilder.Add<Text>("OrbDetailItem", list.transform, false));
+			return list;
+		}
+
+		// The legendia detail button of a deck battle (shown by the battle): held down it opens the legendia list, let go it closes it.
+		static Button LegendiaDetailButton(BattleUiControl ui)
+		{
+			Button button = SceneBuilder.Add<Button>("DeckLegendiaDetailButton", ui.transform, false);
+			var trigger = button.gameObject.AddComponent<UnityEngine.EventSystems.EventTrigger>();
+			foreach (var id in new[] { UnityEngine.EventSystems.EventTriggerType.PointerDown, UnityEngine.EventSystems.EventTriggerType.PointerUp })
+			{
+				var entry = new UnityEngine.EventSystems.EventTrigger.Entry { eventID = id };
+				entry.callback.AddListener(e => { if (id == UnityEngine.EventSystems.EventTriggerType.PointerDown) ui.DownLegendiaDetailButton(); else ui.UpLegendiaDetailButton(); });
+				trigger.triggers.Add(entry);
+			}
+			return button;
 		}
 
 		// The victory band and the reward window, closed by its button.

@@ -194,6 +194,27 @@ namespace Sentai.Tests
 			}
 		}
 
+		// In a deck battle the legendia detail button, held, shows the deck's legendias (each its name and effect), and
+		// let go it hides them.
+		[Fact]
+		public void HoldingTheLegendiaDetailShowsTheDecksLegendias()
+		{
+			using (var game = new GameHarness())
+			{
+				game.BootToHome("Akane");
+				StartStage(game, Stage);
+				game.WaitForScene(SceneID.Battle);
+				Assert.True(game.RunUntil(() => Playable() != null, 60f), "no hand dealt");
+				Assert.Null(Controls.Press(GameObject.Find("DeckLegendiaDetailButton"), 2f));
+				game.RunFor(1f);
+				var shown = System.Array.ConvertAll(GameObject.Find("OrbDetailList").GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text);
+				Assert.NotEmpty(shown);
+				Assert.Equal(LegendiaManager.GetLegendia().ConvertAll(l => l.uLegendia.mLegendia.name + "\n" + l.uLegendia.mLegendia.eDescription).ToArray(), shown);
+				game.RunFor(1.5f);
+				Assert.Null(GameObject.Find("OrbDetailListUi"));
+			}
+		}
+
 		[Fact]
 		public void WhenThePlayersUnitsAllFallAnEntryCardBringsANewUnitIn()
 		{
