@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -7,7 +9,7 @@ namespace Sentai.Host.Scenes
 {
 	// Friends: the list tabs (FriendListButton, RecommendUserButton, SendRequestButton, ReceiveRequestButton),
 	// the id search (SearchText, FriendUi.OnClickSearch) and its dialog (FriendSearchDialogUi.onClickRequest);
-	// each listed player is a FriendNode under NormalArea or SearchArea.
+	// each listed player is a FriendNode under NormalArea or SearchArea; SortDropdown orders the list (FriendUi.ChangeDropdown).
 	public static class FriendScene
 	{
 		public static void Build()
@@ -30,6 +32,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "optionButton", option);
 			SceneBuilder.Set(ui, "searchButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("SearchButton", ui.transform), ui.OnClickSearch));
 			SceneBuilder.Set(ui, "searchText", SceneBuilder.Add<InputField>("SearchText", ui.transform));
+			SceneBuilder.Set(ui, "sortDropdown", Sort(ui));
 
 			GameObject normalList = SceneBuilder.Object("NormalListArea", ui.transform);
 			SceneBuilder.Set(ui, "normalListArea", normalList);
@@ -49,6 +52,15 @@ namespace Sentai.Host.Scenes
 
 			SceneBuilder.Set(manager, "ui", ui);
 			SceneBuilder.Set(manager, "windowTweenUi", SceneBuilder.WindowTween(ui.transform));
+		}
+
+		// The list's order, as CreateFriendProduct takes it (0 hero power, 1 last login), handed to ChangeDropdown.
+		static Dropdown Sort(FriendUi ui)
+		{
+			Dropdown sort = SceneBuilder.Add<Dropdown>("SortDropdown", ui.transform);
+			sort.AddOptions(new List<string> { "パワー順", "ログイン順" });
+			UnityEventTools.AddObjectPersistentListener<Dropdown>(sort.onValueChanged, ui.ChangeDropdown, sort);
+			return sort;
 		}
 
 		// A listed player (its buttons call FriendData's handlers: OnClickRequest, OnClickApproval, OnClickRemove, …;

@@ -9,13 +9,16 @@ namespace Sentai.Tests
 {
 	public class FriendHomeTests
 	{
-		// Two players who are friends on the server; the second, name, reaches the Friend scene from Home.
-		static ServerUser ToFriends(GameHarness game, ServerUser friend, string name)
+		// Two players (or more) who are friends on the server; the second, name, reaches the Friend scene from Home.
+		static ServerUser ToFriends(GameHarness game, ServerUser friend, string name, params ServerUser[] others)
 		{
 			ServerUser user = game.BootToHome(name, u =>
 			{
-				u.friends.Add(friend.Uid);
-				friend.friends.Add(u.Uid);
+				foreach (ServerUser f in others.Prepend(friend))
+				{
+					u.friends.Add(f.Uid);
+					f.friends.Add(u.Uid);
+				}
 			});
 			Assert.True(game.Tap("HomeUi.OnClickFriend"));
 			game.WaitForScene(SceneID.Friend);
@@ -31,6 +34,38 @@ namespace Sentai.Tests
 		static GameObject RemoveButton(FriendData node)
 		{
 			return node.transform.Find("RemoveButton").gameObject;
+		}
+
+		// The names of the friend list, top first.
+		static string[] Order()
+		{
+			return Object.FindObjectsOfType<FriendData>().Where(d => d.gameObject.activeInHierarchy && d.transform.parent.name == "NormalArea")
+				.OrderBy(d => d.transform.GetSiblingIndex())
+				.Select(d => d.GetComponentsInChildren<Text>(true).Select(t => t.text).First(t => t == "Aoi" || t == "Kiro")).ToArray();
+		}
+
+		// The list's SortDropdown orders it by hero power (Aoi's cards are stronger) or by last login (Kiro came later).
+		[Fact]
+		public void FriendListSortsByHeroPowerOrLastLogin()
+		{
+			using (var game = new GameHarness())
+			{
+				ServerUser aoi = game.Server.Users.Create("Aoi", true);
+				aoi.cards.ForEach(c => c.level = 20);
+				aoi.lastLoginMs = Clock.NowMs - 3600000;
+				ServerUser kiro = game.Server.Users.Create("Kiro", true);
+				kiro.lastLoginMs = Clock.NowMs;
+				ToFriends(game, kiro, "Shiro", aoi);
+				Assert.True(game.RunUntil(() => Order().Length == 2, 10f));
+				Assert.Equal(new[] { "Aoi", "Kiro" }, Order());
+
+				Assert.True(Controls.Line("choose SortDropdown 1"));
+				game.RunFor(0.5f);
+				Assert.Equal(new[] { "Kiro", "Aoi" }, Order());
+				Assert.True(Controls.Line("choose SortDropdown 0"));
+				game.RunFor(0.5f);
+				Assert.Equal(new[] { "Aoi", "Kiro" }, Order());
+			}
 		}
 
 		// A friend entry's home button opens FriendHome: five cards of the current deck (FriendHomeUi's provisional cards)
