@@ -5,7 +5,8 @@ namespace Sentai.Host.Scenes
 {
 	// The gasha: the open gasha's series buttons, banner and lineup, the single and multiple draw buttons
 	// (GashaUi.OnClickSingleGasha / OnClickMultipleGasha), the confirm dialog (GashaConfirmDialogUi.OnClickGashaStart),
-	// the drawn card's show (GetNewCardLoopUi, skipped and closed by GashaUi.OnClickScreen) and back (GashaUi.OnClickClose).
+	// the drawn card's show (GetNewCardLoopUi, skipped and closed by GashaUi.OnClickScreen) and back (GashaUi.OnClickClose);
+	// the lineup page (LineupButton, GashaUi.OnClickAdventCard) and the review dialog after a first legend card.
 	public static class GashaScene
 	{
 		public static void Build()
@@ -23,6 +24,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "closeButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("CloseButton", baseUi), ui.OnClickClose));
 			SceneBuilder.Set(ui, "cardListButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("CardListButton", baseUi), ui.OnClickCardList));
 			SceneBuilder.Set(ui, "descriptionButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("DescriptionButton", baseUi), ui.OnClickDescription));
+			SceneBuilder.Button(baseUi, "LineupButton", ui.OnClickAdventCard);
 			GameObject banner = SceneBuilder.OnClick(SceneBuilder.Add<Button>("Banner", baseUi), ui.OnClickBanner).gameObject;
 			SceneBuilder.Set(ui, "bannerObject", banner);
 			SceneBuilder.Set(ui, "bannerIllust", SceneBuilder.Add<Image>("BannerIllust", banner.transform));
@@ -64,10 +66,19 @@ namespace Sentai.Host.Scenes
 			// dialogs
 			Dialogs(manager, uiRoot, ui);
 			SceneBuilder.Set(manager, "ui", ui);
-			SceneBuilder.Set(ui, "reviewDialog", SceneBuilder.Dialog<GashaReviewDialogUi>("GashaReviewDialog", uiRoot));
+			SceneBuilder.Set(ui, "reviewDialog", ReviewDialog(uiRoot));
 			GashaCardStatusDialogUi status = SceneBuilder.Dialog<GashaCardStatusDialogUi>("GashaCardStatusDialog", uiRoot);
 			SceneBuilder.Set(status, "cardModel", SceneBuilder.Add<CardModel>("CardModel", status.transform));
 			SceneBuilder.Set(ui, "cardInfoUi", status);
+		}
+
+		// The review request after a player's first legend card: consent opens the store's page, refusal closes it.
+		static GashaReviewDialogUi ReviewDialog(Transform parent)
+		{
+			GashaReviewDialogUi review = SceneBuilder.Dialog<GashaReviewDialogUi>("GashaReviewDialog", parent);
+			SceneBuilder.Button(review.transform, "ConsentButton", review.OnClickConsent);
+			SceneBuilder.Button(review.transform, "RefusalButton", review.OnClickRefusal);
+			return review;
 		}
 
 		static Button PlayButton(string name, Transform parent, UnityEngine.Events.UnityAction handler)

@@ -202,5 +202,48 @@ namespace Sentai.Tests
 				Assert.Equal(TutorialManager.TutorialStageId_3, SceneChangeManager.CurrentStageIndex);
 			}
 		}
+
+		// The lineup button opens the shown gasha's lineup page in the web view.
+		[Fact]
+		public void LineupButtonOpensTheLineupPage()
+		{
+			using (var game = new GameHarness())
+			{
+				game.BootToHome("Kiro");
+				OpenGasha(game);
+
+				Assert.Null(Controls.Press(GameObject.Find("LineupButton")));
+				Assert.True(game.RunUntil(() => Object.FindObjectOfType<WebViewObject>() != null
+					&& Object.FindObjectOfType<WebViewObject>().url.EndsWith("gasha/1001001_rate.html"), 10f));
+			}
+		}
+
+		// Each draw rolls the pool's last card, レジェンドガシャ's rarity-5 one.
+		class LastCardRoll : System.Random
+		{
+			public override int Next(int maxValue) { return maxValue - 1; }
+		}
+
+		// The player's first legend card opens the review dialog after the show; either answer closes it.
+		[Theory]
+		[InlineData("ConsentButton")]
+		[InlineData("RefusalButton")]
+		public void FirstLegendCardOpensTheReviewDialogWhichIsAnswered(string answer)
+		{
+			using (var game = new GameHarness())
+			{
+				game.BootToHome("Kiro");
+				game.Server.Users.Random = new LastCardRoll();
+				GashaUi ui = OpenGasha(game);
+				Draw(game, "GashaUi.OnClickSingleGasha");
+				TapThroughShow(game, ui);
+				GashaReviewDialogUi review = Object.FindObjectOfType<GashaReviewDialogUi>();
+				Assert.True(game.RunUntil(() => review.gameObject.activeSelf, 10f));
+
+				game.RunFor(1f);
+				Assert.Null(Controls.Press(GameObject.Find(answer)));
+				Assert.True(game.RunUntil(() => !review.gameObject.activeSelf, 10f));
+			}
+		}
 	}
 }
