@@ -6,6 +6,7 @@ namespace Sentai.Host.Scenes
 {
 	// The quiz: a start screen (challenge counts per difficulty, legend points), the question monitor with four
 	// answer buttons, and the result. The background animator plays the monitor's in/out and the result states.
+	// A difficulty's ExplanationButton opens the explanation dialog (its tickets held), ExplanationCloseButton closes it.
 	public static class QuizScene
 	{
 		public static void Build()
@@ -54,6 +55,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "difficultyButton", difficultyButtons);
 			SceneBuilder.Set(ui, "difficultyNumber", difficultyNumbers);
 			SceneBuilder.Set(ui, "explanationButton", explanations);
+			SceneBuilder.Set(ui, "dialog", Explanation(root.SsOverlayUiRoot));
 
 			// genre chance: three genres to choose from
 			GameObject genres = SceneBuilder.Object("GenreButtons", start.transform, false);
@@ -100,6 +102,16 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "effectRoot", SceneBuilder.Object("EffectRoot", root.GameRoot).transform);
 			SceneBuilder.Set(ui, "modelRoot", SceneBuilder.Object("ModelRoot", root.GameRoot).GetComponent<RectTransform>());
 			SceneBuilder.Set(ui, "quizController", new RuntimeAnimatorController(new[] { SceneBuilder.Clip("Idle", 1f), SceneBuilder.Clip("StandUp", 1f) }));
+		}
+
+		// The explanation of a difficulty: its name and the tickets of it held, and the close.
+		static HowToItemConfirmDialog Explanation(Transform parent)
+		{
+			HowToItemConfirmDialog dialog = SceneBuilder.Dialog<HowToItemConfirmDialog>("HowToItemConfirmDialog", parent);
+			SceneBuilder.Set(dialog, "Level", SceneBuilder.Add<Text>("Level", dialog.transform));
+			SceneBuilder.Set(dialog, "Quantity", SceneBuilder.Add<Text>("Quantity", dialog.transform));
+			SceneBuilder.Set(dialog, "closeButton", SceneBuilder.Button(dialog.transform, "ExplanationCloseButton", dialog.onClickClose));
+			return dialog;
 		}
 	}
 }

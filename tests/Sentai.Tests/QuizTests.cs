@@ -1,5 +1,6 @@
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using Sentai.Host;
 using Sentai.Server;
 using UnityEngine;
 using UnityEngine.UI;
@@ -136,6 +137,25 @@ namespace Sentai.Tests
 				Assert.Equal(1, user.Item(BeginnerTicket));
 				Assert.Equal(0, user.Item(NormalTicket));
 				Assert.Equal(0, user.legendPoint);
+			}
+		}
+
+		// A difficulty's explanation button opens the dialog naming it and the tickets held; its close closes it.
+		[Fact]
+		public void ExplanationDialogOpensAndCloses()
+		{
+			using (var game = new GameHarness())
+			{
+				ToQuiz(game, 2);
+				Assert.True(game.RunUntil(() => Shown("ExplanationButton0")));
+				Assert.Null(Controls.Press(GameObject.Find("ExplanationButton0")));
+				Assert.True(game.RunUntil(() => Shown("ExplanationCloseButton"), 10f));
+				Assert.Equal("初級：", TextOf<HowToItemConfirmDialog>("Level"));
+				Assert.Equal("2回", TextOf<HowToItemConfirmDialog>("Quantity"));
+
+				game.RunFor(1f);
+				Assert.Null(Controls.Press(GameObject.Find("ExplanationCloseButton")));
+				Assert.True(game.RunUntil(() => !Shown("HowToItemConfirmDialog"), 10f));
 			}
 		}
 
