@@ -148,6 +148,47 @@ namespace Sentai.Tests
 			}
 		}
 
+		// The movie stage's cut scene, given a line as its bundle's prefab would hold it (the engine's is blank): written a
+		// character a second and shown a minute. The loader that holds it is kept over the scene change, as a resident one.
+		static void GiveTheMovieALine(GameHarness game, string line)
+		{
+			string path = AssetBundleUtility.GetAssetBundlePath(AssetBundleType.cutscene, MasterDataStage.GetStageData(Movie).productionFile).ToLower();
+			Object.DontDestroyOnLoad(ResourceManager.Instance.gameObject);
+			bool loaded = false;
+			ResourceManager.Instance.StartCoroutine(ResourceManager.LoadAsset(path, () => loaded = true));
+			Assert.True(game.RunUntil(() => loaded));
+			GameObject prefab = ResourceManager.GetAsset<GameObject>(path);
+			CutSceneEventPart part = prefab.AddComponent<CutSceneEventPart>();
+			part.messageList.Add(new CutSceneEventPart.CutSceneEventMessage { name = "レッド", message = line, dispTime = 60f, sendTime = 1f });
+			prefab.GetComponent<CutSceneEvent>().eventParts.Add(part);
+		}
+
+		// The movie's line is written whole at a tap on its window, and SkipButton ends the cut scene at once: the stage is
+		// cleared and the stage select is back.
+		[Fact]
+		public void AMovieLineIsHurriedAndItsCutSceneSkipped()
+		{
+			using (var game = new GameHarness())
+			{
+				const string line = "悪の軍団の影が迫っている。";
+				ServerUser user = game.BootToHome("Kiiro", u => Clear(u, Stage1, Stage2, Stage3));
+				ToStageSelect(game);
+				GiveTheMovieALine(game, line);
+				Stages()[Name(Movie)].onClick.Invoke();
+				Assert.True(game.RunUntil(() => Shown("AskPlayMovieDialog")));
+				Assert.True(game.Tap("AskPlayMovieDialogUi.onClickPlay"));
+				Assert.True(game.RunUntil(() => Shown("NormalWindow") && TextOf("MessageText").Length > 0));
+
+				Assert.Null(Controls.Press(GameObject.Find("NormalWindow")));
+				game.RunFor(1.1f);
+				Assert.Equal(line, TextOf("MessageText"));
+				Assert.Null(Controls.Press(GameObject.Find("SkipButton")));
+				game.WaitForScene(SceneID.StageSelect, 30f);
+				Assert.Null(user.battle);
+				Assert.True(user.clearStages.ContainsKey(Movie));
+			}
+		}
+
 		// Home → the story's first stage → the deck screen for its battle.
 		static void ToStage1Deck(GameHarness game)
 		{
