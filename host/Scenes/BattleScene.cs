@@ -137,12 +137,12 @@ namespace Sentai.Host.Scenes
 		{
 			Button button = SceneBuilder.Add<Button>("DeckLegendiaDetailButton", ui.transform, false);
 			var trigger = button.gameObject.AddComponent<UnityEngine.EventSystems.EventTrigger>();
-			foreach (var id in new[] { UnityEngine.EventSystems.EventTriggerType.PointerDown, UnityEngine.EventSystems.EventTriggerType.PointerUp })
-			{
-				var entry = new UnityEngine.EventSystems.EventTrigger.Entry { eventID = id };
-				entry.callback.AddListener(e => { if (id == UnityEngine.EventSystems.EventTriggerType.PointerDown) ui.DownLegendiaDetailButton(); else ui.UpLegendiaDetailButton(); });
-				trigger.triggers.Add(entry);
-			}
+			var down = new UnityEngine.EventSystems.EventTrigger.Entry { eventID = UnityEngine.EventSystems.EventTriggerType.PointerDown };
+			var up = new UnityEngine.EventSystems.EventTrigger.Entry { eventID = UnityEngine.EventSystems.EventTriggerType.PointerUp };
+			UnityEditor.Events.UnityEventTools.AddVoidPersistentListener(down.callback, ui.DownLegendiaDetailButton);
+			UnityEditor.Events.UnityEventTools.AddVoidPersistentListener(up.callback, ui.UpLegendiaDetailButton);
+			trigger.triggers.Add(down);
+			trigger.triggers.Add(up);
 			return button;
 		}
 

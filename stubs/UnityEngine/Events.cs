@@ -11,7 +11,7 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 	public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
-	// A listener as a scene or prefab holds it: a method of an object, with the event's arguments or one set there.
+	// A listener as a scene or prefab holds it: a method of an object, with the event's arguments, one set there, or none.
 	// It is serialized with the event, so a copy of the object (Instantiate) calls the copy's method with the copy's argument.
 	[Serializable]
 	internal sealed class PersistentCall
@@ -20,6 +20,7 @@ namespace UnityEngine.Events
 		public string methodName;
 		public bool withArgument;
 		public Object argument;
+		public bool isVoid;
 
 		internal void Invoke(object[] args)
 		{
@@ -29,11 +30,11 @@ namespace UnityEngine.Events
 			}
 			foreach (MethodInfo m in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			{
-				if (m.Name == methodName && m.GetParameters().Length == (withArgument ? 1 : args.Length))
+				if (m.Name == methodName && m.GetParameters().Length == (withArgument ? 1 : isVoid ? 0 : args.Length))
 				{
 					try
 					{
-						m.Invoke(target, withArgument ? new object[] { argument } : args);
+						m.Invoke(target, withArgument ? new object[] { argument } : isVoid ? new object[0] : args);
 					}
 					catch (TargetInvocationException e)
 					{
@@ -124,6 +125,11 @@ namespace UnityEditor.Events
 		public static void AddPersistentListener(UnityEventBase unityEvent, System.Delegate call)
 		{
 			unityEvent.m_PersistentCalls.Add(new PersistentCall { target = (Object)call.Target, methodName = call.Method.Name });
+		}
+
+		public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call)
+		{
+			unityEvent.m_PersistentCalls.Add(new PersistentCall { target = (Object)call.Target, methodName = call.Method.Name, isVoid = true });
 		}
 
 		public static void AddObjectPersistentListener<T>(UnityEventBase unityEvent, UnityAction<T> call, T argument) where T : Object
