@@ -24,7 +24,11 @@ namespace Sentai.Host.Scenes
 			fade.gameObject.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController(
 				new[] { SceneBuilder.Clip("FadeIn", 1f, "OnFinishFadeIn"), SceneBuilder.Clip("FadeOut", 1f, "OnFinishFadeOut") },
 				"fadeIn", "FadeIn", "fadeOut", "FadeOut");
-			SceneBuilder.Add<ProgressManager>("ProgressManager", root);
+			ProgressManager progress = SceneBuilder.Add<ProgressManager>("ProgressManager", root);
+			// the loading tips, shown while a scene loads (ProgressManager.SetHelp)
+			GameObject help = SceneBuilder.Object("HelpBg", progress.transform, false);
+			SceneBuilder.Set(progress, "helpBg", help);
+			SceneBuilder.Set(progress, "helpText", SceneBuilder.Add<Text>("HelpText", help.transform));
 			SceneBuilder.Add<Request>("Request", root);
 			SceneBuilder.Add<MasterData>("MasterData", root);
 			SceneBuilder.Add<CRILoader>("CRILoader", root);
@@ -39,7 +43,9 @@ namespace Sentai.Host.Scenes
 			foreach (string navi in new[] { "naviAnimation", "naviLongAnimation", "naviLeftAnimation" })
 				SceneBuilder.Set(tutorial, navi, SceneBuilder.Tween<uTweenAnchoredPosition>(navi, tutorial.transform, 0.5f).gameObject);
 			SceneBuilder.Set(tutorial, "descriptionBigGameObject", SceneBuilder.Tween<uTweenAlpha>("DescriptionBig", tutorial.transform, 0.5f).gameObject);
-			SceneBuilder.Add<WebViewManager>("WebViewManager", root);
+			WebViewManager webView = SceneBuilder.Add<WebViewManager>("WebViewManager", root);
+			// the web view's close button, shown while a web view is open
+			SceneBuilder.Set(webView, "webViewCloseButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("webViewCloseButton", webView.transform, false), webView.OnClickWebViewClose));
 			SentaiLogoManager logos = SceneBuilder.Add<SentaiLogoManager>("SentaiLogoManager", root);
 			foreach (string list in new[] { "sentaiLogos", "sentaiEmblems", "sentaiClearEmblems" })
 				SceneBuilder.Set(logos, list, SentaiSprites(list));

@@ -19,7 +19,7 @@ namespace Sentai.Host.Scenes
 			Transform uiRoot = root.SsOverlayUiRoot;
 
 			ShopUi ui = SceneBuilder.Add<ShopUi>("ShopUi", uiRoot);
-			SceneBuilder.OnClick(SceneBuilder.Add<Button>("BackButton", ui.transform), ui.OnClickClose);
+			SceneBuilder.Set(ui, "backButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("BackButton", ui.transform), ui.OnClickClose));
 			GameObject shopBG = SceneBuilder.Object("ShopBG", ui.transform);
 			SceneBuilder.Set(ui, "shopBG", shopBG);
 			ShopScrollRect scroll = SceneBuilder.Add<ShopScrollRect>("ShopScroll", shopBG.transform);
@@ -56,7 +56,7 @@ namespace Sentai.Host.Scenes
 			product.gameObject.SetActive(true);
 			Transform window = product.transform.Find("Window");
 			window.localScale = Vector3.zero;
-			SceneBuilder.OnClick(SceneBuilder.Add<Button>("PurchaseButton", window), product.OnClickPurchase);
+			SceneBuilder.Set(product, "purchaseButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("PurchaseButton", window), product.OnClickPurchase));
 			SceneBuilder.OnClick(SceneBuilder.Add<Button>("CloseButton", window), product.OnClickClose);
 			BirthdayDialog birthday = SceneBuilder.Dialog<BirthdayDialog>("BirthdayDialog", uiRoot);
 			SceneBuilder.Set(birthday, "yearDropdown", Choices("Year", birthday.transform, 1900, System.DateTime.Today.Year));

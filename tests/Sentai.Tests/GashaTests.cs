@@ -239,6 +239,25 @@ namespace Sentai.Tests
 			}
 		}
 
+		// The web view's close button shows only while the lineup page is open, and closes it.
+		[Fact]
+		public void WebViewCloseButtonClosesTheLineupPage()
+		{
+			using (var game = new GameHarness())
+			{
+				game.BootToHome("Kiro");
+				OpenGasha(game);
+				Assert.DoesNotContain("webViewCloseButton", Controls.Describe());
+
+				Assert.Null(Controls.Press(GameObject.Find("LineupButton")));
+				game.RunFor(3f);
+				Assert.True(WebViewManager.Instance.IsOpen);
+				Assert.Null(Controls.Press(GameObject.Find("webViewCloseButton")));
+				Assert.True(game.RunUntil(() => !WebViewManager.Instance.IsOpen, 10f));
+				Assert.DoesNotContain("webViewCloseButton", Controls.Describe());
+			}
+		}
+
 		// Each draw rolls the pool's last card, レジェンドガシャ's rarity-5 one.
 		class LastCardRoll : System.Random
 		{

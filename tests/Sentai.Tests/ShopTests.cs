@@ -198,6 +198,24 @@ namespace Sentai.Tests
 			}
 		}
 
+		// The shop lists its own back and purchase buttons and no blank ones beside them, nor the web view's close
+		// button or the loading tips, which show only while a web view is open or a scene loads.
+		[Fact]
+		public void TheShopListsNoBlankControls()
+		{
+			using (var game = new GameHarness())
+			{
+				game.BootToHome("Aoi");
+				Assert.Null(Controls.Press(GameObject.Find("ShopButton")));
+				game.WaitForScene(SceneID.Shop);
+				Product(game, d => d.IsGoods());
+				string screen = Controls.Describe();
+				Assert.Contains("Button BackButton", screen);
+				foreach (string blank in new[] { "Button backButton", "Button purchaseButton", "webViewCloseButton", "\"Tips\"" })
+					Assert.DoesNotContain(blank, screen);
+			}
+		}
+
 		// The player searches another by friend id and sends a request; the other accepts; of two requests received, the
 		// player approves one and denies the other by their rows; both friends show in the list.
 		[Fact]
