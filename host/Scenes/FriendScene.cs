@@ -27,6 +27,8 @@ namespace Sentai.Host.Scenes
 				() => ui.OnClickSendRequest((int)FriendUi.ShowType.SENDED)));
 			SceneBuilder.Set(ui, "receiveRequestButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("ReceiveRequestButton", ui.transform),
 				() => ui.OnClickReceiveRequest((int)FriendUi.ShowType.RESPOND)));
+			// the invitation the game doesn't offer (FriendManager takes no invitation event): held hidden
+			SceneBuilder.Set(ui, "invitationButton", SceneBuilder.Add<Button>("InvitationButton", ui.transform, false));
 			Button option = SceneBuilder.OnClick(SceneBuilder.Add<Button>("OptionButton", ui.transform), ui.OnClickOption);
 			SceneBuilder.Add<Text>("Label", option.transform);
 			SceneBuilder.Set(ui, "optionButton", option);

@@ -28,6 +28,10 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(ui, "missionBG", missionBG);
 			SceneBuilder.Set(ui, "missionArea", SceneBuilder.Object("MissionArea", scroll.transform));
 			SceneBuilder.Set(ui, "headerArea", SceneBuilder.Object("HeaderArea", ui.transform));
+			// the fixed header buttons the game hides: its tabs are made per mission kind under HeaderArea
+			SceneBuilder.Set(ui, "dailyButton", SceneBuilder.Add<Button>("DailyButton", ui.transform, false));
+			SceneBuilder.Set(ui, "DeadlineButton", SceneBuilder.Add<Button>("DeadlineButton", ui.transform, false));
+			SceneBuilder.Set(ui, "AchievementButton", SceneBuilder.Add<Button>("AchievementButton", ui.transform, false));
 
 			var images = new GameObject[Kinds];
 			var badges = new GameObject[Kinds];
