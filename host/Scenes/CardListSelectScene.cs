@@ -71,7 +71,7 @@ namespace Sentai.Host.Scenes
 		}
 
 		// The card's status dialog, closed: its info view with a strengthen button per badge kind, the skill and awaken
-		// views, a tab for each, and the skill level-up dialog.
+		// views, a tab for each, the skill level-up dialog, and its HOME button (shown outside a battle's preparation).
 		public static CardStatusDialogUi CardStatus(Transform parent)
 		{
 			CardStatusDialogUi status = SceneBuilder.Dialog<CardStatusDialogUi>("CardStatusDialog", parent);
@@ -80,6 +80,7 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(status, "deckButton", deck);
 			SceneBuilder.Set(status, "swapButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("SwapButton", status.transform), status.OnClickSwapButton));
 			SceneBuilder.Set(status, "closeButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("CloseButton", status.transform), status.OnClickClose));
+			SceneBuilder.Set(status, "homeButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("HomeButton", status.transform), status.OnClickHomeButton));
 			InfoViewUi info = SceneBuilder.Add<InfoViewUi>("InfoView", status.transform, false);
 			const int slots = 3;
 			var emblems = new EmblemModel[slots];

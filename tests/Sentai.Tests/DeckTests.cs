@@ -339,5 +339,20 @@ namespace Sentai.Tests
 				Assert.Empty(Object.FindObjectsOfType<TopWindowUi>());
 			}
 		}
+
+		// The card's status dialog, opened from Home's card list, holds the HOME button, which goes back to Home.
+		[Fact]
+		public void CardStatusHomeButtonGoesHome()
+		{
+			using (var game = new GameHarness())
+			{
+				game.BootToHome("Kiro");
+				OpenCardInfo(game, 1001);
+				game.RunFor(2f);
+				Assert.DoesNotContain("homeButton", Controls.Describe());
+				Press(game, "HomeButton");
+				game.WaitForScene(SceneID.Home);
+			}
+		}
 	}
 }
