@@ -79,7 +79,7 @@ namespace Sentai.Host.Scenes
 		static void Pause(BattleUiControl ui)
 		{
 			RectTransform menu = SceneBuilder.Object("MenuRoot", ui.transform).GetComponent<RectTransform>();
-			SceneBuilder.OnClick(SceneBuilder.Add<Button>("PauseButton", menu), ui.OnPauseButton);
+			SceneBuilder.Set(ui, "pauseButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("PauseButton", menu), ui.OnPauseButton));
 			SceneBuilder.Set(ui, "menuRoot", menu);
 			GameObject pause = SceneBuilder.Add<Image>("PauseScreen", ui.transform, false).gameObject;
 			SceneBuilder.Set(ui, "pauseScreen", pause.GetComponent<Image>());
