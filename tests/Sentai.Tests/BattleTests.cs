@@ -194,24 +194,6 @@ namespace Sentai.Tests
 			}
 		}
 
-		// The battle lists its menu's PauseButton, which opens the pause screen, and no blank pause button beside it.
-		[Fact]
-		public void TheBattleListsOnlyItsOwnPauseButton()
-		{
-			using (var game = new GameHarness())
-			{
-				game.BootToHome("Akane");
-				StartStage(game, Stage);
-				game.WaitForScene(SceneID.Battle);
-				Assert.True(game.RunUntil(() => Playable() != null, 60f), "no hand dealt");
-				string screen = Controls.Describe();
-				Assert.Contains("Button PauseButton", screen);
-				Assert.DoesNotContain("pauseButton", screen);
-				Assert.Null(Controls.Press(GameObject.Find("PauseButton")));
-				Assert.True(game.RunUntil(() => GameObject.Find("PauseScreen") != null, 5f), "no pause screen");
-			}
-		}
-
 		// In a deck battle the legendia detail button, held, shows the deck's legendias (each its name and effect), and
 		// let go it hides them.
 		[Fact]

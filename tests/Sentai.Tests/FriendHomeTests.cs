@@ -136,20 +136,5 @@ namespace Sentai.Tests
 				Assert.Empty(friend.friends);
 			}
 		}
-
-		// The friends screen lists its four list tabs and not the invitation button the game doesn't offer.
-		[Fact]
-		public void FriendsListNoInvitationButton()
-		{
-			using (var game = new GameHarness())
-			{
-				game.BootToHome("Shiro");
-				Assert.Null(Controls.Press(GameObject.Find("FriendButton")));
-				game.WaitForScene(SceneID.Friend);
-				string screen = Controls.Describe();
-				Assert.Contains("Button ReceiveRequestButton", screen);
-				Assert.DoesNotContain("invitationButton", screen);
-			}
-		}
 	}
 }

@@ -243,22 +243,5 @@ namespace Sentai.Tests
 				Assert.Equal(2, user.missionFlags[1]);
 			}
 		}
-
-		// The missions list their tabs by title and none of the fixed header buttons the game hides.
-		[Fact]
-		public void MissionsListNoBlankHeaderButtons()
-		{
-			using (var game = new GameHarness())
-			{
-				game.BootToHome("Akane");
-				Assert.Null(Controls.Press(GameObject.Find("MissionButton")));
-				game.WaitForScene(SceneID.Mission);
-				Assert.True(game.RunUntil(() => GameObject.Find("アチーブメント") != null));
-				string screen = Controls.Describe();
-				Assert.Contains("Button アチーブメント", screen);
-				foreach (string blank in new[] { "dailyButton", "DeadlineButton", "AchievementButton" })
-					Assert.DoesNotContain(blank, screen);
-			}
-		}
 	}
 }

@@ -194,25 +194,10 @@ namespace Sentai.Tests
 				Assert.DoesNotContain("ShopTab3", screen);
 				Assert.NotNull(Controls.Press(Object.FindObjectOfType<ShopUi>().transform.Find("ShopTab3").gameObject));
 				Assert.DoesNotContain("PurchaseButton", screen);
-				Assert.Equal("it is scaled to nothing", Controls.Press(GameObject.Find("PurchaseButton")));
-			}
-		}
-
-		// The shop lists its own back and purchase buttons and no blank ones beside them, nor the web view's close
-		// button or the loading tips, which show only while a web view is open or a scene loads.
-		[Fact]
-		public void TheShopListsNoBlankControls()
-		{
-			using (var game = new GameHarness())
-			{
-				game.BootToHome("Aoi");
-				Assert.Null(Controls.Press(GameObject.Find("ShopButton")));
-				game.WaitForScene(SceneID.Shop);
-				Product(game, d => d.IsGoods());
-				string screen = Controls.Describe();
-				Assert.Contains("Button BackButton", screen);
+				// nor the blanks the engine would make for its unset buttons, the web view's close or the loading tips
 				foreach (string blank in new[] { "Button backButton", "Button purchaseButton", "webViewCloseButton", "\"Tips\"" })
 					Assert.DoesNotContain(blank, screen);
+				Assert.Equal("it is scaled to nothing", Controls.Press(GameObject.Find("PurchaseButton")));
 			}
 		}
 
