@@ -221,14 +221,18 @@ namespace Sentai.Server
 		private JObject AwakenCard()
 		{
 			TUserCard card = CardArg();
-			JObject m = MCard(card.cid);
 			Require(card.awakenFlag == 0, Errors.Invalid, "既に覚醒しています。");
 			int level = int.Parse(master.ConstValue("EvolutionLevel", "5"));
 			Require(card.level >= level, Errors.Invalid, "レベルが" + level + "になると覚醒できます。");
-			int need = (int)game.Start["awakenMaterial"] * (int)m["rarity"];
-			Require(TakeMaterials(3) >= need, Errors.NotEnough, "覚醒素材が足りません。");
+			Require(TakeMaterials(3) >= AwakenNeed(card.cid), Errors.NotEnough, "覚醒素材が足りません。");
 			card.awakenFlag = 1;
 			return new JObject { ["afterUserCardDto"] = Dto.Card(card) };
+		}
+
+		// the awakening items a card takes: awakenMaterial times its rarity
+		private int AwakenNeed(long cid)
+		{
+			return (int)game.Start["awakenMaterial"] * (int)MCard(cid)["rarity"];
 		}
 
 		// skillColumnName names a TUserCard skill level (bsLevel1 … skLevel2); each level costs the V stars and mana the

@@ -330,11 +330,10 @@ namespace Sentai.Server
 			return new JObject { ["listUserItemDto"] = new JArray(user.items.Where(i => i.Value > 0).Select(i => new JObject { ["iid"] = i.Key, ["quantity"] = i.Value })) };
 		}
 
-		// the awakening items (effect 3) the card takes: awakenMaterial times its rarity, as the client compares them with
-		// those held
+		// the awakening items (effect 3) the card takes, as the client compares them with those held
 		private JObject AwakenItems()
 		{
-			int need = (int)game.Start["awakenMaterial"] * (int)MCard(Long("cid"))["rarity"];
+			int need = AwakenNeed(Long("cid"));
 			JObject list = ShowMaterials(3);
 			foreach (JObject item in list["listNeedItemDto"]) item["quantity"] = need;
 			return list;
