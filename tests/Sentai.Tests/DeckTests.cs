@@ -273,6 +273,22 @@ namespace Sentai.Tests
 			}
 		}
 
+		// A super skill at level 2 keeps its charge time (必殺斬り 3) and holds its level 2 buff power-up.
+		[Fact]
+		public void SkillLevelTwoKeepsItsChargeTime()
+		{
+			using (var game = new GameHarness())
+			{
+				game.BootToHome("SkillCt", u => u.cards.First(c => c.cid == 1001).ssLevel1 = 2);
+				OpenCardInfo(game, 1001);
+				Press(game, "SkillTabButton");
+				Assert.True(game.RunUntil(() => Object.FindObjectsOfType<SkillViewDataUi>().Any(d => d.SkillIndex == 4), 10f), "no super skill");
+				SkillViewDataUi skill = Object.FindObjectsOfType<SkillViewDataUi>().First(d => d.SkillIndex == 4);
+				Assert.Equal("3", skill.transform.Find("ChargeTimeText").GetComponent<Text>().text);
+				Assert.Single(Skill.GetLevelEffect(Skill.LevelEffect.BUFF_UP, skill.SkillData, 2));
+			}
+		}
+
 		// A card at level 5 is awakened on the awaken tab: the crystal it takes (1 of 1 held) is spent on the server.
 		[Fact]
 		public void AwakeningSpendsTheCrystal()

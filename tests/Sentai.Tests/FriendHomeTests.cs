@@ -44,6 +44,19 @@ namespace Sentai.Tests
 				.Select(d => d.GetComponentsInChildren<Text>(true).Select(t => t.text).First(t => t == "Aoi" || t == "Kiro")).ToArray();
 		}
 
+		// The friend screen shows the player's own friend id, as the server's user header gave it at login.
+		[Fact]
+		public void FriendScreenShowsTheOwnFriendId()
+		{
+			using (var game = new GameHarness())
+			{
+				ServerUser user = game.BootToHome("Shiro");
+				Assert.True(game.Tap("HomeUi.OnClickFriend"));
+				game.WaitForScene(SceneID.Friend);
+				Assert.Equal(user.header.friendId, GameObject.Find("FriendId").GetComponent<Text>().text);
+			}
+		}
+
 		// The list's SortDropdown orders it by hero power (Aoi's cards are stronger) or by last login (Kiro came later).
 		[Fact]
 		public void FriendListSortsByHeroPowerOrLastLogin()

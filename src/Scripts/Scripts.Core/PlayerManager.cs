@@ -225,6 +225,7 @@ namespace Sentai
 			if (form.userHeaderDto != null)
 			{
 				Instance.userInfo = form.userHeaderDto;
+				Data.Save<string>(Data.Key.FRIENDID, form.userHeaderDto.friendId);
 			}
 			if (form.listUserRecordDto != null)
 			{

@@ -256,6 +256,7 @@ namespace Sentai
 	{
 		public int uid;
 		public string name;
+		public string friendId;
 		public int gemQuantity;
 		public int payGemQuantity;
 		public int manaQuantity;
