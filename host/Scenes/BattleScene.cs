@@ -33,9 +33,8 @@ namespace Sentai.Host.Scenes
 			SentaiChange(ui.transform);
 			SceneBuilder.Set(ui, "_pinchModeUi", PinchMode(ui.transform));
 			SceneBuilder.Set(ui, "_sentaiComboUi", SentaiCombo(ui.transform));
-			ComboButton combo = SceneBuilder.Add<ComboButton>("ComboButton", ui.transform);
-			SceneBuilder.OnClick(combo.gameObject.AddComponent<Button>(), ui.OnComboButton);
-			SceneBuilder.Set(ui, "_comboButton", combo);
+			SceneBuilder.Set(ui, "_comboButton", Combo(ui));
+			SceneBuilder.Set(ui, "medalAnimator", MedalAnimator(ui));
 			SceneBuilder.Set(ui, "_skillSelectUi", SkillSelect(ui.transform));
 			SceneBuilder.Set(ui, "_cardSelectUi", SceneBuilder.Add<CardSelectUi>("CardSelectUi", ui.transform, false));
 			SceneBuilder.Set(ui, "_handsSelectUi", SceneBuilder.Add<HandsSelectUi>("HandsSelectUi", ui.transform, false));
@@ -190,6 +189,7 @@ namespace Sentai.Host.Scenes
 			foreach (string field in new[] { "arrow", "handIcon" }) Part<Image, uTweenAnchoredPosition>(change, field);
 			Part<Image, uTweenRotation>(change, "trigger");
 			Part<Text, uTweenAlpha>(change, "errorText");
+			foreach (string field in new[] { "changeBar", "changeGauge" }) SceneBuilder.Set(change, field, SceneBuilder.Add<FilledGauge>(field, change.transform));
 			Part<Text, uTweenAnchoredPosition>(change, "popText");
 			SceneBuilder.Add<Text>("Text", change.transform.Find("batonTouch"));
 			return change;
@@ -228,6 +228,33 @@ namespace Sentai.Host.Scenes
 			return combo;
 		}
 
+		// The V button, hidden until the battle shows it; its light plays once for each medal a chain brings.
+		static ComboButton Combo(BattleUiControl ui)
+		{
+			ComboButton combo = SceneBuilder.Add<ComboButton>("ComboButton", ui.transform);
+			CanvasGroup group = combo.gameObject.AddComponent<CanvasGroup>();
+			group.alpha = 0f;
+			SceneBuilder.Set(combo, "group", group);
+			SceneBuilder.OnClick(combo.gameObject.AddComponent<Button>(), ui.OnComboButton);
+			Animator light = SceneBuilder.Add<Animator>("ComboLight", combo.transform);
+			light.runtimeAnimatorController = new RuntimeAnimatorController(new[] { SceneBuilder.Clip("Empty", 1f), SceneBuilder.Clip(ComboButton.SingleLightStateName, 0.3f), SceneBuilder.Clip(ComboButton.DoubleLightStateName, 0.5f) });
+			light.Play("Empty");
+			SceneBuilder.Set(combo, "comboLightAnimator", light);
+			return combo;
+		}
+
+		// The chain's medals flying to the gadget, one event as each lands (the last, 1, lights the V button), then the end.
+		static Animator MedalAnimator(BattleUiControl ui)
+		{
+			Animator anim = ui.gameObject.AddComponent<Animator>();
+			anim.enabled = false;
+			string state = ui.SentaiComboMedalStateNames[ui.SentaiComboMedalStateNames.Length - 1];
+			AnimationClip clip = SceneBuilder.Clip(state, 1.5f, "OnFinishedSentaiComboMedalAnimation");
+			for (int count = 5; count >= 1; count--) clip.AddEvent(new AnimationEvent { functionName = "PlayMedalGetAnimation", intParameter = count, time = 0.2f * (6 - count) });
+			anim.runtimeAnimatorController = new RuntimeAnimatorController(new[] { clip });
+			return anim;
+		}
+
 		// The pinch banner: a siren, an arrow and a hand pointing at the sentai change; its animator's start clip
 		// lights the siren as it ends, and its end clip ends the pinch.
 		static PinchModeUi PinchMode(Transform parent)
@@ -262,6 +289,9 @@ namespace Sentai.Host.Scenes
 				medalPos[i] = SceneBuilder.Object("MedalPos" + i, gadget.transform).GetComponent<RectTransform>();
 				medals[i] = SceneBuilder.Add<EmblemModel>("Medal" + i, medalPos[i]);
 			}
+			// Each gauge of the gadget is its own (the combo gauge's full fill is what lets the V button be pressed).
+			foreach (string field in new[] { "deckHpGauge", "deckTempHpGauge", "sentaiComboPointGauge" }) SceneBuilder.Set(gadget, field, SceneBuilder.Add<FilledGauge>(field, gadget.transform));
+			Part<FilledGauge, uTweenAlpha>(gadget, "soulRecoveryGauge");
 			SceneBuilder.Set(gadget, "medals", medals);
 			SceneBuilder.Set(gadget, "medalPos", medalPos);
 			SceneBuilder.Set(gadget, "soulFonts", new[] { new Font("Soul"), new Font("SoulMax") });
