@@ -189,7 +189,8 @@ namespace Sentai.Host.Scenes
 			foreach (string field in new[] { "arrow", "handIcon" }) Part<Image, uTweenAnchoredPosition>(change, field);
 			Part<Image, uTweenRotation>(change, "trigger");
 			Part<Text, uTweenAlpha>(change, "errorText");
-			foreach (string field in new[] { "changeBar", "changeGauge" }) SceneBuilder.Set(change, field, SceneBuilder.Add<FilledGauge>(field, change.transform));
+			Gauge(change, "changeBar");
+			Gauge(change, "changeGauge");
 			Part<Text, uTweenAnchoredPosition>(change, "popText");
 			SceneBuilder.Add<Text>("Text", change.transform.Find("batonTouch"));
 			return change;
@@ -268,6 +269,15 @@ namespace Sentai.Host.Scenes
 			return pinch;
 		}
 
+		// A gauge of owner's, held in field; only the deck HP's shows its number.
+		static FilledGauge Gauge(Component owner, string field, bool number = false)
+		{
+			FilledGauge gauge = SceneBuilder.Add<FilledGauge>(field, owner.transform);
+			if (!number) SceneBuilder.Set(gauge, "valueText", null);
+			SceneBuilder.Set(owner, field, gauge);
+			return gauge;
+		}
+
 		// A graphic of owner's, held in field, with the tween the code plays on it.
 		static T Part<T, TTween>(Component owner, string field) where T : Component where TTween : uTweener
 		{
@@ -290,8 +300,10 @@ namespace Sentai.Host.Scenes
 				medals[i] = SceneBuilder.Add<EmblemModel>("Medal" + i, medalPos[i]);
 			}
 			// Each gauge of the gadget is its own (the combo gauge's full fill is what lets the V button be pressed).
-			foreach (string field in new[] { "deckHpGauge", "deckTempHpGauge", "sentaiComboPointGauge" }) SceneBuilder.Set(gadget, field, SceneBuilder.Add<FilledGauge>(field, gadget.transform));
-			Part<FilledGauge, uTweenAlpha>(gadget, "soulRecoveryGauge");
+			Gauge(gadget, "deckHpGauge", true);
+			Gauge(gadget, "deckTempHpGauge");
+			Gauge(gadget, "sentaiComboPointGauge");
+			Gauge(gadget, "soulRecoveryGauge").gameObject.AddComponent<uTweenAlpha>().enabled = false;
 			SceneBuilder.Set(gadget, "medals", medals);
 			SceneBuilder.Set(gadget, "medalPos", medalPos);
 			SceneBuilder.Set(gadget, "soulFonts", new[] { new Font("Soul"), new Font("SoulMax") });
