@@ -170,6 +170,7 @@ namespace Sentai.Tests
 				game.BootToHome("Akane");
 				StartStage(game, 2021003);
 				game.WaitForScene(SceneID.Battle);
+				UnityEngine.Random.InitState(1);
 				Assert.True(game.RunUntil(() =>
 				{
 					if (GameObject.Find("LegendMemoryCloseButton") != null) game.Tap("LegendMemoryUi.OnClickClose");
