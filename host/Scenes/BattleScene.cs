@@ -249,9 +249,9 @@ namespace Sentai.Host.Scenes
 		{
 			Animator anim = ui.gameObject.AddComponent<Animator>();
 			anim.enabled = false;
-			string state = ui.SentaiComboMedalStateNames[ui.SentaiComboMedalStateNames.Length - 1];
-			AnimationClip clip = SceneBuilder.Clip(state, 1.5f, "OnFinishedSentaiComboMedalAnimation");
-			for (int count = 5; count >= 1; count--) clip.AddEvent(new AnimationEvent { functionName = "PlayMedalGetAnimation", intParameter = count, time = 0.2f * (6 - count) });
+			int medals = ui.SentaiComboMedalStateNames.Length;
+			AnimationClip clip = SceneBuilder.Clip(ui.SentaiComboMedalStateNames[medals - 1], 1.5f, "OnFinishedSentaiComboMedalAnimation");
+			for (int count = medals; count >= 1; count--) clip.AddEvent(new AnimationEvent { functionName = "PlayMedalGetAnimation", intParameter = count, time = 0.2f * (medals + 1 - count) });
 			anim.runtimeAnimatorController = new RuntimeAnimatorController(new[] { clip });
 			return anim;
 		}

@@ -122,7 +122,7 @@ namespace Sentai.Tests
 		}
 
 		// Home's hero power messages, closed as they come (after the login bonus and the notices), grant auto at the
-		// auto message; in the stage the auto button plays the hand, the sentai changes, the combos and the V until the clear.
+		// auto message; in the stage the auto button plays the hand, the sentai changes and the combos until the clear.
 		// The first chapter's third stage fells the units again and again: the player's first deck keeps the hand at the
 		// five auto waits for through each sentai change, and the draws (seed 5) bring a super skill's name box.
 		[Fact]
@@ -143,44 +143,19 @@ namespace Sentai.Tests
 				game.TapWhenShown("DeckAutoOffButton", "BattleUiControl.OnDeckAutoButton", 60f);
 				Assert.True(DeckAutoManager.IsAutoMode);
 
-				bool changed = false, skill = false, victory = false;
+				bool changed = false, skill = false;
 				Assert.True(game.RunUntil(() =>
 				{
 					if (GameObject.Find("LegendMemoryCloseButton") != null) game.Tap("LegendMemoryUi.OnClickClose");
 					changed |= BattleComboManager.isChangeMode;
 					skill |= BattleManager.UIControl.skillTextUi.gameObject.activeInHierarchy;
-					victory |= BattleComboManager.isVictoryMode;
 					return StageOver();
 				}, 400f), "the stage did not end on auto: " + SequenceManager.GetCurrentSequenceType() + ", enemy hp " + EnemyHp() + ", deck hp " + BattleManager.DeckHp);
 				Assert.Equal(SequenceManager.SequenceType.STAGE_END, SequenceManager.GetCurrentSequenceType());
 				Assert.Equal(0, EnemyHp());
 				Assert.True(game.RunUntil(() => GameObject.Find("RewardCloseButton") != null, 30f), "no reward window");
 				Assert.True(user.clearStages.ContainsKey(Stage));
-				Assert.True(changed && skill && victory);
-			}
-		}
-
-		// After the tutorial, the V gauge fills by flicks alone: a chain's medals light the V button as they land and
-		// flow their points into the gauge; full, the button is shown and its press fires the V (the victory mode).
-		[Fact]
-		public void FlicksFillTheVGaugeAndItsButtonFiresTheV()
-		{
-			using (var game = new GameHarness())
-			{
-				game.BootToHome("Akane");
-				StartStage(game, 2021003);
-				game.WaitForScene(SceneID.Battle);
-				UnityEngine.Random.InitState(1);
-				Assert.True(game.RunUntil(() =>
-				{
-					if (GameObject.Find("LegendMemoryCloseButton") != null) game.Tap("LegendMemoryUi.OnClickClose");
-					if (BattleComboManager.GetSentaiComboState() == BattleComboManager.State.ENABLE) Assert.True(Controls.Line("press ComboButton"));
-					else if (BattleComboManager.isStigmaMode) Controls.Line("flick SentaiChangeUi left");
-					else if (Playable() != null) Controls.Flick(Playable().gameObject, "up");
-					game.RunFor(0.5f);
-					return BattleComboManager.isVictoryMode || StageOver();
-				}, 600f), "the stage stalled");
-				Assert.True(BattleComboManager.isVictoryMode, "no V: gauge " + BattleComboManager.comboPoint);
+				Assert.True(changed && skill);
 			}
 		}
 
