@@ -194,6 +194,45 @@ namespace Sentai.Tests
 			}
 		}
 
+		// A chain of two or more, as its event ends, pools its points and plays the medals' clip, whose events light the
+		// V button; then the points flow into the gauge. Points that fill it leave the button lit, not charging, and
+		// its press fires the V. In the pinch that follows the button is hidden, and a chain's points still flow.
+		static void Chain(GameHarness game, int points)
+		{
+			List<BattleUnit> units = BattleManager.GetBattleUnits(BattleUnit.UnitType.Player);
+			int before = BattleComboManager.comboPoint;
+			BattleComboManager.AddComboPointPool(points);
+			BattleManager.UIControl.PlaySentaiComboMedalAnimation(new List<BattleUnit> { units[0], units[0] });
+			Assert.True(game.RunUntil(() => !BattleComboManager.isComboPoolPoint, 20f), "the pooled points did not flow");
+			Assert.True(BattleComboManager.comboPoint >= System.Math.Min(before + points, BattleComboManager.GetComboMaxPoint()));
+		}
+
+		[Fact]
+		public void ChainPointsFlowIntoTheVGaugeAndAFullGaugeFiresTheV()
+		{
+			using (var game = new GameHarness())
+			{
+				game.BootToHome("Akane");
+				StartStage(game, Stage);
+				game.WaitForScene(SceneID.Battle);
+				Assert.True(game.RunUntil(() => Playable() != null, 60f), "no sentai to choose");
+				Controls.Flick(Playable().gameObject, "up");
+				Assert.True(game.RunUntil(() => BattleManager.GetBattleUnits(BattleUnit.UnitType.Player).Count > 0 && !BattleManager.IsActiveBattleEvent(false), 30f), "no unit entered");
+				Chain(game, BattleComboManager.GetComboMaxPoint());
+
+				float lit = Time.time;
+				Assert.True(game.RunUntil(() =>
+				{
+					if (BattleComboManager.GetSentaiComboState() != BattleComboManager.State.ENABLE) lit = Time.time;
+					return Time.time - lit > 5f;
+				}, 30f), "the V did not stay lit: " + BattleComboManager.GetSentaiComboState());
+				Assert.True(Controls.Line("press ComboButton"));
+				Assert.True(game.RunUntil(() => BattleComboManager.isStigmaMode, 30f), "no V and pinch");
+				Assert.False(BattleManager.UIControl.comboButton.IsActive);
+				Chain(game, BattleChainManager.GetCurrentChainComboPoint(new List<BattleUnit>(new BattleUnit[2])));
+			}
+		}
+
 		// In a deck battle the legendia detail button, held, shows the deck's legendias (each its name and effect), and
 		// let go it hides them.
 		[Fact]
