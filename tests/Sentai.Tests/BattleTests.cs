@@ -47,6 +47,15 @@ namespace Sentai.Tests
 			});
 		}
 
+		// A new player's first stage opened, its hand dealt for the choice of the first sentai.
+		static void ToTheSentaiChoice(GameHarness game)
+		{
+			game.BootToHome("Akane");
+			StartStage(game, Stage);
+			game.WaitForScene(SceneID.Battle);
+			Assert.True(game.RunUntil(() => Playable() != null, 60f), "no sentai to choose");
+		}
+
 		static bool StageOver()
 		{
 			return SequenceManager.GetCurrentSequenceType() >= SequenceManager.SequenceType.STAGE_END;
@@ -212,10 +221,7 @@ namespace Sentai.Tests
 		{
 			using (var game = new GameHarness())
 			{
-				game.BootToHome("Akane");
-				StartStage(game, Stage);
-				game.WaitForScene(SceneID.Battle);
-				Assert.True(game.RunUntil(() => Playable() != null, 60f), "no sentai to choose");
+				ToTheSentaiChoice(game);
 				Controls.Flick(Playable().gameObject, "up");
 				Assert.True(game.RunUntil(() => BattleManager.GetBattleUnits(BattleUnit.UnitType.Player).Count > 0 && !BattleManager.IsActiveBattleEvent(false), 30f), "no unit entered");
 				Chain(game, BattleComboManager.GetComboMaxPoint());
@@ -259,11 +265,8 @@ namespace Sentai.Tests
 		{
 			using (var game = new GameHarness())
 			{
-				game.BootToHome("Akane");
-				StartStage(game, Stage);
-				game.WaitForScene(SceneID.Battle);
+				ToTheSentaiChoice(game);
 				List<BattleUnit> units = BattleManager.GetBattleUnits(BattleUnit.UnitType.Player);
-				Assert.True(game.RunUntil(() => Playable() != null, 60f), "no sentai to choose");
 				// The sentai chosen is one that the hand holds another ranger of (five cards of the deck's four sentai).
 				Controls.Flick(Hand().Find(c => Hand().Exists(o => o.BattleCard.card.mSentai.sid == c.BattleCard.card.mSentai.sid
 					&& o.BattleCard.card.mCharacter.chid != c.BattleCard.card.mCharacter.chid)).gameObject, "up");
@@ -304,10 +307,7 @@ namespace Sentai.Tests
 		{
 			using (var game = new GameHarness())
 			{
-				game.BootToHome("Akane");
-				StartStage(game, Stage);
-				game.WaitForScene(SceneID.Battle);
-				Assert.True(game.RunUntil(() => Playable() != null, 60f), "no sentai to choose");
+				ToTheSentaiChoice(game);
 
 				// The first sentai enters and the deck's last card is dealt while the enemy names its skill.
 				Controls.Flick(Playable().gameObject, "up");
