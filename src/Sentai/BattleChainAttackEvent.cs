@@ -237,6 +237,7 @@ namespace Sentai {
         ResetEvent(true);
         yield break;
       }
+      isChainReceive = false;
 
       var legendMemoryEvent = new BattleLegendMemoryEvent(false);
       NestEvent(legendMemoryEvent);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using Sentai.Host;
 using Sentai.Server;
 using UnityEngine;
@@ -236,6 +237,41 @@ namespace Sentai.Tests
 				Assert.True(game.RunUntil(() => BattleComboManager.isStigmaMode, 30f), "no V and pinch");
 				Assert.False(BattleManager.UIControl.comboButton.IsActive);
 				Chain(game, BattleChainManager.GetCurrentChainComboPoint(new List<BattleUnit>(new BattleUnit[2])));
+			}
+		}
+
+		// A chain that has passed its hand-over check takes no next chain: a chain card flicked in the frame after it
+		// finds no chain to join and stays in the hand, and the battle goes on to its clear.
+		[Fact]
+		public void AChainPastItsHandOverCheckTakesNoNextChain()
+		{
+			using (var game = new GameHarness())
+			{
+				ToTheSentaiChoice(game);
+				Controls.Flick(Playable().gameObject, "up");
+				var errors = new List<string>();
+				Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Exception) errors.Add(text); };
+				const BindingFlags field = BindingFlags.Instance | BindingFlags.NonPublic;
+				BattleChainAttackEvent chain = null;
+				BattleCardUi next = null;
+				for (int tries = 0; next == null && tries < 5; tries++)
+				{
+					Assert.True(game.RunUntil(() => Playable() != null && !BattleManager.IsActiveBattleEvent(false) && BattleCardManager.Cost >= BattleCardManager.CostMax, 60f), "no soul for a chain");
+					Controls.Flick(Playable().gameObject, "up");
+					game.RunFor(0.1f);
+					chain = (BattleChainAttackEvent)typeof(BattleChainManager).GetField("newestChainEvent", field).GetValue(BattleChainManager.Instance);
+					next = Hand().Find(c => BattleChainManager.isChainSuccess(c.BattleCard) && BattleCardManager.CanUse(c.BattleCard, BattleManager.GetUpActionType(c.BattleCard)));
+				}
+				Assert.NotNull(next);
+
+				// The check passed, the chain nests its legend memory event.
+				while (typeof(BattleEvent).GetField("nestBattleEvent", field).GetValue(chain) == null) EnginePlayer.Frame();
+				BattleCard card = next.BattleCard;
+				Controls.Flick(next.gameObject, "up");
+				Assert.Contains(card, BattleCardManager.GetHands());
+				Assert.True(Fight(game, 400f), "the stage did not end: " + string.Join("|", errors));
+				Assert.Equal(0, EnemyHp());
+				Assert.Empty(errors);
 			}
 		}
 
