@@ -42,7 +42,11 @@ namespace Sentai.Host.Scenes
 			SceneBuilder.Set(tutorial, "buttonOk", SceneBuilder.Button(picture.transform, "buttonOk", tutorial.OnClickOk));
 			foreach (string navi in new[] { "naviAnimation", "naviLongAnimation", "naviLeftAnimation" })
 				SceneBuilder.Set(tutorial, navi, SceneBuilder.Tween<uTweenAnchoredPosition>(navi, tutorial.transform, 0.5f).gameObject);
-			SceneBuilder.Set(tutorial, "descriptionBigGameObject", SceneBuilder.Tween<uTweenAlpha>("DescriptionBig", tutorial.transform, 0.5f).gameObject);
+			// the big caption stays after the guide's words close (SetEnd hides it only when forced): beside the guide, not in it
+			GameObject caption = SceneBuilder.Tween<uTweenAlpha>("DescriptionBig", root, 0.5f).gameObject;
+			caption.SetActive(false);
+			SceneBuilder.Set(tutorial, "descriptionBigGameObject", caption);
+			SceneBuilder.Set(tutorial, "descriptionBigText", SceneBuilder.Add<Text>("DescriptionBigText", caption.transform));
 			WebViewManager webView = SceneBuilder.Add<WebViewManager>("WebViewManager", root);
 			// the web view's close button, shown while a web view is open
 			SceneBuilder.Set(webView, "webViewCloseButton", SceneBuilder.OnClick(SceneBuilder.Add<Button>("webViewCloseButton", webView.transform, false), webView.OnClickWebViewClose));

@@ -226,7 +226,7 @@ namespace Sentai.Tests
 			}
 			TutorialUi ui = TutorialUi.Instance;
 			SentaiChangeUi change = BattleManager.UIControl.sentaiChangeUi;
-			if (Field<GameObject>(ui, "descriptionBigGameObject").activeSelf && Field<UnityEngine.UI.Text>(ui, "descriptionBigText").text.Contains("トリガー"))
+			if (Field<GameObject>(ui, "descriptionBigGameObject").activeInHierarchy && Field<UnityEngine.UI.Text>(ui, "descriptionBigText").text.Contains("トリガー"))
 			{
 				if (change.CanTriggerTouch() != 0) return;
 				// the lesson leaves the game stopped, so no enemy's attack is under way as the hand waits for the change
@@ -244,7 +244,7 @@ namespace Sentai.Tests
 			}
 			string named = Field<string>(HandsUi.Instance, "canDealCard");
 			var hand = new List<BattleCardUi>(HandsUi.HandsRoot.GetComponentsInChildren<BattleCardUi>());
-			if (Field<GameObject>(ui, "descriptionBigGameObject").activeSelf && Field<UnityEngine.UI.Text>(ui, "descriptionBigText").text.Contains("右フリック"))
+			if (Field<GameObject>(ui, "descriptionBigGameObject").activeInHierarchy && Field<UnityEngine.UI.Text>(ui, "descriptionBigText").text.Contains("右フリック"))
 			{
 				BattleCardUi ss = hand.Find(c => c.BattleCard.card.mCard.strCid == named);
 				if (ss == null) return;
