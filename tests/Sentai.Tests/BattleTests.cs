@@ -265,7 +265,7 @@ namespace Sentai.Tests
 				Assert.NotNull(next);
 
 				// The check passed, the chain nests its legend memory event.
-				while (typeof(BattleEvent).GetField("nestBattleEvent", field).GetValue(chain) == null) EnginePlayer.Frame();
+				Assert.True(game.RunUntil(() => typeof(BattleEvent).GetField("nestBattleEvent", field).GetValue(chain) != null, 10f), "the chain did not pass its check");
 				BattleCard card = next.BattleCard;
 				Controls.Flick(next.gameObject, "up");
 				Assert.Contains(card, BattleCardManager.GetHands());
