@@ -42,7 +42,8 @@ namespace UnityEngine
 			var c = new Coroutine(this, routine, methodName);
 			routines.Add(c);
 			c.Step();
-			return c;
+			// the engine gives back no coroutine for one that ends before its first yield
+			return c.done ? null : c;
 		}
 
 		public void StopCoroutine(IEnumerator routine)

@@ -132,7 +132,8 @@ namespace Sentai.Tests
 		}
 
 		// Home's hero power messages, closed as they come (after the login bonus and the notices), grant auto at the
-		// auto message; in the stage the auto button plays the hand, the sentai changes and the combos until the clear.
+		// auto message; in the stage the auto button, pressed at the opening sentai choice, takes that choice and each
+		// later one (none stays up 10 s), and plays the hand and the combos until the clear.
 		// The first chapter's third stage fells the units again and again: the player's first deck keeps the hand at the
 		// five auto waits for through each sentai change, and the draws (seed 5) bring a super skill's name box.
 		[Fact]
@@ -150,22 +151,27 @@ namespace Sentai.Tests
 				}, 60f), "auto not granted");
 				StartStage(game, Stage);
 				game.WaitForScene(SceneID.Battle);
-				game.TapWhenShown("DeckAutoOffButton", "BattleUiControl.OnDeckAutoButton", 60f);
+				Assert.True(game.RunUntil(() => BattleComboManager.isChangeMode && GameObject.Find("DeckAutoOffButton") != null, 60f), "no opening choice");
+				Assert.True(game.Tap("BattleUiControl.OnDeckAutoButton"));
 				Assert.True(DeckAutoManager.IsAutoMode);
 
-				bool changed = false, skill = false;
+				int changes = 0;
+				float changeFrom = -1f, longest = 0f;
+				bool skill = false;
 				Assert.True(game.RunUntil(() =>
 				{
 					if (GameObject.Find("LegendMemoryCloseButton") != null) game.Tap("LegendMemoryUi.OnClickClose");
-					changed |= BattleComboManager.isChangeMode;
+					if (BattleComboManager.isChangeMode && changeFrom < 0f) { changeFrom = Time.time; changes++; }
+					else if (!BattleComboManager.isChangeMode) changeFrom = -1f;
+					if (changeFrom >= 0f) longest = Mathf.Max(longest, Time.time - changeFrom);
 					skill |= BattleManager.UIControl.skillTextUi.gameObject.activeInHierarchy;
 					return StageOver();
-				}, 400f), "the stage did not end on auto: " + SequenceManager.GetCurrentSequenceType() + ", enemy hp " + EnemyHp() + ", deck hp " + BattleManager.DeckHp);
+				}, 400f), "the stage did not end on auto: " + SequenceManager.GetCurrentSequenceType() + ", enemy hp " + EnemyHp() + ", deck hp " + BattleManager.DeckHp + ", change choice up " + longest + " s");
 				Assert.Equal(SequenceManager.SequenceType.STAGE_END, SequenceManager.GetCurrentSequenceType());
 				Assert.Equal(0, EnemyHp());
 				Assert.True(game.RunUntil(() => GameObject.Find("RewardCloseButton") != null, 30f), "no reward window");
 				Assert.True(user.clearStages.ContainsKey(Stage));
-				Assert.True(changed && skill);
+				Assert.True(changes > 1 && longest < 10f && skill, changes + " changes, the longest " + longest + " s, skill " + skill);
 			}
 		}
 

@@ -118,8 +118,8 @@ namespace Sentai.Tests
 					if (ReadTutorial(1f)) { }
 					else if (game.SceneIsUp(SceneID.Battle)) PlayBattle(game, played);
 					else if (SceneManager.CurrentSceneId != SceneID.Gasha) { }
-					else if (GameObject.Find("RunGashaButton") != null) game.Tap("GashaConfirmDialogUi.OnClickGashaStart");
-					else if (!drawn) drawn = game.Tap("GashaUi.OnClickSingleGasha");
+					else if (GameObject.Find("RunGashaButton") != null) drawn = game.Tap("GashaConfirmDialogUi.OnClickGashaStart");
+					else if (!drawn) game.Tap("GashaUi.OnClickSingleGasha");
 					else game.Tap("GashaUi.OnClickScreen");
 					if (soulShort < 0 && TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialStage2Combo8)) soulShort = BattleCardManager.Cost;
 					game.RunFor(0.3f);
