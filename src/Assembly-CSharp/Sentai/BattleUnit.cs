@@ -646,7 +646,9 @@ namespace Sentai
 
 			List<int> removeBuffs = new List<int>();
 			for(int i=0; i<num; i++) {
-				Buff buff = targetBuffs[UnityEngine.Random.Range(0, targetNum)];
+				int index = UnityEngine.Random.Range(0, targetBuffs.Count);
+				Buff buff = targetBuffs[index];
+				targetBuffs.RemoveAt(index);
 				this.unitGauge.RemoveBuffIcon((int)buff.buffType);
 				removeBuffs.Add((int)buff.buffType);
 				if(buff.IsBuff()) { b = true; }
@@ -682,14 +684,14 @@ namespace Sentai
 		public void ExeAutoBuffEffect()
 		{
 			if(this.GetBuff(Buff.BuffType.AUTO_HEAL) != null) {
-				int heal = (int)(this.GetMaxHp() * Buff.AUTO_DAMAGE_RATE);
+				int heal = (int)(this.GetMaxHp() * Buff.AUTO_HEAL_RATE);
 				this.SetHeal(heal);
 				AtomSoundManager.PlaySe(SeCue.battle_recovery);
 				EffectManager.CreateEffect(Effect.eff_heal, this.transform.position + new Vector3(0,1,0), this.transform.rotation);
 				BattleManager.UIControl.CreateDamageText(this.transform, new Vector3(0,1,0), "" + TextUtility.GetDamageText(heal), Color.green, 0f, 1f, 1f);
 			}
 			if(this.GetBuff(Buff.BuffType.AUTO_DAMAGE) != null) {
-				int damage = (int)(this.GetMaxHp() * Buff.AUTO_HEAL_RATE);
+				int damage = (int)(this.GetMaxHp() * Buff.AUTO_DAMAGE_RATE);
 				this.SetDamage(damage, false);
 				EffectManager.CreateEffect(Effect.eff_poison_dot, this.transform.position + new Vector3(0,1,0), this.transform.rotation);
 				BattleManager.UIControl.CreateDamageText(this.transform, new Vector3(0,1,0), "" + TextUtility.GetDamageText(damage), Color.white, 0f, 1f, 1f);
@@ -1081,7 +1083,7 @@ namespace Sentai
 
 				float val = moveTime / totalTime;
 				this.transform.position = startPosition + (distance * val);
-				this.transform.eulerAngles = new Vector3(0f, this.baseDirection + (diffDirection * val), 0f);
+				this.transform.eulerAngles = new Vector3(0f, startDirection + (diffDirection * val), 0f);
 				yield return 0;
 			}
 			this.isMove = false;
