@@ -50,7 +50,7 @@ namespace Sentai
 				
 				time = currentInfo.normalizedTime;
 
-				if(currentInfo.length <= time)
+				if(1f <= time)
 				{
 					time = 0;
 					isStart = true;
