@@ -232,6 +232,12 @@ namespace Sentai
         {
             if (button != null)
             {
+                if (uCard.mCard == null)
+                {
+                    button.interactable = false;
+                    return;
+                }
+
                 var sprite = CardSpriteLoader.GetSprite(uCard.mCard.strCid);
 
                 var deckData = DeckManager.GetCurrentDeck();
