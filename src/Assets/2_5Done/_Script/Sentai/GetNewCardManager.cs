@@ -9,8 +9,10 @@ public class GetNewCardManager : CustomMonoBehaviour
 	[SerializeField]
 	private PresentUi ui;
 
+	[SerializeField]
 	private RectTransform baseUi;
 
+	[SerializeField]
 	private RectTransform getCardUi;
 
 	[SerializeField]
