@@ -1397,7 +1397,7 @@ namespace Sentai
 				for (int j = 0, resultSize = eventParam.result.results.Count; j < resultSize; j++)
 				{
 					BSEffectResult result = eventParam.result.results[j];
-					if (result.targetUnit.type != eventParam.mainUnit.type && !targets.Contains(result.targetUnit))
+					if (result.targetUnit != null && result.targetUnit.type != eventParam.mainUnit.type && !targets.Contains(result.targetUnit))
 					{
 						targets.Add(result.targetUnit);
 					}
