@@ -451,6 +451,7 @@ namespace Sentai
 			}
 			// コストの色の更新.
 			this.UpCost.Update(deltaTime);
+			this.RightCost.Update(deltaTime);
 		}
 
 		#region 外部公開.
