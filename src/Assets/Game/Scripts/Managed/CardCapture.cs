@@ -107,6 +107,9 @@ public class CardCapture : MonoBehaviour
 		Camera.main.targetTexture = null;
 		RenderTexture.active = null;
 		File.WriteAllBytes(tempFilePath, tex.EncodeToPNG());
+		rt.Release();
+		Destroy(rt);
+		Destroy(tex);
 
 		yield return new WaitForEndOfFrame();
 		isCapture = false;
