@@ -251,7 +251,7 @@ namespace Sentai
             DeleteStageButton();
 
             bool isSelectChapterTutorial = false;
-            storyStageList = WarsManager.GetOpenStageFromChapter(SceneChangeManager.selectChapterId, difficulty);
+            storyStageList = WarsManager.GetOpenStageFromChapter(SceneChangeManager.selectChapterId, SceneChangeManager.SelectDifficulty);
             if (storyStageList != null)
             {
                 for (int i = storyStageList.Count - 1; i >= 0; i--)
@@ -284,9 +284,9 @@ namespace Sentai
 
         public void CreateStageList(int chapterId)
         {
-            var listNormal = WarsManager.GetOpenStageFromChapter(SceneChangeManager.selectChapterId, Wars.StageDifficulty.NORMAL);
-            var listHard = WarsManager.GetOpenStageFromChapter(SceneChangeManager.selectChapterId, Wars.StageDifficulty.HARD);
-            var listHell = WarsManager.GetOpenStageFromChapter(SceneChangeManager.selectChapterId, Wars.StageDifficulty.HELL);
+            var listNormal = WarsManager.GetOpenStageFromChapter(chapterId, Wars.StageDifficulty.NORMAL);
+            var listHard = WarsManager.GetOpenStageFromChapter(chapterId, Wars.StageDifficulty.HARD);
+            var listHell = WarsManager.GetOpenStageFromChapter(chapterId, Wars.StageDifficulty.HELL);
 
             if (listNormal.Count > 0)
             {
