@@ -69,6 +69,7 @@ namespace Sentai
 		bool isPushBackKey = false;
 		void Update()
 		{
+			BackKeyInput();
 		}
 
 		void BackKeyInput()
