@@ -145,8 +145,9 @@ namespace Sentai
 
 			for (int i = 0; i < skills.Length; i++) {
 				if (skills [i] != null) {
-					skillFrame.SetActive(true);
+					skillFrame.SetActive(false);
 					if (afterSkillLevel [i] > beforeSkillLevel [i]) {
+						skillFrame.SetActive(true);
 						skillLevelUpText.text = skills [i].name;
 						currentSkillLevelText.text = afterSkillLevel [i].ToString();
 						maxSkillLevelText.text = skills [i].limitLevel.ToString();
@@ -194,6 +195,7 @@ namespace Sentai
 			{
 				if(dCard.manaQuantity > 0)
 				{
+					manaObject.SetActive(true);
 					manaText.text = dCard.manaQuantity.ToString();
 				}
 				else
