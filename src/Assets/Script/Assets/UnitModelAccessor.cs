@@ -431,9 +431,9 @@ namespace Sentai
 
         private void SetDisplayWeapon(int hash, WeaponModelAccessor weapon, bool isDisplay, int id)
         {
-            weapon.SetDisplay(id > -1, id);
+            weapon.SetDisplay(isDisplay, id);
 
-            if (id > -1 && equipModels.ContainsKey(hash))
+            if (isDisplay && equipModels.ContainsKey(hash))
             {
                 // 武装対象オブジェクトがあればにあれば非表示にする
                 for (int i = 0; i < equipModels[hash].Count; i++)
@@ -515,17 +515,17 @@ namespace Sentai
 
         public string GetActiveAnimationName()
         {
-            UnityEngine.AnimatorClipInfo info;
+            UnityEngine.AnimatorClipInfo[] infos;
 
             if (anim.IsInTransition(0))
             {
-                info = anim.GetNextAnimatorClipInfo(0)[0];
+                infos = anim.GetNextAnimatorClipInfo(0);
             }
             else
             {
-                info = anim.GetCurrentAnimatorClipInfo(0)[0];
+                infos = anim.GetCurrentAnimatorClipInfo(0);
             }
-            return info.clip != null ? info.clip.name : "None";
+            return infos.Length > 0 && infos[0].clip != null ? infos[0].clip.name : "None";
         }
 
         public bool CheckActiveAnimationType(int hash)
@@ -595,6 +595,7 @@ namespace Sentai
             {
                 effect.Value.Despawn();
             }
+            effects.Clear();
         }
 
         /// <summary>
