@@ -184,6 +184,7 @@ namespace Sentai
         // APIリクエスト実行
         IEnumerator RequestAPI(RequestQueuePack pack)
         {
+            errorOccur = false;
             while (true)
             {
                 pack.retry = false;
@@ -364,6 +365,15 @@ namespace Sentai
                             }
                         }
                     }
+                }
+                else
+                {
+                    ErrorDto errorDto = new ErrorDto();
+                    errorDto.errorFlag = 2;
+                    errorDto.errorTitle = "通信エラー";
+                    errorDto.errorMessage = "通信に失敗しました。電波の良い所で再度試してください。";
+                    pack.rError = errorDto;
+                    errorOccur = true;
                 }
             }
 
