@@ -265,12 +265,14 @@ namespace Sentai
                     {
                         for (int i = 0; i < DOJO_PARTY_COUNT; i++)
                         {
-                            PlayerPrefs.SetString(DOJO_KEY + partyNo + "_" + i, Instance.party[i].ToString());
+                            if (i < Instance.party.Count) PlayerPrefs.SetString(DOJO_KEY + partyNo + "_" + i, Instance.party[i].ToString());
+                            else PlayerPrefs.DeleteKey(DOJO_KEY + partyNo + "_" + i);
                         }
 
-                        for (int i = 0; i < Instance.partyLgd.Count && i < DOJO_LEGENDIA_COUNT; i++)
+                        for (int i = 0; i < DOJO_LEGENDIA_COUNT; i++)
                         {
-                            PlayerPrefs.SetString("DojoPartyLegendia" + partyNo + "_" + i, Instance.partyLgd[i].ToString());
+                            if (i < Instance.partyLgd.Count) PlayerPrefs.SetString("DojoPartyLegendia" + partyNo + "_" + i, Instance.partyLgd[i].ToString());
+                            else PlayerPrefs.DeleteKey("DojoPartyLegendia" + partyNo + "_" + i);
                         }
                     }
                     break;
@@ -667,7 +669,7 @@ namespace Sentai
 
             for (int i = 0; i < Instance.party.Count; i++)
             {
-                if (Instance.party[i] == card.tUserCard.id)
+                if (Instance.party[i] == card.tUserCard.cid)
                 {
                     return true;
                 }
