@@ -121,7 +121,7 @@ namespace Sentai
 
             if (!dic.ContainsKey(key)) return defaultParam;
 
-            if (dic[key] is System.Int64)
+            if (dic[key] is System.Int64 || dic[key] is System.String)
             {
                 value = dic[key].ToString();
             }
@@ -232,13 +232,19 @@ namespace Sentai
         {
             Debug.LogError("==== www error :" +
                "\n    www.error : " + www.error +
-               "\n    www.responseHeaders[\"STATUS\"] : " + www.responseHeaders["STATUS"] +
-               "\n    www.responseHeaders[\"SERVER\"] : " + www.responseHeaders["SERVER"] +
-               "\n    www.responseHeaders[\"DATE\"] : " + www.responseHeaders["DATE"] +
-               "\n    www.responseHeaders[\"CONTENT-TYPE\"] : " + www.responseHeaders["CONTENT-TYPE"] +
-               "\n    www.responseHeaders[\"CONTENT-LENGTH\"] : " + www.responseHeaders["CONTENT-LENGTH"] +
-               "\n    www.responseHeaders[\"CONNECTION\"] : " + www.responseHeaders["CONNECTION"] + "\n"
+               "\n    www.responseHeaders[\"STATUS\"] : " + GetHeader(www, "STATUS") +
+               "\n    www.responseHeaders[\"SERVER\"] : " + GetHeader(www, "SERVER") +
+               "\n    www.responseHeaders[\"DATE\"] : " + GetHeader(www, "DATE") +
+               "\n    www.responseHeaders[\"CONTENT-TYPE\"] : " + GetHeader(www, "CONTENT-TYPE") +
+               "\n    www.responseHeaders[\"CONTENT-LENGTH\"] : " + GetHeader(www, "CONTENT-LENGTH") +
+               "\n    www.responseHeaders[\"CONNECTION\"] : " + GetHeader(www, "CONNECTION") + "\n"
             );
+        }
+
+        private static string GetHeader(WWW www, string name)
+        {
+            string v;
+            return www.responseHeaders.TryGetValue(name, out v) ? v : null;
         }
     }
 }
