@@ -39,6 +39,7 @@ namespace Sentai
                 tweenAlpha.enabled = true;
                 tweenAlpha.Play(uTools.PlayDirection.Forward);
                 StartCoroutine(ButtonOpen());
+                OnOpen();
                 tweenScale.onFinished.RemoveAllListeners();
             });
             gameOver.gameObject.SetActive(true);
