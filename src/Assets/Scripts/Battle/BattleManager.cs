@@ -72,7 +72,7 @@ namespace Sentai
             set
             {
                 Instance.enableDealCardCountSystem = value;
-                EnableDealCardCount(Instance.isDealCardWait);
+                EnableDealCardCount(Instance.isEnableDealCardCount);
             }
         }
 
@@ -1290,7 +1290,7 @@ namespace Sentai
                 if (unit.hp <= 0)
                 {
                     // 死体が選ばれるのは究極の理由以外ないので…
-                    valueDic[unit] = int.MinValue + 1;
+                    valueDic[unit] = int.MinValue / 2;
                 }
             }
 
