@@ -691,7 +691,7 @@ namespace Sentai
 				{
 					SingletonMonoBehaviour<CutSceneEventManager>.Instance.cameraParent.position = SingletonMonoBehaviour<CutSceneEventManager>.Instance.baseCamera.transform.position;
 					SingletonMonoBehaviour<CutSceneEventManager>.Instance.cameraParent.rotation = SingletonMonoBehaviour<CutSceneEventManager>.Instance.baseCamera.transform.rotation;
-					SingletonMonoBehaviour<CutSceneEventManager>.Instance.baseCamera.transform.SetParent(SingletonMonoBehaviour<CutSceneEventManager>.Instance.cameraParent, false);
+					SingletonMonoBehaviour<CutSceneEventManager>.Instance.baseCamera.transform.SetParent(SingletonMonoBehaviour<CutSceneEventManager>.Instance.cameraParent, true);
 				}
 				else
 				{
