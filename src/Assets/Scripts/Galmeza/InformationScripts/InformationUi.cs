@@ -272,6 +272,7 @@ namespace Sentai
 			{
 				Object.Destroy(createObjectList[i]);
 			}
+			createObjectList.Clear();
 			dispDataList.Clear();
 		}
 
