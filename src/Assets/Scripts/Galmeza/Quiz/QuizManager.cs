@@ -215,7 +215,7 @@ public class QuizManager : SingletonMonoBehaviour<QuizManager>, SceneInitializer
     private void StartQuiz()
     {
         isQuiz = true;
-        if (PlayerManager.QuizList != null)
+        if (PlayerManager.QuizList != null && PlayerManager.QuizList.Count > 0)
         {
             if (PlayerManager.QuizList.Count == 3)
             {
@@ -231,6 +231,7 @@ public class QuizManager : SingletonMonoBehaviour<QuizManager>, SceneInitializer
         }
         else
         {
+            isQuiz = false;
             ui.emptyQuiz();
         }
 
