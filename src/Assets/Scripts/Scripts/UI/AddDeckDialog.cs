@@ -50,7 +50,10 @@ namespace Sentai
 				for (int i = 0; i < cardList.Count; i++)
 				{
 					UserCardDto userCardDto = DeckManager.GetUserCardDataFromId(cardList[i].tUserCard.cid);
-					newCardList.Add(userCardDto);
+					if (userCardDto != null && userCardDto.mCard != null)
+					{
+						newCardList.Add(userCardDto);
+					}
 				}
 			}
 
