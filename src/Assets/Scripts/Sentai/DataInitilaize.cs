@@ -51,6 +51,10 @@ namespace Sentai
 				                            },
 				                            string.Empty));
 			}
+			else if (callback != null)
+			{
+				callback(behaviour);
+			}
 
 
 
