@@ -629,6 +629,7 @@ namespace Sentai
                 }
                 else
                 {
+                    Instance.insertIndices.Dequeue();
                     Discard(cardUi.BattleCard, false);
                 }
 
