@@ -220,8 +220,14 @@ namespace Sentai
 
                 // カードイラスト名をランダムに取り出す.
                 string assetName = string.Empty;
+                int selectCount = 0; // 無限ループ防止用カウント.
+                bool isSelected = false;
                 while (true)
                 {
+                    if (10000 < ++selectCount)
+                    {
+                        break;
+                    }
                     bool isBreak = true;
                     assetName = datas[UnityEngine.Random.Range(0, datas.Count)].assetName;
 
@@ -242,8 +248,15 @@ namespace Sentai
                     }
                     if (isBreak)
                     {
+                        isSelected = true;
                         break;
                     }
+                }
+                if (!isSelected)
+                {
+                    Destroy(progressCardIllust.gameObject);
+                    yield return new WaitForSeconds(2.0f);
+                    continue;
                 }
 
                 progressCardIllust.Init(assetName);
