@@ -212,7 +212,7 @@ namespace Sentai
 
 		public void ChangeScene(int index)
 		{
-			if (isMultiScene && (0 < index && index < sceneAnimationParam.multiSceneAnimations.Count))
+			if (isMultiScene && (0 < index && index <= sceneAnimationParam.multiSceneAnimations.Count))
 			{
 				multiSceneIndex = index - 1;
 				playSceneAnimationParam = sceneAnimationParam.multiSceneAnimations[multiSceneIndex];
@@ -339,8 +339,11 @@ namespace Sentai
 						background = baseBackground;
 					}
 
-					background.transform.position = new Vector3(0, 0f, 0);
-					background.transform.eulerAngles = new Vector3(0, 90f, 0);
+					if (background != null)
+					{
+						background.transform.position = new Vector3(0, 0f, 0);
+						background.transform.eulerAngles = new Vector3(0, 90f, 0);
+					}
 				}
 
 				animationEvents.Clear();
@@ -351,7 +354,7 @@ namespace Sentai
 
 				isPlaying = true;
 
-				oldPlayTime = -1f;
+				oldPlayTime = 0f;
 				playTime = 0f;
 
 				jumpTargetFrame = -1;
@@ -452,6 +455,7 @@ namespace Sentai
 		}
 
 		int jumpTargetFrame = -1;
+		bool isFrameJumped = false;
 
 		void SetTexBG(Sprite sprite)
 		{
@@ -508,7 +512,8 @@ namespace Sentai
 
 					ExeEvents();
 
-					oldPlayTime = playTime;
+					oldPlayTime = isFrameJumped ? playTime - animationSpf : playTime; // ジャンプ先フレームのイベントも実行する
+					isFrameJumped = false;
 
 					if (playTime >= playSceneAnimationParam.GetBaseAnimation().length)
 					{
@@ -565,7 +570,7 @@ namespace Sentai
 			foreach(var e in before)
 			{
 				int frame = Mathf.RoundToInt(e.time / animationSpf);
-				if(oldFrame <= frame && frame <=newFrame)
+				if(oldFrame < frame && frame <=newFrame)
 				{
 					yield return e;
 				}
@@ -875,6 +880,7 @@ namespace Sentai
 				}
 
 				jumpTargetFrame = this.frame;
+				isFrameJumped = true;
 				break;
 			}
 		}
