@@ -104,7 +104,7 @@ namespace Sentai {
 			if (targetUnit.GetBuff(Buff.BuffType.DAMAGE_INVALID) != null) {
 				value = 0f;
 			}
-			damage = isMiss ? 0 : Mathf.Max(1, (int)value);
+			damage = (isMiss || targetUnit.GetBuff(Buff.BuffType.DAMAGE_INVALID) != null) ? 0 : Mathf.Max(1, (int)value);
 		}
 
 		public override void SetResult() {
