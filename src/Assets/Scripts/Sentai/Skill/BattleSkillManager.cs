@@ -395,7 +395,7 @@ namespace Sentai {
                 }
 
             }
-            if (targetUnit.type == BattleUnit.UnitType.Player) {
+            if (targetUnit.type == BattleUnit.UnitType.Player && !Buff.IsBuff(type)) {
                 List<MLegendiaEffect> legendias = LegendiaManager.GetEffects(Legendia.Effect.RESIST_DEBUFF, targetUnit.card);
                 for (int i = 0, count = legendias.Count; i < count; i++) {
                     point -= (int)((float)basePoint * int.Parse(legendias[i].effectArg1) / 100.0f);
