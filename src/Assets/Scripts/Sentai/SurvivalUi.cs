@@ -220,6 +220,7 @@ namespace Sentai
 
         void PlayAnimation(AnimatorHash hash)
         {
+            if (modelObject == null) return;
             UnitModelAccessor accessor = modelObject.GetComponent<UnitModelAccessor>();
             accessor.PlayAnimation(AnimatorUtility.GetHash(hash), 0.0f);
         }
