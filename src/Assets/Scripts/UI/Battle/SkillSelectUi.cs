@@ -101,7 +101,10 @@ public class SkillSelectUi : CustomMonoBehaviour
 			}
 		}
 
-		SelectSkill(selectedIndex);
+		if (selectedIndex != -1)
+		{
+			SelectSkill(selectedIndex);
+		}
 	}
 
 	/// <summary>
