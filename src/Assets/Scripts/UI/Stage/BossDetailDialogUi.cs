@@ -69,8 +69,8 @@ public class BossDetailDialogUi : BaseDialogUi
         bossLvText.text = bossData.level.ToString();
 
 		// スキル情報
-		SuperSkillName.text = skillDatas[3] != null ? skillDatas[3].name : string.Empty;
-		SuperSkillText.text = skillDatas[3] != null ? skillDatas[3].description : string.Empty;
+		SuperSkillName.text = skillDatas[4] != null ? skillDatas[4].name : string.Empty;
+		SuperSkillText.text = skillDatas[4] != null ? skillDatas[4].description : string.Empty;
     }
 
 	public Action OnClickBackEvent;
