@@ -92,6 +92,7 @@ public class StageDetailDialogUi : BaseDialogUi
 	public void Initialize(MStage stageData, StageDetailBossModel bossModel = null)
 	{
         stageId = stageData.stageId;
+		isBossModelLoad = true;
 
 		titleText.text = stageData.name;
 
@@ -144,8 +145,8 @@ public class StageDetailDialogUi : BaseDialogUi
 			bossLvText.text = _bossData.level.ToString();
 
 			// スキル情報
-			bossSSNameText.text = skillDatas[3] != null ? skillDatas[3].name : string.Empty;
-			string ssText = skillDatas[3] != null ? skillDatas[3].description : string.Empty;
+			bossSSNameText.text = skillDatas[4] != null ? skillDatas[4].name : string.Empty;
+			string ssText = skillDatas[4] != null ? skillDatas[4].description : string.Empty;
 			if (ssText.Length >= 30) {
 				ssText = ssText.Remove(29);
 				ssText += "…";
