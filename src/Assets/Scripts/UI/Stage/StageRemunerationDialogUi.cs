@@ -152,7 +152,7 @@ public class StageRemunerationDialogUi : BaseDialogUi
         List<string> list = new List<string>();
 
         stageBonus[] firstStageBonus = JsonUtility.DeserializeJson<stageBonus[]>(stage.firstBonusInfo);
-        for (int i = 0; i < firstStageBonus.Length; i++)
+        for (int i = 0; firstStageBonus != null && i < firstStageBonus.Length; i++)
         {
             var rewardPath = string.Empty;
             switch (firstStageBonus[i].type)
