@@ -239,6 +239,8 @@ namespace Sentai
 		{
 			cardImage.sprite = null;
 			levelText.text = "Empty";
+			dispLevel = -1;
+			dispMaxLevel = -1;
 			this.selectCallback = selectCb;
 		}
 		
@@ -286,6 +288,7 @@ namespace Sentai
 		/// <param name="addList">Add list.</param>
 		public void UpdateCheck(List<UserCardDto> addList)
 		{
+			isSelectCheck.SetActive(false);
 			for(int i = 0; i < addList.Count; i++)
 			{
 				bool isFlag = addList[i].tUserCard.cid == uCard.tUserCard.cid;
