@@ -414,7 +414,7 @@ namespace Sentai
 			protected override void UpdateColor (float deltaTime)
 			{
 				float time = timeGetter != null ? timeGetter() : UnityEngine.Time.time;
-				color = Color.Lerp(from, to, Mathf.PingPong(time, repeatTime));
+				color = Color.Lerp(from, to, repeatTime <= 0.0f ? 0.0f : Mathf.PingPong(time, repeatTime) / repeatTime);
 			}
 		}
 
