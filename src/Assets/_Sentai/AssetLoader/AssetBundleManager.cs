@@ -173,7 +173,10 @@ namespace Sentai.AssetBundles
 			UnloadAssetBundleInternal(assetBundleName);
 			string[] deps;
 			if (dependencies.TryGetValue(assetBundleName, out deps)) {
-				dependencies.Remove(assetBundleName);
+				int count;
+				if (!loadedAssetBundles.ContainsKey(assetBundleName) && (!downloadingAssetBundles.TryGetValue(assetBundleName, out count) || count <= 0)) {
+					dependencies.Remove(assetBundleName);
+				}
 				foreach (string dep in deps) {
 					UnloadAssetBundleInternal(dep);
 				}
