@@ -142,6 +142,7 @@ namespace Sentai
 
             // AssetBundleから必要なアセットを取得する
             T asset = bundle.LoadAsset<T>(assetPath);
+            bundle.Unload(false);
 
             if (finishedAssetLoad != null) 
             {
@@ -438,7 +439,7 @@ namespace Sentai
 				// アセットを取得
 				yield return Instance.StartCoroutine(AssetLoader.Load<Object> (path, Instance.preLoadAssetPaths[i], (Object obj, string abpath)=>{
 					resetShader(obj);
-					Instance.resources.Add (abpath, obj);
+					Instance.resources[abpath] = obj;
 				}));
 
 				unloadPaths.Add(path);
@@ -498,7 +499,7 @@ namespace Sentai
             {
                 int tmp = num - unloadNum;
                 var sortList = from x in Instance.frequencyOfUse
-                              orderby x.Value descending
+                              orderby x.Value ascending
                               select x;
 
                 foreach (var x in sortList)
