@@ -4,7 +4,7 @@ namespace Sentai
 {
 public class BattleLegendMemoryEvent : BattleEvent
 {
-	private List<Legendia> legendias;
+	private List<Legendia> legendias = new List<Legendia>();
 
 	public BattleLegendMemoryEvent(bool isInitEvent = false)
 	{
