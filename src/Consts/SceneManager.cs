@@ -337,6 +337,7 @@ namespace Sentai {
 				// for Cache
 				loadedScene.isSaved = false;
 				loadedScene.gameObject.transform.parent = null;
+				sceneDataList[sceneName] = loadedScene;
 				if (loadedScene.onReturn != null) {
 					loadedScene.onReturn();
 				}
@@ -395,6 +396,7 @@ namespace Sentai {
 				// for Cache
 				loadedScene.isSaved = false;
 				loadedScene.gameObject.transform.parent = null;
+				sceneDataList[sceneName] = loadedScene;
 				if (loadedScene.onReturn != null) {
 					loadedScene.onReturn();
 				}
@@ -579,6 +581,7 @@ namespace Sentai {
 				data.gameObject.transform.parent = cachedSceneParent;
 				data.isSaved = true;
 				data.onReturn = onReturn;
+				sceneDataList[sceneName] = data;
 			}
 		}
 		
@@ -597,7 +600,7 @@ namespace Sentai {
 			}
 			
 			isLoading = true;
-			Application.LoadLevelAdditive(sceneName);
+			asyncOperation = Application.LoadLevelAdditiveAsync(sceneName);
 			SceneManager.Instance.StartCoroutine(WaitFinishedLoad(() => {
 				SceneData sceneData = CreateSceneData(sceneName, true);
 				sceneDataList.Add(sceneName, sceneData);
