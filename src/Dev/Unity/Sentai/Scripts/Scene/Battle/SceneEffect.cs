@@ -54,9 +54,14 @@ namespace Sentai
             // マテリアル修正
             Transform materialsNode = transform.Find("materials");
             MeshRenderer[] renderers = GetComponentsInChildren<MeshRenderer>();
+            HashSet<Material> processedMaterials = new HashSet<Material>();
             for (int i = 0, iMax = renderers.Length; i < iMax; ++i)
             {
                 Material material = renderers[i].sharedMaterial;
+                if (!processedMaterials.Add(material))
+                {
+                    continue;
+                }
                 if (material.shader.name == "Standard")
                 {
                     var sMode = material.GetTag("RenderType", false);
