@@ -871,7 +871,7 @@ namespace Sentai
 
 		public bool isDrawFlash()
 		{
-			return flash.gameObject.activeSelf;
+			return drawCardGetAnim.gameObject.activeSelf;
 		}
 
 		private IEnumerator newFlashAnimationStart()
