@@ -361,6 +361,7 @@ namespace Sentai
 
 			int max = missions.Count;
 
+			mainBG.transform.FindChild("NoMission").gameObject.SetActive(false);
 			if (max > 0)
 			{
 				#region 達成項目化する
