@@ -139,7 +139,7 @@ namespace Sentai
 
 			if (card == null)
 			{
-				cardFrame.Despawn();
+				Despawn();
 				return;
 			}
 
@@ -390,12 +390,15 @@ namespace Sentai
 			if (this.cardFrame != null)
 			{
 				this.cardFrame.Despawn();
+				this.cardFrame = null;
 			}
 
 			if (this.cardAnimation != null)
 			{
 				Destroy(cardAnimation);
+				this.cardAnimation = null;
 			}
+			this.card = null;
 		}
 
 		public void SetDrawMode(UiModelBase.DrawMode drawMode)
@@ -416,6 +419,10 @@ namespace Sentai
 
 		public void RetryGetIllustTexture()
 		{
+			if (this.card == null)
+			{
+				return;
+			}
 			// 画像取り直し
 			Texture cardIllust = null;
 			CardAnimation cardAnimation = null;
