@@ -160,6 +160,7 @@ namespace Sentai
 					UnityEngine.Object.Destroy(crd.gameObject);
 				}
 			}
+			SingletonMonoBehaviour<CardModelManager>.Instance.poolingFrames.Clear();
 		}
 
 		public static void GetCardIllust(MCard card, out CardAnimation cardAnimation, out Texture texture, bool isSmall = false)
