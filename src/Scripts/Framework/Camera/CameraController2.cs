@@ -316,7 +316,7 @@ namespace Sentai
     {
       if (target != null)
       {
-        offset = transform.position;
+        offset = transform.position - target.position;
         isInit = true;
       }
     }
