@@ -267,7 +267,7 @@ namespace Sentai
             else if (currentMessage.StartsWith("backalpha_"))
             {
                 var splitArray = currentMessage.Split('_');
-                BackMaskAlpha(float.Parse(splitArray[1]));
+                BackMaskAlpha(float.Parse(splitArray[1], System.Globalization.CultureInfo.InvariantCulture));
                 SetNext();
             }
             else if (currentMessage.StartsWith("changenavi"))
@@ -288,7 +288,7 @@ namespace Sentai
             else if (currentMessage.StartsWith("wait_") || currentMessage.StartsWith("waitback_"))
             {
                 var str = currentMessage.Split('_')[1];
-                float wait = float.Parse(str);
+                float wait = float.Parse(str, System.Globalization.CultureInfo.InvariantCulture);
                 StartCoroutine(WaitTime(wait));
 
                 if (currentMessage.StartsWith("wait_"))
