@@ -177,7 +177,7 @@ namespace Sentai
                 selectDiaDialog.Close();
                 CardDialogOpen();
                 StuffingParty();
-                decisionButton.interactable = party.Count == 0 ? false : true;
+                decisionButton.interactable = party.Exists(c => c != null);
             }
 
         }
