@@ -237,16 +237,16 @@ namespace Sentai
                 return true;
             }
 
-            float tmpRad = fanAngle + (fanInteriorAngle * 0.5f) * Mathf.Deg2Rad;
+            float tmpRad = (fanAngle + (fanInteriorAngle * 0.5f)) * Mathf.Deg2Rad;
             float tanSin = Mathf.Sin(tmpRad);
             float tanCos = Mathf.Cos(tmpRad);
 
-            tmpRad = fanAngle - (fanInteriorAngle * 0.5f) * Mathf.Deg2Rad;
+            tmpRad = (fanAngle - (fanInteriorAngle * 0.5f)) * Mathf.Deg2Rad;
             float tanSin2 = Mathf.Sin(tmpRad);
             float tanCos2 = Mathf.Cos(tmpRad);
 
-            Vector2 tangentPointLine1 = new Vector2(-tanSin * radius, tanCos * radius);
-            Vector2 tangentPointLine2 = new Vector2(-tanSin2 * radius, tanCos2 * radius);
+            Vector2 tangentPointLine1 = new Vector2(-tanSin * fanRadius, tanCos * fanRadius);
+            Vector2 tangentPointLine2 = new Vector2(-tanSin2 * fanRadius, tanCos2 * fanRadius);
             tangentPointLine1 += fanCenter;
             tangentPointLine2 += fanCenter;
             if (ContaintsCircleToPoint(center, radius, tangentPointLine1) ||
