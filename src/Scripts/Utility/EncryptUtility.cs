@@ -51,7 +51,7 @@ namespace Sentai
 		{
             byte[] src = Encoding.UTF8.GetBytes(text);
             byte[] key2 = Encoding.UTF8.GetBytes(key);
-			return Encoding.UTF8.GetString(Encrypt(src, key2, iv, keySize, blockSize, cipherMode, paddingMode));
+			return System.Convert.ToBase64String(Encrypt(src, key2, iv, keySize, blockSize, cipherMode, paddingMode));
 		}
 
 		/// <summary>
@@ -59,7 +59,7 @@ namespace Sentai
 		/// </summary>
 		public static string Decrypt(string text, string key, [Optional, DefaultParameterValue(256)] int KeySize, [Optional, DefaultParameterValue(128)] int blockSize, [Optional, DefaultParameterValue(CipherMode.CBC)] CipherMode ciphermode, [Optional, DefaultParameterValue(PaddingMode.PKCS7)] PaddingMode paddingmode)
 		{
-			byte[] src = Encoding.UTF8.GetBytes(text);
+			byte[] src = System.Convert.FromBase64String(text);
 			byte[] key2 = Encoding.UTF8.GetBytes(key);
             return Encoding.UTF8.GetString(Decrypt(src, key2, KeySize, blockSize, ciphermode, paddingmode));
 		}
