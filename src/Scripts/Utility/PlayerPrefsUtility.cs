@@ -36,7 +36,7 @@ public class PlayerPrefsUtility
         if (PlayerPrefs.HasKey(key))
         {
             string[] array = PlayerPrefs.GetString(key).Split('|');
-            for (int i = 0; i < array.Length; ++i)
+            for (int i = 0; i < array.Length - 1; ++i)
             {
                 int value = defaultValue;
                 // 空データの場合は初期値をいれる
