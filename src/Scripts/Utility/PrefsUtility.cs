@@ -41,7 +41,7 @@ public class PrefsUtility
         if (!string.IsNullOrEmpty(splitString))
         {
             var tempArray = splitString.Split('|');
-            for (int i = 0; i < tempArray.Length; i++)
+            for (int i = 0; i < tempArray.Length - 1; i++)
             {
                 arrayColectionSettingsCharacter.Add(tempArray[i]);
             }
