@@ -175,7 +175,7 @@ namespace Sentai
 			}
 
 			// BGM
-			if (isChangeBgm && bgmId != BgmID.NONE && bgPrefab != string.Empty)
+			if (isChangeBgm && bgmId != BgmID.NONE)
 			{
 				bgmList.Add(bgmId);
 			}
