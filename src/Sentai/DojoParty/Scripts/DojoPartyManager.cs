@@ -220,6 +220,8 @@ namespace Sentai
 
         public void OnClickSelectLegendia(UserLgdDto legendia)
         {
+            PartyManager.EditPartyLgd.Clear();
+            PartyManager.EditPartyLgd.Add(legendia);
             ui.InitializeLegendiaIcon(legendia);
             selectDiaDialog.Close();
         }
