@@ -87,7 +87,7 @@ namespace Sentai
 			BattleCardManager.UseBattleCard( this , ActionType.SUPPORT_SKILL1 + ssIndex , false );
 
 			// スキルの演出時間を確認
-			MSkill skill = MasterDataSkill.GetSKillData( this.card.mCard.ssid1 + ssIndex );
+			MSkill skill = MasterDataSkill.GetSKillData( ssIndex == 0 ? this.card.mCard.ssid1 : this.card.mCard.ssid2 );
 			if( !BattleSkillManager.CheckDrawBattleSkill( skill ) ) {
 				BattleCardManager.EndCardAction( true );
 			}
