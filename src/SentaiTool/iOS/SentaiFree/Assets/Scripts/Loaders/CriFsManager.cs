@@ -127,6 +127,8 @@ public class CriFsManager
             count ++;
             if( request.error == null ) {
                 bindeds.Add( type + cpkFile.name );
+            } else {
+                File.Delete( localDir + cpkFile.name );
             }
         }
 
