@@ -794,7 +794,7 @@ namespace Sentai
 		/// <param name="key">Key.</param>
 		public static UserCardDto GetStartCard(int key)
 		{
-			List<UserCardDto> deck = GetCurrentDeck();
+			List<UserCardDto> deck = GetDeck(key);
 			
 			if(deck == null)
 			{
@@ -1309,7 +1309,11 @@ namespace Sentai
 			
 			float RATE = TextManager.GetExternalConstxtText("DECK_HP_RATE", 0.4f);
 			total = (int)(RATE*total);
-			total += GetDeckData(index).friendQuantity * TextManager.GetExternalConstxtText("FriendCountDeckHp", 100);
+			UserDeckDto deckData = GetDeckData(index);
+			if(deckData != null)
+			{
+				total += deckData.friendQuantity * TextManager.GetExternalConstxtText("FriendCountDeckHp", 100);
+			}
 			return total;
 		}
 
