@@ -704,6 +704,10 @@ namespace Sentai
                 bool isMale = character.sex != 2;
 
                 var weaponMotion = MasterDataWeaponMotion.GetWeaponMotionData(bswmId);
+                if (weaponMotion == null)
+                {
+                    continue;
+                }
                 if (weaponMotion != null && weaponMotion.notHavingWFlag == 0)
                 {
                     var weaponName1 = AssetBundleUtility.GetAssetBundlePath(AssetBundleType.weapon, weaponMotion.wModel1);
@@ -720,11 +724,19 @@ namespace Sentai
             for (int i = 0; i < max; i++)
             {
                 var card = MasterDataCard.GetUserCardData(cardDataList[i].StrId);
+                if (card == null || card.mCard == null || card.mCharacter == null)
+                {
+                    continue;
+                }
                 var character = card.mCharacter;
                 int bswmId = card.mCard.bswmId1;
                 bool isMale = character.sex != 2;
 
                 var weaponMotion = MasterDataWeaponMotion.GetWeaponMotionData(bswmId);
+                if (weaponMotion == null)
+                {
+                    continue;
+                }
                 var modelName = AssetBundleUtility.GetAssetBundlePath(AssetBundleType.unit, character.model);
                 var weaponName1 = weaponMotion.wModel1;
                 var weaponName2 = weaponMotion.wModel2;
@@ -744,7 +756,7 @@ namespace Sentai
                         string weaponPath = j == 0 ? weaponName1 : weaponName2;
                         string weaponModel = j == 0 ? weaponMotion.wModel1 : weaponMotion.wModel2;
 
-                        if (weaponPath != null)
+                        if (!string.IsNullOrEmpty(weaponPath))
                         {
                             GameObject weapon = GameObject.Instantiate(ResourceManager.GetAsset<GameObject>(AssetBundleUtility.GetAssetBundlePath(AssetBundleType.weapon, weaponPath))) as GameObject;
                             var weaponAccessor = weapon.GetComponent<WeaponModelAccessor>();
