@@ -109,7 +109,7 @@ public class UIMeshRenderer : MonoBehaviour, IMaskable {
                 {
                     //マスクがかかる状態
                     mat.SetInt("_StencilComp",(int)UnityEngine.Rendering.CompareFunction.Equal);
-                    mat.SetInt("_Stencil",stencilDepth);
+                    mat.SetInt("_Stencil",(1 << stencilDepth) - 1);
                 }
                 else
                 {
