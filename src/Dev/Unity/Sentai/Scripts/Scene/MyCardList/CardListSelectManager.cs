@@ -457,7 +457,11 @@ namespace Sentai
                 DeckManager.RequestFavorite(cardStatus.CurrentCard, FavoriteComplate, UpdateFavorite);
             }
             cardStatus.SettingFavoriteButton();
-            GetCardData(cardStatus.CurrentCard).UpdateFavorite();
+            CardData favoriteCardData = cardStatus.CurrentCard.tUserCard != null ? GetCardData(cardStatus.CurrentCard) : null;
+            if (favoriteCardData != null)
+            {
+                favoriteCardData.UpdateFavorite();
+            }
         }
 
         private void UpdateFavorite(DeckForm form)
