@@ -121,6 +121,29 @@ namespace Sentai.Tests
 			}
 		}
 
+		// A frame left empty and a legendia chosen: the battle starts with the four members left, and the party
+		// kept for the next visit holds the legendia.
+		[Fact]
+		public void ThePartyStartsWithAFrameLeftEmptyAndKeepsItsLegendia()
+		{
+			using (var game = new GameHarness())
+			{
+				ServerUser user = game.BootToHome("Midori");
+				long[] first = user.cards.Take(PartyManager.DOJO_PARTY_COUNT).Select(c => c.cid).ToArray();
+				ToDojoParty(game);
+				Assert.Null(Controls.Press(GameObject.Find("PartyCard4")));
+				Assert.Null(Controls.Press(GameObject.Find("EmptyLegendiaButton")));
+				Assert.True(game.RunUntil(() => Shown("SelectDiaDialog")));
+				Assert.Null(Controls.Press(GameObject.Find("SelectDiaContent").GetComponentInChildren<LegendiaIcon>().gameObject));
+
+				Assert.True(game.Tap("DojoPartyUi.OnClickBattleStart"));
+				game.WaitForScene(SceneID.Battle);
+				Assert.True(game.RunUntil(() => BattleParty().Length == first.Length - 1));
+				Assert.Equal(first.Take(4).OrderBy(c => c), BattleParty());
+				Assert.Equal(user.legendias[0].id, PartyManager.GetPartyLegendia().Single().tUserLegendia.id);
+			}
+		}
+
 		// The frame's card pressed leaves it empty; the empty frame opens the choice of the cards not in the party.
 		static void Replace(GameHarness game, int frame, long cid)
 		{
