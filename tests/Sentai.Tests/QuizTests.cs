@@ -116,6 +116,7 @@ namespace Sentai.Tests
 		}
 
 		// No open quiz of a class: the screen says so. No ticket of a class: the server refuses, the error dialog shows.
+		// No quiz was shown, so the screen's close asks for no give-up and leads Home.
 		[Fact]
 		public void ChallengeNeedsAnOpenQuizAndATicket()
 		{
@@ -137,6 +138,14 @@ namespace Sentai.Tests
 				Assert.Equal(1, user.Item(BeginnerTicket));
 				Assert.Equal(0, user.Item(NormalTicket));
 				Assert.Equal(0, user.legendPoint);
+
+				// The error dialog closed, then the screen's close.
+				Object.FindObjectOfType<SystemDialog>().GetComponentsInChildren<Button>().First(b => b.gameObject.activeInHierarchy).onClick.Invoke();
+				game.RunFor(1f);
+				Press(game, "CloseButton");
+				game.RunFor(1f);
+				Assert.False(SystemDialog.IsOpen, "a give-up asked");
+				game.WaitForScene(SceneID.Home);
 			}
 		}
 
