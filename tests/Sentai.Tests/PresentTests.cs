@@ -199,7 +199,10 @@ namespace Sentai.Tests
 
 				Assert.True(game.Tap("HomeUi.OnClickMission"));
 				game.WaitForScene(SceneID.Mission);
+				// The daily tab has none and says so; the achievements' list hides that notice.
+				Assert.True(game.RunUntil(() => GameObject.Find("NoMission") != null));
 				OpenAchievements(game);
+				Assert.Null(GameObject.Find("NoMission"));
 				MissionNodeData cleared = Node("第1章その1をクリア");
 				Assert.True(ReceiveButton(cleared).gameObject.activeInHierarchy);
 
