@@ -156,15 +156,15 @@ namespace Sentai
 		{
 			// 計算式;
 			// 最大 * (35 + 5*(レベル-1) + (覚醒 ? 20 : 0) + (限界突破 * 0)) / 100
-			int aad = 35;
-			aad += 5 * (level - 1);
+			int percent = 35;
+			percent += 5 * (level - 1);
 			if (0 < awakenFlag)
 			{
-				aad += 20;
+				percent += 20;
 			}
-			aad += 0 * limitOverNum;
+			percent += 0 * limitOverNum;
 
-			int retVal = (int)(maxParm * (((float)aad / 100)));
+			int retVal = (int)(maxParm * (((float)percent / 100)));
 
 			return retVal;
 		}

@@ -1528,7 +1528,7 @@ namespace Sentai
             int wmId = ssIndex == 0 ? mCard.sswmId1 : mCard.sswmId2;
             int attr = ssIndex == 0 ? mCard.bswAttribute1 : mCard.bswAttribute2;
 
-            MSkill mCello = MasterDataSkill.GetSKillData(skillId);
+            MSkill mSkill = MasterDataSkill.GetSKillData(skillId);
             MWeaponMotion weaponMotion = MasterDataWeaponMotion.GetWeaponMotionData(wmId);
             mainUnit.UseSkill(BattleActionEvent.ActionEventSkillType.SupportSkill, skillId, wmId, 2, (Weapon.Attribute)attr);
         }
@@ -1539,11 +1539,11 @@ namespace Sentai
             AddBattleEvent(new BattleSentaiChangeEvent(card.card.mCharacter.sid, (x) =>
             {
                 BattleSentaiChangeEvent e = x as BattleSentaiChangeEvent;
-                MSentai mCello = card.card.mSentai;
-                isSentaiChange = mCello.sid != Instance.fieldMasterSentai.sid;
+                MSentai mSentai = card.card.mSentai;
+                isSentaiChange = mSentai.sid != Instance.fieldMasterSentai.sid;
                 e.Init(isSentaiChange);
 
-                Instance.fieldMasterSentai = mCello;
+                Instance.fieldMasterSentai = mSentai;
                 BattleCardManager.EndCardAction(true);
                 Instance.uiControl.StartSentaiChangeAnimation();
 

@@ -118,16 +118,16 @@ namespace Sentai
 			// リストビューを1階層戻す
 			if(helpStory.Count > 0)
 			{
-				HelpJson[] noCommentmaybe;
+				HelpJson[] parentList;
 				if(helpStory.Count == 1)
 				{
-					noCommentmaybe = helpJsonBase;
+					parentList = helpJsonBase;
 				}
 				else
 				{
-					noCommentmaybe = helpStory[helpStory.Count - 2].child;					
+					parentList = helpStory[helpStory.Count - 2].child;					
 				}
-				CreateListView(noCommentmaybe);
+				CreateListView(parentList);
 				helpStory.RemoveAt(helpStory.Count - 1);
 			}
 			else

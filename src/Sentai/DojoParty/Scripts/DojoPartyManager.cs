@@ -300,8 +300,8 @@ namespace Sentai
         void OnClickSeekCardButton()
         {
             SceneChangeManager.AddDeckFlag = true;
-            int Indexindex = cardDragSwapUi.GetIndexParty(cardDragSwapUi.ClickCard);
-            PartyManager.SetEditIndex(Indexindex);
+            int partyIndex = cardDragSwapUi.GetIndexParty(cardDragSwapUi.ClickCard);
+            PartyManager.SetEditIndex(partyIndex);
             SceneChangeManager.FilterReturnScene = SceneID.DojoParty;
             SceneChangeManager.SceneChange(SceneID.DojoParty, SceneID.MyCardSentaiSelect);
             selectCardDialog.Close();

@@ -183,8 +183,8 @@ namespace Sentai
 			obj.SetActive(true);
 
 			// 作成したオブジェクトの初期化処理を呼び出す
-			InformationData monoBehaviour = obj.GetComponent<InformationData>();
-			monoBehaviour.Initialize(data);
+			InformationData informationData = obj.GetComponent<InformationData>();
+			informationData.Initialize(data);
 			createObjectList.Add(obj);
 		}
 

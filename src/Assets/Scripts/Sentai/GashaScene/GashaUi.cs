@@ -589,14 +589,14 @@ namespace Sentai
 			itemControllerLimited.Inisialize(NewOrder);
 
 			previewGashaInfo = gashaInfo;
-            bool xBoolxKai = false;
+            bool secondDrawIsSingle = false;
 
 			if (gashaInfo.listGashaDrawInfoDto.Count > 1)
 			{
-			    xBoolxKai = gashaInfo.listGashaDrawInfoDto[1].drawableQuantity == 1;
+			    secondDrawIsSingle = gashaInfo.listGashaDrawInfoDto[1].drawableQuantity == 1;
 			}
 
-			if(gashaInfo.listGashaDrawInfoDto.Count < 2 || xBoolxKai)
+			if(gashaInfo.listGashaDrawInfoDto.Count < 2 || secondDrawIsSingle)
 			{
 				multipleGasha.SetActive(false);
 				

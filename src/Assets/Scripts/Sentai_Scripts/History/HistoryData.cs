@@ -73,11 +73,11 @@ namespace Sentai
             DateTime now = DateTime.Now;
             now = now.ToUniversalTime();
             TimeSpan sub = now - UNIX_EPOCH;
-            long relativeMicc = (long)sub.TotalMilliseconds - msec;
+            long elapsedMsec = (long)sub.TotalMilliseconds - msec;
 
-            long hour = relativeMicc / 3600000; // 60[sec] * 60[min] * 1000
-            long min = (relativeMicc - hour * 3600000) / 60000; // 60[sec] * 1000
-            long sec = (relativeMicc - hour * 3600000 - min * 60000) / 1000; // 1000
+            long hour = elapsedMsec / 3600000; // 60[sec] * 60[min] * 1000
+            long min = (elapsedMsec - hour * 3600000) / 60000; // 60[sec] * 1000
+            long sec = (elapsedMsec - hour * 3600000 - min * 60000) / 1000; // 1000
             if (sec < 0)
             {
                 sec = 0;

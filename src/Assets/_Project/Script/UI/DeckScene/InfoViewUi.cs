@@ -178,8 +178,8 @@ namespace Sentai
                 var haveMana = PlayerManager.UserInfo.manaQuantity;
                 var consMana = badgeMana;
 
-                bool isderectBadge = ownCount > 0 && consMana <= haveMana;
-                useBadgeRoot[count].GetComponent<Button>().interactable = isderectBadge;
+                bool canUseBadge = ownCount > 0 && consMana <= haveMana;
+                useBadgeRoot[count].GetComponent<Button>().interactable = canUseBadge;
                 
                 useBadgeRoot[count].SetColor((Character.Color)chara.color);
                 

@@ -343,8 +343,8 @@ namespace Sentai
 
                         if (cardData.uCard.mCharacter.chid == addCardList[i].mCharacter.chid || isDuplicatedChid == true)
                         {
-                            string xml = TextManager.GetExternalConstxtText("CardSwapText1", "既に同一キャラクターが選択されています\n選択を切り替えますか？");
-                            SystemDialog.OpenDialogTwoButtons("確認", xml, () => {
+                            string message = TextManager.GetExternalConstxtText("CardSwapText1", "既に同一キャラクターが選択されています\n選択を切り替えますか？");
+                            SystemDialog.OpenDialogTwoButtons("確認", message, () => {
                                 if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialDeckEdit4) == true &&
                                     TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialDeckEdit5) == false)
                                 {
