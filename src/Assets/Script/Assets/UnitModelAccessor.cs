@@ -344,12 +344,12 @@ namespace Sentai
         // クリップの差し替え
         public void SetAnimation(string stateName, UnityEngine.AnimationClip clip)
         {
-            var orri = anim.runtimeAnimatorController as UnityEngine.AnimatorOverrideController;
+            var overrideController = anim.runtimeAnimatorController as UnityEngine.AnimatorOverrideController;
 
             // ControllerがOverrideControllerの場合の処理
-            if (orri != null && orri[stateName] != clip)
+            if (overrideController != null && overrideController[stateName] != clip)
             {
-                orri[stateName] = clip;
+                overrideController[stateName] = clip;
                 anim.Rebind();
             }
         }

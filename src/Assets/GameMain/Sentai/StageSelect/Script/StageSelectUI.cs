@@ -238,9 +238,9 @@ namespace Sentai
                 levelHardButton.interactable = (SceneChangeManager.SelectDifficulty == Wars.StageDifficulty.HARD) ? false : true;
                 levelHellButton.interactable = (SceneChangeManager.SelectDifficulty == Wars.StageDifficulty.HELL) ? false : true;
 
-                SetEnabLelevelNormalButton(WarsManager.GetOpenStageFromChapter(SceneChangeManager.selectChapterId, Wars.StageDifficulty.NORMAL).Count > 0);
+                SetEnableLevelNormalButton(WarsManager.GetOpenStageFromChapter(SceneChangeManager.selectChapterId, Wars.StageDifficulty.NORMAL).Count > 0);
                 SetEnableLevelHardButton(WarsManager.GetOpenStageFromChapter(SceneChangeManager.selectChapterId, Wars.StageDifficulty.HARD).Count > 0);
-                SetEnablelevelHellButton(WarsManager.GetOpenStageFromChapter(SceneChangeManager.selectChapterId, Wars.StageDifficulty.HELL).Count > 0);
+                SetEnableLevelHellButton(WarsManager.GetOpenStageFromChapter(SceneChangeManager.selectChapterId, Wars.StageDifficulty.HELL).Count > 0);
             }
             else
             {
@@ -377,7 +377,7 @@ namespace Sentai
         /// レベルノーマル超え
         /// </summary>
         /// <param name="enable"></param>
-        public void SetEnabLelevelNormalButton(bool enable)
+        public void SetEnableLevelNormalButton(bool enable)
         {
             levelNormalButton.gameObject.SetActive(enable);
         }
@@ -395,7 +395,7 @@ namespace Sentai
         /// レベル 超え
         /// </summary>
         /// <param name="enable"></param>
-        public void SetEnablelevelHellButton(bool enable)
+        public void SetEnableLevelHellButton(bool enable)
         {
             levelHellButton.gameObject.SetActive(enable);
         }
