@@ -1745,7 +1745,7 @@ namespace Sentai
 
 			if (skillType == ActionEventSkillType.SupportSkill)
 			{
-				BattleComboManager.AddComboPoint(TextManager.GetExternalConstxtText("SUPERSKILL_COMBOPOINT", 80));
+				BattleComboManager.AddComboPoint(TextManager.GetExternalConstText("SUPERSKILL_COMBOPOINT", 80));
 			}
 			else if (skillType == ActionEventSkillType.ChainAttack)
 			{

@@ -17,7 +17,7 @@ namespace Sentai
 
 		public void Initialize(int year, int month, int day)
 		{
-			birthdayText.text = string.Format(TextManager.GetExternalConstxtText("BirthdayConfirmFormat", "{0}年{1}月{2}日"), year, month, day);
+			birthdayText.text = string.Format(TextManager.GetExternalConstText("BirthdayConfirmFormat", "{0}年{1}月{2}日"), year, month, day);
 		}
 
 		public void OnClickYes()

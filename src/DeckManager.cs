@@ -1307,12 +1307,12 @@ namespace Sentai
 				}
 			}
 			
-			float RATE = TextManager.GetExternalConstxtText("DECK_HP_RATE", 0.4f);
+			float RATE = TextManager.GetExternalConstText("DECK_HP_RATE", 0.4f);
 			total = (int)(RATE*total);
 			UserDeckDto deckData = GetDeckData(index);
 			if(deckData != null)
 			{
-				total += deckData.friendQuantity * TextManager.GetExternalConstxtText("FriendCountDeckHp", 100);
+				total += deckData.friendQuantity * TextManager.GetExternalConstText("FriendCountDeckHp", 100);
 			}
 			return total;
 		}

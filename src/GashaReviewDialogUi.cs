@@ -6,7 +6,7 @@ namespace Sentai
     {
         public void OnClickConsent()
         {
-            Application.OpenURL(TextManager.GetExternalConstxtText("GOOGLE_PLAY_URL", "market://details?id=com.example.cardgame"));
+            Application.OpenURL(TextManager.GetExternalConstText("GOOGLE_PLAY_URL", "market://details?id=com.example.cardgame"));
             CloseDialog();
         }
 

@@ -1097,7 +1097,7 @@ namespace Sentai
                                 });
                             });
                             // 設定したメッセージの中から以下のメッセージのIDの時だけ対象のサーバーデータを書き換える
-                            if (mHeroPowerMsgList[i].hpMsgId == TextManager.GetExternalConstxtText("AutoOkHeroPowerId", 3))
+                            if (mHeroPowerMsgList[i].hpMsgId == TextManager.GetExternalConstText("AutoOkHeroPowerId", 3))
                             {
                                 ServerData.RequestAddData("AUTO_OK", true, () =>
                                 {

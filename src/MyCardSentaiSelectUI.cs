@@ -64,7 +64,7 @@ namespace Sentai
 			sentaiList = MasterDataSentai.GetAllSentaiData();
 
 			// スロット最大数分のアイコンを生成
-			int count = TextManager.GetExternalConstxtText("SentaiCount", 40);
+			int count = TextManager.GetExternalConstText("SentaiCount", 40);
 
 			GameObject obj = AddIconButton(100, 100, -1, true);
 			obj.GetComponent<Button>().interactable = true;

@@ -76,7 +76,7 @@ public class SentaiEmblemFrame : CustomMonoBehaviour
 		if (SceneChangeManager.AddDeckFlag && DeckManager.IsSentai(sentaiId))
 		{
 			this.nowEditText.gameObject.SetActive(true);
-			this.nowEditText.text = TextManager.GetExternalConstxtText("FilterDeckSetText", "デッキにセット中");
+			this.nowEditText.text = TextManager.GetExternalConstText("FilterDeckSetText", "デッキにセット中");
 		}
 		else
 		{

@@ -270,7 +270,7 @@ namespace Sentai
         private void ShopPurchaseDialog()
         {
             ShopItemData shopItemData = productDialogUi.ItemData;
-            string title = TextManager.GetExternalConstxtText("ShopPurchaseDialogTitle","購入完了");
+            string title = TextManager.GetExternalConstText("ShopPurchaseDialogTitle","購入完了");
             SystemDialog.OpenDialogOneButton(title, buyGoodsForm.message, ShopPurchaseDialogComplate, 0f);
         }
 
@@ -451,8 +451,8 @@ namespace Sentai
                 if (remaining < price)
                 {
                     //課金限度額について
-                    string title = TextManager.GetExternalConstxtText("BillingLimitTitle", "課金可能額上限");
-                    string desc = TextManager.GetExternalConstxtText("BillingLimitMessage", "今月はこれ以上課金できません");
+                    string title = TextManager.GetExternalConstText("BillingLimitTitle", "課金可能額上限");
+                    string desc = TextManager.GetExternalConstText("BillingLimitMessage", "今月はこれ以上課金できません");
                     SystemDialog.OpenDialogOneButton(title,desc , OnClickRemainingPrice, 0f);
                 }
                 else
@@ -520,8 +520,8 @@ namespace Sentai
         /// <param name="msg"></param>
         private void OnPurchaseCancel(string msg)
         {
-            string title = TextManager.GetExternalConstxtText("BillingCancelTitle","購入キャンセル");
-            string desc = TextManager.GetExternalConstxtText("BillingCancelMessage", "商品の購入をキャンセルしました");
+            string title = TextManager.GetExternalConstText("BillingCancelTitle","購入キャンセル");
+            string desc = TextManager.GetExternalConstText("BillingCancelMessage", "商品の購入をキャンセルしました");
             SystemDialog.OpenDialogOneButton(title, desc, () =>
             {
                 SystemDialog.CloseDialog();

@@ -290,7 +290,7 @@ namespace Sentai {
 
       if (1 < chainCount) {
         if (BattleStageManager.IsTimeLimit()) {
-          BattleStageManager.AddTimeLimit(chainCount * TextManager.GetExternalConstxtText("COMBO_TIME_INCREASE", 1f));
+          BattleStageManager.AddTimeLimit(chainCount * TextManager.GetExternalConstText("COMBO_TIME_INCREASE", 1f));
         }
       }
 

@@ -149,11 +149,11 @@ namespace Sentai
 			bool isEquip = DeckManager.IsEquipDia(lgd);
 			if (isEquip)
 			{
-				equipButtonText.text = TextManager.GetExternalConstxtText("LegendiaDeckRemove", "デッキから外す");
+				equipButtonText.text = TextManager.GetExternalConstText("LegendiaDeckRemove", "デッキから外す");
 			}
 			else
 			{
-				equipButtonText.text = TextManager.GetExternalConstxtText("LegendiaDeckSet", "セットする");
+				equipButtonText.text = TextManager.GetExternalConstText("LegendiaDeckSet", "セットする");
 			}
 
 			// フレームの切り替え

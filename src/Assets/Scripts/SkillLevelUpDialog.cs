@@ -86,13 +86,13 @@ namespace Sentai
 				}
 			}
 
-			useVStar = TextManager.GetExternalConstxtText("SkullLevelUpUseVStar", 1);
+			useVStar = TextManager.GetExternalConstText("SkullLevelUpUseVStar", 1);
 			useStarText.text = useVStar.ToString();
 
 			playerVStar = PlayerManager.VStar;
 			playerStarText.text = "/" + playerVStar.ToString();
 
-			useMana = TextManager.GetExternalConstxtText("SkullLevelUpUseMana", 50);
+			useMana = TextManager.GetExternalConstText("SkullLevelUpUseMana", 50);
 			useManaText.text = useMana.ToString();
 
 			playerMana = PlayerManager.UserInfo.manaQuantity;
@@ -114,7 +114,7 @@ namespace Sentai
 			// Vスターの判定
 			if (playerVStar < useVStar)
 			{
-				SystemDialog.OpenDialogOneButton("確認", TextManager.GetExternalConstxtText("SkillLevelVStar", "Vスターが足りません"), () =>
+				SystemDialog.OpenDialogOneButton("確認", TextManager.GetExternalConstText("SkillLevelVStar", "Vスターが足りません"), () =>
 					{
 						SystemDialog.CloseDialog();
 					});
@@ -124,7 +124,7 @@ namespace Sentai
 			// Vマナの判定
 			if (playerMana < useMana)
 			{
-				SystemDialog.OpenDialogOneButton("確認", TextManager.GetExternalConstxtText("SkillLevelVMana", "Vマナが足りません"), () =>
+				SystemDialog.OpenDialogOneButton("確認", TextManager.GetExternalConstText("SkillLevelVMana", "Vマナが足りません"), () =>
 					{
 						SystemDialog.CloseDialog();
 					});
@@ -142,7 +142,7 @@ namespace Sentai
 			if (OnLevelUpAfterEvent != null)
 			{
 				OnLevelUpAfterEvent();
-				SystemDialog.OpenDialogOneButton("確認", TextManager.GetExternalConstxtText("SkillLevelUp", "スキルレベルが上がりました"), () =>
+				SystemDialog.OpenDialogOneButton("確認", TextManager.GetExternalConstText("SkillLevelUp", "スキルレベルが上がりました"), () =>
 					{
 						SystemDialog.CloseDialog();
 					});

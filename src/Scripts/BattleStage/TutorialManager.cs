@@ -1004,7 +1004,7 @@ namespace Sentai
         /// </summary>
         public static string[] GetTutorialMessage ( TutorialType type )
         {
-            var message = TextManager.GetExternalConstxtText ( type.ToString(), TUTORIAL_MESSAGES [ ( int ) type ] );
+            var message = TextManager.GetExternalConstText ( type.ToString(), TUTORIAL_MESSAGES [ ( int ) type ] );
             return message.Split ( '|' );
         }
 

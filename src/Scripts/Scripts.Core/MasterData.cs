@@ -147,8 +147,8 @@ namespace Sentai
                 Debug.LogException(error);
 
                 // ダウンロードエラー
-                SystemDialog.OpenDialogOneButton(TextManager.GetExternalConstxtText("MASTER_DOWNLOADING_ERROR_TITLE", "更新失敗"),
-                                                 TextManager.GetExternalConstxtText("MASTER_DOWNLOADING_ERROR_MESSAGE", "更新に失敗しました。電波の良いところでもう一度お試しください。"),
+                SystemDialog.OpenDialogOneButton(TextManager.GetExternalConstText("MASTER_DOWNLOADING_ERROR_TITLE", "更新失敗"),
+                                                 TextManager.GetExternalConstText("MASTER_DOWNLOADING_ERROR_MESSAGE", "更新に失敗しました。電波の良いところでもう一度お試しください。"),
                                                  ()=>{
 
                         SystemDialog.CloseDialog(()=>{

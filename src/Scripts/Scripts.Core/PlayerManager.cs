@@ -61,7 +61,7 @@ namespace Sentai
 
 		private static long VEnergyRecoverMsec
 		{
-			get { return TextManager.GetExternalConstxtText("V_ENERGY_RECOVER_SECONDS", 300) * 1000L; }
+			get { return TextManager.GetExternalConstText("V_ENERGY_RECOVER_SECONDS", 300) * 1000L; }
 		}
 
 		/// <summary>

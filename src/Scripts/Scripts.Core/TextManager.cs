@@ -8,7 +8,7 @@ namespace Sentai
 	/// </summary>
 	public class TextManager
 	{
-		public static T GetExternalConstxtText<T>(string type, T defaultValue)
+		public static T GetExternalConstText<T>(string type, T defaultValue)
 		{
 			MExternalConst data = MasterDataExternalConst.GetExternalConstData(type);
 			if (data == null || data.value == null)

@@ -62,7 +62,7 @@ namespace Sentai
                         if (queuePack.rError.errorType == ErrorTypeConst.ERR_API_ANDROID_VER_UP)
                         {
                             Application.OpenURL(
-                                TextManager.GetExternalConstxtText(
+                                TextManager.GetExternalConstText(
                                     "GOOGLE_PLAY_URL",
                                     "market://details?id=com.example.herogame")
                             );
@@ -70,7 +70,7 @@ namespace Sentai
                         else if (queuePack.rError.errorType == ErrorTypeConst.ERR_API_IOS_VER_UP)
                         {
                             Application.OpenURL(
-                                TextManager.GetExternalConstxtText(
+                                TextManager.GetExternalConstText(
                                     "APP_STORE_URL",
                                     "http://appstore.com/example.herogame")
                             );
@@ -300,11 +300,11 @@ namespace Sentai
                             ErrorDto errorDto = new ErrorDto();
                             errorDto.errorFlag = 3;
                             errorDto.errorTitle =
-                                TextManager.GetExternalConstxtText(
+                                TextManager.GetExternalConstText(
                                     "TIME_SETTING_ERROR_DIALOG_TITLE",
                                     "時刻設定エラー");
                             errorDto.errorMessage =
-                                TextManager.GetExternalConstxtText(
+                                TextManager.GetExternalConstText(
                                     "TIME_SETTING_ERROR_DIALOG_MESSAGE",
                                     "お使いの端末の時間が正確ではありません。本アプリは、時間が正確でないと遊べません。正確な時刻にあわせてからアプリを再起動してください。");
                             pack.rError = errorDto;

@@ -57,7 +57,7 @@ namespace Sentai
 			SingletonMonoBehaviour<RecoverVenergyDialog>.Instance.isOpen = true;
 			SingletonMonoBehaviour<RecoverVenergyDialog>.Instance.gameObject.SetActive(SingletonMonoBehaviour<RecoverVenergyDialog>.Instance.isOpen);
 
-			SingletonMonoBehaviour<RecoverVenergyDialog>.Instance.messageText.text = TextManager.GetExternalConstxtText("RecoverVenergyConfirmation","回復アイテムを所持していればBOX画面で使用できます。\n\nまたは、Vジェムを10個使えばすぐに回復できます。");
+			SingletonMonoBehaviour<RecoverVenergyDialog>.Instance.messageText.text = TextManager.GetExternalConstText("RecoverVenergyConfirmation","回復アイテムを所持していればBOX画面で使用できます。\n\nまたは、Vジェムを10個使えばすぐに回復できます。");
 			SingletonMonoBehaviour<RecoverVenergyDialog>.Instance.vGemText.text = PlayerManager.UserInfo.gemQuantity.ToString() + "個";
 
 
@@ -117,7 +117,7 @@ namespace Sentai
 		//----------------------------------------------------------------------------------
 		public void UpdateRecoverVEnergy(ShopForm shopForm)
 		{
-			string messageForUser = TextManager.GetExternalConstxtText("RecoverVenergyResult","Vエナジーを回復しました");
+			string messageForUser = TextManager.GetExternalConstText("RecoverVenergyResult","Vエナジーを回復しました");
 			SystemDialog.OpenDialogOneButton(
 				"確認",
 				messageForUser,

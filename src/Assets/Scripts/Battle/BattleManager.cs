@@ -1600,7 +1600,7 @@ namespace Sentai
             float tempDamageRate = TEMP_DAMAGE_RATE;
             if (BattleComboManager.isStigmaMode)
             {
-                float rate = TextManager.GetExternalConstxtText("PINCH_MODE_DECK_DAMAGE_RATE",1f);
+                float rate = TextManager.GetExternalConstText("PINCH_MODE_DECK_DAMAGE_RATE",1f);
                 damage = (int)(damage* rate); 
             }
             if (BattleStageManager.mStage.stageId == TutorialManager.TutorialStageId_1 || BattleStageManager.mStage.stageId == TutorialManager.TutorialStageId_2

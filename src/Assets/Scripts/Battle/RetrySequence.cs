@@ -53,7 +53,7 @@ namespace Sentai {
 					});
 				});
          	}else if(SceneChangeManager.selectWarsPattern == SceneChangeManager.WarsPattern.No){
-       	  		SystemDialog.OpenDialogOneButton("確認", TextManager.GetExternalConstxtText("BattleEndReturnHome", "ホームに戻ります"), delegate () {
+       	  		SystemDialog.OpenDialogOneButton("確認", TextManager.GetExternalConstText("BattleEndReturnHome", "ホームに戻ります"), delegate () {
        	 			SystemDialog.CloseDialog(delegate () {
        	 				SceneChangeManager.SceneChange(Sentai.SceneID.Battle, Sentai.SceneID.Home);
        	 			});
@@ -65,7 +65,7 @@ namespace Sentai {
 
                 BattleManager.UIControl.retryUi.OnClickNextEvent += () => {
 		            if(SceneChangeManager.selectWarsPattern == SceneChangeManager.WarsPattern.No){
-			            SystemDialog.OpenDialogOneButton("確認", TextManager.GetExternalConstxtText("NextStageNoneWarsPatter", "次のステージに行くことができません\nホームに戻ります"), delegate () {
+			            SystemDialog.OpenDialogOneButton("確認", TextManager.GetExternalConstText("NextStageNoneWarsPatter", "次のステージに行くことができません\nホームに戻ります"), delegate () {
 							SystemDialog.CloseDialog(delegate () {
 								SceneChangeManager.SceneChange(Sentai.SceneID.Battle, Sentai.SceneID.Home);
 							});

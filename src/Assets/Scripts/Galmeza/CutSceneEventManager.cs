@@ -143,8 +143,8 @@ namespace Sentai
 				}
 				else if(SceneChangeManager.CurrentStageIndex == TutorialManager.TutorialStageId_Movie2)
 				{
-					string title = TextManager.GetExternalConstxtText("TUTORIAL_GASHA_END_TITLE","データダウンロード");
-					string message = TextManager.GetExternalConstxtText("TUTORIAL_GASHA_END_MESSAGE", "残りのデータをダウンロードします。");
+					string title = TextManager.GetExternalConstText("TUTORIAL_GASHA_END_TITLE","データダウンロード");
+					string message = TextManager.GetExternalConstText("TUTORIAL_GASHA_END_MESSAGE", "残りのデータをダウンロードします。");
 					SystemDialog.OpenDialogOneButton(title, message, () => {
 						SystemDialog.CloseDialog();
 						LoadManager.CheckDownloadAndSceneChange(SceneID.CutSceneEvent, nextSceneId);

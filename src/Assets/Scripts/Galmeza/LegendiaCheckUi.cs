@@ -31,10 +31,10 @@ namespace Sentai
 			//タブのテキストをセットする
 			tabText.Clear ();
 			if (SceneChangeManager.AddDeckFlag) {
-				tabText.Add(TextManager.GetExternalConstxtText("LegendiaCheckModeBattle", "バトル"));
+				tabText.Add(TextManager.GetExternalConstText("LegendiaCheckModeBattle", "バトル"));
 			} else {
-				tabText.Add(TextManager.GetExternalConstxtText("LegendiaCheckModeBattle", "バトル"));
-				tabText.Add(TextManager.GetExternalConstxtText("LegendiaCheckModeNormal", "通常"));
+				tabText.Add(TextManager.GetExternalConstText("LegendiaCheckModeBattle", "バトル"));
+				tabText.Add(TextManager.GetExternalConstText("LegendiaCheckModeNormal", "通常"));
 			}
 
 			//どのタブがEnableになるか

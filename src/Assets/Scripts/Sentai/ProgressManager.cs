@@ -180,7 +180,7 @@ namespace Sentai
         /// <param name="datas">カードイラスト用アセットデータ.</param>
         public static void SetHelp(bool disp, List<IncludeAssetData> datas = null)
 		{
-            string text = TextManager.GetExternalConstxtText("ProgressTipsText", string.Empty);
+            string text = TextManager.GetExternalConstText("ProgressTipsText", string.Empty);
 
             string[] tipsText = new string[] { "Tips" };
             if (!text.Equals(string.Empty))

@@ -292,7 +292,7 @@ namespace Sentai
 				else if (BattleStageManager.mStage.stageId == TutorialManager.TutorialStageId_3)
 				{
 					//3ターン目のカードが出るまでランダム
-					while (card == null || card.card.mCard.strCid == TextManager.GetExternalConstxtText("TUTORIAL_PRESENT_CARD", "40re103"))
+					while (card == null || card.card.mCard.strCid == TextManager.GetExternalConstText("TUTORIAL_PRESENT_CARD", "40re103"))
 					{
 						card = Instance.playerDeck[UnityEngine.Random.Range(0, Instance.playerDeck.Count)];
 					}
@@ -320,7 +320,7 @@ namespace Sentai
 			if(BattleStageManager.mStage.stageId == TutorialManager.TutorialStageId_3)
 			{
 				//3ターン目に操作するカードがでるまで入れ替え
-				string cid = TextManager.GetExternalConstxtText("TUTORIAL_PRESENT_CARD", "40re103");
+				string cid = TextManager.GetExternalConstText("TUTORIAL_PRESENT_CARD", "40re103");
 				var card = Instance.playerDeck.Find(x => x.card.mCard.strCid == cid);
 				if (card != null)
 				{

@@ -121,7 +121,7 @@ namespace Sentai
 			if(isPress)
 			{
 				pressTime += Time.deltaTime;
-				if(pressTime >=  TextManager.GetExternalConstxtText("LongPressTime", 0.7f))
+				if(pressTime >=  TextManager.GetExternalConstText("LongPressTime", 0.7f))
 				{
 					isLongPress = true;
 					OnClick (this);

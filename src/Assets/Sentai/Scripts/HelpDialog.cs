@@ -40,7 +40,7 @@ namespace Sentai
 		/// </summary>
 		public void Initialize() 
 		{
-			string jsonText = TextManager.GetExternalConstxtText("HelpJsonText", "[ { \"title\": \"ウォーズ\", \"path\": \"ヘルプウォーズURL\" }, { \"title\": \"バトル\", \"path\": \"ヘルプバトルURL\" }, { \"title\": \"アイテム\", \"path\": \"ヘルプアイテムURL\" }, { \"title\": \"フレンド\", \"path\": \"ヘルプフレンドURL\" }, { \"title\": \"ミッション\", \"path\": \"ヘルプミッションURL\" }, { \"title\": \"Vカード\", \"path\": \"ヘルプVカードURL\" }, { \"title\": \"ヒーローパワー\", \"path\": \"ヘルプヒーローパワーURL\" }, { \"title\": \"お知らせ\", \"path\": \"ヘルプお知らせURL\" }, { \"title\": \"ショップ\", \"path\": \"ヘルプショップURL\" }, { \"title\": \"その他\", \"path\": \"ヘルプその他URL\" } ]");
+			string jsonText = TextManager.GetExternalConstText("HelpJsonText", "[ { \"title\": \"ウォーズ\", \"path\": \"ヘルプウォーズURL\" }, { \"title\": \"バトル\", \"path\": \"ヘルプバトルURL\" }, { \"title\": \"アイテム\", \"path\": \"ヘルプアイテムURL\" }, { \"title\": \"フレンド\", \"path\": \"ヘルプフレンドURL\" }, { \"title\": \"ミッション\", \"path\": \"ヘルプミッションURL\" }, { \"title\": \"Vカード\", \"path\": \"ヘルプVカードURL\" }, { \"title\": \"ヒーローパワー\", \"path\": \"ヘルプヒーローパワーURL\" }, { \"title\": \"お知らせ\", \"path\": \"ヘルプお知らせURL\" }, { \"title\": \"ショップ\", \"path\": \"ヘルプショップURL\" }, { \"title\": \"その他\", \"path\": \"ヘルプその他URL\" } ]");
 			helpJsonBase = JsonUtility.DeserializeJson<HelpJson[]>(jsonText);
 			
 			buttonPrefab.SetActive (false);
@@ -104,7 +104,7 @@ namespace Sentai
 			else if(data.HelpJson.path != null)
 			{
 				// Webviewを開く
-				string url = TextManager.GetExternalConstxtText(data.HelpJson.path + "_AND", string.Empty);
+				string url = TextManager.GetExternalConstText(data.HelpJson.path + "_AND", string.Empty);
 				
 				WebViewManager.OpenWebView(Api.WebUrl + url);
 				Debug.Log(Api.WebUrl + url);

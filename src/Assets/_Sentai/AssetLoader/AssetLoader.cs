@@ -245,8 +245,8 @@ namespace Sentai
 		public void OpenDownloadErrorDialog(string error, Dictionary<string, string> resposeHeaders)
 		{
 			SystemDialog.OpenDialogOneButton (
-				TextManager.GetExternalConstxtText ("ASSETBUNDLE_DOWNLOADING_ERROR_TITLE","ダウンロードエラー"),
-				TextManager.GetExternalConstxtText ("ASSETBUNDLE_DOWNLOADING_ERROR_MESSAGE","エラーが発生しました。\n通信状態の良い場所でリトライしてください。"),
+				TextManager.GetExternalConstText ("ASSETBUNDLE_DOWNLOADING_ERROR_TITLE","ダウンロードエラー"),
+				TextManager.GetExternalConstText ("ASSETBUNDLE_DOWNLOADING_ERROR_MESSAGE","エラーが発生しました。\n通信状態の良い場所でリトライしてください。"),
 				() => {
 					StartCoroutine(SetEnableDownload());
 					SystemDialog.CloseDialog();

@@ -119,7 +119,7 @@ namespace Sentai {
 		public static CriAtomExPlayback PlaySe(SeCue seCue)
 		{
 			var seText = LabelAttribute.GetLabel(seCue);
-			seText = TextManager.GetExternalConstxtText(seCue.ToString(),seText); // 外部定義で上書き
+			seText = TextManager.GetExternalConstText(seCue.ToString(),seText); // 外部定義で上書き
 			return PlaySe(seText);
 		}
 		
@@ -128,7 +128,7 @@ namespace Sentai {
 		public static CriAtomExPlayback PlayLoopSe(SeCue seCue)
 		{
 			var seText = LabelAttribute.GetLabel(seCue);
-			seText = TextManager.GetExternalConstxtText(seCue.ToString(),seText); // 外部定義で上書き
+			seText = TextManager.GetExternalConstText(seCue.ToString(),seText); // 外部定義で上書き
 			if(!Instance.loopSeValiations.ContainsKey(seText))
 			{
 				CriAtomExPlayback playback = PlaySe(seText);
@@ -144,7 +144,7 @@ namespace Sentai {
 		public static void StopLoopSe(SeCue seCue)
 		{
 			var seText = LabelAttribute.GetLabel(seCue);
-			seText = TextManager.GetExternalConstxtText(seCue.ToString(),seText); // 外部定義で上書き
+			seText = TextManager.GetExternalConstText(seCue.ToString(),seText); // 外部定義で上書き
 			if(Instance.loopSeValiations.ContainsKey(seText))
 			{
 				Instance.loopSeValiations[seText].Stop();

@@ -13,7 +13,7 @@ namespace Sentai
 		/// </summary>
 		public static void AddEvent(string eventName)
 		{
-			string token = TextManager.GetExternalConstxtText("AdjustToken_" + eventName, string.Empty);
+			string token = TextManager.GetExternalConstText("AdjustToken_" + eventName, string.Empty);
 			if (string.IsNullOrEmpty(token))
 			{
 				Debug.LogWarning("Adjust token not found: " + eventName);
@@ -29,7 +29,7 @@ namespace Sentai
 		{
 			if (string.IsNullOrEmpty(token))
 			{
-				token = TextManager.GetExternalConstxtText("AdjustToken_Billing", string.Empty);
+				token = TextManager.GetExternalConstText("AdjustToken_Billing", string.Empty);
 			}
 			if (string.IsNullOrEmpty(token))
 			{

@@ -97,15 +97,15 @@ namespace Sentai
             switch (num)
             {
                 case 1:
-                    return TextManager.GetExternalConstxtText("CHAIN1_COMBOPOINTUP", 20);
+                    return TextManager.GetExternalConstText("CHAIN1_COMBOPOINTUP", 20);
                 case 2:
-                    return TextManager.GetExternalConstxtText("CHAIN2_COMBOPOINTUP", 70);
+                    return TextManager.GetExternalConstText("CHAIN2_COMBOPOINTUP", 70);
                 case 3:
-                    return TextManager.GetExternalConstxtText("CHAIN3_COMBOPOINTUP", 90);
+                    return TextManager.GetExternalConstText("CHAIN3_COMBOPOINTUP", 90);
                 case 4:
-                    return TextManager.GetExternalConstxtText("CHAIN4_COMBOPOINTUP", 110);
+                    return TextManager.GetExternalConstText("CHAIN4_COMBOPOINTUP", 110);
                 case 5:
-                    return TextManager.GetExternalConstxtText("CHAIN5_COMBOPOINTUP", 120);
+                    return TextManager.GetExternalConstText("CHAIN5_COMBOPOINTUP", 120);
                 default:
                     return 0;
             }

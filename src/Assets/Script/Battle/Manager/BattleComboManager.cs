@@ -179,7 +179,7 @@ namespace Sentai
                 if (COMBO_POINT_UP_TIME <= this.comboPointUpTime)
                 {
                     this.comboPointUpTime = 0.0f;
-                    AddComboPoint(TextManager.GetExternalConstxtText("COMBOPOINTUP_PERSEC", 10));
+                    AddComboPoint(TextManager.GetExternalConstText("COMBOPOINTUP_PERSEC", 10));
 
                     if (GetSentaiComboState() == State.ENABLE && DeckAutoManager.IsAutoMode && DeckAutoManager.ExistAuto(Auto.Flag.COMBO) == false)
                     {
@@ -503,13 +503,13 @@ namespace Sentai
             {
                 nanori_key = 1000;
             }
-            AddComboPointPool(member * TextManager.GetExternalConstxtText("CORRECT_MEMBER_COMBOPOINTUP", 70) + nanori_key);
+            AddComboPointPool(member * TextManager.GetExternalConstText("CORRECT_MEMBER_COMBOPOINTUP", 70) + nanori_key);
             SingletonMonoBehaviour<BattleComboManager>.Instance.isCorrectedMember = true;
 
             // 時間が制限されている場合は、時間制限延長
             if (BattleStageManager.IsTimeLimit())
             {
-                BattleStageManager.AddTimeLimit(member * TextManager.GetExternalConstxtText("NANORI_TIME_INCREASE", 3f));
+                BattleStageManager.AddTimeLimit(member * TextManager.GetExternalConstText("NANORI_TIME_INCREASE", 3f));
             }
 		}
 

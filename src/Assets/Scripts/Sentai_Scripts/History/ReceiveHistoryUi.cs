@@ -35,7 +35,7 @@ namespace Sentai
             CleanPresentObject();
             scrollRect.verticalNormalizedPosition = 1f;
             CreateListView();
-            titleText.text = TextManager.GetExternalConstxtText("ReceiveHistoryTitle",
+            titleText.text = TextManager.GetExternalConstText("ReceiveHistoryTitle",
                 "受け取り履歴（過去３ヶ月分）");
 
             List<string> pathList = new List<string>();

@@ -69,13 +69,13 @@ namespace Sentai
                 }
                 else if (cj.type.Equals("GEM"))
                 {
-                    useValueName = TextManager.GetExternalConstxtText("ShopVGemName","Vジェム");
+                    useValueName = TextManager.GetExternalConstText("ShopVGemName","Vジェム");
                     usePriceIcon.sprite = GetCreateSprite(IconManager.smallIconTextureAssetPath("GEM", 0));
                     useValue = PlayerManager.UserGem.gemQuantity;
                 }
                 else if (cj.type.Equals("PGEM"))
                 {
-                    useValueName = TextManager.GetExternalConstxtText("ShopPVGemName","有償Vジェム");
+                    useValueName = TextManager.GetExternalConstText("ShopPVGemName","有償Vジェム");
                     usePriceIcon.sprite = GetCreateSprite(IconManager.smallIconTextureAssetPath("GEM", 0));
                     useValue = PlayerManager.UserGem.payGemQuantity;
                 }
@@ -100,10 +100,10 @@ namespace Sentai
                 }
 
 
-                usePriceText.text = TextManager.GetExternalConstxtText("ShopUseItem","所持数：") + useValue.ToString();
+                usePriceText.text = TextManager.GetExternalConstText("ShopUseItem","所持数：") + useValue.ToString();
 
 
-                infoText.text = "【" + useValueName+ "】を" + cj.quantity + TextManager.GetExternalConstxtText("PurchaseValueCheck","個消費して購入します");
+                infoText.text = "【" + useValueName+ "】を" + cj.quantity + TextManager.GetExternalConstText("PurchaseValueCheck","個消費して購入します");
 
 
                 if (rj != null)
@@ -133,7 +133,7 @@ namespace Sentai
                 }
 
 
-                infoText.text = TextManager.GetExternalConstxtText("BillingCheckText","以下の金額で購入します");
+                infoText.text = TextManager.GetExternalConstText("BillingCheckText","以下の金額で購入します");
 
                 usePriceIcon.gameObject.SetActive(false);
                 RemainingText.gameObject.SetActive(false);

@@ -190,7 +190,7 @@ public class StageDetailDialogUi : BaseDialogUi
 			}
 			playerHP /= currentCards.Count;
 			playerDef /= currentCards.Count;
-			float borderValue = TextManager.GetExternalConstxtText("BOSS_DETAIL_WARNING", 2);
+			float borderValue = TextManager.GetExternalConstText("BOSS_DETAIL_WARNING", 2);
 			int bossAtk = CardParam.atk(userData);
 			if (playerHP - borderValue * (bossAtk - playerDef / 2) <= 0)
 			{

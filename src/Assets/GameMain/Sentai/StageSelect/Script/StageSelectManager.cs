@@ -82,7 +82,7 @@ namespace Sentai
             if (eventList == null || eventList.Count == 0)
             {
                 bool ishome = false;
-                SystemDialog.OpenDialogOneButton("確認", TextManager.GetExternalConstxtText("EventListNone", "選択可能なステージがありません\nホームに戻ります"), delegate()
+                SystemDialog.OpenDialogOneButton("確認", TextManager.GetExternalConstText("EventListNone", "選択可能なステージがありません\nホームに戻ります"), delegate()
                 {
                     SystemDialog.CloseDialog(delegate()
                     {

@@ -47,17 +47,17 @@ namespace Sentai
             this.needItemList = needItems;
             this.pathList = pathList;
             int level = card.tUserCard.level;
-            int evolutionLevel = TextManager.GetExternalConstxtText("EvolutionLevel",5);
+            int evolutionLevel = TextManager.GetExternalConstText("EvolutionLevel",5);
             int awakenFlag = card.tUserCard.awakenFlag;
             if (awakenFlag > 0)
             {
                 AwakeMaterials.SetActive(false);
-                awakeText.text = TextManager.GetExternalConstxtText("EvolutionLevelText", "覚醒すると基本能力が大きくアップします。\nVカードレベルを5まであげて、\n覚醒アイテムを揃えましょう。\n\n※覚醒アイテムは各曜日ごとに開催される覚醒道場で手に入れることができます。");
+                awakeText.text = TextManager.GetExternalConstText("EvolutionLevelText", "覚醒すると基本能力が大きくアップします。\nVカードレベルを5まであげて、\n覚醒アイテムを揃えましょう。\n\n※覚醒アイテムは各曜日ごとに開催される覚醒道場で手に入れることができます。");
             }
             else
             {
                 AwakeMaterials.SetActive(true);
-                awakeText.text = TextManager.GetExternalConstxtText("EvolutionItemText", "覚醒すると基本能力が大きくアップします。\nVカードレベルを5まであげて、\n覚醒アイテムを揃えましょう。\n\n※覚醒アイテムは各曜日ごとに開催される覚醒道場で手に入れることができます。");
+                awakeText.text = TextManager.GetExternalConstText("EvolutionItemText", "覚醒すると基本能力が大きくアップします。\nVカードレベルを5まであげて、\n覚醒アイテムを揃えましょう。\n\n※覚醒アイテムは各曜日ごとに開催される覚醒道場で手に入れることができます。");
 
                 //覚醒条件達成状態を取得
                 bool isLevel = level >= evolutionLevel;

@@ -111,7 +111,7 @@ namespace Sentai
                 return item1.iid - item2.iid;
             });
 
-            badgeMana = TextManager.GetExternalConstxtText("StrengtheningMana",50);
+            badgeMana = TextManager.GetExternalConstText("StrengtheningMana",50);
             currentCard = card;
             var chara = card.mCharacter;
 

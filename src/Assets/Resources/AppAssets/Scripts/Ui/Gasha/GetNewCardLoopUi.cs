@@ -298,7 +298,7 @@ namespace Sentai
 				}
 
 				DrawnCardDto dCardDto = new DrawnCardDto ();
-				dCardDto.afterUserCardDto = DeckManager.GetUserCardDataFromId (TextManager.GetExternalConstxtText("TUTORIAL_PRESENT_CARD" , "40re103"));
+				dCardDto.afterUserCardDto = DeckManager.GetUserCardDataFromId (TextManager.GetExternalConstText("TUTORIAL_PRESENT_CARD" , "40re103"));
 
 				CloseResultWindow ();
 

@@ -262,7 +262,7 @@ namespace Sentai
             }
             else
             {
-                SystemDialog.OpenDialogTwoButtons("確認", TextManager.GetExternalConstxtText("NoneSelectCard", "カードが選択されていませんがよろしいですか？"), OnNoneSelectCardOk, OnNoneSelectCardCancel);
+                SystemDialog.OpenDialogTwoButtons("確認", TextManager.GetExternalConstText("NoneSelectCard", "カードが選択されていませんがよろしいですか？"), OnNoneSelectCardOk, OnNoneSelectCardCancel);
             }
         }
 
@@ -343,7 +343,7 @@ namespace Sentai
 
                         if (cardData.uCard.mCharacter.chid == addCardList[i].mCharacter.chid || isDuplicatedChid == true)
                         {
-                            string message = TextManager.GetExternalConstxtText("CardSwapText1", "既に同一キャラクターが選択されています\n選択を切り替えますか？");
+                            string message = TextManager.GetExternalConstText("CardSwapText1", "既に同一キャラクターが選択されています\n選択を切り替えますか？");
                             SystemDialog.OpenDialogTwoButtons("確認", message, () => {
                                 if (TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialDeckEdit4) == true &&
                                     TutorialManager.flags.Contains(TutorialManager.TutorialType.TutorialDeckEdit5) == false)

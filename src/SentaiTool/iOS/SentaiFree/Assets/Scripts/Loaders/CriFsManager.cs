@@ -78,8 +78,8 @@ public class CriFsManager
                         {
 
                             SystemDialog.OpenDialogOneButton(
-                                   TextManager.GetExternalConstxtText("CPK_DOWNLOADING_ERROR_TITLE", "ダウンロードエラー"),
-                                   TextManager.GetExternalConstxtText("CPK_DOWNLOADING_ERROR_MESSAGE", "エラーが発生しました。\n通信状態の良い場所でリトライしてください。"),
+                                   TextManager.GetExternalConstText("CPK_DOWNLOADING_ERROR_TITLE", "ダウンロードエラー"),
+                                   TextManager.GetExternalConstText("CPK_DOWNLOADING_ERROR_MESSAGE", "エラーが発生しました。\n通信状態の良い場所でリトライしてください。"),
                                    () => { SystemDialog.CloseDialog(); isErrorCount = 0; }
 
                             );
