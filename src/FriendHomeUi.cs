@@ -154,7 +154,7 @@ namespace Sentai
 
                 var bswmId = card.mCard.bswmId1;
 
-                var isMale = !(character.sex == 2);
+                var isMale = !(character.sex == (int)Character.SexType.FEMALE);
 
                 var weaponMotion = MasterDataWeaponMotion.GetWeaponMotionData(bswmId);
 

@@ -701,7 +701,7 @@ namespace Sentai
                 var modelName = AssetBundleUtility.GetAssetBundlePath(AssetBundleType.unit, character.model);
                 pathList.Add(modelName);
                 int bswmId = card.mCard.bswmId1;
-                bool isMale = character.sex != 2;
+                bool isMale = character.sex != (int)Character.SexType.FEMALE;
 
                 var weaponMotion = MasterDataWeaponMotion.GetWeaponMotionData(bswmId);
                 if (weaponMotion == null)
@@ -730,7 +730,7 @@ namespace Sentai
                 }
                 var character = card.mCharacter;
                 int bswmId = card.mCard.bswmId1;
-                bool isMale = character.sex != 2;
+                bool isMale = character.sex != (int)Character.SexType.FEMALE;
 
                 var weaponMotion = MasterDataWeaponMotion.GetWeaponMotionData(bswmId);
                 if (weaponMotion == null)

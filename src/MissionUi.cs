@@ -368,7 +368,7 @@ namespace Sentai
 				//生成プレハブ整理(表示順)①受取可能
 				for (int i = 0; i < max; i++)
 				{
-					if (missions[i].tUserMission != null && missions[i].tUserMission.clearFlag == 1)
+					if (missions[i].tUserMission != null && missions[i].tUserMission.clearFlag == (int)MISSION_FLAG.CAN_RECIVE)
 					{
 						ListMissions.Add(missions[i]);
 					}
@@ -376,7 +376,7 @@ namespace Sentai
 				//生成プレハブ整理(表示順)②受取不可能または達成
 				for (int i = 0; i < max; i++)
 				{
-					if (missions[i].tUserMission == null || (missions[i].tUserMission != null && missions[i].tUserMission.clearFlag == 0))
+					if (missions[i].tUserMission == null || (missions[i].tUserMission != null && missions[i].tUserMission.clearFlag == (int)MISSION_FLAG.NOT_RECIVED))
 					{
 						ListMissions.Add(missions[i]);
 					}
@@ -384,7 +384,7 @@ namespace Sentai
 				//生成プレハブ整理(表示順)③受取済み
 				for (int i = 0; i < max; i++)
 				{
-					if (missions[i].tUserMission != null && missions[i].tUserMission.clearFlag == 2)
+					if (missions[i].tUserMission != null && missions[i].tUserMission.clearFlag == (int)MISSION_FLAG.ACHIEVEMENT)
 					{
 						ListMissions.Add(missions[i]);
 					}

@@ -114,22 +114,22 @@ namespace Sentai
 			SceneChangeManager.SelectSentai = obj.GetComponent<SentaiEmblemFrame>().SentaiId;
 
 			//全戦隊表示(編成非表示)
-			if (SceneChangeManager.SelectSentai == 100)//全戦隊(編成非表示)
+			if (SceneChangeManager.SelectSentai == SceneChangeManager.SENTAI_ALL)//全戦隊(編成非表示)
 			{
 				Debug.Log("フィルターALL");
 				SceneChangeManager.FilterUserCard = DeckManager.GetAllUserCard();
 			}
-			else if (SceneChangeManager.SelectSentai == 101)
+			else if (SceneChangeManager.SelectSentai == SceneChangeManager.RECENTLY)
 			{
 				Debug.Log("フィルター最近使った");
-				SceneChangeManager.FilterUserCard = PartyManager.GetRecentlyCardList(100);
+				SceneChangeManager.FilterUserCard = PartyManager.GetRecentlyCardList(PartyManager.RECENTLY_CARD_MAX);
 			}
-			else if (SceneChangeManager.SelectSentai == 102)
+			else if (SceneChangeManager.SelectSentai == SceneChangeManager.REGIST)
 			{
 				Debug.Log("フィルター入手順");
 				SceneChangeManager.FilterUserCard = PartyManager.GetRegistCardList();
 			}
-			else if (SceneChangeManager.SelectSentai == 103)
+			else if (SceneChangeManager.SelectSentai == SceneChangeManager.FAVORITE)
 			{
 				Debug.Log("フィルターお気に入り");
 				SceneChangeManager.FilterUserCard = DeckManager.GetFavoriteCardList();

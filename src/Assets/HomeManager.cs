@@ -257,8 +257,8 @@ namespace Sentai
 			AtomSoundManager.PlaySe(SeCue.button_touch);
 			SceneChangeManager.CurrentStageIndex = 0;
 			Debug.Log("フィルター最近使った");
-			SceneChangeManager.SelectSentai = 101;
-			SceneChangeManager.FilterUserCard = PartyManager.GetRecentlyCardList(100);
+			SceneChangeManager.SelectSentai = SceneChangeManager.RECENTLY;
+			SceneChangeManager.FilterUserCard = PartyManager.GetRecentlyCardList(PartyManager.RECENTLY_CARD_MAX);
 			SceneChangeManager.AddDeckFlag = false;
 			SceneChangeManager.FromHomeDeckFlag = true;
 			SceneChangeManager.CardListReturnScene = SceneID.Home;

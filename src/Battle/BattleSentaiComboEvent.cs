@@ -52,7 +52,7 @@ public class BattleSentaiComboEvent : BattleEvent
 		int max = sentaiComboUnits.Count;
 		for (int i = 0; i < max; i++)
 		{
-			if (sentaiComboUnits[i].card.mCharacter.color == 1)
+			if (sentaiComboUnits[i].card.mCharacter.color == (int)Character.Color.RED)
 			{
 				leader = sentaiComboUnits[i];
 			}

@@ -41,7 +41,7 @@ namespace Sentai {
     }
 
     public bool IsChainConnection(long chid) {
-      if (chainCount < 5 && !isNextChain && isChainReceive) {
+      if (chainCount < BattleChainManager.MAX_CHAIN && !isNextChain && isChainReceive) {
         return true;
       }
       return false;

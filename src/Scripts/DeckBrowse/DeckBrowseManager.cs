@@ -234,7 +234,7 @@ namespace Sentai {
         private void InitScrollView() {
 
             if (!TutorialManager.EndTutorial()) {
-                sortMode = 2;
+                sortMode = DeckCardList.CardSortTypeNo.RARE;
             }
 
             var userCardDtoList = DeckManager.GetSortList(sortMode);

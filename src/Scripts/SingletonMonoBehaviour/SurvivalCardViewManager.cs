@@ -30,7 +30,7 @@ namespace Sentai
             partyLegendia.Clear();
 
             List<UserCardDto> partyCardList = PartyManager.GetParty();
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < PartyManager.SURVIVAL_PARTY_COUNT; i++)
             {
                 if (i < partyCardList.Count)
                 {
@@ -43,7 +43,7 @@ namespace Sentai
             }
 
             List<UserLgdDto> partyLgdList = PartyManager.GetPartyLegendia();
-            for(int i=0; i<3; i++) {
+            for(int i=0; i<PartyManager.SURVIVAL_LEGENDIA_COUNT; i++) {
                 partyLegendia.Add(i < partyLgdList.Count ? partyLgdList[i] : null);
             }
 
@@ -76,7 +76,7 @@ namespace Sentai
 
             var partyList = party;
             //現在選択中のカードを除外した状態で、ソートされているか
-            var sort = PartyManager.GetRecentlyCardList(partyList, 100);
+            var sort = PartyManager.GetRecentlyCardList(partyList, PartyManager.RECENTLY_CARD_MAX);
 
             selectCardDialog.Open(sort);
         }
@@ -91,7 +91,7 @@ namespace Sentai
 
             //現在選択中のレジェンディアを除外した状態で、ソートされているか
             var partyList = partyLegendia;
-            var sort = PartyManager.GetRecentlyLegendiaList(partyList, 100);
+            var sort = PartyManager.GetRecentlyLegendiaList(partyList, PartyManager.RECENTLY_CARD_MAX);
 
             selectDiaDialog.Open(sort);
         }

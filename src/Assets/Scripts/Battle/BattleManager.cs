@@ -154,8 +154,8 @@ namespace Sentai
                 
             }
             pathList.Add(AssetBundleUtility.GetAssetBundlePath(AssetBundleType.unit, modelName));
-            bool isMale = masterCharacter.sex != 2;
-            bool isRobot = masterCharacter.sex == 3;
+            bool isMale = masterCharacter.sex != (int)Character.SexType.FEMALE;
+            bool isRobot = masterCharacter.sex == (int)Character.SexType.ROBOT;
 
             if (masterCharacter.havingWFlag != 0)
             {
@@ -768,8 +768,8 @@ namespace Sentai
         }
         public static UnitModelAccessor CreateBattleUnitModel(MCard masterCard, MCharacter mCharacter, RuntimeAnimatorController baseController, bool isPlayer)
         {
-            bool isMale = mCharacter.sex != 2;
-            bool isRobot = mCharacter.sex == 3;
+            bool isMale = mCharacter.sex != (int)Character.SexType.FEMALE;
+            bool isRobot = mCharacter.sex == (int)Character.SexType.ROBOT;
 
             string modelName = mCharacter.model;
 
@@ -947,8 +947,8 @@ namespace Sentai
         }
         public static void SetSkillAnimation(MCard card, MCharacter mCharacter, UnitModelAccessor unit, MWeaponMotion weaponMotion, int attackMotionType)
         {
-            bool isMale = mCharacter.sex != 2;
-            bool isRobot = mCharacter.sex == 3;
+            bool isMale = mCharacter.sex != (int)Character.SexType.FEMALE;
+            bool isRobot = mCharacter.sex == (int)Character.SexType.ROBOT;
             AnimationClip clip;
             if (!string.IsNullOrEmpty(weaponMotion.moveMotion))
             {
@@ -975,8 +975,8 @@ namespace Sentai
         }
         public static void SetWaitAnimation(MCard card, MCharacter mCharacter, UnitModelAccessor unit, MWeaponMotion weaponMotion, AnimatorHash type)
         {
-            bool isMale = mCharacter.sex != 2;
-            bool isRobot = mCharacter.sex == 3;
+            bool isMale = mCharacter.sex != (int)Character.SexType.FEMALE;
+            bool isRobot = mCharacter.sex == (int)Character.SexType.ROBOT;
             AnimationClip clip = AssetBundleUtility.GetAsset<AnimationClip>(AssetBundleType.animationclip, SentaiUtility.GetClipName(weaponMotion.waitMotion, isMale));
             unit.SetAnimation(type.ToString(), clip);
 
@@ -1025,8 +1025,8 @@ namespace Sentai
             bool isPlayer = unitType == BattleUnit.UnitType.Player;
             MCard mCard = battleCard.card.mCard;
             MCharacter mCharacter = battleCard.card.mCharacter;
-            bool isMale = mCharacter.sex != 2;
-            bool isRobot = mCharacter.sex == 3;
+            bool isMale = mCharacter.sex != (int)Character.SexType.FEMALE;
+            bool isRobot = mCharacter.sex == (int)Character.SexType.ROBOT;
 
 
             UnitModelAccessor unitAccessor = CreateBattleUnitModel(mCard, mCharacter, battleControllerBase, isPlayer);

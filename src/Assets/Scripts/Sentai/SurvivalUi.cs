@@ -167,7 +167,7 @@ namespace Sentai
             //モデル取得用IDの作成
             UserCardDto cardDto = DeckManager.GetStartCard();
             MCharacter character = cardDto.mCharacter;
-            bool isMale = (character.sex != 2);
+            bool isMale = (character.sex != (int)Character.SexType.FEMALE);
             string modelName = AssetBundleUtility.GetAssetBundlePath(AssetBundleType.unit, character.model);
             string motionName = AssetBundleUtility.GetAssetBundlePath(AssetBundleType.animationclip, character.model + "_1000");
             motionName = motionName.Replace("ch20_wo_", "ch20_wof_");

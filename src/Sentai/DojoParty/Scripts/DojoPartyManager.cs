@@ -67,7 +67,7 @@ namespace Sentai
             PartyManager.EditPartyLgd.Clear();
             //カードは要素0　1　2　3　4 = 空要素
             List<UserCardDto> list = PartyManager.GetParty();
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < PartyManager.DOJO_PARTY_COUNT; i++)
             {
                 if (i < list.Count)
                 {
@@ -80,7 +80,7 @@ namespace Sentai
             }
             //現在は０か１
             List<UserLgdDto> lgdList = PartyManager.GetPartyLegendia();
-            for (int i = 0; i < lgdList.Count && i < 1; i++)
+            for (int i = 0; i < lgdList.Count && i < PartyManager.DOJO_LEGENDIA_COUNT; i++)
             {
                 //依頼ダイアログで使う想定の編成カードデータにコピーしておく
                 PartyManager.EditPartyLgd.Add(lgdList[i]);
@@ -127,7 +127,7 @@ namespace Sentai
         {
             selectCardDialog.Close();
             List<UserCardDto> hasCardList = PartyManager.EditParty;
-            List<UserCardDto> cardList = PartyManager.GetRecentlyCardList(hasCardList, 100);
+            List<UserCardDto> cardList = PartyManager.GetRecentlyCardList(hasCardList, PartyManager.RECENTLY_CARD_MAX);
             //選択ダイアログにデータを渡して表示する
             selectCardDialog.Open(cardList);
         }
@@ -137,7 +137,7 @@ namespace Sentai
         {
             selectDiaDialog.Close();
             List<UserLgdDto> legendiaList = PartyManager.EditPartyLgd;
-            List<UserLgdDto> hasLegendiaList = PartyManager.GetRecentlyLegendiaList(legendiaList, 100);
+            List<UserLgdDto> hasLegendiaList = PartyManager.GetRecentlyLegendiaList(legendiaList, PartyManager.RECENTLY_CARD_MAX);
             //選択ダイアログにデータを渡して表示する
             selectDiaDialog.Open(hasLegendiaList);
         }

@@ -187,9 +187,9 @@ namespace Sentai
                 {
                     dispCardsList[i] = DeckManager.GetUserCardDataFromId(dispCardsList[i].tUserCard.cid);
                 }
-                if (SceneChangeManager.SelectSentai == 102)
+                if (SceneChangeManager.SelectSentai == SceneChangeManager.REGIST)
                 {
-                    sortMode = 4;
+                    sortMode = DeckCardList.CardSortTypeNo.REGIST;
                 }
             }
 
