@@ -315,7 +315,7 @@ namespace Sentai
             cardPrefab.gameObject.SetActive(false);
             for (int i = 0; i < 5; i++)
             {
-                var newUi = Instantiate(cardPrefab) as CardData;
+                var newUi = Instantiate(cardPrefab);
                 newUi.transform.SetParent(cardArea.transform, false);
                 cardDataList.Add(newUi);
             }
@@ -551,7 +551,7 @@ namespace Sentai
 			var bgPath = AssetBundleUtility.GetAssetBundlePath(AssetBundleType.background, bgName);
 			yield return StartCoroutine(ResourceManager.LoadAsset(bgPath, null, false));
 			
-			GameObject bgOjbect = GameObject.Instantiate(ResourceManager.GetAsset<GameObject>(bgPath)) as GameObject;
+			GameObject bgOjbect = GameObject.Instantiate(ResourceManager.GetAsset<GameObject>(bgPath));
 			
 			background = bgOjbect.GetComponent<BackgroundModelAccessor>();
 			background.transform.SetParent(backgroundRoot, false);
@@ -743,7 +743,7 @@ namespace Sentai
 
                 var weaponMotionName = AssetBundleUtility.GetAssetBundlePath(AssetBundleType.animationclip, SentaiUtility.GetClipName(weaponMotion.waitMotion, isMale));
 
-                GameObject model = GameObject.Instantiate(ResourceManager.GetAsset<GameObject>(modelName)) as GameObject;
+                GameObject model = GameObject.Instantiate(ResourceManager.GetAsset<GameObject>(modelName));
                 var modelAccessor = model.GetComponent<UnitModelAccessor>();
                 model.transform.SetParent(modelRoot, false);
 
@@ -758,7 +758,7 @@ namespace Sentai
 
                         if (!string.IsNullOrEmpty(weaponPath))
                         {
-                            GameObject weapon = GameObject.Instantiate(ResourceManager.GetAsset<GameObject>(AssetBundleUtility.GetAssetBundlePath(AssetBundleType.weapon, weaponPath))) as GameObject;
+                            GameObject weapon = GameObject.Instantiate(ResourceManager.GetAsset<GameObject>(AssetBundleUtility.GetAssetBundlePath(AssetBundleType.weapon, weaponPath)));
                             var weaponAccessor = weapon.GetComponent<WeaponModelAccessor>();
                             modelAccessor.AddWeapon(weaponModel, weaponAccessor);
                             modelAccessor.SetAnimationWeaponDisplay(hash, weaponModel, j);

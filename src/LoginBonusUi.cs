@@ -44,7 +44,7 @@ namespace Sentai
 				{
 					continue;
 				}
-				GameObject obj = Instantiate(loginBonusPrefab) as GameObject;
+				GameObject obj = Instantiate(loginBonusPrefab);
 				obj.transform.SetParent(bonusArea.transform);
 				obj.transform.localScale = Vector3.one;
 				obj.SetActive(true);

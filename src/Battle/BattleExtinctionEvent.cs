@@ -33,7 +33,7 @@ namespace Sentai
 			{
 				BattleComboManager.VictoryModeEnd(string.Empty);
 			}
-			yield return (object)0;
+			yield return 0;
 		}
 
 		public override int EventPriority()

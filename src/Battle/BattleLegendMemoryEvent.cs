@@ -57,7 +57,7 @@ public class BattleLegendMemoryEvent : BattleEvent
 			BattleManager.UIControl.legendiaIconListUi.Init();
 			while (wait)
 			{
-				yield return (object)0;
+				yield return 0;
 			}
 			wait = true;
 			BattleManager.UIControl.legendMemoryUi.SetClickClose(delegate
@@ -67,12 +67,12 @@ public class BattleLegendMemoryEvent : BattleEvent
 			});
 			while (wait)
 			{
-				yield return (object)0;
+				yield return 0;
 			}
 			i++;
 		}
 		HandsUi.EnableDealCard(true, "legendMemory");
-		yield return (object)0;
+		yield return 0;
 	}
 
 	public override int EventPriority()

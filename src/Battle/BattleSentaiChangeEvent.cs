@@ -57,7 +57,7 @@ public class BattleSentaiChangeEvent : BattleEvent
 				BattleEvent.EventTimer timer = CreateTimer(1f, 1f);
 				while (!timer.isEnd)
 				{
-					yield return (object)0;
+					yield return 0;
 				}
 			}
 			max = playerUnits.Count;
@@ -65,12 +65,12 @@ public class BattleSentaiChangeEvent : BattleEvent
 			{
 				BattleManager.RemoveUnit(playerUnits[i]);
 			}
-			yield return (object)0;
+			yield return 0;
 		}
 		BattleManager.IsSentaiChange = false;
 		BattleRecordManager.Save<int>("SENTAI_CHANGE", 1, 0);
 		BattleRecordManager.Save<int>("SENTAI_CHANGE_SENTAI_" + sentaiId, 1, 0);
-		yield return (object)0;
+		yield return 0;
 	}
 
 	public override int EventPriority()

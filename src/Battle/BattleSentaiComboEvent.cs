@@ -70,7 +70,7 @@ public class BattleSentaiComboEvent : BattleEvent
 		BattleEvent.EventTimer timer = CreateTimer(1f, 1f);
 		while (!timer.isEnd)
 		{
-			yield return (object)0;
+			yield return 0;
 		}
 		Vector3 zoomPosition = new Vector3(0f, 2f, 2.5f);
 		Vector3 zoomPositionNew = new Vector3(0f, 1.5f, 0.25f);
@@ -109,7 +109,7 @@ public class BattleSentaiComboEvent : BattleEvent
 		});
 		while (wait)
 		{
-			yield return (object)0;
+			yield return 0;
 		}
 		if (isFullDirection)
 		{
@@ -120,7 +120,7 @@ public class BattleSentaiComboEvent : BattleEvent
 			timer = CreateTimer(0.7f, 1f);
 			while (!timer.isEnd)
 			{
-				yield return (object)0;
+				yield return 0;
 			}
 			int effectMax = effects.Count;
 			for (int i = 0; i < effectMax; i++)
@@ -140,7 +140,7 @@ public class BattleSentaiComboEvent : BattleEvent
 			timer = CreateTimer(0.7f, 1f);
 			while (!timer.isEnd)
 			{
-				yield return (object)0;
+				yield return 0;
 			}
 			effectMax = effects.Count;
 			for (int i = 0; i < effectMax; i++)
@@ -160,7 +160,7 @@ public class BattleSentaiComboEvent : BattleEvent
 		BattleEventCamera.StartCameraAnimation(BattleEventCamera.CA_SENTAI_COMBO_ZOOM, null, null, 0.5f);
 		while (!BattleEventCamera.UpdateCameraAnimation(BattleTimeControl.WorldDeltaTime))
 		{
-			yield return (object)0;
+			yield return 0;
 		}
 		BattleManager.UIControl.sentaiComboUi.PlayZoomLogoAnimation(0.6f, sentaiId, delegate
 		{
@@ -170,7 +170,7 @@ public class BattleSentaiComboEvent : BattleEvent
 		timer = CreateTimer(2.5f, 1f);
 		while (!timer.isEnd)
 		{
-			yield return (object)0;
+			yield return 0;
 		}
 		BattleManager.UIControl.sentaiComboUi.RemoveZoomLogo();
 		BattleLegendMemoryEvent legendMemoryEvent = new BattleLegendMemoryEvent();
@@ -179,7 +179,7 @@ public class BattleSentaiComboEvent : BattleEvent
 		NestEvent(legendMemoryEvent);
 		while (!legendMemoryEvent.IsLoopEnd())
 		{
-			yield return (object)0;
+			yield return 0;
 		}
 		BattleManager.UIControl.PlaySentaiComboMedalAnimation(units);
 		BattleManager.UIControl.SetDisplayMainUi(true);
@@ -192,7 +192,7 @@ public class BattleSentaiComboEvent : BattleEvent
 		timer = CreateTimer(2f, 1f);
 		while (!timer.isEnd)
 		{
-			yield return (object)0;
+			yield return 0;
 		}
 		List<MLegendiaEffect> mlEffects = LegendiaManager.GetEffects(Legendia.Effect.CHANGE_COMBO_SKILL, null);
 		MLegendiaEffect mlEffect = (mlEffects.Count <= 0) ? null : mlEffects[0];
@@ -225,7 +225,7 @@ public class BattleSentaiComboEvent : BattleEvent
 			NestEvent(newEvent2);
 			while (!newEvent2.IsLoopEnd())
 			{
-				yield return (object)0;
+				yield return 0;
 			}
 			BattleComboManager.VictoryModeEnd(string.Empty);
 		}
@@ -237,7 +237,7 @@ public class BattleSentaiComboEvent : BattleEvent
 			NestEvent(newEvent2);
 			while (!newEvent2.IsLoopEnd())
 			{
-				yield return (object)0;
+				yield return 0;
 			}
 			BattleComboManager.VictoryModeEnd(string.Empty);
 			BattleManager.SetBackgroundType(BattleManager.BackgroundType.Base);

@@ -40,11 +40,11 @@ public class BattleShuffleEvent : BattleEvent
 				NestEvent(actionEvent);
 				while (!actionEvent.IsLoopEnd())
 				{
-					yield return (object)0;
+					yield return 0;
 				}
 			}
 		}
-		yield return (object)0;
+		yield return 0;
 	}
 
 	public override int EventPriority()

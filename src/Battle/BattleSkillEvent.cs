@@ -59,7 +59,7 @@ public class BattleSkillEvent : BattleActionEvent
 			System.Collections.IEnumerator returnAction = JumpMove(eventParam, unit.transform.position, unit.basePosition, isSimpleAction);
 			while (returnAction.MoveNext())
 			{
-				yield return (object)0;
+				yield return 0;
 			}
 		}
 		else
@@ -67,7 +67,7 @@ public class BattleSkillEvent : BattleActionEvent
 			BattleEvent.EventTimer timer = CreateTimer((!isSimpleAction) ? 1f : 0.6f, 1f);
 			while (!timer.isEnd)
 			{
-				yield return (object)0;
+				yield return 0;
 			}
 		}
 		EventEnd();

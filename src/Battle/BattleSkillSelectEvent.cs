@@ -78,7 +78,7 @@ public class BattleSkillSelectEvent : BattleEvent
 		});
 		while (BattleManager.TargetUnit == null && !BattleManager.IsSelectBattleAutoMode)
 		{
-			yield return (object)0;
+			yield return 0;
 		}
 		BattleManager.UIControl.skillSelectUi.Close();
 		mainUnit.modelAccessor.emission.RemoveColorEffect(flash);
@@ -92,7 +92,7 @@ public class BattleSkillSelectEvent : BattleEvent
 		}
 		BattleManager.SetSelectTargetMode(false, Skill.TargetType.ENEMY);
 		mainUnit.UseBattleSkill(selectIdx, null, false);
-		yield return (object)0;
+		yield return 0;
 	}
 
 	public override int EventPriority()

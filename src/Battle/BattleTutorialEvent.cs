@@ -40,13 +40,13 @@ public class BattleTutorialEvent : BattleEvent
 		});
 		while (!isClose)
 		{
-			yield return (object)0;
+			yield return 0;
 		}
 		if (closeCallback != null)
 		{
 			closeCallback();
 		}
-		yield return (object)0;
+		yield return 0;
 	}
 
 	public override int EventPriority()

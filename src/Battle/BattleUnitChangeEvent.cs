@@ -32,7 +32,7 @@ public class BattleUnitChangeEvent : BattleEvent
 		});
 		while (!isSelectCard)
 		{
-			yield return (object)0;
+			yield return 0;
 		}
 		if (selectUnit == null)
 		{
@@ -55,12 +55,12 @@ public class BattleUnitChangeEvent : BattleEvent
 		BattleEvent.EventTimer timer = CreateTimer(1f, 1f);
 		while (!timer.isEnd)
 		{
-			yield return (object)0;
+			yield return 0;
 		}
 		BattleManager.RemoveUnit(selectUnit);
-		yield return (object)0;
+		yield return 0;
 		BattleManager.ChangeBattleEvent(this, new BattleEntryEvent(card, true));
-		yield return (object)0;
+		yield return 0;
 	}
 
 	public override int EventPriority()

@@ -175,7 +175,7 @@ namespace Sentai
 					return; 
 				}
 				// 読み込んだデータはつねに新しいものにする
-				UnityEngine.GameObject newObj = UnityEngine.GameObject.Instantiate(origin) as UnityEngine.GameObject;
+				UnityEngine.GameObject newObj = UnityEngine.GameObject.Instantiate(origin);
 				newObj.name = origin.name;
 				cardAnimation = newObj.GetComponent<CardAnimation>();
 				if (cardAnimation == null)

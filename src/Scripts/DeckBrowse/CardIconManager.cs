@@ -30,7 +30,7 @@ namespace Sentai
 			}
 			else
 			{
-				GameObject obj = UnityEngine.Object.Instantiate(prefab) as GameObject;
+				GameObject obj = UnityEngine.Object.Instantiate(prefab);
 				data = obj.GetComponent<CardData>();
 				if (data == null)
 				{

@@ -761,7 +761,7 @@ namespace Sentai
             }
             else
             {
-                GameObject weapon = GameObject.Instantiate(weaponPrefab) as GameObject;
+                GameObject weapon = GameObject.Instantiate(weaponPrefab);
                 WeaponModelAccessor weaponAccessor = weapon.GetComponent<WeaponModelAccessor>();
                 modelAccessor.AddWeapon(weaponModel, weaponAccessor);
             }
@@ -775,7 +775,7 @@ namespace Sentai
 
             string assetPath = AssetBundleUtility.GetAssetBundlePath(AssetBundleType.unit, modelName);
             GameObject modelPrefab = ResourceManager.GetAsset<GameObject>(assetPath);
-            GameObject unitInsta = GameObject.Instantiate(modelPrefab) as GameObject;
+            GameObject unitInsta = GameObject.Instantiate(modelPrefab);
             UnitModelAccessor unitAccessor = unitInsta.GetComponent<UnitModelAccessor>();
             AnimatorOverrideController animatorOverride = new AnimatorOverrideController();
             animatorOverride.runtimeAnimatorController = baseController;
@@ -1877,7 +1877,7 @@ namespace Sentai
         {
             string assetPath = AssetBundleUtility.GetAssetBundlePath(AssetBundleType.background, backgroundName);
             GameObject backgroundPrefab = ResourceManager.GetAsset<GameObject>(assetPath);
-            GameObject backgroundInsta = GameObject.Instantiate(backgroundPrefab) as GameObject;
+            GameObject backgroundInsta = GameObject.Instantiate(backgroundPrefab);
             BackgroundModelAccessor backgroundModelAccessor = backgroundInsta.GetComponent<BackgroundModelAccessor>();
             backgroundInsta.transform.parent = transform.parent;
             backgroundInsta.name = backgroundName;

@@ -229,7 +229,7 @@ namespace Sentai
 
             for(int i=0;i<20;++i)
             {
-                GameObject obj = Instantiate(cardUiPrefab) as GameObject;
+                GameObject obj = Instantiate(cardUiPrefab);
                 obj.transform.SetParent(this.cardPoolRoot,false);
                 obj.transform.localScale = Vector3.one;
                 BattleCardUi battleCardUi = obj.GetComponent<BattleCardUi>();

@@ -951,7 +951,7 @@ namespace Sentai
 
 			if (unitModelAccessor != null)
 			{
-				UnitModelAccessor unitModel = Instantiate(unitModelAccessor) as UnitModelAccessor;
+				UnitModelAccessor unitModel = Instantiate(unitModelAccessor);
 				SkinnedMeshRenderer[] smrs = unitModel.GetComponentsInChildren<SkinnedMeshRenderer>(true);
 
 				int length = smrs.Length;
@@ -1013,7 +1013,7 @@ namespace Sentai
 			
 			if (weaponModelAccessor != null)
 			{
-				WeaponModelAccessor weaponModel = Instantiate(weaponModelAccessor) as WeaponModelAccessor;
+				WeaponModelAccessor weaponModel = Instantiate(weaponModelAccessor);
 				SkinnedMeshRenderer[] smrs = weaponModel.GetComponentsInChildren<SkinnedMeshRenderer>(true);
 
 				int length = smrs.Length;

@@ -188,12 +188,12 @@ namespace Sentai
             yield return StartCoroutine(ResourceManager.LoadAssets(pathList.ToArray()));
 
             //モデル作成
-            GameObject model = Instantiate(ResourceManager.GetAsset<GameObject>(modelName)) as GameObject;
+            GameObject model = Instantiate(ResourceManager.GetAsset<GameObject>(modelName));
             UnitModelAccessor modelAccessor = model.GetComponent<UnitModelAccessor>();
             model.transform.SetParent(modelRoot, false);
 
             //武器作成
-            GameObject weapon = Instantiate(ResourceManager.GetAsset<GameObject>(weaponName)) as GameObject;
+            GameObject weapon = Instantiate(ResourceManager.GetAsset<GameObject>(weaponName));
             WeaponModelAccessor weaponAccessor = weapon.GetComponent<WeaponModelAccessor>();
             modelAccessor.AddWeapon(weaponMotion.wModel1, weaponAccessor);
             int hash = AnimatorUtility.GetHash(AnimatorHash.Idle);

@@ -384,7 +384,7 @@ namespace Sentai
         public void AddShopObject(GoodsDto goodsDto , ShopDto shopDto)
         {
             // ポップアップ生成
-            GameObject shopItem = (GameObject)Instantiate(shopPrefab);
+            GameObject shopItem = Instantiate(shopPrefab);
             // 生成したポップアップを登録
             shopItem.transform.SetParent(shopArea.transform, false);
             // サイズ均等化
@@ -414,7 +414,7 @@ namespace Sentai
         public void AddShopObject(MBilling billing)
         {
             // ポップアップ生成
-            GameObject shopItem = (GameObject)Instantiate(shopPrefab);
+            GameObject shopItem = Instantiate(shopPrefab);
             // 生成したポップアップを登録
             shopItem.transform.SetParent(shopArea.transform);
             // サイズ均等化

@@ -79,7 +79,7 @@ namespace Sentai
 						continue;
 					}
 
-					GameObject clone = GameObject.Instantiate(cardPrefab) as GameObject;
+					GameObject clone = GameObject.Instantiate(cardPrefab);
 
 					clone.transform.SetParent(cardArea.transform);
 					clone.transform.localScale = Vector3.one;
@@ -114,7 +114,7 @@ namespace Sentai
 			{
 				for (int i = 0; i < lgdList.Count; i++)
 				{
-					GameObject clone = GameObject.Instantiate(legendiaPrefab) as GameObject;
+					GameObject clone = GameObject.Instantiate(legendiaPrefab);
 
 					clone.transform.SetParent(legendiaArea.transform);
 					clone.transform.localScale = Vector3.one;

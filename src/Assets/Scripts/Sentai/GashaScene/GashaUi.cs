@@ -392,7 +392,7 @@ namespace Sentai
 		private void createGashaSeries(GashaInfoDto gashaInfo, int num)
 		{
             //ガシャボタンの生成とオブジェクト名設定
-            GameObject GashaObj   = Instantiate(GashaSeriesButton) as GameObject;
+            GameObject GashaObj   = Instantiate(GashaSeriesButton);
 			GashaObj.transform.SetParent(GashaSeriesField.transform, false);
 			GashaObj.transform.localScale = Vector3.one;
 
