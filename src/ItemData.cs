@@ -35,7 +35,7 @@ public class ItemData : CustomMonoBehaviour
 		{
 			string.Empty
 		};
-		iconPass[0] = IconManager.largeIconTextureAssetPath("ITEM", (long)itemData.iid);
+		iconPass[0] = IconManager.largeIconTextureAssetPath("ITEM", itemData.iid);
 		base.StartCoroutine(ResourceManager.LoadAssets(iconPass, delegate
 		{
 			this.icon.sprite = IconManager.GetItemIcon(iconPass[0]);

@@ -87,7 +87,7 @@ namespace Sentai
 		{
 			int max = addButtonList.Count;
 			for (int i= 0; i < max; i++) {
-				Destroy (addButtonList[i] as GameObject);
+				Destroy (addButtonList[i]);
 			}
 			addButtonList.Clear ();
 		}

@@ -225,7 +225,7 @@ namespace Sentai
 			// ダウンロード数
 			int size = AssetBundles.AssetBundleManager.DownloadAssetBundleNum();
 
-			ProgressManager.SetMaxStatusForUpdateDownloadingProgress ((int)size);
+			ProgressManager.SetMaxStatusForUpdateDownloadingProgress (size);
 
 			// ダウンロード待ち
 			for( int i = 0; i < size; i++ )
@@ -373,7 +373,7 @@ namespace Sentai
 
             ProgressManager.UpdateDownloadingProgress(1f);
             int size = AssetBundles.AssetBundleManager.DownloadAssetBundleNum ();
-			ProgressManager.SetMaxStatusForUpdateDownloadingProgress ((int)size);
+			ProgressManager.SetMaxStatusForUpdateDownloadingProgress (size);
 
 			int max = coroutines.Count;
 			for (int i = 0; i < max; i++) 

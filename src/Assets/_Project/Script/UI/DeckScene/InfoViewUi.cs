@@ -347,7 +347,7 @@ namespace Sentai
         public void SetupManaIcon()
         {
             Sprite manaSprite = null;
-            var SmallImgPath = IconManager.smallIconTextureAssetPath("ITEM", (long)(3));
+            var SmallImgPath = IconManager.smallIconTextureAssetPath("ITEM", 3);
             var manaTextureIcon = ResourceManager.GetAsset<Texture2D>(SmallImgPath);
             if (manaTextureIcon != null)
             {
