@@ -228,9 +228,7 @@ namespace Sentai
 
         private int Random(int min, int max)
         {
-            int rnd = UnityEngine.Random.Range(min, max);
-
-            return rnd;
+            return UnityEngine.Random.Range(min, max);
         }
 
         public void OnClickDeck()

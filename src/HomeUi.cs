@@ -1126,8 +1126,7 @@ namespace Sentai
 
         int Random(int min, int max)
         {
-            var result = UnityEngine.Random.Range(min, max);
-            return result;
+            return UnityEngine.Random.Range(min, max);
         }
 
         public void OnClickBox()

@@ -164,9 +164,7 @@ namespace Sentai
 			}
 			percent += 0 * limitOverNum;
 
-			int retVal = (int)(maxParm * (((float)percent / 100)));
-
-			return retVal;
+			return (int)(maxParm * (((float)percent / 100)));
 		}
 
 		public static int CalcLimitLevel(UserCardDto card)

@@ -36,8 +36,7 @@ namespace Sentai
 			string assetPath = "assets/sentai/assetbundles/cards/" + cardId + ".png";
 			assetPath = AssetBundles.AssetBundleManager.CombineAssetBundleExtension(assetPath);
 			Texture2D texture = ResourceManager.GetAsset<Texture2D>(assetPath);
-			Sprite sprite = Sprite.Create(texture, new Rect(0, 0, 586, 720), new Vector2(0.5f, 0.5f));
-			return sprite;
+			return Sprite.Create(texture, new Rect(0, 0, 586, 720), new Vector2(0.5f, 0.5f));
 		}
 	}
 }

@@ -495,8 +495,7 @@ namespace Sentai
 				actionBattleEvent.Init(eventParam);
 				return true;
 			};
-			BattleActionEvent result = new BattleComboRengekiEvent(leader.card.mCard.chid, false, startEvent);
-			return result;
+			return new BattleComboRengekiEvent(leader.card.mCard.chid, false, startEvent);
 		}
 
 		public int GetSkillLevel(MSkill skill)
@@ -540,8 +539,7 @@ namespace Sentai
 
 		public List<Buff> GetAllBuff(int buffType)
 		{
-			List<Buff> result = this.GetAllBuffIncludeNonActive(buffType).FindAll((x)=>{return 0 < x.turn;});
-			return result;
+			return this.GetAllBuffIncludeNonActive(buffType).FindAll((x)=>{return 0 < x.turn;});
 		}
 
 		public List<Buff> GetAllBuffIncludeNonActive(int buffType)

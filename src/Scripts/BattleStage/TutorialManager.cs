@@ -995,8 +995,7 @@ namespace Sentai
         /// </summary>
         public static bool EndTutorial()
         {
-            var isEndTutorialMovie = ServerData.Get<bool> ( "Tutorial" + TutorialProgress.Movie2, false );
-            return isEndTutorialMovie;
+            return ServerData.Get<bool> ( "Tutorial" + TutorialProgress.Movie2, false );
         }
 
         /// <summary>

@@ -135,9 +135,7 @@ namespace Sentai
 
                 using (var decryptor = rijndael.CreateDecryptor())
 				{
-                    var decrypted = decryptor.TransformFinalBlock(src, 16, src.Length - 16);
-
-					return decrypted;
+                    return decryptor.TransformFinalBlock(src, 16, src.Length - 16);
 				}
 
 			}

@@ -41,8 +41,7 @@ public class JsonUtility
 
     public static TypeT DeserializeJson<TypeT>(string text)
     {
-        TypeT obj = JsonConvert.DeserializeObject<TypeT>(text);
-        return obj;
+        return JsonConvert.DeserializeObject<TypeT>(text);
     }
 
     public static string SerializeJson(object jsonObj, bool indented = true)

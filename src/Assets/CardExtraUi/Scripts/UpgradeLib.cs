@@ -18,8 +18,7 @@ namespace Sentai
 			{
 				return 0;
 			}
-			int getExp = expTable[index].totalExp - CalcLevelPrevExp(expTable, nowLevel);
-			return getExp;
+			return expTable[index].totalExp - CalcLevelPrevExp(expTable, nowLevel);
 		}
 
 		/// <summary>

@@ -27,30 +27,26 @@ namespace Sentai
             var now = System.Text.Encoding.UTF8.GetBytes(text);
             var after = ZipUtility.Zip(now, null);
             // Base64に変換
-            var outStr = System.Convert.ToBase64String(after);
-            return outStr;
+            return System.Convert.ToBase64String(after);
         }
 
         public static string DecodeZipBase64(byte[] bytes)
         {
             // Unzip
             var after = ZipUtility.Unzip(bytes, Api.connectPassword());
-            var outStr = System.Text.Encoding.UTF8.GetString(after);
-            return outStr;
+            return System.Text.Encoding.UTF8.GetString(after);
         }
 
         public static string EncodeBase64(string text)
         {
             var now = System.Text.Encoding.UTF8.GetBytes(text);
-            var outStr = System.Convert.ToBase64String(now);
-            return outStr;
+            return System.Convert.ToBase64String(now);
         }
 
         public static string DecodeBase64(string text)
         {
             var now = System.Convert.FromBase64String(text);
-            var outStr = System.Text.Encoding.UTF8.GetString(now);
-            return outStr;
+            return System.Text.Encoding.UTF8.GetString(now);
         }
 
         public static string MidB(byte[] target, int startIndex, string encode = "utf-8")
@@ -199,8 +195,7 @@ namespace Sentai
         /// </summary>
         public static string GetUniqueId()
         {
-            string uniqueId = Guid.NewGuid().ToString();
-            return uniqueId;
+            return Guid.NewGuid().ToString();
         }
 
         public static string GenerateUuid()

@@ -676,8 +676,7 @@ namespace Sentai
             List<BattleCardUi> resultHands = new List<BattleCardUi>(Instance.handsUi);
             resultHands.Add(cardUi);
             resultHands = Instance.SortBattleCardUis(resultHands);
-            int index = resultHands.IndexOf(cardUi);
-            return index;
+            return resultHands.IndexOf(cardUi);
         }
 
         /// <summary>
@@ -1216,9 +1215,7 @@ namespace Sentai
                 return false;
             }
 
-            bool enableContains = Instance.enableDealCardKey.Contains(key);
-
-            return enableContains;
+            return Instance.enableDealCardKey.Contains(key);
         }
 
         public static void SetDealingCard(bool enable, string key = "drag")
@@ -1487,9 +1484,7 @@ namespace Sentai
             BattleCard cardX = x.BattleCard;
             BattleCard cardY = y.BattleCard;
 
-            int result = BattleCardManager.ComapareBattleCard(cardX, cardY);
-
-            return result;
+            return BattleCardManager.ComapareBattleCard(cardX, cardY);
         }
 
         public static void ShowSameSentaiGuide()

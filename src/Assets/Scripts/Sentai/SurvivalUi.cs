@@ -385,8 +385,7 @@ namespace Sentai
 
         int Random(int min, int max)
         {
-            int value = UnityEngine.Random.Range(min, max);
-            return value;
+            return UnityEngine.Random.Range(min, max);
         }
 
         public void OnClickMove()

@@ -101,8 +101,7 @@ namespace Sentai
 		{
 			get
 			{
-				int costMax = DeckManager.GetCurrentDeckData().mDeckLevelUp.soulMax ;
-				return costMax;
+				return DeckManager.GetCurrentDeckData().mDeckLevelUp.soulMax ;
 			}
 		}
 
@@ -424,8 +423,7 @@ namespace Sentai
 				{
 					num = Instance.playerDeck.Count;
 				}
-				List<BattleCard> cardList = Instance.playerDeck.GetRange(0, num);
-				return cardList;
+				return Instance.playerDeck.GetRange(0, num);
 			}
 		}
 

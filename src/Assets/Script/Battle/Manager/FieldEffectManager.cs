@@ -30,8 +30,7 @@ namespace Sentai
 
         public static List<FieldEffect> GetFieldEffect(FieldEffect.Type type)
         {
-            var FieldEffect = Instance.fieldEffects.FindAll(x =>x.type == type );
-            return FieldEffect;
+            return Instance.fieldEffects.FindAll(x =>x.type == type );
         }
 
 

@@ -84,9 +84,7 @@ namespace Sentai {
                 return 0;
             }
 
-            int deckId = WarsManager.GetChapterDeckId(GetChapterId());
-            
-            return deckId;
+            return WarsManager.GetChapterDeckId(GetChapterId());
         }
     }
 }
