@@ -51,6 +51,7 @@ namespace Sentai.Tests
 
 		// Outside the terms scene a clock five minutes off the server's, like the server's AUTHENTICATION_ERROR, shows
 		// its dialog and OK leads back to the terms scene (errorFlag 3); a clock less than five minutes off is accepted.
+		// So does an answer that carries only an error message.
 		[Fact]
 		public void ClockOffByFiveMinutesAndAuthenticationErrorLeadBackToTheTermsScene()
 		{
@@ -63,6 +64,13 @@ namespace Sentai.Tests
 				PressOk();
 				game.WaitForScene(SceneID.TermsOfService);
 				Assert.Null(DeckManager.GetDeckData(SceneChangeManager.CurrentDeckIndex));
+
+				PassTerms(game);
+				game.Server.AlterNext("UserAction.showUserInfo", a => new JObject { ["errormsg"] = "Internal Server Error" });
+				Assert.True(game.Tap("TitleManager.OnClickScreen"));
+				Assert.Equal("エラーが発生しました。タイトル画面に戻ります。", DialogText(game, "message"));
+				PressOk();
+				game.WaitForScene(SceneID.TermsOfService);
 
 				PassTerms(game);
 				game.Server.WithState(u => user.uuid = "other-device");

@@ -275,7 +275,7 @@ namespace Sentai
                 // 暗号化が中途半端なデータでパース
                 if (JsonUtility.IsParseJson(json))
                 {
-                    if (string.IsNullOrEmpty(json))
+                    if (JsonUtility.ParseJson(json).ContainsKey("errormsg"))
                     {
                         Dictionary<string, object> errorDic = JsonUtility.ParseJson(json);
                         errorMessage = (string)errorDic["errormsg"];
