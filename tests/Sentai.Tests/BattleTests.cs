@@ -207,6 +207,15 @@ namespace Sentai.Tests
 				hp = BattleManager.DeckHp;
 				game.RunFor(5f);
 				Assert.True(BattleManager.DeckHp >= hp, "the HP still falls");
+
+				// a skill's deck damage at a rate of the HP lost (here 50%) takes half of what the pinch took
+				int lost = BattleManager.DeckMaxHp - BattleManager.DeckHp;
+				Assert.True(lost > 1);
+				BattleUnit unit = BattleManager.GetBattleUnits(BattleUnit.UnitType.Player).Find(u => u.hp > 0);
+				var rate = new Skill.Effect { effect = new MSkillEffect { effectId = (int)Skill.EffectType.DAMAGE_DECK_HP_RATE_INV, effectArg1 = "50" } };
+				var result = new BSDHPDamageResult(unit, unit, rate);
+				result.Init();
+				Assert.Equal(lost / 2, result.damage);
 			}
 		}
 

@@ -526,6 +526,8 @@ namespace Sentai {
                     damage = int.Parse(mEffect.effectArg1); break;
                 case Skill.EffectType.DAMAGE_DECK_HP_RATE:
                     damage = (int)((float)BattleManager.DeckHp * int.Parse(mEffect.effectArg1) / 100.0f); break;
+                case Skill.EffectType.DAMAGE_DECK_HP_RATE_INV:
+                    damage = (int)((float)(BattleManager.DeckMaxHp - BattleManager.DeckHp) * int.Parse(mEffect.effectArg1) / 100.0f); break;
             }
         }
 
