@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Sentai.Host;
 using Sentai.Server;
 using Xunit;
@@ -41,6 +43,10 @@ namespace Sentai.Tests
 				Assert.Contains(HomeTexts(home), t => t == "Akane");
 				Assert.Contains(HomeTexts(home), t => t == user.header.manaQuantity.ToString());
 				Assert.NotNull(DeckManager.GetDeckData(SceneChangeManager.CurrentDeckIndex));
+
+				// the archives are in place; of those marked for a platform, only this (standalone) player's are asked for
+				Assert.Equal(0, CriFsManager.GetDownloadSize(MasterDataCpkFile.GetAllCpkFileData()));
+				Assert.Equal(new[] { 1, 0 }, new[] { "se@pc.cpk", "se@and.cpk" }.Select(name => CriFsManager.GetDownloadSize(new List<MCpkFile> { new MCpkFile { type = "SE", name = name } })));
 			}
 		}
 

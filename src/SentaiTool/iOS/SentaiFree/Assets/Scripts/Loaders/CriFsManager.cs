@@ -141,7 +141,8 @@ public class CriFsManager
 
     private static List<MCpkFile> getCpkFilesForMyPlatform( List<MCpkFile> cpkFiles ) {
         string platformSpaceText = "@pc";
-        platformSpaceText = "@and";
+        if( Application.platform == RuntimePlatform.Android ) platformSpaceText = "@and";
+        else if( Application.platform == RuntimePlatform.IPhonePlayer ) platformSpaceText = "@ios";
         List<MCpkFile> ret = new List<MCpkFile>();
         for( int i = 0; i < cpkFiles.Count; i++ ) {
             var cpkFile = cpkFiles[ i ];
