@@ -487,6 +487,7 @@ namespace Sentai
 						if(deckForm.registUserDeckDto != null)
 						{
 							int key2 = deckForm.registUserDeckDto.deckId;
+							Instance.newDackDto.userDeckDto = new UserDeckDto { tUserDeck = new TUserDeck { deckId = key2, level = 1 } };
 							Instance.newDackDto.userDeckDto.mDeck = MasterDataDeck.GetDeckData(key2);
 							Instance.newDackDto.userDeckDto.mDeckLevelUp = MasterDataDeckLevelUp.GetDeckLevelUpData(key2, Instance.newDackDto.userDeckDto.tUserDeck.level);
 							Instance.decks.Add(key2, Instance.newDackDto.userDeckDto);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
+using Newtonsoft.Json.Linq;
 using Sentai.Host;
 using Sentai.Server;
 using UnityEngine;
@@ -54,7 +55,14 @@ namespace Sentai.Tests
 		{
 			using (var game = new GameHarness())
 			{
+				// the first decks' answers carry their registration but not the decks: the game fills them in and goes on
+				game.Server.AlterNext("DeckAction.registUserDeck", a =>
+				{
+					foreach (JToken form in a["returnData"]) if (form["newDeckDto"] is JObject newDeck) newDeck["userDeckDto"] = null;
+					return a;
+				});
 				ServerUser user = StartNewPlayer(game);
+				Assert.Equal(202, DeckManager.GetDeckData(202).tUserDeck.deckId);
 				Assert.Equal("true", user.records["Tutorial" + TutorialManager.TutorialProgress.Movie1]);
 				Assert.False(user.records.ContainsKey("Tutorial" + TutorialManager.TutorialProgress.Stage1_1));
 				Assert.Equal(TutorialManager.TutorialStageId_1, user.battle.stageId);
