@@ -27,10 +27,14 @@ namespace Sentai
 
 		private bool isClosing;
 
+		// 閉じている途中の Close に渡された完了通知
+		private Action closingCallback;
+
 		public void Init(string main, string sub, bool isBoss, Action onOpened)
 		{
 			StopAllCoroutines();
 			isClosing = false;
+			closingCallback = null;
 			gameObject.SetActive(true);
 			mainText.text = main;
 			subText.text = sub;
@@ -51,7 +55,14 @@ namespace Sentai
 		{
 			if (!gameObject.activeInHierarchy || isClosing)
 			{
+				// 閉じている途中なら、その Close の完了通知も呼ぶ
 				gameObject.SetActive(false);
+				Action closing = closingCallback;
+				closingCallback = null;
+				if (closing != null)
+				{
+					closing();
+				}
 				if (onClosed != null)
 				{
 					onClosed();
@@ -59,14 +70,17 @@ namespace Sentai
 				return;
 			}
 			isClosing = true;
+			closingCallback = onClosed;
 			StopAllCoroutines();
 			StartCoroutine(PlayAnimation(CloseStateName, () =>
 			{
 				isClosing = false;
 				gameObject.SetActive(false);
-				if (onClosed != null)
+				Action closing = closingCallback;
+				closingCallback = null;
+				if (closing != null)
 				{
-					onClosed();
+					closing();
 				}
 			}));
 		}
