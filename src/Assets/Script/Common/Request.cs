@@ -275,9 +275,9 @@ namespace Sentai
                 // 暗号化が中途半端なデータでパース
                 if (JsonUtility.IsParseJson(json))
                 {
-                    if (JsonUtility.ParseJson(json).ContainsKey("errormsg"))
+                    Dictionary<string, object> errorDic = JsonUtility.ParseJson(json);
+                    if (errorDic.ContainsKey("errormsg"))
                     {
-                        Dictionary<string, object> errorDic = JsonUtility.ParseJson(json);
                         errorMessage = (string)errorDic["errormsg"];
 
                         ErrorDto errorDto = new ErrorDto();
