@@ -57,15 +57,11 @@ namespace Sentai
 			{
 				// 閉じている途中なら、その Close の完了通知も呼ぶ
 				gameObject.SetActive(false);
-				Action closing = closingCallback;
+				Action closed = closingCallback + onClosed;
 				closingCallback = null;
-				if (closing != null)
+				if (closed != null)
 				{
-					closing();
-				}
-				if (onClosed != null)
-				{
-					onClosed();
+					closed();
 				}
 				return;
 			}
